@@ -22,7 +22,32 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		/// <summary>callback made to query an entity/procedure list to be able to handle entities/procedures within the frontend, shown in an external dialog.</summary>
 		SelectStoredProcsToRetrieveCallBack,
 		/// <summary>Log to Application Output window</summary>
-		LogLineToApplicationOutputCallBack
+		LogLineToApplicationOutputCallBack,
+		// Other spellings used by callers for the values above.
+		/// <summary>Alias of TaskProgressInitCallBack.</summary>
+		TaskProgressInit = TaskProgressInitCallBack,
+		/// <summary>Alias of TaskProgressTaskStartCallBack.</summary>
+		TaskProgressTaskStart = TaskProgressTaskStartCallBack,
+		/// <summary>Alias of TaskProgressTaskCompletedCallBack.</summary>
+		TaskProgressTaskCompleted = TaskProgressTaskCompletedCallBack,
+		/// <summary>Alias of SubTaskProgressInitCallBack.</summary>
+		SubTaskProgressInit = SubTaskProgressInitCallBack,
+		/// <summary>Alias of SubTaskProgressTaskStartCallBack.</summary>
+		SubTaskProgressTaskStart = SubTaskProgressTaskStartCallBack,
+		/// <summary>Alias of SubTaskProgressTaskCompletedCallBack.</summary>
+		SubTaskProgressTaskCompleted = SubTaskProgressTaskCompletedCallBack,
+		/// <summary>Alias of TaskProgressInitCallBack.</summary>
+		TaskProgressInitHandler = TaskProgressInitCallBack,
+		/// <summary>Alias of TaskProgressTaskStartCallBack.</summary>
+		TaskProgressTaskStartHandler = TaskProgressTaskStartCallBack,
+		/// <summary>Alias of TaskProgressTaskCompletedCallBack.</summary>
+		TaskProgressTaskCompletedHandler = TaskProgressTaskCompletedCallBack,
+		/// <summary>Alias of SubTaskProgressInitCallBack.</summary>
+		SubTaskProgressInitHandler = SubTaskProgressInitCallBack,
+		/// <summary>Alias of SubTaskProgressTaskStartCallBack.</summary>
+		SubTaskProgressTaskStartHandler = SubTaskProgressTaskStartCallBack,
+		/// <summary>Alias of SubTaskProgressTaskCompletedCallBack.</summary>
+		SubTaskProgressTaskCompletedHandler = SubTaskProgressTaskCompletedCallBack
 	}
 
 
@@ -89,7 +114,23 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		/// <summary>
 		/// Set child field's value to null.
 		/// </summary>
-		SetToNULL
+		SetToNULL,
+		/// <summary>
+		/// Refuse the delete / update of the related data.
+		/// </summary>
+		Restrict,
+		/// <summary>
+		/// Alias of None: no action.
+		/// </summary>
+		NoAction = None,
+		/// <summary>
+		/// Alias of SetToDefault.
+		/// </summary>
+		SetDefault = SetToDefault,
+		/// <summary>
+		/// Alias of SetToNULL.
+		/// </summary>
+		SetNull = SetToNULL
 	}
 
 

@@ -273,7 +273,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 			_sequences = new NotifyingKeyedCommandifiedList<DBSequence, string, DBSequenceChangeType>(s => s.Name, "Name");
 			_schemaOwner = new CommandifiedMember<string, DBSchemaChangeType>("SchemaOwner", DBSchemaChangeType.SchemaOwner, null, schemaOwner == null ? string.Empty : schemaOwner.Replace(":", "_"));
 			_syncSource = new CommandifiedMember<SyncSourceType, DBSchemaChangeType>("SyncSource", DBSchemaChangeType.SyncSource, null,SyncSourceType.DontSync);
-			_localOverrideSyncSource = new CommandifiedMember<SyncSourceType?, DBSchemaChangeType>("LocalOverrideSyncSource", DBSchemaChangeType.SyncSource, null, null);
+			_localOverrideSyncSource = new CommandifiedMember<SyncSourceType?, DBSchemaChangeType>("LocalOverrideSyncSource", DBSchemaChangeType.LocalOverrideSyncSource, null, null);
 			_parentCatalog=parentCatalog;
 			_changeTracker = new MetaElementChangeTracker(0, 1, true);
 			BindEvents();
@@ -1523,6 +1523,9 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 				case DBSchemaChangeType.LocalOverrideSyncSource:
 				case DBSchemaChangeType.EffectiveSyncSource:
 					// no need to track these changes
+					break;
+				case DBSchemaChangeType.SchemaOwner:
+					_changeTracker.TrackNameChange(e.NewValue as string, e.OriginalValue as string);
 					break;
 				default:
 					// track this change

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Xml;
 using BRINENOR.EldeRia.Pro.Core;
 using System.Xml.Serialization;
-using BRINENOR.EldeRia.Pro.DBDriverCore.Attributes;
 using BRINENOR.Tools.BCLExtensions.CollectionsRelated;
 using BRINENOR.Tools.BCLExtensions.DateTimeRelated;
 using BRINENOR.Tools.BCLExtensions.TypeRelated;
@@ -140,7 +139,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 				//check if any item after i equals item i, then mark it for removal.
 				for(int j = i+1; j < this.UniqueConstraints.Count; j++)
 				{
-					if(uc.Equals(this.UniqueConstraints[j]))
+					if(uc.Equals(this.UniqueConstraints[j]) && !toRemove.Any(r => ReferenceEquals(r, this.UniqueConstraints[j])))
 					{
 						toRemove.Add(this.UniqueConstraints[j]);
 					}
@@ -148,7 +147,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 			}
 			foreach(DBUniqueConstraint ucToRemove in toRemove)
 			{
-				this.UniqueConstraints.Remove(ucToRemove);
+				this.UniqueConstraints.RemoveAt(this.UniqueConstraints.ToList().FindIndex(c => ReferenceEquals(c, ucToRemove)));
 				// Each removed UC is disposed and then logged on the containing schema, so
 				// ContainingSchema must be set.
 				ucToRemove.Dispose();
@@ -1221,7 +1220,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 				// Only pre-existing, unmarked fields qualify. At least one flag must be set
 				// outside ChangesForUpdatedFieldOnly, so a field whose only changes are in that
 				// mask is not reported.
-				var changedFields = this.Fields.Where(f => !f.CreatedByDesigner && !f.MarkedForDeletion && ((f.ChangeTracker.TrackedChangeFlags > 0) && ((f.ChangeTracker.TrackedChangeFlags & ~DBTableFieldChangeType.ChangesForUpdatedFieldOnly) > 0)));
+				var changedFields = this.Fields.Where(f => !f.CreatedByDesigner && !f.MarkedForDeletion && ((f.ChangeTracker.TrackedChangeFlags > 0) && ((f.ChangeTracker.TrackedChangeFlags & ~(int)DBTableFieldChangeType.ChangesForUpdatedFieldOnly) > 0)));
 				resultList.AddRange(changedFields.Cast<DBElementBase>());
 			}
 			return resultList;
@@ -1556,6 +1555,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 				_fields.ContainedElementChanged -= this._memberCollection_ContainedElementChanged;
 				_fields.ContainedElementAdded -= this._memberCollection_ContainedElementAdded;
 				_fields.ContainedElementRemoved-= this._memberCollection_ContainedElementRemoved;
+				_pkConstraintName.HasBeenChanged -= this._pkConstraintName_HasBeenChanged;
 				_eventsBound = false;
 			}
 		}
@@ -1617,7 +1617,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		{
 			get
 			{
-				return (_changeTracker.TrackedChangeFlags & MetaElementChangeTrackerFlagsEnum.NameHasChanged) == MetaElementChangeTrackerFlagsEnum.NameHasChanged;
+				return (_changeTracker.TrackedChangeFlags & (int)MetaElementChangeTrackerFlagsEnum.NameHasChanged) == (int)MetaElementChangeTrackerFlagsEnum.NameHasChanged;
 			}
 		}
 

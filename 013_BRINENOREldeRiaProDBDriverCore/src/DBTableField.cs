@@ -3,11 +3,8 @@ using System.Xml;
 using System.Xml.Serialization;
 using BRINENOR.EldeRia.Pro.Core;
 using BRINENOR.EldeRia.Pro.Core.Attributes;
-using BRINENOR.EldeRia.Pro.Core.Data;
 using BRINENOR.EldeRia.Pro.Core.GeneralDataStructures;
-using BRINENOR.EldeRia.Pro.Core.MappingStore;
 using BRINENOR.EldeRia.Pro.Core.Xml;
-using BRINENOR.EldeRia.Pro.DBDriverCore.Localization;
 using BRINENOR.Tools.Algorithmia.GeneralDataStructures;
 using System;
 using BRINENOR.Tools.Algorithmia.GeneralDataStructures.EventArguments;
@@ -106,6 +103,17 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 			// True when any of the given bits is set, not all of them. For example flags 0b0110
 			// with tracked 0b0010 returns true.
 			return ((ChangeTracker.TrackedChangeFlags & flags) > 0);
+		}
+
+
+		/// <summary>
+		/// Determines whether any of the specified change type flags is set.
+		/// </summary>
+		/// <param name="flags">The flags.</param>
+		/// <returns></returns>
+		public bool HasChangeFlagsSet(DBTableFieldChangeType flags)
+		{
+			return this.HasChangeFlagsSet((int)flags);
 		}
 
 
@@ -406,7 +414,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 			{
 				// Computed on every read from the parent table's foreign keys rather than stored.
 				// A field without a parent table is never a foreign key.
-				return base.ParentTable != null ? base.ParentTable.ContainsValidForeignKeyWithFkField(this) : false;
+				return this.ParentTable != null ? this.ParentTable.ContainsValidForeignKeyWithFkField(this) : false;
 			}
 		}
 

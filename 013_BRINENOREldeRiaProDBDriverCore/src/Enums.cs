@@ -136,7 +136,50 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
         /// <summary>
         /// Custom Connection Fragments
         /// </summary>
-        CustomFragments
+        CustomFragments,
+        /// <summary>
+        /// Database password of an MS Access database file
+        /// </summary>
+        AccessDBPassword,
+        // Other names used by the drivers for the elements above. Each pair of names one driver writes and reads for the same
+        // element has one value.
+        /// <summary>Alias of ServerName.</summary>
+        Server = ServerName,
+        /// <summary>Alias of ServerName.</summary>
+        DataSource = ServerName,
+        /// <summary>Alias of ServerName.</summary>
+        ServerInstanceIdentifier = ServerName,
+        /// <summary>Alias of PortNumber.</summary>
+        Port = PortNumber,
+        /// <summary>Alias of UserID.</summary>
+        Username = UserID,
+        /// <summary>Alias of UserID.</summary>
+        UserName = UserID,
+        /// <summary>Alias of UserID.</summary>
+        Login = UserID,
+        /// <summary>Alias of UserID.</summary>
+        UserIDIdentifier = UserID,
+        /// <summary>Alias of UserID (MS Access connection data).</summary>
+        DatabaseUserName = UserID,
+        /// <summary>Alias of Password.</summary>
+        PasswordIdentifier = Password,
+        /// <summary>Alias of CatalogName.</summary>
+        DatabaseName = CatalogName,
+        /// <summary>Alias of CatalogName.</summary>
+        DatabaseIdentifier = CatalogName,
+        /// <summary>Alias of DatabaseFile (MS Access connection data).</summary>
+        DatabaseFilename = DatabaseFile,
+        /// <summary>Alias of DatabaseFile: the database file the MS Access driver connects to.</summary>
+        DatabaseOrDatabaseEquivalent = DatabaseFile,
+        /// <summary>Alias of SecurityFile (MS Access connection data).</summary>
+        SecurityFilename = SecurityFile,
+        /// <summary>Alias of SecurityFile: the MS Access driver reads the security (system database) file under this name; the other drivers
+        /// which use it write and read their database under it.</summary>
+        Database = SecurityFile,
+        /// <summary>Alias of AccessDBPassword: the MS Access driver reads the database password under this name.</summary>
+        UseIntegratedSecurity = AccessDBPassword,
+        /// <summary>Alias of SslMode.</summary>
+        SslModePostgreSql = SslMode
     }
 
 
@@ -233,7 +276,65 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		/// <summary>
 		/// Indicates the database supports the creation of Default Sequences
 		/// </summary>
-		SupportsDefaultSequences
+		SupportsDefaultSequences,
+		/// <summary>Indicates the database has catalog related functionality.</summary>
+		CatalogRelatedFunctionality,
+		/// <summary>Indicates the database has schema related functionality.</summary>
+		SchemaRelatedFunctionality,
+		/// <summary>Indicates the sequences of the database have no schema, so they're referred to by their name only.</summary>
+		SchemaLessSequences,
+		/// <summary>Indicates the driver can retrieve the catalogs of the database.</summary>
+		CatalogRetrieval,
+		/// <summary>Indicates the driver can retrieve schema information.</summary>
+		SchemaInformation,
+		/// <summary>Indicates changes in a sequence are reflected in nested transactions.</summary>
+		ChangesInSequenceAreReflectedInNestedTransactions,
+		/// <summary>Indicates the database supports discrete parameters.</summary>
+		DiscreteParameters,
+		/// <summary>Indicates ExecuteNonQuery on a stored procedure creating resultsets throws a client side exception.</summary>
+		ExecuteNonQueryWithStoredProcedureCreatingResultSetsThrowsClientSideException,
+		/// <summary>Indicates the database supports inherited fetches.</summary>
+		InheritedFetch,
+		/// <summary>Indicates parameters in a SQL query have to be converted to parameter markers.</summary>
+		MustConvertParametersInSqlQueryToParamMarker,
+		/// <summary>Indicates padding occurs in equality comparisons with char fields.</summary>
+		PaddingOccursInEqualityComparisonsWithCharFields,
+		/// <summary>Indicates the database supports parameters.</summary>
+		Parameters,
+		/// <summary>Indicates the order of parameters doesn't matter.</summary>
+		ParametersAreOrderIndependent,
+		/// <summary>Indicates the SQL execution is aware of resultsets.</summary>
+		ResultSetAwareSqlExecution,
+		/// <summary>Indicates the database supports scalar results.</summary>
+		ScalarResult,
+		/// <summary>Indicates the fields of stored procedure resultsets are nullable.</summary>
+		SpResultSetFieldIsNullable,
+		/// <summary>Indicates stored procedures are supported per catalog.</summary>
+		StoredProcCatalogSupport,
+		/// <summary>Indicates the database supports stored procedures.</summary>
+		StoredProcedures,
+		/// <summary>Indicates the database supports parameters of a structured data type.</summary>
+		StructuredDataTypeParameters,
+		/// <summary>Indicates the database supports resultsets.</summary>
+		SupportsResultsets,
+		/// <summary>Indicates the database supports scalar complex types.</summary>
+		SupportsScalarComplexTypes,
+		/// <summary>Indicates the database supports table valued functions.</summary>
+		TableValuedFunctions,
+		/// <summary>Indicates an unsized varchar is larger than the maximum size per table.</summary>
+		UnsizedVarcharIsLargerThanMaxSizePerTable,
+		/// <summary>Indicates parameters use a prefix.</summary>
+		UsesParameterPrefix,
+		/// <summary>Indicates varchar fields with unlimited length aren't supported.</summary>
+		VarcharFieldWithUnlimitedLengthNotSupported,
+		/// <summary>Alias of AutoGenerateIdentityFields.</summary>
+		AutoIncrementColumns = AutoGenerateIdentityFields,
+		/// <summary>Alias of AutoGenerateIdentityFields.</summary>
+		AutoIncrementing = AutoGenerateIdentityFields,
+		/// <summary>Alias of OutputParametersFormStoredProcedureResultset.</summary>
+		OutputParametersDefineResultsets = OutputParametersFormStoredProcedureResultset,
+		/// <summary>Alias of SchemaLessSequences.</summary>
+		SequencesHaveNoSchema = SchemaLessSequences
 	}
 
 	/// <summary>
@@ -288,7 +389,28 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		/// <summary>
 		/// Element is a table valued function resultset
 		/// </summary>
-		TableValuedFunctionResultset
+		TableValuedFunctionResultset,
+		// Other names used by callers for the values above.
+		/// <summary>Alias of StoredProcedureResultset.</summary>
+		DBStoredProcedureResultSet = StoredProcedureResultset,
+		/// <summary>Alias of StoredProcedureResultset.</summary>
+		StoreProcedure = StoredProcedureResultset,
+		/// <summary>Alias of StoredProcedureResultset.</summary>
+		SPResultset = StoredProcedureResultset,
+		/// <summary>Alias of StoredProcedureResultset.</summary>
+		ResultsetForStoredProcedure = StoredProcedureResultset,
+		/// <summary>Alias of StoredProcedureResultset.</summary>
+		TypedViewWithinResultset = StoredProcedureResultset,
+		/// <summary>Alias of StoredProcedureResultset.</summary>
+		FacadeTarget = StoredProcedureResultset,
+		/// <summary>Alias of StoredProcedureResultset.</summary>
+		StoredProcedureTableColumn = StoredProcedureResultset,
+		/// <summary>Alias of StoredProcedure.</summary>
+		SP = StoredProcedure,
+		/// <summary>Alias of TableValuedFunction.</summary>
+		TVF = TableValuedFunction,
+		/// <summary>Alias of TableValuedFunctionResultset.</summary>
+		TVFResultset = TableValuedFunctionResultset
 	}
 
 
@@ -421,7 +543,19 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		/// <summary>
 		/// The action for a delete rule has changed
 		/// </summary>
-		DeleteRuleAction = 0x00000010
+		DeleteRuleAction = 0x00000010,
+		/// <summary>
+		/// The table the constraint applies to has been renamed.
+		/// </summary>
+		ImpactedTableName = 0x00000020,
+		/// <summary>
+		/// The table the constraint points to has been renamed.
+		/// </summary>
+		PointedToTableName = 0x00000040,
+		/// <summary>
+		/// Alias of None.
+		/// </summary>
+		NoChangesMade = None
 	}
 
 	/// <summary>
@@ -449,7 +583,15 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		/// <summary>
 		/// EffectiveSyncSource change.
 		/// </summary>
-		EffectiveSyncSource = 0x008
+		EffectiveSyncSource = 0x008,
+		/// <summary>
+		/// CreatedByDesigner flag change.
+		/// </summary>
+		CreatedByDesigner = 0x010,
+		/// <summary>
+		/// MarkedForDeletion flag change.
+		/// </summary>
+		MarkedForDeletion = 0x020
 	}
 
     /// <summary>
@@ -576,7 +718,31 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
         /// <summary>
         /// HasDefault flag change.
         /// </summary>
-        HasDefaultValue = 0x00004000
+        HasDefaultValue = 0x00004000,
+		/// <summary>
+		/// The old default value of the field has been removed in an update script.
+		/// </summary>
+		OldDefaultValueRemovedOnUpdate = 0x00008000,
+		/// <summary>
+		/// The new default value of the field has been added in an update script.
+		/// </summary>
+		NewDefaultValueAddedOnUpdate = 0x00010000,
+		/// <summary>
+		/// The new default sequence of the field has been added in an update script.
+		/// </summary>
+		NewDefaultSequenceAddedOnUpdate = 0x00020000,
+		/// <summary>
+		/// Mask of the flags set for a field while an update script is produced: a field with only these flags set isn't a changed field.
+		/// </summary>
+		ChangesForUpdatedFieldOnly = OldDefaultValueRemovedOnUpdate | NewDefaultValueAddedOnUpdate | NewDefaultSequenceAddedOnUpdate,
+		/// <summary>
+		/// Alias of FieldName: the flag of a rename.
+		/// </summary>
+		RenameObject = FieldName,
+		/// <summary>
+		/// Alias of IsPrimaryKey: the flag of a change of the primary key membership.
+		/// </summary>
+		IsPartOfPK = IsPrimaryKey
 	}
 
 

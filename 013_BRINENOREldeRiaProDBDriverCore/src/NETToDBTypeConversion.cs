@@ -14,8 +14,10 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		/// <param name="lengthOverride">The length override.</param>
 		/// <param name="precisionOverride">The precision override.</param>
 		/// <param name="scaleOverride">The scale override.</param>
-		public NETToDBTypeConversion(Type netType, int dbType, int lengthOverride, int precisionOverride, int scaleOverride) : 
-			this(netType, null, null, null, dbType, lengthOverride, precisionOverride, scaleOverride)
+		/// <param name="precedence">The precedence of the rule.</param>
+		/// <remarks>An override of -1 (the default) keeps the value the type is converted with.</remarks>
+		public NETToDBTypeConversion(Type netType, int dbType, int lengthOverride = -1, int precisionOverride = -1, int scaleOverride = -1, int precedence = 0) : 
+			this(netType, null, null, null, dbType, lengthOverride, precisionOverride, scaleOverride, precedence)
 		{
 		}
 
@@ -29,8 +31,10 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		/// <param name="lengthOverride">The length override.</param>
 		/// <param name="precisionOverride">The precision override.</param>
 		/// <param name="scaleOverride">The scale override.</param>
+		/// <param name="precedence">The precedence of the rule.</param>
+		/// <remarks>An override of -1 (the default) keeps the value the type is converted with.</remarks>
 		public NETToDBTypeConversion(Type netType, Func<int, bool> lengthFilter, Func<int, bool> precisionFilter, Func<int, bool> scaleFilter,
-									 int dbType, int lengthOverride, int precisionOverride, int scaleOverride)
+									 int dbType, int lengthOverride = -1, int precisionOverride = -1, int scaleOverride = -1, int precedence = 0)
 		{
 			// The filters may be null, as the five-argument constructor passes null for all three;
 			// callers must treat a null filter as not restricting that facet.
@@ -43,6 +47,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 			this.LengthOverride = lengthOverride;
 			this.PrecisionOverride = precisionOverride;
 			this.ScaleOverride = scaleOverride;
+			this.Precedence = precedence;
 		}
 
 
@@ -76,6 +81,10 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 
 		/// <summary>Gets the Scale Override.</summary>
 		public int ScaleOverride { get; set; }
+
+
+		/// <summary>Gets the precedence of this rule: when several rules apply, the one with the higher value is preferred. 0 by default.</summary>
+		public int Precedence { get; set; }
 
 		/// <summary>
 		/// The DBType equivalent as a string which works with a certain DbDataParameter class. Optional and only usable with static code gen.

@@ -32,7 +32,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.PostgreSql
 
 
 		/// <summary>CTor</summary>
-		public PostgreSqlDBDriver() : base((int)RDBMSType.PostgreSql, 
+		public PostgreSqlDBDriver() : base((int)PgSqlDbTypes.AmountOfDbTypes, 
 												driverType,
 												driverVendor, 
 												GetDriverVersion(),
@@ -425,6 +425,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.PostgreSql
 				"box" => (int)PgSqlDbTypes.Box,
 				"bytea" => (int)PgSqlDbTypes.Bytea,
 				"char" => (int)PgSqlDbTypes.Char,
+				"character" => (int)PgSqlDbTypes.Char,
 				"citext" => (int)PgSqlDbTypes.Citext,
 				"circle" => (int)PgSqlDbTypes.Circle,
 				"date" => (int)PgSqlDbTypes.Date,

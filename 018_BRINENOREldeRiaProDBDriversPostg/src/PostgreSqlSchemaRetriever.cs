@@ -463,7 +463,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.PostgreSql
 							length = 10485760;
 						}
 						break;
-					case (int)PgSqlDbTypes.Bpchar:
+					case (int)PgSqlDbTypes.Char:
 					case (int)PgSqlDbTypes.Bytea:
 					case (int)PgSqlDbTypes.Varchar:
 						length = characterOctetLength;
@@ -484,10 +484,10 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.PostgreSql
 			{
 				switch ((PgSqlDbTypes)postgreSqlDbType)
 				{
-					case PgSqlDbTypes.Float4:
+					case PgSqlDbTypes.Real:
 						precision = 24;
 						break;
-					case PgSqlDbTypes.Float8:
+					case PgSqlDbTypes.Double:
 						precision = 38;
 						break;
 					default:

@@ -1,0 +1,18 @@
+#!/usr/bin/env bash
+# The one command that builds everything and runs all tests, on a clean checkout.
+# Installs what is missing (apt-get, as root), starts the database servers the tests need on
+# the loopback address, runs the tests under a virtual display and stops the servers again.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+missing=()
+command -v mono >/dev/null 2>&1 || missing+=(mono-complete)
+command -v xvfb-run >/dev/null 2>&1 || missing+=(xvfb xauth)
+if [ ${#missing[@]} -gt 0 ]; then
+	apt-get update -qq
+	DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${missing[@]}" >/dev/null
+fi
+. scripts/postgres.sh
+trap 'pg_test_stop' EXIT
+pg_test_start
+dotnet build BackEnd.sln -nologo -v q
+xvfb-run -a dotnet test BackEnd.sln --no-build -nologo

@@ -1,0 +1,35 @@
+// Replacement of the maker's separate utility library (Algorithmia), written from its callers in this code base.
+
+namespace BRINENOR.Tools.Algorithmia.GeneralDataStructures
+{
+	/// <summary>
+	/// Container of the error text shared by the commandified members of one object.
+	/// </summary>
+	public class ErrorContainer
+	{
+		#region Class Member Declarations
+		private readonly string _defaultError;
+		#endregion
+
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="ErrorContainer"/> class.
+		/// </summary>
+		/// <param name="defaultError">The error text to report for the object as a whole.</param>
+		public ErrorContainer(string defaultError)
+		{
+			this._defaultError = defaultError ?? string.Empty;
+		}
+
+
+		#region Class Property Declarations
+		/// <summary>
+		/// Gets the error text to report for the object as a whole.
+		/// </summary>
+		public string DefaultError
+		{
+			get { return this._defaultError; }
+		}
+		#endregion
+	}
+}
