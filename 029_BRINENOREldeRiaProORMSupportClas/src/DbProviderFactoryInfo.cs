@@ -18,6 +18,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	public class DbProviderFactoryInfo
 	{
 		#region Class Member Declarations
+		private static readonly Dictionary<string, DbProviderFactory> _mergedDbProviderFactories = new Dictionary<string, DbProviderFactory>();
 		private readonly Dictionary<string, Enum> _providerDbTypePerName = new Dictionary<string, Enum>();
 		private DbProviderFactory _factoryToUse;
 		private DbProviderFactory _factoryForReflection;
@@ -43,6 +44,27 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		#endregion
 
 		#region Public Methods
+		/// <summary>
+		/// Merges the DbProviderFactory instances specified, keyed on invariant name, with the factories known to all instances: FactoryToUse
+		/// looks there first before asking DbProviderFactories. A factory with an invariant name known already replaces the known one.
+		/// </summary>
+		/// <param name="factories">The factories to merge. Can be null.</param>
+		public static void MergeDbProviderFactories(Dictionary<string, DbProviderFactory> factories)
+		{
+			if(factories == null)
+			{
+				return;
+			}
+			lock(_mergedDbProviderFactories)
+			{
+				foreach(var pair in factories)
+				{
+					_mergedDbProviderFactories[pair.Key] = pair.Value;
+				}
+			}
+		}
+
+
 		/// <summary>
 		/// Sets the db provider factory parameters.
 		/// </summary>
@@ -176,7 +198,14 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 					{
 						throw new ORMGeneralOperationException("DbProviderFactoryInvariantName is set to an invalid provider factory name.");
 					}
-					_factoryToUse = DbProviderFactories.GetFactory(_dbProviderFactoryInvariantName);
+					lock(_mergedDbProviderFactories)
+					{
+						_mergedDbProviderFactories.TryGetValue(_dbProviderFactoryInvariantName, out _factoryToUse);
+					}
+					if(_factoryToUse == null)
+					{
+						_factoryToUse = DbProviderFactories.GetFactory(_dbProviderFactoryInvariantName);
+					}
 					this._factoryForReflection = UnwrapFactory(this._factoryToUse);
 				}
 				return _factoryToUse;

@@ -438,9 +438,9 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				// no pk specified. Compare every field.
 				for(int i = 0; i < _entityFields.Length; i++)
 				{
-					// Compared with ==, which for object-typed values is reference equality. Boxed
-					// value types with the same value therefore compare unequal here.
-					toReturn &= (_entityFields[i].CurrentValue == typedInstance[i].CurrentValue);
+					// Compared with object.Equals, so boxed value types with the same value compare
+					// equal (== on object-typed values would be reference equality).
+					toReturn &= object.Equals(_entityFields[i].CurrentValue, typedInstance[i].CurrentValue);
 					if(!toReturn)
 					{
 						// current field isn't the same, break out of the loop
@@ -671,7 +671,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <summary>
 		/// Performs a commit on all entity fields contained in this fields collection.
 		/// </summary>
-		internal void AcceptChanges()
+		public void AcceptChanges()
 		{
 			for (int i = 0; i < this._entityFields.Length; i++) 
 			{
@@ -683,6 +683,131 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			// The dirty flag is cleared only after every field has accepted its change. Empty
 			// cells are skipped.
 			this.IsDirty = false;
+		}
+
+
+		/// <summary>
+		/// Sets the current values of all fields back to their db values and marks the fields as not dirty.
+		/// </summary>
+		public void RejectChanges()
+		{
+			for(int i = 0; i < this._entityFields.Length; i++)
+			{
+				if(_entityFields[i] != null)
+				{
+					_entityFields[i].RejectChange();
+				}
+			}
+			this.IsDirty = false;
+		}
+
+
+		/// <summary>
+		/// Gets the current value of the field at the index specified.
+		/// </summary>
+		/// <param name="fieldIndex">Index of the field.</param>
+		/// <returns>the value</returns>
+		public object GetCurrentValue(int fieldIndex)
+		{
+			return this[fieldIndex].CurrentValue;
+		}
+
+
+		/// <summary>
+		/// Sets the current value of the field at the index specified, which marks the field as changed.
+		/// </summary>
+		/// <param name="fieldIndex">Index of the field.</param>
+		/// <param name="value">The value.</param>
+		public void SetCurrentValue(int fieldIndex, object value)
+		{
+			this[fieldIndex].CurrentValue = value;
+		}
+
+
+		/// <summary>
+		/// Writes the current value of the field at the index specified, without marking the field as changed.
+		/// </summary>
+		/// <param name="fieldIndex">Index of the field.</param>
+		/// <param name="value">The value.</param>
+		public void ForcedValueWrite(int fieldIndex, object value)
+		{
+			this[fieldIndex].ForcedCurrentValueWrite(value);
+		}
+
+
+		/// <summary>
+		/// Gets the db value of the field at the index specified.
+		/// </summary>
+		/// <param name="fieldIndex">Index of the field.</param>
+		/// <returns>the value</returns>
+		public object GetDbValue(int fieldIndex)
+		{
+			return this[fieldIndex].DbValue;
+		}
+
+
+		/// <summary>
+		/// Gets a value indicating whether the field at the index specified was changed.
+		/// </summary>
+		/// <param name="fieldIndex">Index of the field.</param>
+		/// <returns>true if changed</returns>
+		public bool GetIsChanged(int fieldIndex)
+		{
+			return this[fieldIndex].IsChanged;
+		}
+
+
+		/// <summary>
+		/// Sets the IsChanged flag of the field at the index specified.
+		/// </summary>
+		/// <param name="fieldIndex">Index of the field.</param>
+		/// <param name="value">The new value of the flag.</param>
+		public void SetIsChanged(int fieldIndex, bool value)
+		{
+			this[fieldIndex].IsChanged = value;
+		}
+
+
+		/// <summary>
+		/// Gets the definition of the field at the index specified.
+		/// </summary>
+		/// <param name="fieldIndex">Index of the field.</param>
+		/// <returns>the definition</returns>
+		public IFieldInfo GetFieldInfo(int fieldIndex)
+		{
+			return this[fieldIndex].FieldInfo;
+		}
+
+
+		/// <summary>
+		/// Gets the index of the field with the name specified.
+		/// </summary>
+		/// <param name="fieldName">Name of the field.</param>
+		/// <returns>the index, or -1 if there's no such field</returns>
+		public int GetFieldIndex(string fieldName)
+		{
+			int toReturn;
+			if(string.IsNullOrEmpty(fieldName) || !_entityFieldIndexes.TryGetValue(fieldName, out toReturn))
+			{
+				return -1;
+			}
+			return toReturn;
+		}
+
+
+		/// <summary>
+		/// Gets the names of the fields.
+		/// </summary>
+		/// <returns>the names</returns>
+		public IEnumerable<string> GetFieldNames()
+		{
+			foreach(TField field in _entityFields)
+			{
+				if(field != null)
+				{
+					yield return field.Name;
+				}
+			}
 		}
 		#region Clone related methods
 
@@ -1545,6 +1670,15 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				return this[name];
 			}
+		}
+
+
+		/// <summary>
+		/// Gets the definitions of the primary key fields.
+		/// </summary>
+		public List<IFieldInfo> PrimaryKeyFieldInfos
+		{
+			get { return this.PrimaryKeyFields.ConvertAll(f => f.FieldInfo); }
 		}
 
 

@@ -14,6 +14,15 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		ServerName,
 		Hint,
 		Message,
-		HelpLink
+		HelpLink,
+		/// <summary>
+		/// The collection of provider error objects, as the newer exception info retrievers name it. A value of its own (not an alias of
+		/// ErrorObjects), as ExceptionInfoRetriever looks properties up by the member's name.
+		/// </summary>
+		ErrorsCollection,
+		/// <summary>
+		/// The source (e.g. the server) of the error, as the newer exception info retrievers name it.
+		/// </summary>
+		Source
 	}
 }

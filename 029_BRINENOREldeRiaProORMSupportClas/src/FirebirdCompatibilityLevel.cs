@@ -11,6 +11,14 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Firebird15 is zero and therefore the default level when unset.
 		/// </summary>
 		Firebird15,
-		Firebird2x
+		Firebird2x,
+		/// <summary>
+		/// Same as Firebird15, the name the Firebird DQE uses.
+		/// </summary>
+		Version1_5=Firebird15,
+		/// <summary>
+		/// Same as Firebird2x, the name the Firebird DQE uses.
+		/// </summary>
+		Version20=Firebird2x
 	}
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 {
@@ -59,6 +61,49 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Executes the query and returns the number of rows updated, inserted or deleted
 		/// </summary>
 		int Execute();
+
+		/// <summary>
+		/// Executes the query asynchronously and returns the number of rows updated, inserted or deleted
+		/// </summary>
+		/// <param name="cancellationToken">The cancellation token.</param>
+		Task<int> ExecuteAsync(CancellationToken cancellationToken);
+
+		/// <summary>
+		/// Merges the parameters of this query into the parameter list of the query passed in.
+		/// </summary>
+		/// <param name="query">Query object to merge into</param>
+		void MergeInto(IActionQuery query);
+
+		/// <summary>
+		/// Adds the output parameter for the reader, whose value is reflected back to its related field after a read of the query's result.
+		/// </summary>
+		/// <param name="parameter">The parameter.</param>
+		void AddOutputParameterForReader(DbParameter parameter);
+
+		/// <summary>
+		/// Gets a value indicating whether this query can be packed with other queries into one batch.
+		/// </summary>
+		bool CanBePacked { get; }
+
+		/// <summary>
+		/// Gets the output parameters for the reader, in the order in which their values appear in the result.
+		/// </summary>
+		List<DbParameter> OutputParametersForReader { get; }
+
+		/// <summary>
+		/// Gets or sets the forced return value of this query, which is returned by Execute instead of the number of affected rows if set.
+		/// </summary>
+		int ForcedReturnValue { get; set; }
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the query is executed through a DbDataReader instead of with ExecuteNonQuery.
+		/// </summary>
+		bool ExecuteThroughDbDataReader { get; set; }
+
+		/// <summary>
+		/// Gets or sets the return value parameter of the encapsulated DbCommand.
+		/// </summary>
+		DbParameter ReturnValueParameter { get; set; }
 
 		/// <summary>
 		/// Property. Returns a collection of SequenceRetrieval queries which need to be executed either before or after this action

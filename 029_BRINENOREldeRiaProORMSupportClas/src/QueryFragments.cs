@@ -16,6 +16,8 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// of the Add calls is the order of the text.
 		/// </summary>
 		private readonly List<ValuePair<QueryFragmentType, object>> _queryFragments;
+		private readonly string _delimiter;
+		private string _prefix, _suffix;
 		#endregion
 
 
@@ -40,10 +42,88 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <summary>
 		/// CTor
 		/// </summary>
-		public QueryFragments()
+		public QueryFragments() : this(" ", 8)
+		{
+		}
+
+
+		/// <summary>
+		/// CTor
+		/// </summary>
+		/// <param name="delimiter">The delimiter to place between the fragments.</param>
+		public QueryFragments(string delimiter) : this(delimiter, 8)
+		{
+		}
+
+
+		/// <summary>
+		/// CTor
+		/// </summary>
+		/// <param name="delimiter">The delimiter to place between the fragments.</param>
+		/// <param name="capacity">The initial capacity.</param>
+		public QueryFragments(string delimiter, int capacity)
 		{
 			// Readonly: the list instance never changes, only its contents.
-			_queryFragments = new List<ValuePair<QueryFragmentType, object>>();
+			_queryFragments = new List<ValuePair<QueryFragmentType, object>>(capacity);
+			_delimiter = delimiter ?? string.Empty;
+			_prefix = string.Empty;
+			_suffix = string.Empty;
+		}
+
+
+		/// <summary>
+		/// Adds the fragments specified, each as a separate fragment.
+		/// </summary>
+		/// <param name="fragments">The fragments.</param>
+		public void AddFragments(params string[] fragments)
+		{
+			foreach(string fragment in fragments)
+			{
+				this.AddFragment(fragment);
+			}
+		}
+
+
+		/// <summary>
+		/// Adds the fragments specified as one fragment: they're concatenated without delimiter.
+		/// </summary>
+		/// <param name="fragments">The fragments.</param>
+		/// <returns>the fragment added</returns>
+		public string AddStringFragmentsAsSingleUnit(params string[] fragments)
+		{
+			return this.AddFragment(string.Concat(fragments));
+		}
+
+
+		/// <summary>
+		/// Adds a new QueryFragments object whose fragments are separated by ', '.
+		/// </summary>
+		/// <param name="bracketSurrounded">if true, the fragments are surrounded with brackets '()'</param>
+		/// <param name="capacity">The initial capacity.</param>
+		/// <returns>the QueryFragments object added, to which the caller can add fragments</returns>
+		public QueryFragments AddCommaDelimitedQueryFragments(bool bracketSurrounded, int capacity)
+		{
+			QueryFragments toReturn = new QueryFragments(", ", capacity);
+			if(bracketSurrounded)
+			{
+				toReturn.Prefix = "(";
+				toReturn.Suffix = ")";
+			}
+			_queryFragments.Add(new ValuePair<QueryFragmentType, object>(QueryFragmentType.QueryFragments, toReturn));
+			return toReturn;
+		}
+
+
+		/// <summary>
+		/// Adds a new QueryFragments object whose fragments are separated by the delimiter specified.
+		/// </summary>
+		/// <param name="delimiter">The delimiter.</param>
+		/// <returns>the QueryFragments object added, to which the caller can add fragments</returns>
+		public QueryFragments AddDelimitedQueryFragments(string delimiter)
+		{
+			QueryFragments toReturn = new QueryFragments(delimiter);
+			_queryFragments.Add(new ValuePair<QueryFragmentType, object>(QueryFragmentType.QueryFragments, toReturn));
+			return toReturn;
 		}
 
 
@@ -183,9 +263,9 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		
 
 		/// <summary>
-		/// Returns the query fragments as a string with spaces inbetween
+		/// Returns the query fragments as a string with the delimiter inbetween, surrounded by the prefix and suffix if there's a fragment to render
 		/// </summary>
-		/// <returns>the fragments as a string with spaces inbetween.</returns>
+		/// <returns>the fragments as a string with the delimiter inbetween.</returns>
 		public override string ToString()
 		{
 			// estimate: count * 50 characters
@@ -208,13 +288,17 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				{
 					if(!firstElement)
 					{
-						toReturn.Append(" ");
+						toReturn.Append(_delimiter);
 					}
 					toReturn.Append(queryFragmentStr);
 					firstElement = false;
 				}	
 			}
-			return toReturn.ToString();
+			if(firstElement)
+			{
+				return string.Empty;
+			}
+			return _prefix + toReturn.ToString() + _suffix;
 		}
 
 
@@ -253,6 +337,26 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			// This counts top-level items, including null and empty ones, and not nested
 			// fragments.
 			get { return _queryFragments.Count; }
+		}
+
+
+		/// <summary>
+		/// Gets or sets the text placed before the fragments in ToString, if there's a fragment to render.
+		/// </summary>
+		public string Prefix
+		{
+			get { return _prefix; }
+			set { _prefix = value ?? string.Empty; }
+		}
+
+
+		/// <summary>
+		/// Gets or sets the text placed after the fragments in ToString, if there's a fragment to render.
+		/// </summary>
+		public string Suffix
+		{
+			get { return _suffix; }
+			set { _suffix = value ?? string.Empty; }
 		}
 
 		#endregion
