@@ -12,7 +12,9 @@ if [ ${#missing[@]} -gt 0 ]; then
 	DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${missing[@]}" >/dev/null
 fi
 . scripts/postgres.sh
-trap 'pg_test_stop' EXIT
+. scripts/firebird.sh
+trap 'pg_test_stop; fb_test_stop' EXIT
 pg_test_start
+fb_test_start
 dotnet build BackEnd.sln -nologo -v q
 xvfb-run -a dotnet test BackEnd.sln --no-build -nologo

@@ -21,7 +21,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		#endregion
 
 		/// <summary>
-		/// Raised when the current value has changed, also when the change is undone.
+		/// Raised when the current value of a constraint name which had an original value has changed, also when the change is undone.
 		/// </summary>
 		public event EventHandler HasBeenChanged;
 
@@ -81,7 +81,11 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		#region Event handlers
 		private void _currentValue_ValueChanged(object sender, MemberChangedEventArgs<DBTableChangeType, string> e)
 		{
-			this.HasBeenChanged.RaiseEvent(this);
+			// Naming a constraint which had no name yet (e.g. while the catalog is read from the database) is no change of its name.
+			if(!string.IsNullOrEmpty(this.OriginalValue))
+			{
+				this.HasBeenChanged.RaiseEvent(this);
+			}
 		}
 		#endregion
 

@@ -155,7 +155,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Firebird
 			// this table is based on the one in table C-1 of the User manual of Firebird.NET
 			NETToDBTypeConversions.Add(new NETToDBTypeConversion(typeof(string), l => (l == 0) || (l >= 32768), null, null, (int)FirebirdDbTypes.Text, int.MaxValue));
 			NETToDBTypeConversions.Add(new NETToDBTypeConversion(typeof(string), l => (l > 0) && (l < 32768), null, null, (int)FirebirdDbTypes.VarChar));
-			NETToDBTypeConversions.Add(new NETToDBTypeConversion(typeof(string), l => (l > 0) && (l < 32678), null, null, (int)FirebirdDbTypes.Char));
+			NETToDBTypeConversions.Add(new NETToDBTypeConversion(typeof(string), l => (l > 0) && (l < 32768), null, null, (int)FirebirdDbTypes.Char));
 			// DateTime and decimal each appear twice, once for each database type they can target.
 			NETToDBTypeConversions.Add(new NETToDBTypeConversion(typeof(DateTime), (int)FirebirdDbTypes.Date));
 			NETToDBTypeConversions.Add(new NETToDBTypeConversion(typeof(DateTime), (int)FirebirdDbTypes.TimeStamp));

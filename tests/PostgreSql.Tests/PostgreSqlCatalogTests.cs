@@ -96,6 +96,8 @@ namespace PostgreSql.Tests
 			Assert.Equal(new[] { "hr", "sales" }, this._fixture.Catalog.Schemas.Select(s => s.SchemaOwner).OrderBy(s => s, StringComparer.Ordinal));
 			Assert.Equal(expected, Describe(this._fixture.Catalog));
 			Assert.Empty(this._fixture.Catalog.Schemas.SelectMany(s => s.ErrorLog));
+			// a freshly read catalog starts without pending changes
+			Assert.False(this._fixture.Catalog.CheckIfDDLSQLExportActionIsRequired(true));
 		}
 
 
