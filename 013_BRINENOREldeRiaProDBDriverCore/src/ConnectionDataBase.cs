@@ -84,27 +84,6 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 
 
 		/// <summary>
-		/// Produces the property bag of this object: per name returned by GetPropertyNamesForBag the value of the property with that
-		/// name, so a host can save the values entered and offer them again later.
-		/// </summary>
-		/// <returns>property name - value pairs. Names without a readable property are skipped</returns>
-		public Dictionary<string, object> ProducePropertyBag()
-		{
-			var toReturn = new Dictionary<string, object>();
-			var properties = TypeDescriptor.GetProperties(this);
-			foreach(var name in this.GetPropertyNamesForBag())
-			{
-				var property = properties[name];
-				if(property != null)
-				{
-					toReturn[name] = property.GetValue(this);
-				}
-			}
-			return toReturn;
-		}
-
-
-		/// <summary>
 		/// Fills the connection elements of the driver from the properties. Derived classes add their elements and call the base, which
 		/// adds the custom connection string fragments, if any.
 		/// </summary>
