@@ -49,23 +49,31 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// reflected into the fields here: call ReflectOutputValuesInRelatedFields afterwards.
 		/// </summary>
 		/// <returns>the number of rows affected, or ForcedReturnValue if that's set</returns>
+		/// <exception cref="ORMQueryExecutionException">when the database reports an error</exception>
 		public override int Execute()
 		{
-			ExecuteSequenceRetrievalQueries(true);
 			int rowsAffected;
-			if(this.ExecuteThroughDbDataReader)
+			try
 			{
-				using(DbDataReader reader = this.Command.ExecuteReader())
+				ExecuteSequenceRetrievalQueries(true);
+				if(this.ExecuteThroughDbDataReader)
 				{
-					ReadOutputParameterValues(reader);
-					rowsAffected = reader.RecordsAffected;
+					using(DbDataReader reader = this.Command.ExecuteReader())
+					{
+						ReadOutputParameterValues(reader);
+						rowsAffected = reader.RecordsAffected;
+					}
 				}
+				else
+				{
+					rowsAffected = this.Command.ExecuteNonQuery();
+				}
+				ExecuteSequenceRetrievalQueries(false);
 			}
-			else
+			catch(DbException ex)
 			{
-				rowsAffected = this.Command.ExecuteNonQuery();
+				throw RetrievalQuery.CreateExecutionException(this.Command, ex);
 			}
-			ExecuteSequenceRetrievalQueries(false);
 			return this.ForcedReturnValue != 0 ? this.ForcedReturnValue : rowsAffected;
 		}
 
@@ -77,21 +85,28 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <returns>the number of rows affected, or ForcedReturnValue if that's set</returns>
 		public override async Task<int> ExecuteAsync(CancellationToken cancellationToken)
 		{
-			ExecuteSequenceRetrievalQueries(true);
 			int rowsAffected;
-			if(this.ExecuteThroughDbDataReader)
+			try
 			{
-				using(DbDataReader reader = await this.Command.ExecuteReaderAsync(cancellationToken).ConfigureAwait(false))
+				ExecuteSequenceRetrievalQueries(true);
+				if(this.ExecuteThroughDbDataReader)
 				{
-					ReadOutputParameterValues(reader);
-					rowsAffected = reader.RecordsAffected;
+					using(DbDataReader reader = await this.Command.ExecuteReaderAsync(cancellationToken).ConfigureAwait(false))
+					{
+						ReadOutputParameterValues(reader);
+						rowsAffected = reader.RecordsAffected;
+					}
 				}
+				else
+				{
+					rowsAffected = await this.Command.ExecuteNonQueryAsync(cancellationToken).ConfigureAwait(false);
+				}
+				ExecuteSequenceRetrievalQueries(false);
 			}
-			else
+			catch(DbException ex)
 			{
-				rowsAffected = await this.Command.ExecuteNonQueryAsync(cancellationToken).ConfigureAwait(false);
+				throw RetrievalQuery.CreateExecutionException(this.Command, ex);
 			}
-			ExecuteSequenceRetrievalQueries(false);
 			return this.ForcedReturnValue != 0 ? this.ForcedReturnValue : rowsAffected;
 		}
 

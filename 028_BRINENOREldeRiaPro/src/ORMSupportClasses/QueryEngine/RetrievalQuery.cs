@@ -46,9 +46,17 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="behavior">The command behavior.</param>
 		/// <returns>open data reader</returns>
+		/// <exception cref="ORMQueryExecutionException">when the database reports an error</exception>
 		public virtual IDataReader Execute(CommandBehavior behavior)
 		{
-			return this.Command.ExecuteReader(behavior);
+			try
+			{
+				return this.Command.ExecuteReader(behavior);
+			}
+			catch(DbException ex)
+			{
+				throw CreateExecutionException(this.Command, ex);
+			}
 		}
 
 
@@ -56,9 +64,17 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Executes the query and returns the first column of the first row of its resultset.
 		/// </summary>
 		/// <returns>the scalar value</returns>
+		/// <exception cref="ORMQueryExecutionException">when the database reports an error</exception>
 		public virtual object ExecuteScalar()
 		{
-			return this.Command.ExecuteScalar();
+			try
+			{
+				return this.Command.ExecuteScalar();
+			}
+			catch(DbException ex)
+			{
+				throw CreateExecutionException(this.Command, ex);
+			}
 		}
 
 
@@ -223,6 +239,20 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				}
 				relation.SyncFieldWithParameterValue();
 			}
+		}
+
+
+		/// <summary>
+		/// Creates the exception thrown when the database reports an error while the command specified runs: with the database's message, the
+		/// query, its parameters and the database specific information of the error.
+		/// </summary>
+		/// <param name="command">The command executed.</param>
+		/// <param name="dbException">The exception of the provider.</param>
+		/// <returns>the exception to throw</returns>
+		internal static ORMQueryExecutionException CreateExecutionException(DbCommand command, DbException dbException)
+		{
+			return new ORMQueryExecutionException("An exception was caught while executing the query: " + dbException.Message, command.CommandText, command.Parameters,
+												  dbException, new ExceptionInfoRetriever().GetExceptionInfo(dbException));
 		}
 
 
