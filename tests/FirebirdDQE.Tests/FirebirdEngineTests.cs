@@ -211,6 +211,30 @@ namespace FirebirdDQE.Tests
 		}
 
 		[Fact]
+		public void FunctionMappings_OfTheEngine_RunOnFirebirdInFieldExpressions()
+		{
+			string country = NewCountry();
+			InsertCustomer("Kilo", country);
+			var upperName = ExampleLayer.Customer(CustomerFieldIndex.Name);
+			upperName.ExpressionToApply = new DbFunctionCall(_engine.FunctionMappings.GetFunctionMapping(typeof(string), "ToUpper", 0).Pattern,
+															 new object[] { ExampleLayer.Customer(CustomerFieldIndex.Name) });
+			var nameLength = ExampleLayer.Customer(CustomerFieldIndex.Name);
+			nameLength.Alias = "NameLength";
+			nameLength.ExpressionToApply = new DbFunctionCall(_engine.FunctionMappings.GetFunctionMapping(typeof(string), "get_Length", 0).Pattern,
+															  new object[] { ExampleLayer.Customer(CustomerFieldIndex.Name) });
+			var parameters = new QueryParameters(new IEntityFieldCore[] { upperName, nameLength }, null)
+			{
+				FilterToUse = new FieldCompareValuePredicate(ExampleLayer.Customer(CustomerFieldIndex.Country), ComparisonOperator.Equal, country)
+			};
+
+			string sql;
+			var rows = Fetch(parameters, out sql);
+
+			Assert.StartsWith("SELECT UPPER(\"SHOP_CUSTOMER\".\"NAME\") AS \"Name\", CHAR_LENGTH(\"SHOP_CUSTOMER\".\"NAME\") AS \"NameLength\"", sql);
+			Assert.Equal(new object[] { "KILO", 4 }, rows.Single());
+		}
+
+		[Fact]
 		public void Queries_OnAMissingTable_ThrowTheRuntimesExceptionWithTheFirebirdMessage()
 		{
 			var field = new EntityField(new EntityFieldInfo("Id", "MissingEntity", typeof(int), true, false, false, false, 0, 0, 0, 10),
