@@ -91,6 +91,8 @@ namespace FirebirdDQE
 		/// </summary>
 		public static void ConfigureEngine()
 		{
+			// RuntimeConfiguration (the entity runtime) isn't in the build yet; once it is, these three lines become
+			// RuntimeConfiguration.ConfigureDQE<FirebirdDQEConfiguration>(c => c.SetDefaultCompatibilityLevel(...).SetTriggerSequences(false).SetCaseInsensitiveNames(false));
 			var configuration = new ExampleDQEConfiguration();
 			configuration.SetDefaultCompatibilityLevel(FirebirdCompatibilityLevel.Version20).SetTriggerSequences(false).SetCaseInsensitiveNames(false);
 			configuration.Apply();
