@@ -49,6 +49,18 @@ namespace BRINENOR.Tools.Algorithmia.Commands
 
 
 		/// <summary>
+		/// Runs the action specified now, as a command with the description specified, undone by the undo action (if any).
+		/// </summary>
+		/// <param name="doAction">The action to run.</param>
+		/// <param name="undoAction">The action which undoes it, or null.</param>
+		/// <param name="description">The description of the command.</param>
+		public static void DoNow(Action doAction, Action undoAction, string description)
+		{
+			CommandQueueManagerSingleton.GetInstance().EnqueueAndRunCommand(new Command<T>(doAction, null, undoAction == null ? (Action<T>)null : s => undoAction(), description));
+		}
+
+
+		/// <summary>
 		/// Reads the undo state, if possible, and runs the action.
 		/// </summary>
 		protected override void PerformDo()

@@ -1,6 +1,6 @@
-using System.Data.Metadata.Edm;
+using System.Data.Entity.Core.Metadata.Edm;
 using System.Linq;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 
 namespace BRINENOR.EldeRia.Pro.Importers.EdmxImporter.CustomExtensions
 {

@@ -2,10 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using System.Data.Metadata.Edm;
-using System.Data.Mapping;
-using System.Data.Objects;
-using BRINENOR.Tools.BCLExtensions.CollectionRelated;
+using System.Data.Entity.Core.Metadata.Edm;
+using System.Data.Entity.Core.Mapping;
+using System.Data.Entity.Core.Objects;
 
 namespace BRINENOR.Tools.Edmx
 {

@@ -1,0 +1,12 @@
+// Stand-in of the designer's application core (not among the sources): the import data, written from its callers (025, the importers).
+
+namespace BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility.DataImport
+{
+	/// <summary>
+	/// A typed view to import.
+	/// </summary>
+	public class ImportableTypedView : ImportableGroupableModelElement
+	{
+
+	}
+}
