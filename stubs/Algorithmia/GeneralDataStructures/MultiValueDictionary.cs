@@ -37,5 +37,38 @@ namespace BRINENOR.Tools.Algorithmia.GeneralDataStructures
 			HashSet<TValue> values;
 			return this.TryGetValue(key, out values) ? values : null;
 		}
+
+
+		/// <summary>
+		/// Adds the values specified to the set of values of the key specified. The set is created if the key isn't present.
+		/// </summary>
+		/// <param name="key">The key.</param>
+		/// <param name="values">The values to add.</param>
+		public void AddRange(TKey key, IEnumerable<TValue> values)
+		{
+			var set = this.GetValues(key, true);
+			foreach(var value in values)
+			{
+				set.Add(value);
+			}
+		}
+
+
+		/// <summary>
+		/// Gets the set of values of the key specified.
+		/// </summary>
+		/// <param name="key">The key.</param>
+		/// <param name="createIfNotFound">If true, an empty set is added for the key when the key isn't present.</param>
+		/// <returns>the set of values of the key, or null if the key isn't present and createIfNotFound is false</returns>
+		public HashSet<TValue> GetValues(TKey key, bool createIfNotFound)
+		{
+			HashSet<TValue> values;
+			if(!this.TryGetValue(key, out values) && createIfNotFound)
+			{
+				values = new HashSet<TValue>();
+				this.Add(key, values);
+			}
+			return values;
+		}
 	}
 }

@@ -1,0 +1,36 @@
+// Stand-in of the designer's application core (not among the sources), written from its callers in this code base.
+
+namespace BRINENOR.EldeRia.Pro.ApplicationCore
+{
+	/// <summary>
+	/// A type converter a field mapping can use to convert between the field's .NET type and the target field's type.
+	/// </summary>
+	public class TypeConverterDefinition
+	{
+		/// <summary>
+		/// CTor
+		/// </summary>
+		/// <param name="typeFullName">The full name of the converter's type.</param>
+		public TypeConverterDefinition(string typeFullName)
+		{
+			this.TypeFullName = typeFullName;
+		}
+
+
+		/// <summary>
+		/// Returns the full name of the converter's type.
+		/// </summary>
+		public override string ToString()
+		{
+			return this.TypeFullName;
+		}
+
+
+		#region Class Property Declarations
+		/// <summary>
+		/// Gets the full name of the converter's type.
+		/// </summary>
+		public string TypeFullName { get; private set; }
+		#endregion
+	}
+}
