@@ -66,7 +66,7 @@ namespace BRINENOR.Frameworks.Validation.LinqToSql
 				// The raw driver ID is shown when no driver configuration is cached for it, so the
 				// message never has an empty database name.
 				string databaseName = driverInfo == null ? mappingData.DriverID : driverInfo.DatabaseShortName;
-				CreateAndDispatchCorrectableMessage(false, "The mappings to relational model data of database '{0}' are ignored as Linq to Sql doesn't support this database", databaseName);
+				CreateAndDispatchCorrectableMessage(false, string.Empty, "The mappings to relational model data of database '{0}' are ignored as Linq to Sql doesn't support this database", databaseName);
 			}
 
 			// 1. No entity definition without identifying fields allowed
@@ -85,7 +85,7 @@ namespace BRINENOR.Frameworks.Validation.LinqToSql
 			toReturn &= ReportNonOptionalFieldsInSplitOffEntitiesAsCorrectableMessage(toValidate, true);
 			
 			// 6. Report target per entity inheritance hierarchies. This isn't supported by LinqToSql
-			foreach(EntityDefinition entity in toValidate.InheritanceHierarchies.GetVerticesSyncedAsList().Where(e => e.InheritanceType != InheritanceHierarchyType.TargetPerEntity))
+			foreach(EntityDefinition entity in toValidate.InheritanceHierarchies.GetVerticesSyncedAsList().Where(e => e.InheritanceType == InheritanceHierarchyType.TargetPerEntity))
 			{
 				// Each entity matched by the filter makes validation fail, and each gets its own
 				// message and correction.

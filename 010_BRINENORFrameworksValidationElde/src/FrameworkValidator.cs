@@ -6,6 +6,7 @@ using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
 using BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility;
 using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
 using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting;
+using SourceLocationDataClasses = BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting.SourceLocationDataClasses;
 using BRINENOR.EldeRia.Pro.ApplicationCore.Mapping;
 using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using BRINENOR.EldeRia.Pro.ApplicationCore.StoredProcedureCalls;

@@ -69,7 +69,7 @@ namespace BRINENOR.Frameworks.Validation.NHibernate
 					// when it is the sole database in the project and fails as soon as any other
 					// driver has mappings, e.g. 2 drivers gives isCorrect false.
 					bool isCorrect = toValidate.MappingData.MappingDataPerDriverID.Count == 1;
-					CreateAndDispatchCorrectableMessage(isCorrect, "NH0001", 
+					CreateAndDispatchCorrectableMessage(!isCorrect, "NH0001", 
 						"The mappings to meta-data of database '{0}' are not supported as NHibernate doesn't support this database natively",
 						databaseShortName);
 					allOk &= isCorrect;

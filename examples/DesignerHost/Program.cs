@@ -25,11 +25,20 @@ namespace DesignerHost
 						break;
 					}
 					return new CatalogCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
+				case "validate":
+					if(args.Length < 3)
+					{
+						break;
+					}
+					return new ValidateCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
 			}
 			Console.Error.WriteLine("Usage:");
 			Console.Error.WriteLine("  DesignerHost catalog DRIVER [NAME=VALUE ...] [--catalog=NAME] [--schemas=NAME,...] [--xml=FILE]");
 			Console.Error.WriteLine("      Reads a database's catalog through the driver and prints it; NAME=VALUE pairs are the connection data the driver");
 			Console.Error.WriteLine("      asks for (run it without them to see which); --xml also writes the catalog as XML.");
+			Console.Error.WriteLine("  DesignerHost validate PROJECTFILE FRAMEWORK [--fix]");
+			Console.Error.WriteLine("      Loads the project and validates it for the framework (EntityFrameworkv1/v4/v5/v6, LinqToSql, EldeRiaPro, NHibernate),");
+			Console.Error.WriteLine("      printing each message with its corrections and the result; --fix also applies the corrections which change the project and saves it.");
 			Console.Error.WriteLine("Drivers: {0}", string.Join(", ", DriverLocator.FindDriverTypes().Keys.OrderBy(k => k, StringComparer.Ordinal)));
 			return 2;
 		}

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
 using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
+using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
 using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting;
 using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting.SourceLocationDataClasses;
 
@@ -12,7 +13,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 	/// Base class of the model elements which have a name, are placed in a group and contain fields: entities, value types, typed lists,
 	/// typed views, stored procedure calls and table valued function calls.
 	/// </summary>
-	public abstract class GroupableModelElement
+	public abstract class GroupableModelElement : IOutputSettingValuesTarget
 	{
 		/// <summary>
 		/// CTor

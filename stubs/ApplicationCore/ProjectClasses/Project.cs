@@ -6,6 +6,7 @@ using System.Linq;
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
 using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
+using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
 using BRINENOR.EldeRia.Pro.ApplicationCore.Mapping;
 using BRINENOR.EldeRia.Pro.ApplicationCore.StoredProcedureCalls;
 using BRINENOR.EldeRia.Pro.ApplicationCore.TvfCalls;
@@ -19,7 +20,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 	/// A project: the entity model with its inheritance hierarchies, value types, typed lists, typed views, stored procedure calls, table
 	/// valued function calls, type shortcuts and settings, and per database the meta-data (catalogs) and the mappings onto it.
 	/// </summary>
-	public class Project
+	public class Project : IOutputSettingValuesTarget
 	{
 		#region Class Member Declarations
 		private static readonly Dictionary<string, Type> _systemTypeShortcuts = new Dictionary<string, Type>(StringComparer.Ordinal)
@@ -363,6 +364,16 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 		{
 			this.TypedViews.Remove(toRemove);
 			this.TvfCalls.Where(c => c.ReturnElement == toRemove).ToList().ForEach(c => c.ReturnElement = null);
+			this.RemoveMappingsOfElement(toRemove);
+		}
+
+
+		/// <summary>
+		/// Removes the table valued function call specified from the project, with its mappings.
+		/// </summary>
+		public void RemoveTvfCallDefinition(TvfCallDefinition toRemove)
+		{
+			this.TvfCalls.Remove(toRemove);
 			this.RemoveMappingsOfElement(toRemove);
 		}
 
