@@ -31,6 +31,12 @@ namespace DesignerHost
 						break;
 					}
 					return new ValidateCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
+				case "import":
+					if(args.Length < 3)
+					{
+						break;
+					}
+					return new ImportCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
 			}
 			Console.Error.WriteLine("Usage:");
 			Console.Error.WriteLine("  DesignerHost catalog DRIVER [NAME=VALUE ...] [--catalog=NAME] [--schemas=NAME,...] [--xml=FILE]");
@@ -39,6 +45,9 @@ namespace DesignerHost
 			Console.Error.WriteLine("  DesignerHost validate PROJECTFILE FRAMEWORK [--fix]");
 			Console.Error.WriteLine("      Loads the project and validates it for the framework (EntityFrameworkv1/v4/v5/v6, LinqToSql, EldeRiaPro, NHibernate),");
 			Console.Error.WriteLine("      printing each message with its corrections and the result; --fix also applies the corrections which change the project and saves it.");
+			Console.Error.WriteLine("  DesignerHost import edmx FILE | import project FILE [ELEMENT...]");
+			Console.Error.WriteLine("      Imports from an EDMX file or a project file as the import wizard does: prints the elements offered, picks all (or the");
+			Console.Error.WriteLine("      named ones, by Name or Group.Name) and prints what is imported, with supertypes and the mappings and meta-data.");
 			Console.Error.WriteLine("Drivers: {0}", string.Join(", ", DriverLocator.FindDriverTypes().Keys.OrderBy(k => k, StringComparer.Ordinal)));
 			return 2;
 		}

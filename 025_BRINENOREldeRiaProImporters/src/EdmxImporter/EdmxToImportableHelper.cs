@@ -456,7 +456,7 @@ namespace BRINENOR.EldeRia.Pro.Importers.EdmxImporter
 				Direction = ParameterDirection.Input,
 				IsOptional = property.Nullable && !property.IsComplexType,
 				IsPartOfIdentifyingFields = isKeyField,
-				IsReadOnly = (property.StoreGeneratedPattern != StoreGeneratedPattern.None),
+				IsReadOnly = IsStoreGenerated(property),
 				MaxLength = property.MaxLength ?? 0,
 				Precision = property.Precision ?? 0,
 				Scale = property.Scale ?? 0,
@@ -464,6 +464,17 @@ namespace BRINENOR.EldeRia.Pro.Importers.EdmxImporter
 			};
 			_propertyToImportable.Add(property, toReturn);
 			return toReturn;
+		}
+
+
+		/// <summary>
+		/// Determines whether the database generates the value of the conceptual property specified (identity or computed), as its
+		/// StoreGeneratedPattern annotation says.
+		/// </summary>
+		private static bool IsStoreGenerated(EdmProperty property)
+		{
+			var annotation = property.MetadataProperties.FirstOrDefault(m => m.Name.EndsWith(":StoreGeneratedPattern", StringComparison.Ordinal));
+			return (annotation != null) && (annotation.Value != null) && (annotation.Value.ToString() != "None");
 		}
 
 

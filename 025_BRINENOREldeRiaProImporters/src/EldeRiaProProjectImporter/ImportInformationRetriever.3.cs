@@ -275,7 +275,11 @@ namespace BRINENOR.EldeRia.Pro.Importers.EldeRiaProProjectImporter
 				// the flag. A raw element that is not direct never clears it.
 				importable.IsIncludedDirectly |= raw.IsIncludedDirectly;
 				importable.Group = ((RawImportableEntityModelElementDefinition)raw).DestinationGroupName;
-				secondLevelInfo.TypedViews.Add(importable);
+				// a typed view already reached through a table valued function call is in the list already.
+				if(!secondLevelInfo.TypedViews.Contains(importable))
+				{
+					secondLevelInfo.TypedViews.Add(importable);
+				}
 			}
 		}
 		#endregion

@@ -137,7 +137,11 @@ namespace BRINENOR.EldeRia.Pro.Importers.EldeRiaProProjectImporter
 				// marked it so.
 				toAdd.IsIncludedDirectly |= rawElement.IsIncludedDirectly;
 				toAdd.Group = ((RawImportableEntityModelElementDefinition)rawElement).DestinationGroupName;
-				secondLevelInfo.Entities.Add(toAdd);
+				// an entity already reached through another element is in the list already.
+				if(!secondLevelInfo.Entities.Contains(toAdd))
+				{
+					secondLevelInfo.Entities.Add(toAdd);
+				}
 			}
 			// Supertypes are only added when automatic supertype import is switched on.
 			if(ImportSuperTypesAutomatically)
@@ -148,9 +152,14 @@ namespace BRINENOR.EldeRia.Pro.Importers.EldeRiaProProjectImporter
 				// hierarchies that belongs to an entity not yet marked as a hierarchy member is
 				// added. A vertex with several edges is visited more than once, and GetImportable
 				// is called for each visit.
-				foreach(var extraEntity in _loadedProject.InheritanceHierarchies.TransitiveClosure().Edges.Where(e => inheritanceEntities.Contains(e.StartVertex)).Select(e => e.StartVertex))
+				foreach(var extraEntity in _loadedProject.InheritanceHierarchies.TransitiveClosure().Edges.Where(e => inheritanceEntities.Contains(e.StartVertex)).Select(e => e.EndVertex).Distinct().ToList())
 				{
-					secondLevelInfo.Entities.Add(GetImportable(extraEntity));
+					// the edges run from subtype (start) to supertype (end): the supertypes are the ones to add.
+					var toAdd = GetImportable(extraEntity);
+					if(!secondLevelInfo.Entities.Contains(toAdd))
+					{
+						secondLevelInfo.Entities.Add(toAdd);
+					}
 				}
 			}
 		}

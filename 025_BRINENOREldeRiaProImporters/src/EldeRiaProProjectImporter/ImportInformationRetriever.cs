@@ -255,6 +255,8 @@ namespace BRINENOR.EldeRia.Pro.Importers.EldeRiaProProjectImporter
 			// get all drivers for which there are meta-data
 			foreach(string driverID in _loadedProject.GetAllDriverIDsOfDatabasesWithMetaDataInProject())
 			{
+				// the tables seen for an earlier driver are in its DB data already; their FK constraints mustn't end up in this one's.
+				_dbTableToImportable.Clear();
 				// Each driver with meta-data in the source project gets its own DB data and
 				// mapping data, tagged with the same driver ID.
 				ImportableDBData dbData = new ImportableDBData() { DriverID = driverID };

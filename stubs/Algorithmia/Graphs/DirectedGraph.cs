@@ -151,6 +151,29 @@ namespace BRINENOR.Tools.Algorithmia.Graphs
 		}
 
 
+		/// <summary>
+		/// Creates the transitive closure of this graph: a graph with the same vertices and an edge from each vertex to every vertex
+		/// reachable from it.
+		/// </summary>
+		/// <returns>the transitive closure</returns>
+		public DirectedGraph<TVertex, DirectedEdge<TVertex>> TransitiveClosure()
+		{
+			var toReturn = new DirectedGraph<TVertex, DirectedEdge<TVertex>>();
+			foreach(var vertex in this._vertices)
+			{
+				toReturn.Add(vertex);
+			}
+			foreach(var vertex in this._vertices)
+			{
+				foreach(var reachable in this.GetReachableVertices(vertex))
+				{
+					toReturn.Add(new DirectedEdge<TVertex>(vertex, reachable));
+				}
+			}
+			return toReturn;
+		}
+
+
 		#region Class Property Declarations
 		/// <summary>
 		/// Gets the vertices.

@@ -17,6 +17,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		public EntityDefinition(string name, string groupName) : base(name, groupName)
 		{
 			this.SupportedActionCombination = ActionCombinationType.CreateReadUpdateDelete;
+			this.FieldsMappedOntoRelatedFields = new List<FieldMappedOntoRelatedField>();
 		}
 
 
@@ -118,6 +119,11 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		/// Gets or sets the persistence actions the entity supports.
 		/// </summary>
 		public ActionCombinationType SupportedActionCombination { get; set; }
+
+		/// <summary>
+		/// Gets the fields of the entity which map onto fields of related entities.
+		/// </summary>
+		public List<FieldMappedOntoRelatedField> FieldsMappedOntoRelatedFields { get; private set; }
 		#endregion
 	}
 }

@@ -22,5 +22,10 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		/// Gets the name of the type as the user sees it.
 		/// </summary>
 		string TypeName { get; }
+
+		/// <summary>
+		/// Gets the name of the type as a project file names it as a field's type.
+		/// </summary>
+		string FieldTypeForXml { get; }
 	}
 }

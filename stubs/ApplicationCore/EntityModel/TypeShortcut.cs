@@ -80,6 +80,14 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		{
 			get { return this.Shortcut; }
 		}
+
+		/// <summary>
+		/// Gets the name of the type as a project file names it as a field's type: the shortcut.
+		/// </summary>
+		public string FieldTypeForXml
+		{
+			get { return this.Shortcut; }
+		}
 		#endregion
 	}
 }

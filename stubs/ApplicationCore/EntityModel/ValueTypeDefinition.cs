@@ -58,6 +58,14 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		{
 			get { return this.FullName; }
 		}
+
+		/// <summary>
+		/// Gets the name of the type as a project file names it as a field's type: its full name.
+		/// </summary>
+		public string FieldTypeForXml
+		{
+			get { return this.FullName; }
+		}
 		#endregion
 	}
 }

@@ -41,6 +41,14 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Mapping
 		/// Gets or sets the type converter used between the field and the target field; null for none.
 		/// </summary>
 		public TypeConverterDefinition TypeConverterToUse { get; set; }
+
+		/// <summary>
+		/// Gets the field mapped, as a wrapper.
+		/// </summary>
+		public MappableFieldWrapper MappedFieldWrapper
+		{
+			get { return new MappableFieldWrapper(null, this.MappedFieldInstance); }
+		}
 		#endregion
 	}
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel;
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
 using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
@@ -52,6 +53,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 			this.TypeShortcuts = _systemTypeShortcuts.Select(p => new TypeShortcut(p.Key, p.Value, true)).ToList();
 			this.MappingData = new ProjectMappingData();
 			this.OutputSettingValues = new OutputSettingValues();
+			this.DerivedModels = new List<DerivedModelDefinition>();
 		}
 
 
@@ -540,6 +542,11 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 		/// Gets the values of the project's settings.
 		/// </summary>
 		public OutputSettingValues OutputSettingValues { get; private set; }
+
+		/// <summary>
+		/// Gets the derived models of the project.
+		/// </summary>
+		public List<DerivedModelDefinition> DerivedModels { get; private set; }
 		#endregion
 	}
 }
