@@ -38,7 +38,7 @@ namespace DesignerHost
 			Console.Error.WriteLine("      asks for (run it without them to see which); --xml also writes the catalog as XML.");
 			Console.Error.WriteLine("  DesignerHost validate PROJECTFILE FRAMEWORK [--fix]");
 			Console.Error.WriteLine("      Loads the project and validates it for the framework (EntityFrameworkv1/v4/v5/v6, LinqToSql, EldeRiaPro, NHibernate),");
-			Console.Error.WriteLine("      printing each message with its corrections and the result; --fix also applies the corrections which change the project and saves it.");
+			Console.Error.WriteLine("      printing each message with its corrections and the result; --fix also applies, per error, the first correction which changes the project and saves it.");
 			Console.Error.WriteLine("Drivers: {0}", string.Join(", ", DriverLocator.FindDriverTypes().Keys.OrderBy(k => k, StringComparer.Ordinal)));
 			return 2;
 		}

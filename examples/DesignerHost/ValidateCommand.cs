@@ -13,8 +13,8 @@ namespace DesignerHost
 	/// <summary>
 	/// The 'validate' command: does what the designer does when it validates a project for a target framework. It loads the drivers and
 	/// the project, runs the framework's validator (found in the validator assemblies next to this program), prints each message the
-	/// validator dispatches with its corrections, and the result. With --fix it then performs, per message, the first correction which
-	/// changes the project, and saves the project.
+	/// validator dispatches with its corrections, and the result. With --fix it then performs, per error, the first correction which
+	/// changes the project, and saves the project; warnings leave the project valid, so their corrections are left to the user.
 	/// </summary>
 	public class ValidateCommand
 	{
@@ -121,12 +121,12 @@ namespace DesignerHost
 
 
 		/// <summary>
-		/// Performs, per message, the first correction which changes the project, and saves the project if any did.
+		/// Performs, per error, the first correction which changes the project, and saves the project if any did.
 		/// </summary>
 		private void ApplyCorrections(List<CorrectableMessage> messages, Project project, string fileName)
 		{
 			int applied = 0;
-			foreach(var message in messages)
+			foreach(var message in messages.Where(m => m.IsError))
 			{
 				var correction = message.Corrections.FirstOrDefault(c => c.ChangesProject);
 				if(correction == null)

@@ -9,10 +9,21 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 	public class FieldElement
 	{
 		/// <summary>
+		/// CTor, for a field whose type is the .NET type of the type shortcut specified: a scalar.
+		/// </summary>
+		/// <param name="name">The name of the field.</param>
+		/// <param name="typeShortcut">The type shortcut the type is chosen with.</param>
+		public FieldElement(string name, TypeShortcut typeShortcut) : this(name, new ScalarFieldType(typeShortcut.SystemType))
+		{
+			this.TypeShortcut = typeShortcut;
+		}
+
+
+		/// <summary>
 		/// CTor
 		/// </summary>
 		/// <param name="name">The name of the field.</param>
-		/// <param name="fieldType">The type of the field.</param>
+		/// <param name="fieldType">The type of the field: a scalar or a value type.</param>
 		public FieldElement(string name, IFieldType fieldType)
 		{
 			this.Name = name;
@@ -43,17 +54,14 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		public string Description { get; set; }
 
 		/// <summary>
-		/// Gets or sets the type: a type shortcut or a value type definition.
+		/// Gets or sets the type: a scalar (a .NET type) or a value type definition.
 		/// </summary>
 		public IFieldType FieldType { get; set; }
 
 		/// <summary>
-		/// Gets the type shortcut which is the type of this field, or null if the type is a value type.
+		/// Gets or sets the type shortcut the scalar type of this field is chosen with; null if the type is a value type.
 		/// </summary>
-		public TypeShortcut TypeShortcut
-		{
-			get { return this.FieldType as TypeShortcut; }
-		}
+		public TypeShortcut TypeShortcut { get; set; }
 
 		/// <summary>
 		/// Gets or sets a value indicating whether the field is optional (nullable).

@@ -463,8 +463,11 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 				{
 					throw this.Error(fieldElement, "the {0} '{1}' has two fields '{2}'", modelElement.ElementTypeName, modelElement.FullName, name);
 				}
-				modelElement.AddField(new FieldElement(name, this.GetFieldType(fieldElement))
+				var fieldType = this.GetFieldType(fieldElement);
+				var typeShortcut = fieldType as TypeShortcut;
+				modelElement.AddField(new FieldElement(name, typeShortcut != null ? new ScalarFieldType(typeShortcut.SystemType) : fieldType)
 									  {
+										  TypeShortcut = typeShortcut,
 										  IsOptional = this.BoolAttribute(fieldElement, "Optional"),
 										  IsReadOnly = this.BoolAttribute(fieldElement, "ReadOnly"),
 										  IsPartOfIdentifyingFields = this.BoolAttribute(fieldElement, "Identifying"),

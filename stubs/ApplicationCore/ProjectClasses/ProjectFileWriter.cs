@@ -320,7 +320,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 			{
 				w.WriteStartElement("Field");
 				w.WriteAttributeString("Name", field.Name);
-				w.WriteAttributeString("Type", field.FieldType.TypeName);
+				w.WriteAttributeString("Type", field.TypeShortcut != null ? field.TypeShortcut.Shortcut : field.FieldType.TypeName);
 				if(field.IsPartOfIdentifyingFields)
 				{
 					w.WriteAttributeString("Identifying", "true");
