@@ -44,7 +44,7 @@ namespace DesignerHost
 			Console.Error.WriteLine("      asks for (run it without them to see which); --xml also writes the catalog as XML.");
 			Console.Error.WriteLine("  DesignerHost validate PROJECTFILE FRAMEWORK [--fix]");
 			Console.Error.WriteLine("      Loads the project and validates it for the framework (EntityFrameworkv1/v4/v5/v6, LinqToSql, EldeRiaPro, NHibernate),");
-			Console.Error.WriteLine("      printing each message with its corrections and the result; --fix also applies the corrections which change the project and saves it.");
+			Console.Error.WriteLine("      printing each message with its corrections and the result; --fix also applies, per error, the first correction which changes the project and saves it.");
 			Console.Error.WriteLine("  DesignerHost import edmx FILE | import project FILE [ELEMENT...]");
 			Console.Error.WriteLine("      Imports from an EDMX file or a project file as the import wizard does: prints the elements offered, picks all (or the");
 			Console.Error.WriteLine("      named ones, by Name or Group.Name) and prints what is imported, with supertypes and the mappings and meta-data.");
