@@ -184,6 +184,26 @@ namespace Importers.Tests
 		}
 
 
+		[Fact]
+		public void ProjectImporterGivesEachDatabaseOnlyTheForeignKeyConstraintsOfItsOwnTables()
+		{
+			// the example's database a second time, under the Firebird driver.
+			var content = File.ReadAllText(FindRepositoryFile("examples/DesignerHost/Example.elderiaproj"));
+			var start = content.IndexOf("\t\t<Database DriverID=", StringComparison.Ordinal);
+			var end = content.IndexOf("\t\t</Database>", StringComparison.Ordinal) + "\t\t</Database>\n".Length;
+			content = content.Insert(end, content.Substring(start, end - start).Replace("88EBFD8C-CBDD-4452-88AF-1C99E41A123F", "BCF16BE3-7E29-4E07-AC27-9FBF79D3CA7A"));
+
+			var data = Import(new ProjectImporter.Importer(), WriteTempFile("TwoDatabases.elderiaproj", content), false, true, "Customer", "Order");
+
+			Assert.Equal(2, data.DBData.Count);
+			foreach(var dbData in data.DBData)
+			{
+				var fk = Assert.Single(dbData.ForeignKeyConstraints);
+				Assert.Contains(fk.AppliedToTable, dbData.Targets);
+			}
+		}
+
+
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]

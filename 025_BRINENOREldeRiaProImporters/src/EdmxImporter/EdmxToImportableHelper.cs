@@ -61,7 +61,7 @@ namespace BRINENOR.EldeRia.Pro.Importers.EdmxImporter
 		/// Loads the EDMX file specified. The storage model, conceptual model and mappings are written next to it (.ssdl, .csdl, .msl).
 		/// </summary>
 		/// <param name="edmxFile">The EDMX file.</param>
-		/// <param name="entryExeLocation">The full path of the designer's executable.</param>
+		/// <param name="entryExeLocation">The full path of the designer's executable (reading the EDMX doesn't need it).</param>
 		/// <exception cref="ImporterAbortException">When the file is missing or isn't a valid EDMX file.</exception>
 		public EdmxToImportableHelper(string edmxFile, string entryExeLocation)
 		{

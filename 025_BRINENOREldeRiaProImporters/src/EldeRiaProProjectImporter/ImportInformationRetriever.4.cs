@@ -148,13 +148,11 @@ namespace BRINENOR.EldeRia.Pro.Importers.EldeRiaProProjectImporter
 			{
 				// also import the complete inheritance tree
 				var inheritanceEntities = new HashSet<EntityDefinition>(from kvp in _entityToImportable where !kvp.Value.IsInheritanceHierarchyMemberIncluded select kvp.Key);
-				// Each start vertex of an edge in the transitive closure of the inheritance
-				// hierarchies that belongs to an entity not yet marked as a hierarchy member is
-				// added. A vertex with several edges is visited more than once, and GetImportable
-				// is called for each visit.
+				// For each edge in the transitive closure of the inheritance hierarchies whose start
+				// vertex (the subtype) is an entity not yet marked as a hierarchy member, its end
+				// vertex (a supertype) is added, once.
 				foreach(var extraEntity in _loadedProject.InheritanceHierarchies.TransitiveClosure().Edges.Where(e => inheritanceEntities.Contains(e.StartVertex)).Select(e => e.EndVertex).Distinct().ToList())
 				{
-					// the edges run from subtype (start) to supertype (end): the supertypes are the ones to add.
 					var toAdd = GetImportable(extraEntity);
 					if(!secondLevelInfo.Entities.Contains(toAdd))
 					{
