@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 
 namespace BRINENOR.EldeRia.Pro.Core
 {
@@ -75,25 +74,6 @@ namespace BRINENOR.EldeRia.Pro.Core
 				toReturn = baseName + counter;
 			}
 			return toReturn;
-		}
-
-
-		/// <summary>
-		/// Returns the text encoding for the encoding type specified.
-		/// </summary>
-		/// <param name="encodingType">The encoding type.</param>
-		/// <returns>the encoding (UTF-8 with a byte order mark for Utf8)</returns>
-		public static Encoding EncodingTypeToTextEncoding(EncodingType encodingType)
-		{
-			switch(encodingType)
-			{
-				case EncodingType.Unicode:
-					return Encoding.Unicode;
-				case EncodingType.Ascii:
-					return Encoding.ASCII;
-				default:
-					return Encoding.UTF8;
-			}
 		}
 	}
 }

@@ -1,14 +1,19 @@
-// Stand-in of the designer's application core (not among the sources): constants, written from their callers (025, the project importer).
+// Stand-in of the designer's application core (not among the sources): constants the generator uses.
 namespace BRINENOR.EldeRia.Pro.ApplicationCore
 {
 	/// <summary>
 	/// Constants of the application.
 	/// </summary>
-	public static class ApplicationConstants
+	public static partial class ApplicationConstants
 	{
 		/// <summary>
-		/// The name of the file, in the designer's folder in the user's application data folder, which holds the user's preferences.
+		/// The version of the designer, written into generated code by the TDL interpreter.
 		/// </summary>
-		public const string PreferencesFilename = "Preferences.xml";
+		public const string EldeRiaProVersion = "5.0";
+
+		/// <summary>
+		/// The source name of the code generation cycle of the entity model (used in cache keys).
+		/// </summary>
+		public const string EntityModelCodeGenerationTaskSourceName = "EntityModelCodeGenerationTask";
 	}
 }

@@ -12,7 +12,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 	/// <summary>
 	/// The state of the designer's core: the database drivers found in the driver folder, with their configurations, per driver ID.
 	/// </summary>
-	public class CoreStateSingleton
+	public partial class CoreStateSingleton
 	{
 		#region Class Member Declarations
 		private const string DriverAssemblyFilePattern = "BRINENOR.EldeRia.Pro.DBDrivers.*.dll";
@@ -128,37 +128,5 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 				return ex.Types.Where(t => t != null);
 			}
 		}
-
-
-		/// <summary>
-		/// Loads the objects and the configuration data the core works with from the application configuration set in
-		/// ConfigurationSettings: the drivers in its driver folder, when none are loaded yet or when asked to reload them.
-		/// </summary>
-		/// <param name="reloadDrivers">If true, the drivers are loaded again even if drivers are loaded already.</param>
-		/// <exception cref="InvalidOperationException">When ConfigurationSettings isn't set.</exception>
-		public void LoadObjectsAndConfigData(bool reloadDrivers)
-		{
-			if(this.ConfigurationSettings == null)
-			{
-				throw new InvalidOperationException("The configuration settings have to be set before the objects and configuration data can be loaded.");
-			}
-			if(reloadDrivers || (this._driverInstances.Count == 0))
-			{
-				this.Initialize(this.ConfigurationSettings.DriverFolder, null, null, null);
-			}
-		}
-
-
-		#region Class Property Declarations
-		/// <summary>
-		/// Gets or sets the application configuration: the configuration of the designer's executable and the driver folder.
-		/// </summary>
-		public ApplicationConfiguration ConfigurationSettings { get; set; }
-
-		/// <summary>
-		/// Gets or sets the function which returns the user's preferences.
-		/// </summary>
-		public Func<UserConfiguration> PreferencesRetrievalFunc { get; set; }
-		#endregion
 	}
 }

@@ -13,7 +13,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 	/// Base class of the model elements which have a name, are placed in a group and contain fields: entities, value types, typed lists,
 	/// typed views, stored procedure calls and table valued function calls.
 	/// </summary>
-	public abstract class GroupableModelElement : IOutputSettingValuesTarget, IGroupableElement
+	public abstract partial class GroupableModelElement : IOutputSettingValuesTarget
 	{
 		/// <summary>
 		/// CTor

@@ -7,7 +7,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 	/// <summary>
 	/// An entity: a vertex of the entity model. It can be a subtype of another entity (inheritance).
 	/// </summary>
-	public class EntityDefinition : EntityBaseElement
+	public partial class EntityDefinition : EntityBaseElement
 	{
 		/// <summary>
 		/// CTor
@@ -17,7 +17,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		public EntityDefinition(string name, string groupName) : base(name, groupName)
 		{
 			this.SupportedActionCombination = ActionCombinationType.CreateReadUpdateDelete;
-			this.FieldsMappedOntoRelatedFields = new List<FieldMappedOntoRelatedField>();
 		}
 
 
@@ -119,11 +118,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		/// Gets or sets the persistence actions the entity supports.
 		/// </summary>
 		public ActionCombinationType SupportedActionCombination { get; set; }
-
-		/// <summary>
-		/// Gets the fields of the entity which map onto fields of related entities.
-		/// </summary>
-		public List<FieldMappedOntoRelatedField> FieldsMappedOntoRelatedFields { get; private set; }
 		#endregion
 	}
 }

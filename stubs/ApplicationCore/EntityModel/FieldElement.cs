@@ -1,13 +1,12 @@
 // Stand-in of the designer's application core (not among the sources), written from its callers in this code base.
 using System.Data;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 {
 	/// <summary>
 	/// A field of an entity, value type, typed view, or a parameter of a stored procedure call.
 	/// </summary>
-	public class FieldElement : IFieldElementCore, IMappableField
+	public partial class FieldElement
 	{
 		/// <summary>
 		/// CTor, for a field whose type is the .NET type of the type shortcut specified: a scalar.
@@ -120,16 +119,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		/// Gets or sets the element which contains this field.
 		/// </summary>
 		public GroupableModelElement ContainingElement { get; set; }
-
-		/// <summary>
-		/// Gets or sets a value indicating whether the field was created for a relationship (a foreign key field the designer added).
-		/// </summary>
-		public bool IsAutoCreatedFkField { get; set; }
-
-		/// <summary>
-		/// Gets or sets a value indicating whether the field is a foreign key field brought in by an import from other data.
-		/// </summary>
-		public bool FkImportedFromOtherData { get; set; }
 		#endregion
 	}
 }

@@ -1,34 +1,40 @@
-// Stand-in of the designer's application core (not among the sources): a navigator, written from its callers (025, the project importer).
+// Stand-in of the designer's application core (not among the sources): one side of a relationship: the navigator (the
+// member) an entity reaches the related entity through.
+using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
+using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 {
 	/// <summary>
-	/// One side's navigator of a relationship: the relationship and the side it is on.
+	/// A navigator of a relationship.
 	/// </summary>
-	public class Navigator
+	public partial class Navigator : IOutputSettingValuesTarget
 	{
 		/// <summary>
-		/// Creates a new navigator.
+		/// CTor
 		/// </summary>
 		/// <param name="containingEdge">The relationship.</param>
-		/// <param name="isStartNavigator">If true, the navigator is the start entity's.</param>
-		public Navigator(RelationshipEdge containingEdge, bool isStartNavigator)
+		/// <param name="owningEntity">The entity which has the navigator.</param>
+		/// <param name="name">The name of the navigator.</param>
+		/// <param name="isOptional">Whether the related entity is optional.</param>
+		public Navigator(RelationshipEdge containingEdge, EntityDefinition owningEntity, string name, bool isOptional)
 		{
 			this.ContainingEdge = containingEdge;
-			this.IsStartNavigator = isStartNavigator;
+			this.OwningEntity = owningEntity;
+			this.Name = name ?? string.Empty;
+			this.IsOptional = isOptional;
+			this.OutputSettingValues = new OutputSettingValues();
 		}
 
-
-		#region Class Property Declarations
-		/// <summary>
-		/// Gets the relationship the navigator belongs to.
-		/// </summary>
-		public RelationshipEdge ContainingEdge { get; private set; }
-
-		/// <summary>
-		/// Gets a value indicating whether the navigator is the start entity's.
-		/// </summary>
-		public bool IsStartNavigator { get; private set; }
-		#endregion
+		/// <summary>Gets the name.</summary>
+		public string Name { get; }
+		/// <summary>Gets whether the related entity is optional.</summary>
+		public bool IsOptional { get; }
+		/// <summary>Gets the entity which has the navigator.</summary>
+		public EntityDefinition OwningEntity { get; }
+		/// <summary>Gets the relationship.</summary>
+		public RelationshipEdge ContainingEdge { get; }
+		/// <summary>Gets the output setting values.</summary>
+		public OutputSettingValues OutputSettingValues { get; }
 	}
 }

@@ -1,14 +1,13 @@
 // Stand-in of the designer's application core (not among the sources), written from its callers in this code base.
 using System.Collections.Generic;
 using System.Linq;
-using BRINENOR.EldeRia.Pro.DBDriverCore;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 {
 	/// <summary>
 	/// A 1:1, 1:n or m:1 relationship, based on FK fields of one entity referring to the identifying fields of the other.
 	/// </summary>
-	public class NormalRelationshipEdge : RelationshipEdge
+	public partial class NormalRelationshipEdge : RelationshipEdge
 	{
 		#region Class Member Declarations
 		private readonly EntityRelationshipType _relationshipType;
@@ -120,26 +119,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		/// Gets or sets a value indicating whether the relationship exists only in the model, without a foreign key constraint.
 		/// </summary>
 		public bool ModelOnly { get; set; }
-
-		/// <summary>
-		/// Gets or sets a value indicating whether the start entity is optional in the relationship.
-		/// </summary>
-		public bool StartEntityIsOptional { get; set; }
-
-		/// <summary>
-		/// Gets or sets a value indicating whether the end entity is optional in the relationship.
-		/// </summary>
-		public bool EndEntityIsOptional { get; set; }
-
-		/// <summary>
-		/// Gets or sets the action on the foreign key side when the primary key side is deleted.
-		/// </summary>
-		public ForeignKeyRuleAction DeleteRuleAction { get; set; }
-
-		/// <summary>
-		/// Gets or sets the action on the foreign key side when the primary key side is updated.
-		/// </summary>
-		public ForeignKeyRuleAction UpdateRuleAction { get; set; }
 		#endregion
 	}
 }

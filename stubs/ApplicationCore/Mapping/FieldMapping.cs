@@ -7,7 +7,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Mapping
 	/// <summary>
 	/// The mapping of a field of a model element onto a field of the element's target.
 	/// </summary>
-	public class FieldMapping
+	public partial class FieldMapping
 	{
 		/// <summary>
 		/// CTor
@@ -41,14 +41,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Mapping
 		/// Gets or sets the type converter used between the field and the target field; null for none.
 		/// </summary>
 		public TypeConverterDefinition TypeConverterToUse { get; set; }
-
-		/// <summary>
-		/// Gets the field mapped, as a wrapper.
-		/// </summary>
-		public MappableFieldWrapper MappedFieldWrapper
-		{
-			get { return new MappableFieldWrapper(null, this.MappedFieldInstance); }
-		}
 		#endregion
 	}
 }

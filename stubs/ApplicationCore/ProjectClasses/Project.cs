@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel;
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
 using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
@@ -21,7 +20,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 	/// A project: the entity model with its inheritance hierarchies, value types, typed lists, typed views, stored procedure calls, table
 	/// valued function calls, type shortcuts and settings, and per database the meta-data (catalogs) and the mappings onto it.
 	/// </summary>
-	public class Project : IOutputSettingValuesTarget
+	public partial class Project : IOutputSettingValuesTarget
 	{
 		#region Class Member Declarations
 		private static readonly Dictionary<string, Type> _systemTypeShortcuts = new Dictionary<string, Type>(StringComparer.Ordinal)
@@ -53,7 +52,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 			this.TypeShortcuts = _systemTypeShortcuts.Select(p => new TypeShortcut(p.Key, p.Value, true)).ToList();
 			this.MappingData = new ProjectMappingData();
 			this.OutputSettingValues = new OutputSettingValues();
-			this.DerivedModels = new List<DerivedModelDefinition>();
 		}
 
 
@@ -542,11 +540,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 		/// Gets the values of the project's settings.
 		/// </summary>
 		public OutputSettingValues OutputSettingValues { get; private set; }
-
-		/// <summary>
-		/// Gets the derived models of the project.
-		/// </summary>
-		public List<DerivedModelDefinition> DerivedModels { get; private set; }
 		#endregion
 	}
 }

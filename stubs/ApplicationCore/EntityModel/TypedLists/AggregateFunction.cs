@@ -1,25 +1,22 @@
-// Stand-in of the designer's application core (not among the sources): an enum, written from its callers (025, the project importer).
-
+// Stand-in of the designer's application core (not among the sources): the aggregate function a typed list field applies.
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 {
 	/// <summary>
-	/// The aggregate functions a typed list field can apply.
+	/// The aggregate function a typed list field applies.
 	/// </summary>
 	public enum AggregateFunction
 	{
 		/// <summary>No aggregate.</summary>
 		None,
-		/// <summary>Count of the values.</summary>
+		/// <summary>COUNT.</summary>
 		Count,
-		/// <summary>Count of the distinct values.</summary>
-		CountDistinct,
-		/// <summary>Sum.</summary>
+		/// <summary>SUM.</summary>
 		Sum,
-		/// <summary>Average.</summary>
+		/// <summary>AVG.</summary>
 		Avg,
-		/// <summary>Minimum.</summary>
+		/// <summary>MIN.</summary>
 		Min,
-		/// <summary>Maximum.</summary>
+		/// <summary>MAX.</summary>
 		Max
 	}
 }

@@ -1,12 +1,11 @@
 // Stand-in of the designer's application core (not among the sources), written from its callers in this code base.
-using BRINENOR.EldeRia.Pro.ApplicationCore.Mapping;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 {
 	/// <summary>
 	/// A field of a typed list: a field of one of its entity aliases, under an alias.
 	/// </summary>
-	public class TypedListFieldDefinition
+	public partial class TypedListFieldDefinition
 	{
 		/// <summary>
 		/// CTor
@@ -19,7 +18,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 			this.FieldAlias = fieldAlias;
 			this.SourceEntityAlias = sourceEntityAlias;
 			this.MappedFieldInstance = mappedFieldInstance;
-			this.Caption = string.Empty;
 		}
 
 
@@ -38,24 +36,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 		/// Gets the entity field.
 		/// </summary>
 		public FieldElement MappedFieldInstance { get; private set; }
-
-		/// <summary>
-		/// Gets or sets the aggregate function applied to the field.
-		/// </summary>
-		public AggregateFunction AggregateFunctionToUse { get; set; }
-
-		/// <summary>
-		/// Gets or sets the caption of the field.
-		/// </summary>
-		public string Caption { get; set; }
-
-		/// <summary>
-		/// Gets the entity field the typed list field stands for, as a wrapper.
-		/// </summary>
-		public MappableFieldWrapper MappedFieldWrapper
-		{
-			get { return new MappableFieldWrapper(null, this.MappedFieldInstance); }
-		}
 		#endregion
 	}
 }
