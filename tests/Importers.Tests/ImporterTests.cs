@@ -156,6 +156,7 @@ namespace Importers.Tests
 
 			Assert.Equal(superTypes ? new[] { "DiscontinuedProduct", "Product" } : new[] { "DiscontinuedProduct" }, data.Entities.Select(e => e.Name).OrderBy(n => n));
 			Assert.Equal(superTypes ? 1 : 0, data.InheritanceEdges.Count);
+			Assert.Equal(superTypes ? InheritanceHierarchyType.TargetPerEntityHierarchy : InheritanceHierarchyType.None, data.Entities.Single(e => e.Name == "DiscontinuedProduct").InheritanceType);
 			Assert.Empty(data.DBData);
 		}
 

@@ -508,9 +508,10 @@ namespace BRINENOR.EldeRia.Pro.Importers.EdmxImporter
 
 
 		/// <summary>
-		/// Sets the inheritance information of an imported entity in a hierarchy: a subtype mapped onto the same table as its
-		/// supertype makes a target-per-entity-hierarchy, told apart by the value of the column its mapping's condition tests (the
-		/// discriminator, which becomes a field of the hierarchy's root); else each entity has its own table (target-per-entity).
+		/// Sets the inheritance information of an imported entity whose supertype or a subtype is imported as well (else it's in no
+		/// hierarchy): a subtype mapped onto the same table as its supertype makes a target-per-entity-hierarchy, told apart by the
+		/// value of the column its mapping's condition tests (the discriminator, which becomes a field of the hierarchy's root);
+		/// else each entity has its own table (target-per-entity).
 		/// </summary>
 		private void SetInheritanceInfo(EntityType entityType, ImportableEntity importable)
 		{
@@ -520,7 +521,8 @@ namespace BRINENOR.EldeRia.Pro.Importers.EdmxImporter
 				root = (EntityType)root.BaseType;
 			}
 			var hierarchy = GetConceptualItems<EntityType>().Where(e => GetRoot(e) == root).ToList();
-			if(hierarchy.Count < 2)
+			// an entity imported without its supertype and subtypes is in no hierarchy in the destination.
+			if(!_entityToImportable.Keys.Any(e => (e.BaseType == entityType) || (entityType.BaseType == e)))
 			{
 				return;
 			}
