@@ -124,7 +124,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.SqlServer
 									fieldRetrievalAdapter.Fill(keyConstraintTable);
 									foreach(DataRow keyRow in keyConstraintTable.Rows)
 									{
-										currentKeyFields.Add(keyRow.Value<string>("COLUMN_NAME"), null);
+										currentKeyFields.Add(keyRow.Value<string>("COLUMN_NAME"), keyRow.Value<string>("CONSTRAINT_NAME"));
 									}
 								}
 								else
@@ -156,11 +156,9 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.SqlServer
 								if(currentKeyFields.ContainsKey(tableField.FieldName))
 								{
 									tableField.IsPrimaryKey = true;
-									// The query behind fieldsInSynonym has no CONSTRAINT_NAME
-									// column, so how Value behaves on a missing column decides
-									// what ends up here. The '?? string.Empty' keeps the property
-									// from ever being null.
-									syn.TableObject.PkConstraintName = row.Value<string>("CONSTRAINT_NAME") ?? string.Empty;
+									// The constraint name comes from the key query's row, kept per key
+									// field; the '?? string.Empty' keeps the property from ever being null.
+									syn.TableObject.PkConstraintName = (currentKeyFields[tableField.FieldName] as string) ?? string.Empty;
 								}
 							}
 							else
