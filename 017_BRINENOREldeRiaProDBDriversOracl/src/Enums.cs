@@ -131,6 +131,10 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Oracle
 		/// <summary>
 		/// Amount.of oracle supported datatypes. 
 		/// </summary>
+		/// <summary>
+		/// A user defined (object, collection or record) type; the retriever accepts it only if the provider supports such types.
+		/// </summary>
+		AbstractUdt,
 		AmountOfOracleDbTypes	// always last element without a preceding comma
 	};
 

@@ -151,8 +151,8 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Oracle
 										 IsNullable = (g.row.Value<string>("NULLABLE") ?? string.Empty).ToUpperInvariant() == "Y",
 										 DefaultValue = (g.row.Value<string>("DATA_DEFAULT") ?? string.Empty).Replace("\0", string.Empty),
 										 ParentTable = currentTable,
-										 DefaultSequence = g.defaultSequence,
-										 IsIdentity = g.defaultSequence != null
+										 DefaultSequence = defaultSequence,
+										 IsIdentity = defaultSequence != null
 									 };
 						currentTable.Fields.AddRange(fields);
 					}
