@@ -24,7 +24,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.DB2
 		/// CTor
 		/// </summary>
 		public DB2DBDriver()
-			: base(RdbmsProductId.DB2, driverType, driverVendor, GetDriverVersion(), driverCopyright, driverID, string.Empty)
+			: base((int)DB2Types.AmountOfDB2Types, driverType, driverVendor, GetDriverVersion(), driverCopyright, driverID, string.Empty)
 		{
 			this.InitDataStructures();
 		}

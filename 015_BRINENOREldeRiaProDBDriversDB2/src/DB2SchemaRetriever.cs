@@ -411,7 +411,7 @@ UNION
 
 				case DB2Types.Date:
 				case DB2Types.Time:
-				case DB2Types.TimeStamp:
+				case DB2Types.Timestamp:
 						length = 0;
 						break;
 				
@@ -473,8 +473,8 @@ UNION
 		Blob,
 		/// <summary>Char</summary>
 		Char,
-		/// <summary>CharForBitData</summary>
-		CharForBitData,
+		/// <summary>CHAR FOR BIT DATA (the provider's Binary)</summary>
+		Binary,
 		/// <summary>Clob</summary>
 		Clob,
 		/// <summary>Date</summary>
@@ -503,12 +503,12 @@ UNION
 		SmallInt,
 		/// <summary>Time</summary>
 		Time,
-		/// <summary>TimeStamp</summary>
-		TimeStamp,
+		/// <summary>TIMESTAMP (named as the provider's member, which generated code uses)</summary>
+		Timestamp,
 		/// <summary>VarChar</summary>
 		VarChar,
-		/// <summary>VarCharForBitData</summary>
-		VarCharForBitData,
+		/// <summary>VARCHAR FOR BIT DATA (the provider's VarBinary)</summary>
+		VarBinary,
 		/// <summary>VarGraphic</summary>
 		VarGraphic,
 		/// <summary>Xml</summary>
@@ -516,6 +516,9 @@ UNION
 		/// <summary>Holds the amount of different database types.</summary>
 		AmountOfDB2Types,
 		/// <summary>Type is user-defined, but not supported by this .NET driver.</summary>
-		NotSupportedUserDefinedType
+		NotSupportedUserDefinedType,
+		// Names the driver uses for members above.
+		/// <summary>Alias of NotSupportedUserDefinedType: a type name the driver doesn't know.</summary>
+		Undefined = NotSupportedUserDefinedType
 	}
 }
