@@ -49,7 +49,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Access
 
 			// Missing elements become empty strings, so these fields are not null after a fill.
 			_userName = base.ConnectionElements.GetValue(ConnectionElement.DatabaseUserName) ?? string.Empty;
-			_userPassword = base.ConnectionElements.GetValue(ConnectionElement.DatabasePassword) ?? string.Empty;
+			_userPassword = base.ConnectionElements.GetValue(ConnectionElement.Password) ?? string.Empty;
 			_securityFilename = base.ConnectionElements.GetValue(ConnectionElement.SecurityFilename) ?? string.Empty;
 			_databaseFilename = base.ConnectionElements.GetValue(ConnectionElement.DatabaseFilename) ?? string.Empty;
 			// Reset before reading the optional element, so an absent element gives the default
@@ -103,7 +103,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Access
 			// BEFORE calling the base method, so we have the elements right in the list.
 			base.ConnectionElements.Add(ConnectionElement.DatabaseFilename, _databaseFilename);
 			base.ConnectionElements.Add(ConnectionElement.DatabaseUserName, _userName);
-			base.ConnectionElements.Add(ConnectionElement.DatabasePassword, _userPassword);
+			base.ConnectionElements.Add(ConnectionElement.Password, _userPassword);
 			base.ConnectionElements.Add(ConnectionElement.SecurityFilename, _securityFilename);
 			base.ConnectionElements.Add(ConnectionElement.AccessDBPassword, _databasePassword);
 			// additional element.

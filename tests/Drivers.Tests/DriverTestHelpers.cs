@@ -2,6 +2,10 @@ using System.Collections.Generic;
 using System.IO;
 using BRINENOR.EldeRia.Pro.DBDriverCore;
 using DesignerHost;
+using Xunit;
+
+// DriverLocator loads the driver assemblies with Assembly.LoadFrom, which under Mono can fail when two test classes do so at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Drivers.Tests
 {
