@@ -70,44 +70,89 @@ namespace DesignerHost
 			{
 				var driver = DriverLocator.CreateDriver(driverName);
 				ApplyConnectionData(driver, connectionData);
-				string catalogName;
-				options.TryGetValue("catalog", out catalogName);
-				string schemas;
-				var schemaNames = options.TryGetValue("schemas", out schemas) ? schemas.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToList() : null;
-				var catalog = RetrieveCatalog(driver, catalogName, schemaNames, this._output);
-				CatalogPrinter.Print(catalog, this._output);
-				string xmlFile;
-				if(options.TryGetValue("xml", out xmlFile) && !string.IsNullOrWhiteSpace(xmlFile))
-				{
-					SaveCatalogAsXml(catalog, xmlFile);
-					this._output.WriteLine("Catalog written as XML to '{0}'.", xmlFile);
-				}
+				this.RetrieveAndPrintCatalog(driver, options);
 				return 0;
 			}
 			catch(Exception ex)
 			{
-				this._error.WriteLine("Error: {0}", ex.Message);
-				for(var inner = ex.InnerException; inner != null; inner = inner.InnerException)
-				{
-					this._error.WriteLine("  {0}", inner.Message);
-				}
+				this.ReportError(ex);
 				return 1;
 			}
 		}
 
 
 		/// <summary>
+		/// Retrieves the catalog through the driver specified, which has its connection elements set, and prints it; the options
+		/// --catalog, --schemas and --xml apply as described at Run.
+		/// </summary>
+		/// <param name="driver">The driver, with its connection elements set.</param>
+		/// <param name="options">Per option name (without '--') the value.</param>
+		public void RetrieveAndPrintCatalog(DBDriverBase driver, IDictionary<string, string> options)
+		{
+			string catalogName;
+			options.TryGetValue("catalog", out catalogName);
+			string schemas;
+			var schemaNames = options.TryGetValue("schemas", out schemas) ? schemas.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToList() : null;
+			var catalog = RetrieveCatalog(driver, catalogName, schemaNames, this._output);
+			CatalogPrinter.Print(catalog, this._output);
+			string xmlFile;
+			if(options.TryGetValue("xml", out xmlFile) && !string.IsNullOrWhiteSpace(xmlFile))
+			{
+				SaveCatalogAsXml(catalog, xmlFile);
+				this._output.WriteLine("Catalog written as XML to '{0}'.", xmlFile);
+			}
+		}
+
+
+		/// <summary>
+		/// Prints the exception specified, with its inner exceptions, to the error writer.
+		/// </summary>
+		/// <param name="ex">The exception to report.</param>
+		public void ReportError(Exception ex)
+		{
+			this._error.WriteLine("Error: {0}", ex.Message);
+			for(var inner = ex.InnerException; inner != null; inner = inner.InnerException)
+			{
+				this._error.WriteLine("  {0}", inner.Message);
+			}
+		}
+
+
+		/// <summary>
 		/// Fills the connection-data collector of the driver specified with the values specified, per property name, and lets it build the
-		/// driver's connection elements, as the designer's connect dialog does.
+		/// driver's connection elements, as the designer's connect dialog does. A driver without a collector (it collects its connection
+		/// data through its own control) gets the values as its connection elements, per ConnectionElement name.
 		/// </summary>
 		/// <param name="driver">The driver to connect with.</param>
 		/// <param name="values">Per property of the collector (case insensitive) the value, as text.</param>
-		/// <returns>the collector used</returns>
+		/// <returns>the collector used; null if the driver has none</returns>
 		/// <exception cref="ArgumentException">if a name isn't a property of the collector, a value can't be converted, or the collector
 		/// finds the information incomplete. The message lists the properties the collector asks for.</exception>
 		public static ConnectionDataBase ApplyConnectionData(DBDriverBase driver, IDictionary<string, string> values)
 		{
 			var collector = driver.CreateConnectionDataCollector();
+			if(collector == null)
+			{
+				ApplyConnectionElements(driver, values);
+				return null;
+			}
+			SetConnectionDataProperties(collector, values);
+			if(!collector.InitTestConnection())
+			{
+				throw new ArgumentException(string.Format("The connection data is incomplete or invalid. {0}", DescribeConnectionData(collector)));
+			}
+			return collector;
+		}
+
+
+		/// <summary>
+		/// Sets the properties of the collector specified to the values specified, per property name (case insensitive).
+		/// </summary>
+		/// <param name="collector">The connection-data collector.</param>
+		/// <param name="values">Per property of the collector the value, as text.</param>
+		/// <exception cref="ArgumentException">if a name isn't a property of the collector or a value can't be converted.</exception>
+		public static void SetConnectionDataProperties(ConnectionDataBase collector, IDictionary<string, string> values)
+		{
 			var properties = GetConnectionDataProperties(collector);
 			foreach(var pair in values)
 			{
@@ -125,11 +170,34 @@ namespace DesignerHost
 					throw new ArgumentException(string.Format("'{0}' isn't a valid value for {1}: {2}", pair.Value, property.Name, ex.Message), ex);
 				}
 			}
-			if(!collector.InitTestConnection())
+		}
+
+
+		/// <summary>
+		/// Sets the values specified as the connection elements of the driver specified, per ConnectionElement name (case insensitive), after
+		/// resetting the driver.
+		/// </summary>
+		/// <param name="driver">The driver to connect with.</param>
+		/// <param name="values">Per connection element name the value.</param>
+		/// <exception cref="ArgumentException">if no values are given or a name isn't a connection element. The message lists the names.</exception>
+		public static void ApplyConnectionElements(DBDriverBase driver, IDictionary<string, string> values)
+		{
+			var description = string.Format("This driver collects its connection data through its own screen (see the connect command); give its connection elements as NAME=VALUE, NAME one of: {0}.",
+											string.Join(", ", Enum.GetNames(typeof(ConnectionElement))));
+			if(values.Count <= 0)
 			{
-				throw new ArgumentException(string.Format("The connection data is incomplete or invalid. {0}", DescribeConnectionData(collector)));
+				throw new ArgumentException(description);
 			}
-			return collector;
+			driver.Reset();
+			foreach(var pair in values)
+			{
+				ConnectionElement element;
+				if(!Enum.TryParse(pair.Key, true, out element) || !Enum.IsDefined(typeof(ConnectionElement), element))
+				{
+					throw new ArgumentException(string.Format("'{0}' isn't a connection element. {1}", pair.Key, description));
+				}
+				driver.ConnectionElements[element] = pair.Value;
+			}
 		}
 
 
