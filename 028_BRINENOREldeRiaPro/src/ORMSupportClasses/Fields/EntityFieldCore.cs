@@ -13,6 +13,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	public abstract class EntityFieldCore : IEntityFieldCore, IEntityFieldCoreInternal
 	{
 		#region Class Member Declarations
+		/// <summary>
+		/// Gets or sets a value indicating whether the hash code of a string value is case sensitive (the default).
+		/// </summary>
+		public static bool CaseSensitiveStringHashCodes = true;
 		private IFieldInfo _fieldInfo;
 		private object _currentValue, _dbValue;
 		private bool _isChanged, _isNull;
@@ -316,6 +320,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <returns>hash code</returns>
 		public override int GetHashCode()
 		{
+			string valueAsString = _currentValue as string;
+			if((valueAsString != null) && !CaseSensitiveStringHashCodes)
+			{
+				return valueAsString.ToUpperInvariant().GetHashCode();
+			}
 			return (_currentValue == null) ? 0 : _currentValue.GetHashCode();
 		}
 

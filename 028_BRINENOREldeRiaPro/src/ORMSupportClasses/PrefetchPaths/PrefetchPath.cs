@@ -8,7 +8,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	/// Prefetch path: the elements (related entities to fetch) of a root entity type.
 	/// </summary>
 	[Serializable]
-	public class PrefetchPath : IPrefetchPathCore
+	public class PrefetchPath : IPrefetchPath
 	{
 		#region Class Member Declarations
 		private readonly int _rootEntityType;
@@ -47,6 +47,19 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
+		/// Adds the SelfServicing element specified to the path.
+		/// </summary>
+		/// <param name="elementToAdd">The element to add.</param>
+		/// <returns>the element added</returns>
+		/// <exception cref="ArgumentException">when the element's parent entity type isn't the root entity type of this path.</exception>
+		public IPrefetchPathElement Add(IPrefetchPathElement elementToAdd)
+		{
+			Add((IPrefetchPathElementCore)elementToAdd);
+			return elementToAdd;
+		}
+
+
+		/// <summary>
 		/// Gets the enumerator over the elements.
 		/// </summary>
 		/// <returns>the enumerator</returns>
@@ -57,6 +70,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		#endregion
 
 		#region Class Property Declarations
+		/// <summary>
+		/// Gets or sets the default of the flag which makes the sub queries of a prefetch path use the limit and sorter of the root query.
+		/// </summary>
+		public static bool UseRootMaxLimitAndSorterInPrefetchPathSubQueriesDefault { get; set; }
+
 		/// <summary>
 		/// Gets the entity type value of the root entity type.
 		/// </summary>

@@ -6,7 +6,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	/// Element of a prefetch path: the related entities to fetch over one relation, with filter, sorter, limit and a sub path of their own.
 	/// </summary>
 	[Serializable]
-	public class PrefetchPathElement : IPrefetchPathElementCore
+	public class PrefetchPathElement : IPrefetchPathElement
 	{
 		#region Class Member Declarations
 		private readonly IEntityCollectionCore _retrievalCollection;
@@ -59,6 +59,14 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		public IEntityCollectionCore RetrievalCollection
 		{
 			get { return _retrievalCollection; }
+		}
+
+		/// <summary>
+		/// Gets the SelfServicing collection the related entities are fetched into.
+		/// </summary>
+		IEntityCollection IPrefetchPathElement.RetrievalCollection
+		{
+			get { return _retrievalCollection as IEntityCollection; }
 		}
 
 		/// <summary>

@@ -49,6 +49,36 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <param name="objectAlias">The alias of the entity.</param>
 		/// <returns>the relations</returns>
 		public abstract IRelationCollection GetHierarchyRelations(string entityName, string objectAlias);
+
+
+		/// <summary>
+		/// Checks whether the entity specified is the entity type specified or a subtype of it: the type is on the hierarchy path of the entity.
+		/// </summary>
+		/// <param name="entityName">Name of the entity.</param>
+		/// <param name="typeOfEntity">Name of the entity type to check against.</param>
+		/// <returns>true if so</returns>
+		public virtual bool CheckIfIsSubTypeOf(string entityName, string typeOfEntity)
+		{
+			if(entityName == typeOfEntity)
+			{
+				return true;
+			}
+			return GetListOfEntityNamesOnHierarchyPath(GetInheritanceInfo(entityName, false)).Contains(typeOfEntity);
+		}
+
+
+		/// <summary>
+		/// Gets the factory of the entity type of a row fetched for the entity specified. Without subtypes (no inheritance info, or no
+		/// discriminator), the row is of the entity itself: null.
+		/// </summary>
+		/// <param name="entityName">Name of the entity fetched.</param>
+		/// <param name="fieldValues">The row values.</param>
+		/// <param name="entityFieldStartIndexesPerEntity">The index of the first field per entity name.</param>
+		/// <returns>the factory, or null</returns>
+		public virtual IEntityFactoryCore GetEntityFactory(string entityName, object[] fieldValues, Dictionary<string, int> entityFieldStartIndexesPerEntity)
+		{
+			return null;
+		}
 		#endregion
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
 
@@ -34,6 +35,54 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				manager.AddNamespace("ns", node.NamespaceURI);
 				prefix = "ns:";
 			}
+		}
+
+
+		/// <summary>
+		/// Gets or sets the name of the culture values are converted to XML text with; null or empty means the invariant culture.
+		/// </summary>
+		public static string CultureNameForXmlValueConversion { get; set; }
+
+
+		/// <summary>
+		/// Reads the format of the entity XML the reader specified is on: the Format attribute of its root element.
+		/// </summary>
+		/// <param name="reader">The reader; moved to the root element.</param>
+		/// <returns>the format; None if the attribute is absent</returns>
+		public static XmlFormatAspect GetXmlFormat(XmlReader reader)
+		{
+			reader.MoveToContent();
+			string formatValue = reader.GetAttribute("Format");
+			int format;
+			if(string.IsNullOrEmpty(formatValue) || !int.TryParse(formatValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out format))
+			{
+				return XmlFormatAspect.None;
+			}
+			return (XmlFormatAspect)format;
+		}
+
+
+		/// <summary>
+		/// Sets the references between the entities read from an XML document: each reference gets the entity it refers to in its navigator.
+		/// </summary>
+		/// <param name="nodeEntityReferences">The references.</param>
+		/// <param name="processedObjectIDs">The entities read, per object id.</param>
+		public static void SetReadReferences(List<NodeEntityReference> nodeEntityReferences, Dictionary<Guid, IEntityCore> processedObjectIDs)
+		{
+			foreach(NodeEntityReference reference in nodeEntityReferences)
+			{
+				IEntityCore referenced;
+				if((reference.Entity != null) && processedObjectIDs.TryGetValue(reference.ReferencedObjectID, out referenced))
+				{
+					reference.Entity.SetRelatedEntityProperty(reference.PropertyName, referenced);
+				}
+			}
+		}
+
+
+		private static CultureInfo GetConversionCulture()
+		{
+			return string.IsNullOrEmpty(CultureNameForXmlValueConversion) ? CultureInfo.InvariantCulture : CultureInfo.GetCultureInfo(CultureNameForXmlValueConversion);
 		}
 
 
@@ -76,7 +125,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			IFormattable valueAsFormattable = value as IFormattable;
 			if(valueAsFormattable != null)
 			{
-				return valueAsFormattable.ToString(null, CultureInfo.InvariantCulture);
+				return valueAsFormattable.ToString(null, GetConversionCulture());
 			}
 			return value.ToString();
 		}

@@ -1,0 +1,40 @@
+using System.Collections;
+
+namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
+{
+	/// <summary>
+	/// Interface of a collection of SelfServicing entities.
+	/// </summary>
+	public interface IEntityCollection : IEntityCollectionCore, IList, ITransactionalElement, IActiveContextParticipant
+	{
+		/// <summary>
+		/// Fetches the entities matching the filter specified into this collection.
+		/// </summary>
+		/// <param name="selectFilter">The filter. Can be null.</param>
+		/// <param name="maxNumberOfItemsToReturn">The maximum number of entities; 0 means all.</param>
+		/// <param name="sortClauses">The sort clauses. Can be null.</param>
+		/// <param name="relations">The relations the filter uses. Can be null.</param>
+		/// <param name="pageNumber">The page number (1-based); 0 means no paging.</param>
+		/// <param name="pageSize">The page size; 0 means no paging.</param>
+		/// <returns>true if the fetch succeeded</returns>
+		bool GetMulti(IPredicate selectFilter, long maxNumberOfItemsToReturn, ISortExpression sortClauses, IRelationCollection relations, int pageNumber, int pageSize);
+		/// <summary>
+		/// Saves all changed entities in the collection.
+		/// </summary>
+		/// <returns>the number of saved entities</returns>
+		int SaveMulti();
+
+		/// <summary>
+		/// Gets or sets the factory of the entities in the collection.
+		/// </summary>
+		new IEntityFactory EntityFactoryToUse { get; set; }
+		/// <summary>
+		/// Gets the number of entities.
+		/// </summary>
+		new int Count { get; }
+		/// <summary>
+		/// Gets or sets a value indicating whether GetMulti leaves the entities already in the collection.
+		/// </summary>
+		bool SuppressClearInGetMulti { get; set; }
+	}
+}
