@@ -66,5 +66,16 @@ namespace Runtime.Tests
 				return relation;
 			}
 		}
+
+		/// <summary>The relation Customers.CustomerId (pk) - Orders.CustomerId (fk), from the Customers side, as CustomersRelations declares it.</summary>
+		internal static IEntityRelation OrdersEntityUsingCustomerId
+		{
+			get
+			{
+				IEntityRelation relation = new EntityRelation(RelationType.OneToMany, "Orders", true);
+				relation.AddEntityFieldPair(Create("CustomersEntity", 0), Create("OrdersEntity", 1));
+				return relation;
+			}
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 using System.Linq;
 using BRINENOR.EldeRia.Pro.DQE.SqlServer;
@@ -12,6 +13,7 @@ namespace Runtime.Tests
 	/// The SQL Server dynamic query engine with its creator, on fields declared as the generated layer declares them. No database: the tests
 	/// check the SQL and the typed parameters produced. One class, so the tests which set engine statics don't run in parallel with the others.
 	/// </summary>
+	[Collection("SQL Server engine")]
 	public class SqlServerEngineTests
 	{
 		private const string Orders = "[Northwind].[dbo].[Orders]";
@@ -23,9 +25,10 @@ namespace Runtime.Tests
 			return toReturn;
 		}
 
-		private static SqlParameter Parameter(IQuery query, string name)
+		// dynamic: the parameters are the ones of the provider factory the engine is configured with (SqlClient, or the SQLite stand-in).
+		private static dynamic Parameter(IQuery query, string name)
 		{
-			return query.Command.Parameters.Cast<SqlParameter>().Single(p => p.ParameterName == name);
+			return query.Command.Parameters.Cast<DbParameter>().Single(p => p.ParameterName == name);
 		}
 
 		[Fact]
