@@ -7,6 +7,9 @@ cd "$(dirname "$0")/.."
 missing=()
 command -v mono >/dev/null 2>&1 || missing+=(mono-complete)
 command -v xvfb-run >/dev/null 2>&1 || missing+=(xvfb xauth)
+# Mono's SQLite provider and the SQLite library, for the SQL Server stand-in (stubs/SqlServerOnSqlite).
+[ -f /usr/lib/mono/4.5/Mono.Data.Sqlite.dll ] || missing+=(libmono-sqlite4.0-cil)
+ls /usr/lib/*/libsqlite3.so.0 >/dev/null 2>&1 || missing+=(libsqlite3-0)
 if [ ${#missing[@]} -gt 0 ]; then
 	apt-get update -qq
 	DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${missing[@]}" >/dev/null

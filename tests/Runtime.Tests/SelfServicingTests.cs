@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using BRINENOR.EldeRia.Pro.DQE.SqlServer;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 using Xunit;
 
@@ -51,15 +52,25 @@ namespace Runtime.Tests
 		}
 
 		[Theory]
-		[InlineData(3, 0, 0, new[] { 1, 2, 3 })]	// limit
-		[InlineData(1, 1, 2, new[] { 1, 2 })]		// a page size overrules the limit
-		[InlineData(0, 3, 2, new[] { 5 })]			// last, partial page
-		[InlineData(0, 0, 2, new[] { 1, 2, 3, 4, 5 })]	// page number 0: no paging
-		public void GetMulti_LimitAndPaging_FollowTheRules(long limit, int pageNumber, int pageSize, int[] expectedIds)
+		[InlineData(SqlServerCompatibilityLevel.SqlServer2005, 3, 0, 0, new[] { 1, 2, 3 })]	// limit: TOP
+		[InlineData(SqlServerCompatibilityLevel.SqlServer2005, 1, 1, 2, new[] { 1, 2 })]	// a page size overrules the limit
+		[InlineData(SqlServerCompatibilityLevel.SqlServer2005, 0, 3, 2, new[] { 5 })]		// last, partial page: ROW_NUMBER()
+		[InlineData(SqlServerCompatibilityLevel.SqlServer2012, 0, 2, 2, new[] { 3, 4 })]	// OFFSET / FETCH
+		[InlineData(SqlServerCompatibilityLevel.SqlServer2000, 0, 2, 2, new[] { 3, 4 })]	// TOP and paging on the client
+		[InlineData(SqlServerCompatibilityLevel.SqlServer2005, 0, 0, 2, new[] { 1, 2, 3, 4, 5 })]	// page number 0: no paging
+		public void GetMulti_LimitAndPaging_FollowTheRules(SqlServerCompatibilityLevel level, long limit, int pageNumber, int pageSize, int[] expectedIds)
 		{
 			var orders = Orders();
-
-			orders.GetMulti(null, limit, new SortExpression(new SortClause(Field("OrdersEntity", 0), SortOperator.Ascending)), null, pageNumber, pageSize);
+			var original = SqlServerDynamicQueryEngineBase.CompatibilityLevel;
+			SqlServerDynamicQueryEngineBase.CompatibilityLevel = level;
+			try
+			{
+				orders.GetMulti(null, limit, new SortExpression(new SortClause(Field("OrdersEntity", 0), SortOperator.Ascending)), null, pageNumber, pageSize);
+			}
+			finally
+			{
+				SqlServerDynamicQueryEngineBase.CompatibilityLevel = original;
+			}
 
 			Assert.Equal(expectedIds, Ids(orders));
 		}
