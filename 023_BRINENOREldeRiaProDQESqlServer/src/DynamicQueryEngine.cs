@@ -73,8 +73,9 @@ namespace BRINENOR.EldeRia.Pro.DQE.SqlServer
 			if(configuration.DefaultCompatibilityLevel.HasValue)
 			{
 				SqlServerDynamicQueryEngineBase.CompatibilityLevel = configuration.DefaultCompatibilityLevel.Value;
-				SqlServerSpecificCreator.SetDefaultDbProviderFactoryParameterData(configuration.DefaultCompatibilityLevel.Value);
 			}
+			// creators made outside an engine (e.g. by a generated layer for its connections) use the provider factory just configured.
+			SqlServerSpecificCreator.SetDefaultDbProviderFactoryParameterData(SqlServerDynamicQueryEngineBase.CompatibilityLevel);
 		}
 
 

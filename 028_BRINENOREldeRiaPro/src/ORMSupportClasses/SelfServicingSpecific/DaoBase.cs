@@ -409,6 +409,12 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				{
 					continue;
 				}
+				if(element.TypeOfRelation == RelationType.ManyToMany)
+				{
+					FetchManyToManyPrefetchPathElement(rootEntities, element);
+					FetchSubPath(containingTransaction, element, relatedCollection.Cast<IEntity>().ToList());
+					continue;
+				}
 				// the side of the relation the root entities are on: the PK side (1:n) or the FK side (m:1, 1:1 from the FK side).
 				bool rootIsOnPkSide = (element.TypeOfRelation == RelationType.OneToMany) ||
 									  ((element.TypeOfRelation == RelationType.OneToOne) && relation.StartEntityIsPkSide);
@@ -465,11 +471,64 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 						}
 					}
 				}
-				IPrefetchPath subPath = element.SubPath as IPrefetchPath;
-				if((subPath != null) && (subPath.Count > 0) && (relatedEntities.Count > 0))
+				FetchSubPath(containingTransaction, element, relatedEntities);
+			}
+		}
+
+
+		/// <summary>
+		/// Fetches the sub path of the element specified for the related entities specified.
+		/// </summary>
+		private void FetchSubPath(ITransaction containingTransaction, IPrefetchPathElement element, List<IEntity> relatedEntities)
+		{
+			IPrefetchPath subPath = element.SubPath as IPrefetchPath;
+			if((subPath != null) && (subPath.Count > 0) && (relatedEntities.Count > 0))
+			{
+				FetchPrefetchPath(containingTransaction, relatedEntities, subPath);
+			}
+		}
+
+
+		/// <summary>
+		/// Fetches the related entities of the m:n prefetch path element specified, per entity: the related entities joined through the
+		/// intermediate entity (the element's filter relations) whose intermediate rows point to the entity. The element's relation is the one
+		/// from the entity (PK side) to the intermediate entity, with the intermediate entity's alias as its end alias.
+		/// </summary>
+		/// <param name="rootEntities">The entities to fetch the related entities of.</param>
+		/// <param name="element">The m:n element.</param>
+		private static void FetchManyToManyPrefetchPathElement(List<IEntity> rootEntities, IPrefetchPathElement element)
+		{
+			IEntityRelation relation = element.Relation;
+			IEntityCollection relatedCollection = element.RetrievalCollection;
+			bool suppressClear = relatedCollection.SuppressClearInGetMulti;
+			relatedCollection.SuppressClearInGetMulti = true;
+			try
+			{
+				foreach(IEntity root in rootEntities)
 				{
-					FetchPrefetchPath(containingTransaction, relatedEntities, subPath);
+					IPredicateExpression filter = new PredicateExpression();
+					for(int i = 0; i < relation.AmountFields; i++)
+					{
+						IEntityField intermediateField = (IEntityField)relation.GetFKEntityFieldCore(i).Clone();
+						intermediateField.ObjectAlias = relation.AliasEndEntity;
+						filter.AddWithAnd(new FieldCompareValuePredicate(intermediateField, ComparisonOperator.Equal,
+																		 root.Fields[relation.GetPKEntityFieldCore(i).Name].CurrentValue));
+					}
+					if(element.Filter != null)
+					{
+						filter.AddWithAnd(element.Filter);
+					}
+					int firstNew = relatedCollection.Count;
+					relatedCollection.GetMulti(filter, element.MaxAmountOfItemsToReturn, element.Sorter, element.FilterRelations, 0, 0);
+					for(int i = firstNew; i < relatedCollection.Count; i++)
+					{
+						root.SetRelatedEntityProperty(element.PropertyName, (IEntity)relatedCollection[i]);
+					}
 				}
+			}
+			finally
+			{
+				relatedCollection.SuppressClearInGetMulti = suppressClear;
 			}
 		}
 		#endregion
