@@ -19,13 +19,17 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 		#region Class Constructors
 		/// <summary>
-		/// CTor: the entity is new, with the empty fields of its type.
+		/// CTor: the entity is new, with the empty fields of its type, its validator, concurrency predicate factory, authorizer and auditor
+		/// (CreateValidator, ... and dependency injection).
 		/// </summary>
 		protected EntityBase() : base(true)
 		{
+			OnInitializing();
 			this.Fields = CreateFields();
 			this.Fields.State = EntityState.New;
 			this.IsNew = true;
+			PerformDependencyInjection();
+			OnInitialized();
 		}
 
 
