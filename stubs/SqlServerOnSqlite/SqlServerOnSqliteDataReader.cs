@@ -86,41 +86,112 @@ namespace SqlServerOnSqlite
 		}
 
 		/// <summary>Gets the name of the column specified.</summary>
-		public override string GetName(int ordinal) { return _inner.GetName(ordinal); }
+		public override string GetName(int ordinal)
+		{
+			return _inner.GetName(ordinal);
+		}
+
 		/// <summary>Gets the index of the column with the name specified.</summary>
-		public override int GetOrdinal(string name) { return _inner.GetOrdinal(name); }
+		public override int GetOrdinal(string name)
+		{
+			return _inner.GetOrdinal(name);
+		}
+
 		/// <summary>Gets the declared type name of the column specified.</summary>
-		public override string GetDataTypeName(int ordinal) { return _inner.GetDataTypeName(ordinal); }
+		public override string GetDataTypeName(int ordinal)
+		{
+			return _inner.GetDataTypeName(ordinal);
+		}
+
 		/// <summary>Tells whether the column specified is NULL.</summary>
-		public override bool IsDBNull(int ordinal) { return _inner.IsDBNull(ordinal); }
+		public override bool IsDBNull(int ordinal)
+		{
+			return _inner.IsDBNull(ordinal);
+		}
+
 		/// <summary>Gets the Boolean value of the column specified.</summary>
-		public override bool GetBoolean(int ordinal) { return _inner.GetBoolean(ordinal); }
+		public override bool GetBoolean(int ordinal)
+		{
+			return _inner.GetBoolean(ordinal);
+		}
+
 		/// <summary>Gets the Byte value of the column specified.</summary>
-		public override byte GetByte(int ordinal) { return _inner.GetByte(ordinal); }
+		public override byte GetByte(int ordinal)
+		{
+			return _inner.GetByte(ordinal);
+		}
+
 		/// <summary>Reads bytes of the column specified.</summary>
-		public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length) { return _inner.GetBytes(ordinal, dataOffset, buffer, bufferOffset, length); }
+		public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length)
+		{
+			return _inner.GetBytes(ordinal, dataOffset, buffer, bufferOffset, length);
+		}
+
 		/// <summary>Gets the Char value of the column specified.</summary>
-		public override char GetChar(int ordinal) { return _inner.GetChar(ordinal); }
+		public override char GetChar(int ordinal)
+		{
+			return _inner.GetChar(ordinal);
+		}
+
 		/// <summary>Reads characters of the column specified.</summary>
-		public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length) { return _inner.GetChars(ordinal, dataOffset, buffer, bufferOffset, length); }
+		public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length)
+		{
+			return _inner.GetChars(ordinal, dataOffset, buffer, bufferOffset, length);
+		}
+
 		/// <summary>Gets the DateTime value of the column specified.</summary>
-		public override DateTime GetDateTime(int ordinal) { return _inner.GetDateTime(ordinal); }
+		public override DateTime GetDateTime(int ordinal)
+		{
+			return _inner.GetDateTime(ordinal);
+		}
+
 		/// <summary>Gets the Decimal value of the column specified.</summary>
-		public override decimal GetDecimal(int ordinal) { return _inner.GetDecimal(ordinal); }
+		public override decimal GetDecimal(int ordinal)
+		{
+			return _inner.GetDecimal(ordinal);
+		}
+
 		/// <summary>Gets the Double value of the column specified.</summary>
-		public override double GetDouble(int ordinal) { return _inner.GetDouble(ordinal); }
+		public override double GetDouble(int ordinal)
+		{
+			return _inner.GetDouble(ordinal);
+		}
+
 		/// <summary>Gets the Single value of the column specified.</summary>
-		public override float GetFloat(int ordinal) { return _inner.GetFloat(ordinal); }
+		public override float GetFloat(int ordinal)
+		{
+			return _inner.GetFloat(ordinal);
+		}
+
 		/// <summary>Gets the Guid value of the column specified.</summary>
-		public override Guid GetGuid(int ordinal) { return _inner.GetGuid(ordinal); }
+		public override Guid GetGuid(int ordinal)
+		{
+			return _inner.GetGuid(ordinal);
+		}
+
 		/// <summary>Gets the Int16 value of the column specified.</summary>
-		public override short GetInt16(int ordinal) { return _inner.GetInt16(ordinal); }
+		public override short GetInt16(int ordinal)
+		{
+			return _inner.GetInt16(ordinal);
+		}
+
 		/// <summary>Gets the Int64 value of the column specified.</summary>
-		public override long GetInt64(int ordinal) { return _inner.GetInt64(ordinal); }
+		public override long GetInt64(int ordinal)
+		{
+			return _inner.GetInt64(ordinal);
+		}
+
 		/// <summary>Gets the String value of the column specified.</summary>
-		public override string GetString(int ordinal) { return _inner.GetString(ordinal); }
+		public override string GetString(int ordinal)
+		{
+			return _inner.GetString(ordinal);
+		}
+
 		/// <summary>Gets the enumerator of the rows.</summary>
-		public override IEnumerator GetEnumerator() { return new DbEnumerator(this); }
+		public override IEnumerator GetEnumerator()
+		{
+			return new DbEnumerator(this);
+		}
 
 		private bool IsTSqlInteger(int ordinal)
 		{
@@ -130,19 +201,46 @@ namespace SqlServerOnSqlite
 
 		#region Class Property Declarations
 		/// <summary>Gets the value of the column specified.</summary>
-		public override object this[int ordinal] { get { return GetValue(ordinal); } }
+		public override object this[int ordinal]
+		{
+			get { return GetValue(ordinal); }
+		}
+
 		/// <summary>Gets the value of the column with the name specified.</summary>
-		public override object this[string name] { get { return GetValue(GetOrdinal(name)); } }
+		public override object this[string name]
+		{
+			get { return GetValue(GetOrdinal(name)); }
+		}
+
 		/// <summary>Gets the nesting depth.</summary>
-		public override int Depth { get { return _inner.Depth; } }
+		public override int Depth
+		{
+			get { return _inner.Depth; }
+		}
+
 		/// <summary>Gets the number of columns.</summary>
-		public override int FieldCount { get { return _inner.FieldCount; } }
+		public override int FieldCount
+		{
+			get { return _inner.FieldCount; }
+		}
+
 		/// <summary>Tells whether the resultset has rows.</summary>
-		public override bool HasRows { get { return _inner.HasRows; } }
+		public override bool HasRows
+		{
+			get { return _inner.HasRows; }
+		}
+
 		/// <summary>Tells whether the reader is closed.</summary>
-		public override bool IsClosed { get { return _inner.IsClosed; } }
+		public override bool IsClosed
+		{
+			get { return _inner.IsClosed; }
+		}
+
 		/// <summary>Gets the number of rows affected.</summary>
-		public override int RecordsAffected { get { return _inner.RecordsAffected; } }
+		public override int RecordsAffected
+		{
+			get { return _inner.RecordsAffected; }
+		}
 		#endregion
 	}
 }

@@ -65,13 +65,40 @@ namespace Runtime.Tests
 			_entityName = entityName;
 		}
 
-		public override IEntity Create() { return new TEntity(); }
-		public override IEntity CreateEntityFromEntityTypeValue(int entityTypeValue) { return Create(); }
-		public override IEntityFields CreateFields() { return new EntityFields(NorthwindTestLayer.CreateAll(_entityName), null); }
-		public override IRelationCollection CreateHierarchyRelations(string objectAlias) { return new RelationCollection(); }
-		public override IEntityFactory GetEntityFactory(object[] fieldValues, Dictionary<string, int> entityFieldStartIndexesPerEntity) { return this; }
-		public override IEntityCollection CreateEntityCollection() { return new TestCollection<TEntity>(this); }
-		public override string ForEntityName { get { return _entityName; } }
+		public override IEntity Create()
+		{
+			return new TEntity();
+		}
+
+		public override IEntity CreateEntityFromEntityTypeValue(int entityTypeValue)
+		{
+			return Create();
+		}
+
+		public override IEntityFields CreateFields()
+		{
+			return new EntityFields(NorthwindTestLayer.CreateAll(_entityName), null);
+		}
+
+		public override IRelationCollection CreateHierarchyRelations(string objectAlias)
+		{
+			return new RelationCollection();
+		}
+
+		public override IEntityFactory GetEntityFactory(object[] fieldValues, Dictionary<string, int> entityFieldStartIndexesPerEntity)
+		{
+			return this;
+		}
+
+		public override IEntityCollection CreateEntityCollection()
+		{
+			return new TestCollection<TEntity>(this);
+		}
+
+		public override string ForEntityName
+		{
+			get { return _entityName; }
+		}
 	}
 
 
@@ -104,8 +131,15 @@ namespace Runtime.Tests
 		{
 		}
 
-		protected override DbConnection CreateConnection() { return CreateConnection(TestDatabase.ConnectionString); }
-		protected override DbConnection CreateConnection(string connectionString) { return new SqlServerOnSqliteConnection(connectionString); }
+		protected override DbConnection CreateConnection()
+		{
+			return CreateConnection(TestDatabase.ConnectionString);
+		}
+
+		protected override DbConnection CreateConnection(string connectionString)
+		{
+			return new SqlServerOnSqliteConnection(connectionString);
+		}
 	}
 
 
@@ -116,8 +150,15 @@ namespace Runtime.Tests
 		{
 		}
 
-		protected override IDao CreateDAOInstance() { return new TestDao(this.EntityFactoryToUse); }
-		protected override ITransaction CreateTransaction(IsolationLevel levelOfIsolation, string name) { return new TestTransaction(levelOfIsolation, name); }
+		protected override IDao CreateDAOInstance()
+		{
+			return new TestDao(this.EntityFactoryToUse);
+		}
+
+		protected override ITransaction CreateTransaction(IsolationLevel levelOfIsolation, string name)
+		{
+			return new TestTransaction(levelOfIsolation, name);
+		}
 	}
 
 
@@ -127,14 +168,37 @@ namespace Runtime.Tests
 		internal const int TypeValue = 1;
 		private static readonly EntityStaticMetaDataBase _metaData = CreateMetaData(typeof(OrderEntity), "OrdersEntity", TypeValue);
 
-		public int OrderId { get { return (int)GetValue(0, true); } }
-		public string CustomerId { get { return (string)GetValue(1, true); } set { SetValue(1, value); } }
-		public int? EmployeeId { get { return (int?)GetValue(2, false); } set { SetValue(2, value); } }
-		public decimal? Freight { get { return (decimal?)GetValue(4, false); } set { SetValue(4, value); } }
-		public string ShipCity { get { return (string)GetValue(5, true); } set { SetValue(5, value); } }
+		public int OrderId
+		{
+			get { return (int)GetValue(0, true); }
+		}
+
+		public string CustomerId
+		{
+			get { return (string)GetValue(1, true); } set { SetValue(1, value); }
+		}
+
+		public int? EmployeeId
+		{
+			get { return (int?)GetValue(2, false); } set { SetValue(2, value); }
+		}
+
+		public decimal? Freight
+		{
+			get { return (decimal?)GetValue(4, false); } set { SetValue(4, value); }
+		}
+
+		public string ShipCity
+		{
+			get { return (string)GetValue(5, true); } set { SetValue(5, value); }
+		}
+
 		public CustomerEntity Customer { get; set; }
 
-		public bool FetchUsingPK(int orderId, IPrefetchPath prefetchPath = null) { return FetchUsingPKValues(prefetchPath, orderId); }
+		public bool FetchUsingPK(int orderId, IPrefetchPath prefetchPath = null)
+		{
+			return FetchUsingPKValues(prefetchPath, orderId);
+		}
 
 		private static EntityStaticMetaDataBase CreateMetaData(Type entityType, string entityName, int typeValue)
 		{
@@ -143,9 +207,20 @@ namespace Runtime.Tests
 			return toReturn;
 		}
 
-		protected override EntityStaticMetaDataBase GetEntityStaticMetaData() { return _metaData; }
-		protected override IEntityFactory CreateEntityFactory() { return new TestEntityFactory<OrderEntity>("OrdersEntity"); }
-		protected override IDao CreateDAOInstance() { return new TestDao(CreateEntityFactory()); }
+		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
+		{
+			return _metaData;
+		}
+
+		protected override IEntityFactory CreateEntityFactory()
+		{
+			return new TestEntityFactory<OrderEntity>("OrdersEntity");
+		}
+
+		protected override IDao CreateDAOInstance()
+		{
+			return new TestDao(CreateEntityFactory());
+		}
 
 		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
 		{
@@ -169,13 +244,32 @@ namespace Runtime.Tests
 			return toReturn;
 		}
 
-		public string CustomerId { get { return (string)GetValue(0, true); } set { SetValue(0, value); } }
-		public string CompanyName { get { return (string)GetValue(1, true); } set { SetValue(1, value); } }
+		public string CustomerId
+		{
+			get { return (string)GetValue(0, true); } set { SetValue(0, value); }
+		}
+
+		public string CompanyName
+		{
+			get { return (string)GetValue(1, true); } set { SetValue(1, value); }
+		}
+
 		public List<OrderEntity> Orders { get; } = new List<OrderEntity>();
 
-		protected override EntityStaticMetaDataBase GetEntityStaticMetaData() { return _metaData; }
-		protected override IEntityFactory CreateEntityFactory() { return new TestEntityFactory<CustomerEntity>("CustomersEntity"); }
-		protected override IDao CreateDAOInstance() { return new TestDao(CreateEntityFactory()); }
+		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
+		{
+			return _metaData;
+		}
+
+		protected override IEntityFactory CreateEntityFactory()
+		{
+			return new TestEntityFactory<CustomerEntity>("CustomersEntity");
+		}
+
+		protected override IDao CreateDAOInstance()
+		{
+			return new TestDao(CreateEntityFactory());
+		}
 
 		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
 		{

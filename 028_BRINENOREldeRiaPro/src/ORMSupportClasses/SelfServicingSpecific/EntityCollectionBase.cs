@@ -99,8 +99,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				Clear();
 			}
-			DaoBase dao = (DaoBase)CreateDAOInstance();
-			return dao.GetMulti(_transaction, this, _maxNumberOfItemsToReturn, _sortClauses, _entityFactoryToUse, selectFilter, null, prefetchPathToUse);
+			return CreateDAOInstance().GetMulti(_transaction, this, _maxNumberOfItemsToReturn, _sortClauses, _entityFactoryToUse, selectFilter, null, prefetchPathToUse);
 		}
 
 

@@ -21,6 +21,20 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		bool GetMulti(ITransaction containingTransaction, IEntityCollection collectionToFill, long maxNumberOfItemsToReturn, ISortExpression sortClauses,
 					  IEntityFactory entityFactoryToUse, IPredicate selectFilter, IRelationCollection relations, int pageNumber, int pageSize);
 		/// <summary>
+		/// Fetches the entities matching the filter specified into the collection specified, with the related entities of the prefetch path.
+		/// </summary>
+		/// <param name="containingTransaction">The transaction to run in. Can be null.</param>
+		/// <param name="collectionToFill">The collection to fill.</param>
+		/// <param name="maxNumberOfItemsToReturn">The maximum number of entities; 0 means all.</param>
+		/// <param name="sortClauses">The sort clauses. Can be null.</param>
+		/// <param name="entityFactoryToUse">The factory of the entities.</param>
+		/// <param name="selectFilter">The filter. Can be null.</param>
+		/// <param name="relations">The relations the filter uses. Can be null.</param>
+		/// <param name="prefetchPathToUse">The prefetch path. Can be null.</param>
+		/// <returns>true if the fetch succeeded</returns>
+		bool GetMulti(ITransaction containingTransaction, IEntityCollection collectionToFill, long maxNumberOfItemsToReturn, ISortExpression sortClauses,
+					  IEntityFactory entityFactoryToUse, IPredicate selectFilter, IRelationCollection relations, IPrefetchPath prefetchPathToUse);
+		/// <summary>
 		/// Gets the scalar value of the single field specified (an aggregate and/or expression on it) over the rows matching the filter.
 		/// </summary>
 		/// <param name="fields">The fields; only the first one is used.</param>
