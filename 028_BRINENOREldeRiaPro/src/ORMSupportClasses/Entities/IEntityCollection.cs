@@ -18,11 +18,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <param name="pageSize">The page size; 0 means no paging.</param>
 		/// <returns>true if the fetch succeeded</returns>
 		bool GetMulti(IPredicate selectFilter, long maxNumberOfItemsToReturn, ISortExpression sortClauses, IRelationCollection relations, int pageNumber, int pageSize);
-		/// <summary>
-		/// Saves all changed entities in the collection.
-		/// </summary>
-		/// <returns>the number of saved entities</returns>
-		int SaveMulti();
 
 		/// <summary>
 		/// Gets or sets the factory of the entities in the collection.

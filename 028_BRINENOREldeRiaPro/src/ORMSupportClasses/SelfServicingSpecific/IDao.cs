@@ -35,16 +35,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		bool GetMulti(ITransaction containingTransaction, IEntityCollection collectionToFill, long maxNumberOfItemsToReturn, ISortExpression sortClauses,
 					  IEntityFactory entityFactoryToUse, IPredicate selectFilter, IRelationCollection relations, IPrefetchPath prefetchPathToUse);
 		/// <summary>
-		/// Gets the scalar value of the single field specified (an aggregate and/or expression on it) over the rows matching the filter.
-		/// </summary>
-		/// <param name="fields">The fields; only the first one is used.</param>
-		/// <param name="containingTransaction">The transaction to run in. Can be null.</param>
-		/// <param name="filter">The filter. Can be null.</param>
-		/// <param name="relations">The relations the filter uses. Can be null.</param>
-		/// <param name="groupByClause">The group by clause. Can be null.</param>
-		/// <returns>the value</returns>
-		object GetScalar(IEntityFields fields, ITransaction containingTransaction, IPredicate filter, IRelationCollection relations, IGroupByCollection groupByClause);
-		/// <summary>
 		/// Deletes the rows matching the filter specified.
 		/// </summary>
 		/// <param name="containingTransaction">The transaction to run in. Can be null.</param>
