@@ -248,5 +248,14 @@ namespace Runtime.Tests
 			Assert.Equal(new[] { 1, 2 }, customers.Single(c => c.CustomerId == "ALFKI").Orders.Select(o => o.OrderId).OrderBy(i => i).ToArray());
 			Assert.Equal(new[] { 3 }, customers.Single(c => c.CustomerId == "BLAUS").Orders.Select(o => o.OrderId).ToArray());
 		}
+
+		[Fact]
+		public void ReadConnectionStringFromConfig_PrefersTheOneSetInCode()
+		{
+			RuntimeConfiguration.AddConnectionString("Tests.ConnectionString", TestDatabase.ConnectionString);
+
+			Assert.Equal(TestDatabase.ConnectionString, ConfigFileHelper.ReadConnectionStringFromConfig("Tests.ConnectionString"));
+			Assert.Null(ConfigFileHelper.ReadConnectionStringFromConfig("Tests.Unknown"));
+		}
 	}
 }
