@@ -257,5 +257,37 @@ namespace Runtime.Tests
 			Assert.Equal(TestDatabase.ConnectionString, ConfigFileHelper.ReadConnectionStringFromConfig("Tests.ConnectionString"));
 			Assert.Null(ConfigFileHelper.ReadConnectionStringFromConfig("Tests.Unknown"));
 		}
+
+		[Fact]
+		public void Save_WithAnInjectedValidatorRejectingTheEntity_SavesNothing()
+		{
+			RuntimeConfiguration.SetDependencyInjectionInfo(new[] { typeof(FreightValidator).Assembly }, new[] { "Runtime.Tests" });
+			try
+			{
+				var order = new OrderEntity { CustomerId = "ALFKI", Freight = -1m };
+
+				Assert.IsType<FreightValidator>(order.Validator);
+				Assert.Throws<ORMEntityValidationException>(() => order.Save());
+				Assert.Equal(5L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
+			}
+			finally
+			{
+				RuntimeConfiguration.SetDependencyInjectionInfo(new System.Reflection.Assembly[0], null);
+			}
+		}
+	}
+
+
+	/// <summary>Validator injected into the orders: a negative freight can't be saved.</summary>
+	[DependencyInjectionInfo(typeof(OrderEntity), "Validator")]
+	public class FreightValidator : ValidatorBase
+	{
+		public override void ValidateEntityBeforeSave(IEntityCore involvedEntity)
+		{
+			if(((OrderEntity)involvedEntity).Freight < 0m)
+			{
+				throw new ORMEntityValidationException("The freight can't be negative.", involvedEntity);
+			}
+		}
 	}
 }
