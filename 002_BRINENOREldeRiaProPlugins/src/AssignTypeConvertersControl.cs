@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using BRINENOR.EldeRia.Pro.ApplicationCore;
+using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using Janus.Windows.GridEX;
 
 namespace BRINENOR.EldeRia.Pro.Plugins
@@ -29,7 +30,7 @@ namespace BRINENOR.EldeRia.Pro.Plugins
 		private Janus.Windows.GridEX.GridEX _typeConversionsGrid;
 		private System.Windows.Forms.Label label4;
 		private System.Windows.Forms.Label label1;
-		private BRINENOR.EldeRia.Pro.ApplicationCore.Project _currentProject;
+		private BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses.Project _currentProject;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>

@@ -7,7 +7,11 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 
 using BRINENOR.EldeRia.Pro.ApplicationCore;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Entities;
+using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
+using BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility;
+// written against an older form of the project API, whose entity and typed view fields are the model's FieldElement now
+using EntityFieldDefinition = BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.FieldElement;
+using TypedViewFieldDefinition = BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.FieldElement;
 using BRINENOR.EldeRia.Pro.ApplicationCore.TypedViews;
 using BRINENOR.EldeRia.Pro.DBDriverCore;
 
@@ -145,7 +149,7 @@ namespace BRINENOR.EldeRia.Pro.Plugins
 		/// type definition and returns its converter. A conversion only qualifies if its .NET type
 		/// matches and every property it has set is equal to the column's value.
 		/// </summary>
-		private TypeConverterDefinition FindMatchingTypeConverter(IDBTypeDefinition typeDefinition)
+		private TypeConverterDefinition FindMatchingTypeConverter(DBTypeDefinition typeDefinition)
 		{
 			TypeConverterDefinition toReturn = null;
 			TypeConversionDefinition matchingConversion=null;

@@ -42,6 +42,7 @@ namespace BRINENOR.EldeRia.Pro.Plugins
 			if(targetStr == null)
 			{
 				LogLineToApplicationOutput("The value to process is null or isn't a string.", "SingularToPluralConverterPluginEN", true);
+				return;
 			}
 
 			ExecutionResult = Inflector.Pluralize(targetStr);

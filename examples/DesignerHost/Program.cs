@@ -25,11 +25,20 @@ namespace DesignerHost
 						break;
 					}
 					return new CatalogCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
+				case "plugin":
+					if(args.Length < 3)
+					{
+						break;
+					}
+					return new PluginCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
 			}
 			Console.Error.WriteLine("Usage:");
 			Console.Error.WriteLine("  DesignerHost catalog DRIVER [NAME=VALUE ...] [--catalog=NAME] [--schemas=NAME,...] [--xml=FILE]");
 			Console.Error.WriteLine("      Reads a database's catalog through the driver and prints it; NAME=VALUE pairs are the connection data the driver");
 			Console.Error.WriteLine("      asks for (run it without them to see which); --xml also writes the catalog as XML.");
+			Console.Error.WriteLine("  DesignerHost plugin NAME PROJECTFILE [VALUE]");
+			Console.Error.WriteLine("      Runs a plugin on a project file as the designer does (windows need a display); VALUE is the target of a plugin");
+			Console.Error.WriteLine("      which works on a string. Plugins: {0}", string.Join(", ", PluginCommand.FindPluginTypes().Keys.OrderBy(k => k, StringComparer.Ordinal)));
 			Console.Error.WriteLine("Drivers: {0}", string.Join(", ", DriverLocator.FindDriverTypes().Keys.OrderBy(k => k, StringComparer.Ordinal)));
 			return 2;
 		}

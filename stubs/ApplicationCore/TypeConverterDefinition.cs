@@ -18,6 +18,25 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 
 
 		/// <summary>
+		/// Returns true if the object specified is a type converter definition of the same converter type.
+		/// </summary>
+		public override bool Equals(object obj)
+		{
+			var other = obj as TypeConverterDefinition;
+			return (other != null) && (other.TypeFullName == this.TypeFullName);
+		}
+
+
+		/// <summary>
+		/// Returns the hash code of the converter type's name.
+		/// </summary>
+		public override int GetHashCode()
+		{
+			return (this.TypeFullName ?? string.Empty).GetHashCode();
+		}
+
+
+		/// <summary>
 		/// Returns the full name of the converter's type.
 		/// </summary>
 		public override string ToString()

@@ -18,6 +18,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Mapping
 		{
 			this.MappedFieldInstance = mappedFieldInstance;
 			this.MappedTarget = mappedTarget;
+			mappedFieldInstance.RegisterMapping(this);
 		}
 
 

@@ -51,6 +51,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 			this.TypeShortcuts = _systemTypeShortcuts.Select(p => new TypeShortcut(p.Key, p.Value, true)).ToList();
 			this.MappingData = new ProjectMappingData();
 			this.OutputSettingValues = new OutputSettingValues();
+			this.TypeConversionDefinitions = new List<TypeConversionDefinition>();
 		}
 
 
@@ -529,6 +530,11 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 		/// Gets the values of the project's settings.
 		/// </summary>
 		public OutputSettingValues OutputSettingValues { get; private set; }
+
+		/// <summary>
+		/// Gets the type conversion definitions: which type converter to use for which kind of database field.
+		/// </summary>
+		public List<TypeConversionDefinition> TypeConversionDefinitions { get; private set; }
 		#endregion
 	}
 }

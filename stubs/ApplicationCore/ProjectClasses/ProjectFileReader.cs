@@ -80,6 +80,19 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 				}
 				this._project.TypeShortcuts.Add(new TypeShortcut(this.MandatoryAttribute(element, "Name"), type, false));
 			}
+			foreach(var element in Children(root, "TypeConversionDefinitions", "TypeConversionDefinition"))
+			{
+				this._project.TypeConversionDefinitions.Add(new TypeConversionDefinition
+					{
+						DotNetTypeToConvert = this.TypeAttribute(element, "DotNetType"),
+						ConverterToUse = new TypeConverterDefinition(this.MandatoryAttribute(element, "Converter")),
+						ConverterCoreType = this.TypeAttribute(element, "CoreType"),
+						DbTypeSet = element.Attribute("DbType") != null, DbType = this.IntAttribute(element, "DbType"),
+						LengthSet = element.Attribute("Length") != null, Length = this.IntAttribute(element, "Length"),
+						PrecisionSet = element.Attribute("Precision") != null, Precision = this.IntAttribute(element, "Precision"),
+						ScaleSet = element.Attribute("Scale") != null, Scale = this.IntAttribute(element, "Scale")
+					});
+			}
 			// value types first (their names are field types), then their fields, as value types can use each other.
 			var valueTypeElements = Children(root, "ValueTypes", "ValueType").ToList();
 			foreach(var element in valueTypeElements)
@@ -626,6 +639,21 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 			{
 				throw this.Error(element, "the attribute '{0}' has the value '{1}', which isn't true or false", name, value);
 			}
+		}
+
+
+		/// <summary>
+		/// Gets the type the mandatory attribute specified names.
+		/// </summary>
+		private Type TypeAttribute(XElement element, string name)
+		{
+			var typeName = this.MandatoryAttribute(element, name);
+			var toReturn = Type.GetType(typeName, false);
+			if(toReturn == null)
+			{
+				throw this.Error(element, "the type '{0}' can't be found", typeName);
+			}
+			return toReturn;
 		}
 
 

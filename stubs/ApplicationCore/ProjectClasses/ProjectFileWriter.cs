@@ -61,6 +61,22 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 						w.WriteAttributeString("Type", s.SystemType.Assembly == typeof(object).Assembly ? s.SystemType.FullName : s.SystemType.AssemblyQualifiedName);
 						w.WriteEndElement();
 					});
+				this.WriteContainer("TypeConversionDefinitions", this._project.TypeConversionDefinitions, d =>
+					{
+						w.WriteStartElement("TypeConversionDefinition");
+						w.WriteAttributeString("DotNetType", d.DotNetTypeToConvert.FullName);
+						w.WriteAttributeString("Converter", d.ConverterToUseName);
+						w.WriteAttributeString("CoreType", d.ConverterCoreType.FullName);
+						foreach(var optional in new[] { Tuple.Create("DbType", d.DbTypeSet, d.DbType), Tuple.Create("Length", d.LengthSet, d.Length),
+														 Tuple.Create("Precision", d.PrecisionSet, d.Precision), Tuple.Create("Scale", d.ScaleSet, d.Scale) })
+						{
+							if(optional.Item2)
+							{
+								w.WriteAttributeString(optional.Item1, optional.Item3.ToString(CultureInfo.InvariantCulture));
+							}
+						}
+						w.WriteEndElement();
+					});
 				this.WriteContainer("ValueTypes", this._project.ValueTypes, v =>
 					{
 						this.WriteElementStart("ValueType", v);
