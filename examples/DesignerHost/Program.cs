@@ -37,6 +37,12 @@ namespace DesignerHost
 						break;
 					}
 					return new ValidateCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
+				case "plugin":
+					if(args.Length < 3)
+					{
+						break;
+					}
+					return new PluginCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
 			}
 			Console.Error.WriteLine("Usage:");
 			Console.Error.WriteLine("  DesignerHost catalog DRIVER [NAME=VALUE ...] [--catalog=NAME] [--schemas=NAME,...] [--xml=FILE]");
@@ -48,6 +54,9 @@ namespace DesignerHost
 			Console.Error.WriteLine("  DesignerHost validate PROJECTFILE FRAMEWORK [--fix]");
 			Console.Error.WriteLine("      Loads the project and validates it for the framework (EntityFrameworkv1/v4/v5/v6, LinqToSql, EldeRiaPro, NHibernate),");
 			Console.Error.WriteLine("      printing each message with its corrections and the result; --fix also applies, per error, the first correction which changes the project and saves it.");
+			Console.Error.WriteLine("  DesignerHost plugin NAME PROJECTFILE [VALUE]");
+			Console.Error.WriteLine("      Runs a plugin on a project file as the designer does (windows need a display); VALUE is the target of a plugin");
+			Console.Error.WriteLine("      which works on a string. Plugins: {0}", string.Join(", ", PluginCommand.FindPluginTypes().Keys.OrderBy(k => k, StringComparer.Ordinal)));
 			Console.Error.WriteLine("Drivers: {0}", string.Join(", ", DriverLocator.FindDriverTypes().Keys.OrderBy(k => k, StringComparer.Ordinal)));
 			return 2;
 		}
