@@ -504,7 +504,7 @@ namespace BRINENOR.EldeRia.Pro.TDLInterpreter
 			// order. Changing the sort here without changing it wherever that parameter list is
 			// produced would shift arguments onto the wrong parameters.
 			var entityRelationshipsWithRelatedEntityList = GeneratorUtils.GetRelationshipsWithRelatedEntity(edges, _executingGenerator)
-																		.OrderBy(kvp => kvp.Value.FullName)
+																		.OrderBy(kvp => kvp.Value.FullName, ApplicationUtils.GetNameOrderingComparer())
 																		.Select(kvp => kvp.Key.Value1)
 																		.ToList();
 			

@@ -235,7 +235,7 @@ namespace BRINENOR.EldeRia.Pro.TDLInterpreter
 						// use the two entities related to the relation
 						if(this._currentEntityRelationship != null)
 						{
-							toReturn = this._currentEntityRelationshipViaStartEntity ? this._currentEntityRelationship.StartVertex.Name : this._currentEntityRelationship.EndVertex.Name;
+							toReturn = this._currentEntityRelationshipViaStartEntity ? this._currentEntityRelationship.EndVertex.Name : this._currentEntityRelationship.StartVertex.Name;
 						}
 					}
 					else

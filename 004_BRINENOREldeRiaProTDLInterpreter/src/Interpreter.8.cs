@@ -694,7 +694,7 @@ namespace BRINENOR.EldeRia.Pro.TDLInterpreter
 		/// <param name="loopCodeStart">NT index where the loop code should return to, perform loop again.</param>
 		/// <param name="resetValue">value to reset the member variable pointed by the setter action pointer</param>
 		private void PerformElementListLoop<TElement>(IList<TElement> toEnumerate, NonTerminal current, Action<TElement> privateMemberSetterFunc, IToken separatorToken,
-					int loopCodeStart, TElement resetValue)
+					int loopCodeStart, TElement resetValue = default)
 		{
 			// The index is 1-based for templates and restarts for every loop.
 			_foreachIndex = 1;

@@ -15,7 +15,7 @@ namespace BRINENOR.EldeRia.Pro.Core
 		/// Gets the text encoding of an encoding type.
 		/// </summary>
 		/// <param name="encodingType">The encoding type.</param>
-		public static Encoding EncodingTypeToTextEncoding(EncodingType encodingType)
+		public static Encoding EncodingTypeToTextEncoding(this EncodingType encodingType)
 		{
 			switch(encodingType)
 			{

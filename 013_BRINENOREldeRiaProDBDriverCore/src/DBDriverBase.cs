@@ -1256,6 +1256,15 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 
 
 		/// <summary>
+		/// Gets the full name of the driver (its type name), e.g. for the code generator's per-driver output.
+		/// </summary>
+		public string FullName
+		{
+			get { return this.DBDriverType; }
+		}
+
+
+		/// <summary>
 		/// Gets the unique id of the driver.
 		/// </summary>
 		public string DBDriverID

@@ -239,20 +239,20 @@ namespace BRINENOR.EldeRia.Pro.TaskPerformers
 			// emit type.
 			switch(emitTypeUsed)
 			{
-				case EmitType.cemActionProcedure:
-				case EmitType.cemRetrievalProcedure:
+				case EmitType.ActionSPCalls:
+				case EmitType.RetrievalSPCalls:
 					_interpreterToUse.CurrentSPCall = (SPCallDefinition)currentElement;
 					break;
-				case EmitType.cemEntity:
+				case EmitType.AllEntities:
 					_interpreterToUse.CurrentEntity = (EntityDefinition)currentElement;
 					break;
-				case EmitType.cemTypedList:
+				case EmitType.AllTypedLists:
 					_interpreterToUse.CurrentTypedList = (TypedListDefinition)currentElement;
 					break;
-				case EmitType.cemTypedView:
+				case EmitType.AllTypedViews:
 					_interpreterToUse.CurrentTypedView = (TypedViewDefinition)currentElement;
 					break;
-				case EmitType.cemValueType:
+				case EmitType.AllValueTypes:
 					_interpreterToUse.CurrentValueType = (ValueTypeDefinition)currentElement;
 					break;
 			}

@@ -12,7 +12,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 	/// <summary>
 	/// The state of the designer's core: the database drivers found in the driver folder, with their configurations, per driver ID.
 	/// </summary>
-	public class CoreStateSingleton
+	public partial class CoreStateSingleton
 	{
 		#region Class Member Declarations
 		private const string DriverAssemblyFilePattern = "BRINENOR.EldeRia.Pro.DBDrivers.*.dll";

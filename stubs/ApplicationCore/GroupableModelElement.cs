@@ -12,7 +12,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 	/// Base class of the model elements which have a name, are placed in a group and contain fields: entities, value types, typed lists,
 	/// typed views, stored procedure calls and table valued function calls.
 	/// </summary>
-	public abstract class GroupableModelElement
+	public abstract partial class GroupableModelElement
 	{
 		/// <summary>
 		/// CTor
@@ -24,7 +24,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 			this.Name = name;
 			this.GroupName = groupName ?? string.Empty;
 			this.ObjectID = Guid.NewGuid();
-			this.Fields = new List<FieldElement>();
+			this.Fields = new FieldElementCollection();
 			this.OutputSettingValues = new OutputSettingValues();
 		}
 
@@ -108,7 +108,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 		/// <summary>
 		/// Gets the fields of this element, in their order.
 		/// </summary>
-		public List<FieldElement> Fields { get; private set; }
+		public FieldElementCollection Fields { get; private set; }
 
 		/// <summary>
 		/// Gets the values of the output settings set on this element.

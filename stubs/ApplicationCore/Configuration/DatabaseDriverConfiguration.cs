@@ -6,7 +6,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Configuration
 	/// <summary>
 	/// The configuration of one database driver, as the core caches it per driver ID.
 	/// </summary>
-	public class DatabaseDriverConfiguration
+	public partial class DatabaseDriverConfiguration
 	{
 		#region Class Member Declarations
 		private const string DriverTypeSuffix = " DBDriver";

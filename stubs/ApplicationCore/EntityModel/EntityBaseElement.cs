@@ -6,7 +6,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 	/// <summary>
 	/// Base class of entities and value types: elements with fields and unique constraints.
 	/// </summary>
-	public abstract class EntityBaseElement : GroupableModelElement
+	public abstract partial class EntityBaseElement : GroupableModelElement
 	{
 		/// <summary>
 		/// CTor

@@ -7,7 +7,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 	/// <summary>
 	/// An entity: a vertex of the entity model. It can be a subtype of another entity (inheritance).
 	/// </summary>
-	public class EntityDefinition : EntityBaseElement
+	public partial class EntityDefinition : EntityBaseElement
 	{
 		/// <summary>
 		/// CTor
@@ -75,9 +75,9 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		/// <summary>
 		/// Gets the identifying fields (the primary key) of this entity: the identifying fields defined in the entity and its supertypes.
 		/// </summary>
-		public IEnumerable<FieldElement> IdentifyingFields
+		public IEnumerable<IIdentifyingField> IdentifyingFields
 		{
-			get { return this.GetAllFieldsInElement().Where(f => f.IsPartOfIdentifyingFields); }
+			get { return this.GetAllFieldsInElement().Where(f => f.IsPartOfIdentifyingFields).Cast<IIdentifyingField>(); }
 		}
 
 		/// <summary>

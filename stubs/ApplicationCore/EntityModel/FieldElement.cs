@@ -6,7 +6,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 	/// <summary>
 	/// A field of an entity, value type, typed view, or a parameter of a stored procedure call.
 	/// </summary>
-	public class FieldElement
+	public partial class FieldElement
 	{
 		/// <summary>
 		/// CTor

@@ -61,7 +61,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 			{
 				var intermediate = this.DetermineIntermediateEntity();
 				var fkFields = new HashSet<FieldElement>(this.FirstRelationship.GetFkFieldsFromFkSide().Concat(this.SecondRelationship.GetFkFieldsFromFkSide()));
-				return fkFields.SetEquals(intermediate.GetAllFieldsInElement()) && fkFields.SetEquals(intermediate.IdentifyingFields);
+				return fkFields.SetEquals(intermediate.GetAllFieldsInElement()) && fkFields.SetEquals(intermediate.IdentifyingFields.Cast<FieldElement>());
 			}
 		}
 		#endregion

@@ -12,6 +12,12 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		/// <summary>Each entity of the hierarchy is mapped onto its own target.</summary>
 		TargetPerEntity,
 		/// <summary>All entities of the hierarchy are mapped onto one target, told apart by a discriminator field.</summary>
-		TargetPerEntityHierarchy
+		TargetPerEntityHierarchy,
+		/// <summary>Selector in templates (code generation): the entity alone, in no hierarchy.</summary>
+		TargetEntityOnly,
+		/// <summary>Selector in templates (code generation): a hierarchy of type TargetPerEntityHierarchy.</summary>
+		HierarchyForInheritance,
+		/// <summary>Selector in templates (code generation): a hierarchy of type TargetPerEntity.</summary>
+		HierarchyForTPT
 	}
 }

@@ -7,7 +7,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 	/// <summary>
 	/// A 1:1, 1:n or m:1 relationship, based on FK fields of one entity referring to the identifying fields of the other.
 	/// </summary>
-	public class NormalRelationshipEdge : RelationshipEdge
+	public partial class NormalRelationshipEdge : RelationshipEdge
 	{
 		#region Class Member Declarations
 		private readonly EntityRelationshipType _relationshipType;
@@ -111,7 +111,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 			get
 			{
 				var fkFields = new HashSet<FieldElement>(this.GetFkFieldsFromFkSide());
-				return (fkFields.Count > 0) && fkFields.SetEquals(this.EntityFkSide.IdentifyingFields);
+				return (fkFields.Count > 0) && fkFields.SetEquals(this.EntityFkSide.IdentifyingFields.Cast<FieldElement>());
 			}
 		}
 

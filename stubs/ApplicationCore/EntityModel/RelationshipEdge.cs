@@ -7,7 +7,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 	/// A relationship between two entities: an edge of the entity model. The navigators are the names of the properties through which each
 	/// side reaches the other; empty if that side has none.
 	/// </summary>
-	public abstract class RelationshipEdge : DirectedEdge<EntityDefinition>
+	public abstract partial class RelationshipEdge : DirectedEdge<EntityDefinition>
 	{
 		/// <summary>
 		/// CTor

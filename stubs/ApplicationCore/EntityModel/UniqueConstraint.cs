@@ -1,13 +1,14 @@
 // Stand-in of the designer's application core (not among the sources), written from its callers in this code base.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 {
 	/// <summary>
 	/// A unique constraint on one or more fields of an entity or value type.
 	/// </summary>
-	public class UniqueConstraint : IEnumerable<FieldElement>
+	public partial class UniqueConstraint : IEnumerable<IFieldElementCore>
 	{
 		/// <summary>
 		/// CTor
@@ -23,9 +24,9 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		/// <summary>
 		/// Gets an enumerator over the fields of this constraint.
 		/// </summary>
-		public IEnumerator<FieldElement> GetEnumerator()
+		public IEnumerator<IFieldElementCore> GetEnumerator()
 		{
-			return this.Fields.GetEnumerator();
+			return this.Fields.Cast<IFieldElementCore>().GetEnumerator();
 		}
 
 

@@ -10,7 +10,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 	/// The values of the output settings set on a project or on one of its elements, per setting name. A setting not set on an element
 	/// takes the project's value; a setting set nowhere is false / empty.
 	/// </summary>
-	public class OutputSettingValues
+	public partial class OutputSettingValues
 	{
 		#region Class Member Declarations
 		private readonly Dictionary<string, object> _values;

@@ -7,7 +7,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Mapping
 	/// <summary>
 	/// The mapping of a field of a model element onto a field of the element's target.
 	/// </summary>
-	public class FieldMapping
+	public partial class FieldMapping
 	{
 		/// <summary>
 		/// CTor

@@ -9,7 +9,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Mapping
 	/// <summary>
 	/// The mapping of a model element onto a target element of a database's meta-data, with a field mapping per mapped field.
 	/// </summary>
-	public abstract class GroupableModelElementMapping
+	public abstract partial class GroupableModelElementMapping
 	{
 		/// <summary>
 		/// CTor

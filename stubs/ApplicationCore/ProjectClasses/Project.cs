@@ -19,7 +19,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 	/// A project: the entity model with its inheritance hierarchies, value types, typed lists, typed views, stored procedure calls, table
 	/// valued function calls, type shortcuts and settings, and per database the meta-data (catalogs) and the mappings onto it.
 	/// </summary>
-	public class Project
+	public partial class Project
 	{
 		#region Class Member Declarations
 		private static readonly Dictionary<string, Type> _systemTypeShortcuts = new Dictionary<string, Type>(StringComparer.Ordinal)
@@ -85,6 +85,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 		/// </summary>
 		public EntityDefinition AddEntity(EntityDefinition toAdd)
 		{
+			toAdd.ContainingProject = this;
 			this.EntityModel.Add(toAdd);
 			return toAdd;
 		}

@@ -5,7 +5,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.StoredProcedureCalls
 	/// <summary>
 	/// A call to a stored procedure; its fields are the parameters, with their direction.
 	/// </summary>
-	public class SPCallDefinition : GroupableModelElement
+	public partial class SPCallDefinition : GroupableModelElement
 	{
 		/// <summary>
 		/// CTor

@@ -5,7 +5,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.TypedViews
 	/// <summary>
 	/// A typed view: a read-only list of rows, mapped onto a table, view or stored procedure resultset.
 	/// </summary>
-	public class TypedViewDefinition : GroupableModelElement
+	public partial class TypedViewDefinition : GroupableModelElement
 	{
 		/// <summary>
 		/// CTor

@@ -5,7 +5,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 	/// <summary>
 	/// An entity as a typed list uses it, under an alias: a vertex of the typed list.
 	/// </summary>
-	public class EntityAlias
+	public partial class EntityAlias
 	{
 		/// <summary>
 		/// CTor

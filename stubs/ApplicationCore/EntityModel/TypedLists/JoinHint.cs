@@ -14,6 +14,8 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 		/// <summary>Left join.</summary>
 		Left,
 		/// <summary>Right join.</summary>
-		Right
+		Right,
+		/// <summary>The related set is fetched with a query of its own (code generation).</summary>
+		SplitQuery
 	}
 }

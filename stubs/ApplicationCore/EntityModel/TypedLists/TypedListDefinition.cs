@@ -6,7 +6,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 	/// <summary>
 	/// A typed list: a list of fields of related entities, as a graph of entity aliases joined over relationships.
 	/// </summary>
-	public class TypedListDefinition : GroupableModelElement
+	public partial class TypedListDefinition : GroupableModelElement
 	{
 		/// <summary>
 		/// CTor

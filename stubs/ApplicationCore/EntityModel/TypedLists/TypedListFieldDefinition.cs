@@ -5,7 +5,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 	/// <summary>
 	/// A field of a typed list: a field of one of its entity aliases, under an alias.
 	/// </summary>
-	public class TypedListFieldDefinition
+	public partial class TypedListFieldDefinition
 	{
 		/// <summary>
 		/// CTor

@@ -6,7 +6,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 	/// <summary>
 	/// A relationship a typed list joins two of its entity aliases over: an edge of the typed list.
 	/// </summary>
-	public class TypedListRelationshipEdge : DirectedEdge<EntityAlias>
+	public partial class TypedListRelationshipEdge : DirectedEdge<EntityAlias>
 	{
 		/// <summary>
 		/// CTor
