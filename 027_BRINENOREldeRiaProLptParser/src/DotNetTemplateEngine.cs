@@ -395,7 +395,7 @@ namespace BRINENOR.EldeRia.Pro.LptParser
 					CompilerResults result = this.CompileTemplates(templateAssemblySourceFileFormat, taskDefinition, debugBuild, false);
 
 					// check if erroneous
-					if(result.Errors.Count>0)
+					if(result.Errors.HasErrors)
 					{
 						// there are errors, compilation failed.
 						StringBuilder errors = new StringBuilder(512 * result.Errors.Count);
@@ -438,7 +438,7 @@ namespace BRINENOR.EldeRia.Pro.LptParser
 			CompilerResults result = this.CompileTemplates(string.Empty, taskDefinition, false, true);
 
 			// check if erroneous
-			if(result.Errors.Count>0)
+			if(result.Errors.HasErrors)
 			{
 				// there are errors, compilation failed.
 				StringBuilder errors = new StringBuilder(512 * result.Errors.Count);
@@ -713,7 +713,7 @@ namespace BRINENOR.EldeRia.Pro.LptParser
 			if(forIncludeTemplates)
 			{
 				// only store in cache if there are no error which is general practise for other methods.
-				if(results.Errors.Count <= 0)
+				if(!results.Errors.HasErrors)
 				{
 					ExecutingGenerator.StoreCompiledIncludeTemplatesAssemblyInCache(results.CompiledAssembly);
 				}
@@ -724,7 +724,7 @@ namespace BRINENOR.EldeRia.Pro.LptParser
 			else
 			{
 				// only store in cache if there are no error which is general practise for other methods.
-				if(results.Errors.Count <= 0)
+				if(!results.Errors.HasErrors)
 				{
 					ExecutingGenerator.StoreCompiledTemplatesAssemblyInCache(results.CompiledAssembly);
 				}

@@ -379,7 +379,7 @@ namespace BRINENOR.EldeRia.Pro.TaskPerformers
 				// separator. For example, "C:\out\Proj\" becomes "C:\out\Proj" plus "\", and
 				// "C:\out\Proj\Entities\A.cs" then turns into "Entities\A.cs". A file outside
 				// fullPath keeps its full path.
-				string relativeDestinationFilename = fullFilename.Replace(fullPath.TrimEnd('\\') + "\\", "");
+				string relativeDestinationFilename = fullFilename.Replace(fullPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, "");
 				string dependentUponFullFilename = dependentUponFilenames.GetValue(fullFilename) ?? string.Empty;
 				if(!string.IsNullOrEmpty(dependentUponFullFilename))
 				{
@@ -658,7 +658,7 @@ namespace BRINENOR.EldeRia.Pro.TaskPerformers
 			var dependentUponFilenames = base.ExecutingGenerator.GetDependentUponFilenamesStoreFromCache();
 			foreach(string fullFilename in files)
 			{
-				string relativeFilename = fullFilename.Replace(fullPath.TrimEnd('\\') + "\\", "");
+				string relativeFilename = fullFilename.Replace(fullPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, "");
 				string buildAction = DetermineBuildAction(relativeFilename);
 				string dependentUponNode=string.Empty;
 				string dependentUpon = dependentUponFilenames.GetValue(fullFilename);

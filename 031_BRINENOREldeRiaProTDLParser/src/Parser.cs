@@ -308,6 +308,12 @@ namespace BRINENOR.EldeRia.Pro.TDLParser
 		/// </summary>
 		private static void TrimBlockStatementLines(List<List<IToken>> statements)
 		{
+			// the literal texts which start at the start of a line: the first one, and those after a trimmed statement.
+			var literalsAtLineStart = new HashSet<IToken>();
+			if(statements.Count > 0)
+			{
+				literalsAtLineStart.Add(statements[0][0]);
+			}
 			for(int i = 0; i < statements.Count; i++)
 			{
 				List<IToken> statement = statements[i];
@@ -334,7 +340,7 @@ namespace BRINENOR.EldeRia.Pro.TDLParser
 					{
 						continue;
 					}
-					if((lineStart == 0) && (i > 1))
+					if((lineStart == 0) && !literalsAtLineStart.Contains(before))
 					{
 						// the text before holds no line break and follows another statement: not alone on its line.
 						continue;
@@ -364,6 +370,7 @@ namespace BRINENOR.EldeRia.Pro.TDLParser
 				if(after != null)
 				{
 					after.LiteralMatchedTokenText = after.LiteralMatchedTokenText.Substring(lineEnd);
+					literalsAtLineStart.Add(after);
 				}
 			}
 		}

@@ -25,11 +25,20 @@ namespace DesignerHost
 						break;
 					}
 					return new CatalogCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
+				case "generate":
+					if(args.Length != 4)
+					{
+						break;
+					}
+					return new GenerateCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
 			}
 			Console.Error.WriteLine("Usage:");
 			Console.Error.WriteLine("  DesignerHost catalog DRIVER [NAME=VALUE ...] [--catalog=NAME] [--schemas=NAME,...] [--xml=FILE]");
 			Console.Error.WriteLine("      Reads a database's catalog through the driver and prints it; NAME=VALUE pairs are the connection data the driver");
 			Console.Error.WriteLine("      asks for (run it without them to see which); --xml also writes the catalog as XML.");
+			Console.Error.WriteLine("  DesignerHost generate PROJECTFILE PRESET OUTPUTFOLDER");
+			Console.Error.WriteLine("      Runs a code generation cycle over the project with the preset's tasks (the templates are in the preset's folder)");
+			Console.Error.WriteLine("      and writes the files into OUTPUTFOLDER; prints the task log.");
 			Console.Error.WriteLine("Drivers: {0}", string.Join(", ", DriverLocator.FindDriverTypes().Keys.OrderBy(k => k, StringComparer.Ordinal)));
 			return 2;
 		}
