@@ -31,6 +31,12 @@ namespace DesignerHost
 						break;
 					}
 					return new GenerateCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
+				case "validate":
+					if(args.Length < 3)
+					{
+						break;
+					}
+					return new ValidateCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
 			}
 			Console.Error.WriteLine("Usage:");
 			Console.Error.WriteLine("  DesignerHost catalog DRIVER [NAME=VALUE ...] [--catalog=NAME] [--schemas=NAME,...] [--xml=FILE]");
@@ -39,6 +45,9 @@ namespace DesignerHost
 			Console.Error.WriteLine("  DesignerHost generate PROJECTFILE PRESET OUTPUTFOLDER");
 			Console.Error.WriteLine("      Runs a code generation cycle over the project with the preset's tasks (the templates are in the preset's folder)");
 			Console.Error.WriteLine("      and writes the files into OUTPUTFOLDER; prints the task log.");
+			Console.Error.WriteLine("  DesignerHost validate PROJECTFILE FRAMEWORK [--fix]");
+			Console.Error.WriteLine("      Loads the project and validates it for the framework (EntityFrameworkv1/v4/v5/v6, LinqToSql, EldeRiaPro, NHibernate),");
+			Console.Error.WriteLine("      printing each message with its corrections and the result; --fix also applies, per error, the first correction which changes the project and saves it.");
 			Console.Error.WriteLine("Drivers: {0}", string.Join(", ", DriverLocator.FindDriverTypes().Keys.OrderBy(k => k, StringComparer.Ordinal)));
 			return 2;
 		}
