@@ -40,14 +40,4 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 		/// <summary>Gets the root documents.</summary>
 		public List<RootDocumentDefinition> RootDocuments { get; }
 	}
-
-
-	/// <summary>
-	/// The settings of a derived model.
-	/// </summary>
-	public class DerivedModelSettings
-	{
-		/// <summary>Gets / sets the suffix of the class names of derived elements.</summary>
-		public string DerivedElementClassNameSuffix { get; set; } = string.Empty;
-	}
 }

@@ -22,18 +22,4 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		/// <summary>Gets the output setting values.</summary>
 		public OutputSettingValues OutputSettingValues { get; } = new OutputSettingValues();
 	}
-
-
-	/// <summary>
-	/// A field reached over a relationship.
-	/// </summary>
-	public class RelatedFieldInfo
-	{
-		/// <summary>Gets / sets the field.</summary>
-		public IFieldElementCore Field { get; set; }
-		/// <summary>Gets / sets the relationship used.</summary>
-		public RelationshipEdge RelationshipUsed { get; set; }
-		/// <summary>Gets / sets whether the relationship is used from its start entity.</summary>
-		public bool ViaStartNavigator { get; set; }
-	}
 }

@@ -34,12 +34,4 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		/// <summary>Gets the element which contains the field.</summary>
 		GroupableModelElement ContainingElement { get; }
 	}
-
-
-	/// <summary>
-	/// A field which can be part of the identifying fields of an entity.
-	/// </summary>
-	public interface IIdentifyingField : IFieldElementCore
-	{
-	}
 }

@@ -77,20 +77,4 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Mapping
 			}
 		}
 	}
-
-
-	/// <summary>
-	/// The mapping of a model element onto a target: the members the code generator uses.
-	/// </summary>
-	public abstract partial class GroupableModelElementMapping
-	{
-		/// <summary>
-		/// Gets the mapping of a field of the element (null if the field isn't mapped).
-		/// </summary>
-		public FieldMapping GetFieldMappingOfField(IFieldElementCore field)
-		{
-			var asFieldElement = field as FieldElement;
-			return (asFieldElement == null) ? null : this.GetFieldMappingOfField(asFieldElement);
-		}
-	}
 }

@@ -1,0 +1,21 @@
+// Stand-in of the designer's application core (not among the sources): derived models (documents derived from the entity
+// model) as far as the code generator reads them. The example projects define none.
+using System.Collections.Generic;
+using System.Linq;
+using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
+using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
+using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
+
+namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
+{
+	/// <summary>A document: its root element and fields.</summary>
+	public abstract class DocumentDefinitionBase : DocumentFieldSource
+	{
+		/// <summary>Gets / sets how many instances the document holds.</summary>
+		public CardinalityType Cardinality { get; set; }
+		/// <summary>Gets / sets the root element.</summary>
+		public DocumentElement RootElement { get; set; }
+		/// <summary>Gets the fields.</summary>
+		public List<DocumentFieldDefinition> Fields { get; } = new List<DocumentFieldDefinition>();
+	}
+}

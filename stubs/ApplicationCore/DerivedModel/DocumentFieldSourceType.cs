@@ -1,0 +1,21 @@
+// Stand-in of the designer's application core (not among the sources): derived models (documents derived from the entity
+// model) as far as the code generator reads them. The example projects define none.
+using System.Collections.Generic;
+using System.Linq;
+using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
+using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
+using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
+
+namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
+{
+	/// <summary>The kinds of sources of a document field.</summary>
+	public enum DocumentFieldSourceType
+	{
+		/// <summary>A field of an entity.</summary>
+		EntityField,
+		/// <summary>An embedded document.</summary>
+		SubElement,
+		/// <summary>A column of a view.</summary>
+		ViewColumn
+	}
+}

@@ -1,0 +1,17 @@
+// Stand-in of the designer's application core (not among the sources): derived models (documents derived from the entity
+// model) as far as the code generator reads them. The example projects define none.
+using System.Collections.Generic;
+using System.Linq;
+using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
+using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
+using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
+
+namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
+{
+	/// <summary>A value type referenced by a document element.</summary>
+	public class ReferencedValueTypeInfo
+	{
+		/// <summary>Gets / sets the path of navigators to it.</summary>
+		public SourceNavigatorPath Path { get; set; }
+	}
+}
