@@ -30,8 +30,8 @@ namespace BRINENOR.EldeRia.Pro.TaskPerformers
 	/// "templateID" is mandatory as well. This parameter tells the generator what to use as the template to
 	/// emit. This template isn't the name, but the ID of the template. Example: "EldeRiaProDataAccessAdapter".
 	/// The next parameter is "emitType", which tells the template performer when to emit what element.
-	/// Possible values are cemEntity, cemTypedList, cemTypedView, cemValueType, cemActionProcedure &amp;
-	/// cemRetrievalProcedure. When failWhenExistent is found, and set to true, the performer will fail
+	/// Possible values are allEntities, allTypedLists, allTypedViews, allValueTypes, actionSPCalls &amp;
+	/// retrievalSPCalls (the emit types of CodeGenerationEngineBase). When failWhenExistent is found, and set to true, the performer will fail
 	/// when the output already exists.<br/><br/>Optional parameters are:<br/>
 	/// dependentUponFilenameFormat: a filename format to use for the file the output is dependent upon.
 	/// <br/>templateIsOptional: a bool value (specify "true" or "false" as strings) which, when true will not make the
@@ -52,7 +52,7 @@ namespace BRINENOR.EldeRia.Pro.TaskPerformers
 	///		&lt;param name="emptyGroupReplacementString" value="GeneratedCode" /&gt;<br/>
 	///		&lt;param name="templateID" value="EldeRiaProDataAccessAdapter.TypedView.ITypedViewLocalFetch"/&gt;<br/>
 	///		&lt;param name="templateBindingDefinitionName" value="navigatorOnTypedViews"/&gt;<br/>
-	///		&lt;param name="emitType" value="cemTypedView"/&gt;<br/>
+	///		&lt;param name="emitType" value="allTypedViews"/&gt;<br/>
 	///		&lt;param name="failWhenExistent" value="false"/&gt;<br/>
 	///		&lt;param name="templateIsOptional" value="false"/&gt;<br/>
 	///		&lt;param name="elementFilter" value="MyProject.OrderDetails"/&gt;<br/>
