@@ -31,6 +31,12 @@ namespace DesignerHost
 						break;
 					}
 					return new ConnectCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
+				case "generate":
+					if(args.Length != 4)
+					{
+						break;
+					}
+					return new GenerateCommand(Console.Out, Console.Error).Run(args.Skip(1).ToList());
 				case "validate":
 					if(args.Length < 3)
 					{
@@ -51,6 +57,9 @@ namespace DesignerHost
 			Console.Error.WriteLine("  DesignerHost connect DRIVER [NAME=VALUE ...] [--accept-after=SECONDS] [catalog options]");
 			Console.Error.WriteLine("      Opens the driver's connection screen (WinForms: run it under xvfb-run -a without a display); on OK prints the");
 			Console.Error.WriteLine("      connection elements and goes on as catalog does. --accept-after presses OK after that many seconds.");
+			Console.Error.WriteLine("  DesignerHost generate PROJECTFILE PRESET OUTPUTFOLDER");
+			Console.Error.WriteLine("      Runs a code generation cycle over the project with the preset's tasks (the templates are in the preset's folder)");
+			Console.Error.WriteLine("      and writes the files into OUTPUTFOLDER; prints the task log.");
 			Console.Error.WriteLine("  DesignerHost validate PROJECTFILE FRAMEWORK [--fix]");
 			Console.Error.WriteLine("      Loads the project and validates it for the framework (EntityFrameworkv1/v4/v5/v6, LinqToSql, EldeRiaPro, NHibernate),");
 			Console.Error.WriteLine("      printing each message with its corrections and the result; --fix also applies, per error, the first correction which changes the project and saves it.");

@@ -7,6 +7,13 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 	/// </summary>
 	public static class ApplicationConstants
 	{
+		#region Constants
+		/// <summary>
+		/// The source name of the code generation cycle of the entity model (used in cache keys).
+		/// </summary>
+		public const string EntityModelCodeGenerationTaskSourceName = "EntityModelCodeGenerationTask";
+		#endregion
+
 		#region Class Property Declarations
 		/// <summary>
 		/// Gets the designer's version, all four parts.
