@@ -86,16 +86,13 @@ namespace FirebirdDQE
 
 		#region Class Method Declarations
 		/// <summary>
-		/// Configures the engine, as RuntimeConfiguration.ConfigureDQE&lt;FirebirdDQEConfiguration&gt; does: Firebird 2.0 and up (INSERT ...
+		/// Configures the engine through RuntimeConfiguration.ConfigureDQE&lt;FirebirdDQEConfiguration&gt;: Firebird 2.0 and up (INSERT ...
 		/// RETURNING), sequence values from GEN_ID in the INSERT, quoted names.
 		/// </summary>
 		public static void ConfigureEngine()
 		{
-			// RuntimeConfiguration (the entity runtime) isn't in the build yet; once it is, these three lines become
-			// RuntimeConfiguration.ConfigureDQE<FirebirdDQEConfiguration>(c => c.SetDefaultCompatibilityLevel(...).SetTriggerSequences(false).SetCaseInsensitiveNames(false));
-			var configuration = new ExampleDQEConfiguration();
-			configuration.SetDefaultCompatibilityLevel(FirebirdCompatibilityLevel.Version20).SetTriggerSequences(false).SetCaseInsensitiveNames(false);
-			configuration.Apply();
+			RuntimeConfiguration.ConfigureDQE<FirebirdDQEConfiguration>(c => c.SetDefaultCompatibilityLevel(FirebirdCompatibilityLevel.Version20)
+																				 .SetTriggerSequences(false).SetCaseInsensitiveNames(false));
 		}
 
 
@@ -225,16 +222,5 @@ namespace FirebirdDQE
 			}
 		}
 		#endregion
-
-
-		/// <summary>The configuration of the engine, applied as RuntimeConfiguration.ConfigureDQE applies it.</summary>
-		private class ExampleDQEConfiguration : FirebirdDQEConfiguration
-		{
-			/// <summary>Applies the configuration.</summary>
-			public void Apply()
-			{
-				Configure();
-			}
-		}
 	}
 }
