@@ -30,11 +30,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 
 		#region Class Property Declarations
 		/// <summary>
-		/// Gets or sets the application configuration: the configuration of the designer's executable and the driver folder.
-		/// </summary>
-		public ApplicationConfiguration ConfigurationSettings { get; set; }
-
-		/// <summary>
 		/// Gets or sets the function which returns the user's preferences.
 		/// </summary>
 		public Func<UserConfiguration> PreferencesRetrievalFunc { get; set; }

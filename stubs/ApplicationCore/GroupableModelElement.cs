@@ -25,7 +25,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 			this.Name = name;
 			this.GroupName = groupName ?? string.Empty;
 			this.ObjectID = Guid.NewGuid();
-			this.Fields = new List<FieldElement>();
+			this.Fields = new FieldElementCollection();
 			this.OutputSettingValues = new OutputSettingValues();
 		}
 
@@ -109,7 +109,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 		/// <summary>
 		/// Gets the fields of this element, in their order.
 		/// </summary>
-		public List<FieldElement> Fields { get; private set; }
+		public FieldElementCollection Fields { get; private set; }
 
 		/// <summary>
 		/// Gets the values of the output settings set on this element.

@@ -1,4 +1,4 @@
-// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer).
+// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer, and the code generator).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,11 +12,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 	/// </summary>
 	public class DerivedModelDefinition : IEnumerable<RootDocumentDefinition>
 	{
-		#region Class Member Declarations
-		private readonly List<RootDocumentDefinition> _rootDocuments;
-		#endregion
-
-
 		/// <summary>
 		/// Creates a new, empty derived model.
 		/// </summary>
@@ -27,46 +22,42 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 			this.Name = name;
 			this.TargetFrameworkName = targetFrameworkName;
 			this.ObjectID = Guid.NewGuid();
-			this.Settings = new Dictionary<string, string>();
-			this._rootDocuments = new List<RootDocumentDefinition>();
+			this.Settings = new DerivedModelSettings();
+			this.RootDocuments = new List<RootDocumentDefinition>();
 		}
 
 
 		/// <summary>
-		/// Adds the root document specified.
+		/// Adds the root document specified to the model.
 		/// </summary>
-		/// <param name="toAdd">The document to add.</param>
+		/// <param name="toAdd">The root document to add.</param>
 		public void Add(RootDocumentDefinition toAdd)
 		{
-			this._rootDocuments.Add(toAdd);
+			this.RootDocuments.Add(toAdd);
 		}
 
 
 		/// <summary>
-		/// Writes the settings of the model, as they are carried along with an import, through the serializer specified.
+		/// Writes the model's settings as a Settings element with a Setting element (Name, Value) per setting, for an import.
 		/// </summary>
 		/// <param name="serializer">The serializer to write with.</param>
 		public void SerializeSettingContentsForImport(ProjectSerializer serializer)
 		{
 			serializer.Writer.WriteStartElement("Settings");
-			foreach(var setting in this.Settings)
-			{
-				serializer.Writer.WriteStartElement("Setting");
-				serializer.Writer.WriteAttributeString("Name", setting.Key);
-				serializer.Writer.WriteAttributeString("Value", setting.Value ?? string.Empty);
-				serializer.Writer.WriteEndElement();
-			}
+			serializer.Writer.WriteStartElement("Setting");
+			serializer.Writer.WriteAttributeString("Name", "DerivedElementClassNameSuffix");
+			serializer.Writer.WriteAttributeString("Value", this.Settings.DerivedElementClassNameSuffix ?? string.Empty);
+			serializer.Writer.WriteEndElement();
 			serializer.Writer.WriteEndElement();
 		}
 
 
 		/// <summary>
-		/// Returns an enumerator over the root documents.
+		/// Gets the enumerator over the root documents.
 		/// </summary>
-		/// <returns>the enumerator</returns>
 		public IEnumerator<RootDocumentDefinition> GetEnumerator()
 		{
-			return this._rootDocuments.GetEnumerator();
+			return this.RootDocuments.GetEnumerator();
 		}
 
 
@@ -88,14 +79,19 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 		public string Name { get; set; }
 
 		/// <summary>
-		/// Gets the name of the framework the model targets.
+		/// Gets the name of the target framework the model is for.
 		/// </summary>
 		public string TargetFrameworkName { get; private set; }
 
 		/// <summary>
-		/// Gets the settings of the model, per name.
+		/// Gets the settings of the model.
 		/// </summary>
-		public Dictionary<string, string> Settings { get; private set; }
+		public DerivedModelSettings Settings { get; private set; }
+
+		/// <summary>
+		/// Gets the root documents of the model.
+		/// </summary>
+		public List<RootDocumentDefinition> RootDocuments { get; private set; }
 		#endregion
 	}
 }

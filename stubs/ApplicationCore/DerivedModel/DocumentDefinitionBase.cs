@@ -1,11 +1,10 @@
-// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer).
+// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer, and the code generator).
 using System.Collections.Generic;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 {
 	/// <summary>
-	/// Base class of the documents of a derived model: a document derived from an entity, with its fields.
+	/// The base of documents: a name, the element the document is built on, its cardinality and its fields.
 	/// </summary>
 	public abstract class DocumentDefinitionBase
 	{
@@ -13,8 +12,8 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 		/// Creates a new document.
 		/// </summary>
 		/// <param name="name">The name of the document.</param>
-		/// <param name="rootElement">The entity the document is derived from.</param>
-		protected DocumentDefinitionBase(string name, EntityDefinition rootElement)
+		/// <param name="rootElement">The element the document is built on.</param>
+		protected DocumentDefinitionBase(string name, ReferencedElement rootElement)
 		{
 			this.Name = name;
 			this.RootElement = rootElement;
@@ -29,9 +28,14 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 		public string Name { get; set; }
 
 		/// <summary>
-		/// Gets the entity the document is derived from.
+		/// Gets or sets the cardinality of the document (Many for a set of documents).
 		/// </summary>
-		public EntityDefinition RootElement { get; private set; }
+		public CardinalityType Cardinality { get; set; }
+
+		/// <summary>
+		/// Gets the element the document is built on.
+		/// </summary>
+		public ReferencedElement RootElement { get; private set; }
 
 		/// <summary>
 		/// Gets the fields of the document.

@@ -1,9 +1,9 @@
-// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer).
+// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer, and the code generator).
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 {
 	/// <summary>
-	/// The kinds of source a field of a document has.
+	/// The kinds of source of a document field.
 	/// </summary>
 	public enum DocumentFieldSourceType
 	{
@@ -12,6 +12,10 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 		/// <summary>An embedded document.</summary>
 		EmbeddedDocument,
 		/// <summary>An array of embedded documents.</summary>
-		EmbeddedDocumentArray
+		EmbeddedDocumentArray,
+		/// <summary>A column of a view.</summary>
+		ViewColumn,
+		/// <summary>Alias of EmbeddedDocument, the name the code generator uses.</summary>
+		SubElement = EmbeddedDocument
 	}
 }

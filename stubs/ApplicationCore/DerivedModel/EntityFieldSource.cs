@@ -1,19 +1,19 @@
-// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer).
+// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer, and the code generator).
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 {
 	/// <summary>
-	/// A field of an entity as the source of a document field.
+	/// A document field's source which is a field of a referenced element.
 	/// </summary>
 	public class EntityFieldSource : IDocumentFieldSource
 	{
 		/// <summary>
-		/// Creates a new source.
+		/// Creates a new entity field source.
 		/// </summary>
-		/// <param name="sourceElement">The entity.</param>
-		/// <param name="sourceField">The field of the entity.</param>
-		public EntityFieldSource(EntityDefinition sourceElement, FieldElement sourceField)
+		/// <param name="sourceElement">The element which holds the field.</param>
+		/// <param name="sourceField">The field.</param>
+		public EntityFieldSource(ReferencedElement sourceElement, IFieldElementCore sourceField)
 		{
 			this.SourceElement = sourceElement;
 			this.SourceField = sourceField;
@@ -22,7 +22,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 
 		#region Class Property Declarations
 		/// <summary>
-		/// Gets the kind of source: an entity field.
+		/// Gets the kind of source: always an entity field.
 		/// </summary>
 		public DocumentFieldSourceType SourceType
 		{
@@ -30,14 +30,22 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 		}
 
 		/// <summary>
-		/// Gets the entity.
+		/// Gets the name of the source field.
 		/// </summary>
-		public EntityDefinition SourceElement { get; private set; }
+		public string ElementName
+		{
+			get { return (this.SourceField == null) ? string.Empty : this.SourceField.Name; }
+		}
 
 		/// <summary>
-		/// Gets the field of the entity.
+		/// Gets the element which holds the field.
 		/// </summary>
-		public FieldElement SourceField { get; private set; }
+		public ReferencedElement SourceElement { get; private set; }
+
+		/// <summary>
+		/// Gets the field.
+		/// </summary>
+		public IFieldElementCore SourceField { get; private set; }
 		#endregion
 	}
 }

@@ -1,9 +1,9 @@
-// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer).
+// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer, and the code generator).
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 {
 	/// <summary>
-	/// The source of a field of a document.
+	/// The source of a document field: an entity field or an embedded document.
 	/// </summary>
 	public interface IDocumentFieldSource
 	{
@@ -11,5 +11,10 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 		/// Gets the kind of source.
 		/// </summary>
 		DocumentFieldSourceType SourceType { get; }
+
+		/// <summary>
+		/// Gets the name of the source element (the field's or the embedded document's name).
+		/// </summary>
+		string ElementName { get; }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer).
+// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer, and the code generator).
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
@@ -15,7 +15,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 		public ReferencedEntity(EntityDefinition entity)
 		{
 			this.Entity = entity;
-			this.Path = new NavigatorPath();
+			this.Path = new SourceNavigatorPath(null);
 		}
 
 
@@ -28,7 +28,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 		/// <summary>
 		/// Gets the path to the entity.
 		/// </summary>
-		public NavigatorPath Path { get; private set; }
+		public SourceNavigatorPath Path { get; private set; }
 		#endregion
 	}
 }

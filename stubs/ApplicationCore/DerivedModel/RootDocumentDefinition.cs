@@ -1,20 +1,21 @@
-// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer).
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
+// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer, and the code generator).
+using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
+using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 {
 	/// <summary>
 	/// A root document of a derived model.
 	/// </summary>
-	public class RootDocumentDefinition : DocumentDefinitionBase
+	public class RootDocumentDefinition : DocumentDefinitionBase, IOutputSettingValuesTarget
 	{
 		/// <summary>
-		/// Creates a new root document in the derived model specified.
+		/// Creates a new root document.
 		/// </summary>
 		/// <param name="name">The name of the document.</param>
-		/// <param name="rootElement">The entity the document is derived from.</param>
+		/// <param name="rootElement">The element the document is built on.</param>
 		/// <param name="containingModel">The derived model the document is in.</param>
-		public RootDocumentDefinition(string name, EntityDefinition rootElement, DerivedModelDefinition containingModel)
+		public RootDocumentDefinition(string name, ReferencedElement rootElement, DerivedModelDefinition containingModel)
 			: base(name, rootElement)
 		{
 			this.ContainingModel = containingModel;
@@ -28,7 +29,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 		public DerivedModelDefinition ContainingModel { get; private set; }
 
 		/// <summary>
-		/// Gets the name of the derived model the document is in.
+		/// Gets the name of the derived model the document is in, or an empty string.
 		/// </summary>
 		public string ContainingModelName
 		{
@@ -36,12 +37,17 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 		}
 
 		/// <summary>
-		/// Gets the name of the document prefixed with the name of its derived model.
+		/// Gets the full name: the model's name and the document's name, joined by a dot.
 		/// </summary>
 		public string FullName
 		{
 			get { return string.IsNullOrEmpty(this.ContainingModelName) ? this.Name : this.ContainingModelName + "." + this.Name; }
 		}
+
+		/// <summary>
+		/// Gets the output setting values.
+		/// </summary>
+		public OutputSettingValues OutputSettingValues { get; } = new OutputSettingValues();
 		#endregion
 	}
 }

@@ -1,39 +1,27 @@
-// Stand-in of the designer's application core (not among the sources), written from its callers in this code base.
+// Stand-in of the designer's application core (not among the sources): a field of an entity which is mapped onto a field of
+// a related entity (a read-only field reached over a relationship).
+using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
+using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 {
 	/// <summary>
-	/// A field of an entity which maps onto a field of a related entity, reached over a relationship.
+	/// A field mapped onto a field of a related entity.
 	/// </summary>
-	public class FieldMappedOntoRelatedField
+	public class FieldMappedOntoRelatedField : IOutputSettingValuesTarget
 	{
-		/// <summary>
-		/// Creates a new field mapped onto the related field specified.
-		/// </summary>
-		/// <param name="name">The name of the field.</param>
-		/// <param name="mappedField">The related field it maps onto.</param>
-		public FieldMappedOntoRelatedField(string name, RelatedFieldReference mappedField)
-		{
-			this.Name = name;
-			this.MappedField = mappedField;
-		}
-
-
-		#region Class Property Declarations
-		/// <summary>
-		/// Gets or sets the name of the field.
-		/// </summary>
+		/// <summary>Gets / sets the name.</summary>
 		public string Name { get; set; }
-
-		/// <summary>
-		/// Gets or sets a value indicating whether the field is read-only.
-		/// </summary>
+		/// <summary>Gets / sets whether the field is read-only.</summary>
 		public bool IsReadOnly { get; set; }
-
-		/// <summary>
-		/// Gets the related field the field maps onto.
-		/// </summary>
-		public RelatedFieldReference MappedField { get; private set; }
-		#endregion
+		/// <summary>Gets / sets the field it's mapped onto.</summary>
+		public RelatedFieldInfo MappedField { get; set; }
+		/// <summary>Gets the type (the type of the field it's mapped onto).</summary>
+		public IFieldType FieldType
+		{
+			get { return ((this.MappedField == null) || (this.MappedField.Field == null)) ? null : this.MappedField.Field.FieldType; }
+		}
+		/// <summary>Gets the output setting values.</summary>
+		public OutputSettingValues OutputSettingValues { get; } = new OutputSettingValues();
 	}
 }

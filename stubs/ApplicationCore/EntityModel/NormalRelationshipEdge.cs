@@ -111,7 +111,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 			get
 			{
 				var fkFields = new HashSet<FieldElement>(this.GetFkFieldsFromFkSide());
-				return (fkFields.Count > 0) && fkFields.SetEquals(this.EntityFkSide.IdentifyingFields);
+				return (fkFields.Count > 0) && fkFields.SetEquals(this.EntityFkSide.IdentifyingFields.Cast<FieldElement>());
 			}
 		}
 

@@ -1,5 +1,6 @@
 // Stand-in of the designer's application core (not among the sources), written from its callers in this code base.
 using System.Collections.Generic;
+using System.Linq;
 using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.Mapping
@@ -26,12 +27,20 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Mapping
 		/// <summary>
 		/// Gets the value-typed fields walked to reach the referred field.
 		/// </summary>
-		public IEnumerable<IMappableField> Path { get; private set; }
+		public List<IMappableField> Path { get; private set; }
 
 		/// <summary>
 		/// Gets the field referred to.
 		/// </summary>
 		public IMappableField ReferredField { get; private set; }
+
+		/// <summary>
+		/// Gets the path with the referred field as a name for a target field: the field names joined by '_'.
+		/// </summary>
+		public string PathAsStringForTargetFieldName
+		{
+			get { return string.Join("_", this.Path.Concat(new[] { this.ReferredField }).Where(f => f != null).Select(f => f.Name)); }
+		}
 		#endregion
 	}
 }

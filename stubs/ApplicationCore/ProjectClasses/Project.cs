@@ -52,6 +52,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 			this.TypeShortcuts = _systemTypeShortcuts.Select(p => new TypeShortcut(p.Key, p.Value, true)).ToList();
 			this.MappingData = new ProjectMappingData();
 			this.OutputSettingValues = new OutputSettingValues();
+			this.TypeConversionDefinitions = new List<TypeConversionDefinition>();
 		}
 
 
@@ -86,6 +87,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 		/// </summary>
 		public EntityDefinition AddEntity(EntityDefinition toAdd)
 		{
+			toAdd.ContainingProject = this;
 			this.EntityModel.Add(toAdd);
 			return toAdd;
 		}
@@ -540,6 +542,11 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 		/// Gets the values of the project's settings.
 		/// </summary>
 		public OutputSettingValues OutputSettingValues { get; private set; }
+
+		/// <summary>
+		/// Gets the type conversion definitions: which type converter to use for which kind of database field.
+		/// </summary>
+		public List<TypeConversionDefinition> TypeConversionDefinitions { get; private set; }
 		#endregion
 	}
 }

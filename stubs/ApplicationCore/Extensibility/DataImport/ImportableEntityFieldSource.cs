@@ -9,9 +9,9 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility.DataImport
 	{
 		#region Class Property Declarations
 		/// <summary>
-		/// Gets or sets the entity.
+		/// Gets or sets the element (entity or value type, over its path) which holds the field.
 		/// </summary>
-		public ImportableEntity SourceElement { get; set; }
+		public ImportableReferencedElement SourceElement { get; set; }
 
 		/// <summary>
 		/// Gets or sets the field.

@@ -24,9 +24,9 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility.DataImport
 		public string Name { get; set; }
 
 		/// <summary>
-		/// Gets or sets the entity the document is derived from.
+		/// Gets or sets the element (entity or value type, over its path) the document is derived from.
 		/// </summary>
-		public ImportableEntity RootElement { get; set; }
+		public ImportableReferencedElement RootElement { get; set; }
 
 		/// <summary>
 		/// Gets or sets the derived model the document is in.
