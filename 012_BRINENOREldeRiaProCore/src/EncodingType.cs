@@ -10,6 +10,8 @@ namespace BRINENOR.EldeRia.Pro.Core
 		/// <summary>UTF-16, little endian.</summary>
 		Unicode,
 		/// <summary>7-bit ASCII.</summary>
-		ASCII
+		ASCII,
+		/// <summary>Alias of UTF8, the name the importers use.</summary>
+		Utf8 = UTF8
 	}
 }

@@ -5,7 +5,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 	/// <summary>
 	/// Constants of the designer application: its version, taken from the application core's assembly.
 	/// </summary>
-	public static class ApplicationConstants
+	public static partial class ApplicationConstants
 	{
 		#region Constants
 		/// <summary>

@@ -13,6 +13,9 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 		/// <summary>Gets the name.</summary>
 		string Name { get; }
 
+		/// <summary>Gets the name of the group the element is in.</summary>
+		string GroupName { get; }
+
 		/// <summary>Gets the additional interfaces the generated class of the element implements.</summary>
 		/// <param name="frameworkHolder">The holder of the target framework's settings.</param>
 		IEnumerable<string> GetAdditionalInterfaces(ITargetFrameworkHolder frameworkHolder);

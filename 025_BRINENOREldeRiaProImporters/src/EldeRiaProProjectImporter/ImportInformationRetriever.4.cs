@@ -137,20 +137,27 @@ namespace BRINENOR.EldeRia.Pro.Importers.EldeRiaProProjectImporter
 				// marked it so.
 				toAdd.IsIncludedDirectly |= rawElement.IsIncludedDirectly;
 				toAdd.Group = ((RawImportableEntityModelElementDefinition)rawElement).DestinationGroupName;
-				secondLevelInfo.Entities.Add(toAdd);
+				// an entity already reached through another element is in the list already.
+				if(!secondLevelInfo.Entities.Contains(toAdd))
+				{
+					secondLevelInfo.Entities.Add(toAdd);
+				}
 			}
 			// Supertypes are only added when automatic supertype import is switched on.
 			if(ImportSuperTypesAutomatically)
 			{
 				// also import the complete inheritance tree
 				var inheritanceEntities = new HashSet<EntityDefinition>(from kvp in _entityToImportable where !kvp.Value.IsInheritanceHierarchyMemberIncluded select kvp.Key);
-				// Each start vertex of an edge in the transitive closure of the inheritance
-				// hierarchies that belongs to an entity not yet marked as a hierarchy member is
-				// added. A vertex with several edges is visited more than once, and GetImportable
-				// is called for each visit.
-				foreach(var extraEntity in _loadedProject.InheritanceHierarchies.TransitiveClosure().Edges.Where(e => inheritanceEntities.Contains(e.StartVertex)).Select(e => e.StartVertex))
+				// For each edge in the transitive closure of the inheritance hierarchies whose start
+				// vertex (the subtype) is an entity not yet marked as a hierarchy member, its end
+				// vertex (a supertype) is added, once.
+				foreach(var extraEntity in _loadedProject.InheritanceHierarchies.TransitiveClosure().Edges.Where(e => inheritanceEntities.Contains(e.StartVertex)).Select(e => e.EndVertex).Distinct().ToList())
 				{
-					secondLevelInfo.Entities.Add(GetImportable(extraEntity));
+					var toAdd = GetImportable(extraEntity);
+					if(!secondLevelInfo.Entities.Contains(toAdd))
+					{
+						secondLevelInfo.Entities.Add(toAdd);
+					}
 				}
 			}
 		}

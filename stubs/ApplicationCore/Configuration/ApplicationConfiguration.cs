@@ -4,7 +4,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Configuration
 	/// <summary>
 	/// The configuration of the program.
 	/// </summary>
-	public class ApplicationConfiguration
+	public partial class ApplicationConfiguration
 	{
 		/// <summary>
 		/// Gets / sets the folder of the program (where the template engine finds the assemblies templates are compiled against).

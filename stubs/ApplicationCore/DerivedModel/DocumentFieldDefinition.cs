@@ -1,17 +1,34 @@
-// Stand-in of the designer's application core (not among the sources): derived models (documents derived from the entity
-// model) as far as the code generator reads them. The example projects define none.
-using System.Collections.Generic;
-using System.Linq;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
-using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
+// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer).
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 {
-	/// <summary>A field of a document.</summary>
+	/// <summary>
+	/// A field of a document: its name and its source.
+	/// </summary>
 	public class DocumentFieldDefinition
 	{
-		/// <summary>Gets / sets the source of the field.</summary>
-		public DocumentFieldSource Source { get; set; }
+		/// <summary>
+		/// Creates a new field.
+		/// </summary>
+		/// <param name="name">The name of the field.</param>
+		/// <param name="source">The source of the field.</param>
+		public DocumentFieldDefinition(string name, IDocumentFieldSource source)
+		{
+			this.Name = name;
+			this.Source = source;
+		}
+
+
+		#region Class Property Declarations
+		/// <summary>
+		/// Gets the name of the field.
+		/// </summary>
+		public string Name { get; private set; }
+
+		/// <summary>
+		/// Gets the source of the field.
+		/// </summary>
+		public IDocumentFieldSource Source { get; private set; }
+		#endregion
 	}
 }

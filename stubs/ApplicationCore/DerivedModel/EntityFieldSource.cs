@@ -1,19 +1,51 @@
-// Stand-in of the designer's application core (not among the sources): derived models (documents derived from the entity
-// model) as far as the code generator reads them. The example projects define none.
-using System.Collections.Generic;
-using System.Linq;
+// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer, and the code generator).
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
-using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 {
-	/// <summary>A document field whose source is an entity field.</summary>
-	public class EntityFieldSource : DocumentFieldSource
+	/// <summary>
+	/// A document field's source which is a field of a referenced element.
+	/// </summary>
+	public class EntityFieldSource : IDocumentFieldSource
 	{
-		/// <summary>Gets / sets the document element the field comes from.</summary>
-		public DocumentElement SourceElement { get; set; }
-		/// <summary>Gets / sets the entity field.</summary>
-		public IFieldElementCore SourceField { get; set; }
+		/// <summary>
+		/// Creates a new entity field source.
+		/// </summary>
+		/// <param name="sourceElement">The element which holds the field.</param>
+		/// <param name="sourceField">The field.</param>
+		public EntityFieldSource(ReferencedElement sourceElement, IFieldElementCore sourceField)
+		{
+			this.SourceElement = sourceElement;
+			this.SourceField = sourceField;
+		}
+
+
+		#region Class Property Declarations
+		/// <summary>
+		/// Gets the kind of source: always an entity field.
+		/// </summary>
+		public DocumentFieldSourceType SourceType
+		{
+			get { return DocumentFieldSourceType.EntityField; }
+		}
+
+		/// <summary>
+		/// Gets the name of the source field.
+		/// </summary>
+		public string ElementName
+		{
+			get { return (this.SourceField == null) ? string.Empty : this.SourceField.Name; }
+		}
+
+		/// <summary>
+		/// Gets the element which holds the field.
+		/// </summary>
+		public ReferencedElement SourceElement { get; private set; }
+
+		/// <summary>
+		/// Gets the field.
+		/// </summary>
+		public IFieldElementCore SourceField { get; private set; }
+		#endregion
 	}
 }

@@ -12,6 +12,8 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 	{
 		/// <summary>Gets / sets the name.</summary>
 		public string Name { get; set; }
+		/// <summary>Gets / sets whether the field is read-only.</summary>
+		public bool IsReadOnly { get; set; }
 		/// <summary>Gets / sets the field it's mapped onto.</summary>
 		public RelatedFieldInfo MappedField { get; set; }
 		/// <summary>Gets the type (the type of the field it's mapped onto).</summary>

@@ -8,7 +8,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 	/// <summary>
 	/// A navigator of a relationship.
 	/// </summary>
-	public class Navigator : IOutputSettingValuesTarget
+	public partial class Navigator : IOutputSettingValuesTarget
 	{
 		/// <summary>
 		/// CTor

@@ -39,6 +39,14 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		{
 			get { return this.RepresentedType.FullName; }
 		}
+
+		/// <summary>
+		/// Gets the name of the type as a project file names it as a field's type: the full name of the .NET type.
+		/// </summary>
+		public string FieldTypeForXml
+		{
+			get { return this.RepresentedType.FullName; }
+		}
 		#endregion
 	}
 }

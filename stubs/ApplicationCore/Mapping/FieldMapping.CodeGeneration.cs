@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.Mapping
 {
@@ -16,9 +15,9 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Mapping
 		/// <summary>
 		/// Gets the field mapped, with the path to it (in the stand-in the path is the field itself).
 		/// </summary>
-		public MappedFieldWrapper MappedFieldWrapper
+		public MappableFieldWrapper MappedFieldWrapper
 		{
-			get { return new MappedFieldWrapper(this.MappedFieldInstance); }
+			get { return new MappableFieldWrapper(null, this.MappedFieldInstance); }
 		}
 
 		/// <summary>

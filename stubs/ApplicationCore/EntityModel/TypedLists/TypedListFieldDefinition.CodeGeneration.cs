@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
 using BRINENOR.EldeRia.Pro.ApplicationCore.Interfaces;
+using BRINENOR.EldeRia.Pro.ApplicationCore.Mapping;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 {
@@ -19,9 +20,9 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 		/// <summary>Gets / sets the aggregate function the field applies.</summary>
 		public AggregateFunction AggregateFunctionToUse { get; set; }
 		/// <summary>Gets the field mapped, with the path to it.</summary>
-		public MappedFieldWrapper MappedFieldWrapper
+		public MappableFieldWrapper MappedFieldWrapper
 		{
-			get { return new MappedFieldWrapper(this.MappedFieldInstance); }
+			get { return new MappableFieldWrapper(null, this.MappedFieldInstance); }
 		}
 		/// <summary>Gets / sets the caption.</summary>
 		public string Caption { get; set; }
