@@ -19,7 +19,7 @@ namespace Northwind.DaoClasses
 		#region Class Constructor
 		
 		/// <summary>CTor</summary>
-		public CustomersDAO() : base(InheritanceInfoProviderSingleton.GetInstance(), new DQE.SqlServer.DynamicQueryEngine(), InheritanceHierarchyType.None, "CustomersEntity", new CustomersEntityFactory())
+		public CustomersDAO() : base(InheritanceInfoProviderSingleton.GetInstance(), new BRINENOR.EldeRia.Pro.DQE.SqlServer.DynamicQueryEngine(), InheritanceHierarchyType.None, "CustomersEntity", new CustomersEntityFactory())
 		{
 		}
 

@@ -1,5 +1,4 @@
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
-using BRINENOR.EldeRia.Pro.LinqSupportClasses;
 using Northwind.EntityClasses;
 using Northwind.HelperClasses;
 

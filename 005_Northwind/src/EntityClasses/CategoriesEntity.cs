@@ -1,0 +1,162 @@
+using System;
+using System.Runtime.Serialization;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind.CollectionClasses;
+using Northwind.FactoryClasses;
+using Northwind.HelperClasses;
+using Northwind.RelationClasses;
+
+namespace Northwind.EntityClasses
+{
+	/// <summary>Entity class which represents the entity 'Categories' (table "Categories"). It fetches, saves and deletes itself through CategoriesDAO.</summary>
+	[Serializable]
+	public class CategoriesEntity : CommonEntityBase
+	{
+		#region Class Member Declarations
+		private ProductsCollection _products;
+		private static readonly CategoriesEntityStaticMetaData _staticMetaData = new CategoriesEntityStaticMetaData();
+		#endregion
+
+		/// <summary>Static meta-data storage of the entity.</summary>
+		protected class CategoriesEntityStaticMetaData : EntityStaticMetaDataBase
+		{
+			/// <summary>CTor</summary>
+			public CategoriesEntityStaticMetaData()
+			{
+				SetEntityCoreInfo("CategoriesEntity", InheritanceHierarchyType.None, false, (int)EntityType.CategoriesEntity, typeof(CategoriesEntity), typeof(CategoriesEntityFactory), false);
+			}
+		}
+
+		/// <summary>CTor</summary>
+		public CategoriesEntity() : base()
+		{
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object.</summary>
+		/// <param name="categoryId">PK value for Categories which data should be fetched into this Categories object</param>
+		public CategoriesEntity(System.Int32 categoryId) : this()
+		{
+			FetchUsingPK(categoryId);
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="categoryId">PK value for Categories which data should be fetched into this Categories object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		public CategoriesEntity(System.Int32 categoryId, IPrefetchPath prefetchPathToUse) : this()
+		{
+			FetchUsingPK(categoryId, prefetchPathToUse);
+		}
+
+		/// <summary>Deserialization CTor</summary>
+		/// <param name="info">Serialization Info object</param>
+		/// <param name="context">Serialization context information</param>
+		protected CategoriesEntity(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object. When no row is found, the entity stays new.</summary>
+		/// <param name="categoryId">PK value for Categories which data should be fetched into this Categories object</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.Int32 categoryId)
+		{
+			return FetchUsingPK(categoryId, null);
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="categoryId">PK value for Categories which data should be fetched into this Categories object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.Int32 categoryId, IPrefetchPath prefetchPathToUse)
+		{
+			return FetchUsingPKValues(prefetchPathToUse, categoryId);
+		}
+
+		/// <summary>Creates the DAO instance for this type</summary>
+		/// <returns></returns>
+		protected override IDao CreateDAOInstance()
+		{
+			return DAOFactory.CreateCategoriesDAO();
+		}
+
+		/// <summary>Creates the entity factory for this type.</summary>
+		/// <returns></returns>
+		protected override IEntityFactory CreateEntityFactory()
+		{
+			return new CategoriesEntityFactory();
+		}
+
+		/// <summary>Gets the static meta data of the entity.</summary>
+		/// <returns></returns>
+		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
+		{
+			return _staticMetaData;
+		}
+
+		#region Class Property Declarations
+		/// <summary>The relations factory of CategoriesEntity, with the relations of this entity with other entities.</summary>
+		public static CategoriesRelations Relations
+		{
+			get { return new CategoriesRelations(); }
+		}
+
+		/// <summary>The CategoryId property of the Entity Categories<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Categories"."CategoryID"<br/>
+		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, True</remarks>
+		public virtual System.Int32 CategoryId
+		{
+			get { return (System.Int32)GetValue((int)CategoriesFieldIndex.CategoryId, true); }
+			set	{ SetValue((int)CategoriesFieldIndex.CategoryId, value, true); }
+		}
+
+		/// <summary>The CategoryName property of the Entity Categories<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Categories"."CategoryName"<br/>
+		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
+		public virtual System.String CategoryName
+		{
+			get { return (System.String)GetValue((int)CategoriesFieldIndex.CategoryName, true); }
+			set	{ SetValue((int)CategoriesFieldIndex.CategoryName, value, true); }
+		}
+
+		/// <summary>The Description property of the Entity Categories<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Categories"."Description"<br/>
+		/// Table field type characteristics (type, precision, scale, length): NText, 0, 0, 1073741823<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
+		public virtual System.String Description
+		{
+			get { return (System.String)GetValue((int)CategoriesFieldIndex.Description, true); }
+			set	{ SetValue((int)CategoriesFieldIndex.Description, value, true); }
+		}
+
+		/// <summary>The Picture property of the Entity Categories<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Categories"."Picture"<br/>
+		/// Table field type characteristics (type, precision, scale, length): Image, 0, 0, 2147483647<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
+		public virtual System.Byte[] Picture
+		{
+			get { return (System.Byte[])GetValue((int)CategoriesFieldIndex.Picture, true); }
+			set	{ SetValue((int)CategoriesFieldIndex.Picture, value, true); }
+		}
+
+		/// <summary>Gets the ProductsEntity objects which refer to this entity over Products.CategoryId (1:n, navigator 'Products'), fetched on first read in the
+		/// transaction of this entity; empty for a new entity.</summary>
+		public virtual ProductsCollection Products
+		{
+			get
+			{
+				if(_products == null)
+				{
+					_products = new ProductsCollection();
+					if(!this.IsNew)
+					{
+						_products.Transaction = this.Transaction;
+						_products.GetMulti(new FieldCompareValuePredicate(ProductsFields.CategoryId, ComparisonOperator.Equal, this.CategoryId));
+					}
+				}
+				return _products;
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,142 @@
+using System;
+using System.Runtime.Serialization;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind.CollectionClasses;
+using Northwind.FactoryClasses;
+using Northwind.HelperClasses;
+using Northwind.RelationClasses;
+
+namespace Northwind.EntityClasses
+{
+	/// <summary>Entity class which represents the entity 'CustomerDemographics' (table "CustomerDemographics"). It fetches, saves and deletes itself through CustomerDemographicsDAO.</summary>
+	[Serializable]
+	public class CustomerDemographicsEntity : CommonEntityBase
+	{
+		#region Class Member Declarations
+		private CustomerCustomerDemoCollection _customerCustomerDemo;
+		private static readonly CustomerDemographicsEntityStaticMetaData _staticMetaData = new CustomerDemographicsEntityStaticMetaData();
+		#endregion
+
+		/// <summary>Static meta-data storage of the entity.</summary>
+		protected class CustomerDemographicsEntityStaticMetaData : EntityStaticMetaDataBase
+		{
+			/// <summary>CTor</summary>
+			public CustomerDemographicsEntityStaticMetaData()
+			{
+				SetEntityCoreInfo("CustomerDemographicsEntity", InheritanceHierarchyType.None, false, (int)EntityType.CustomerDemographicsEntity, typeof(CustomerDemographicsEntity), typeof(CustomerDemographicsEntityFactory), false);
+			}
+		}
+
+		/// <summary>CTor</summary>
+		public CustomerDemographicsEntity() : base()
+		{
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object.</summary>
+		/// <param name="customerTypeId">PK value for CustomerDemographics which data should be fetched into this CustomerDemographics object</param>
+		public CustomerDemographicsEntity(System.String customerTypeId) : this()
+		{
+			FetchUsingPK(customerTypeId);
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="customerTypeId">PK value for CustomerDemographics which data should be fetched into this CustomerDemographics object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		public CustomerDemographicsEntity(System.String customerTypeId, IPrefetchPath prefetchPathToUse) : this()
+		{
+			FetchUsingPK(customerTypeId, prefetchPathToUse);
+		}
+
+		/// <summary>Deserialization CTor</summary>
+		/// <param name="info">Serialization Info object</param>
+		/// <param name="context">Serialization context information</param>
+		protected CustomerDemographicsEntity(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object. When no row is found, the entity stays new.</summary>
+		/// <param name="customerTypeId">PK value for CustomerDemographics which data should be fetched into this CustomerDemographics object</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.String customerTypeId)
+		{
+			return FetchUsingPK(customerTypeId, null);
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="customerTypeId">PK value for CustomerDemographics which data should be fetched into this CustomerDemographics object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.String customerTypeId, IPrefetchPath prefetchPathToUse)
+		{
+			return FetchUsingPKValues(prefetchPathToUse, customerTypeId);
+		}
+
+		/// <summary>Creates the DAO instance for this type</summary>
+		/// <returns></returns>
+		protected override IDao CreateDAOInstance()
+		{
+			return DAOFactory.CreateCustomerDemographicsDAO();
+		}
+
+		/// <summary>Creates the entity factory for this type.</summary>
+		/// <returns></returns>
+		protected override IEntityFactory CreateEntityFactory()
+		{
+			return new CustomerDemographicsEntityFactory();
+		}
+
+		/// <summary>Gets the static meta data of the entity.</summary>
+		/// <returns></returns>
+		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
+		{
+			return _staticMetaData;
+		}
+
+		#region Class Property Declarations
+		/// <summary>The relations factory of CustomerDemographicsEntity, with the relations of this entity with other entities.</summary>
+		public static CustomerDemographicsRelations Relations
+		{
+			get { return new CustomerDemographicsRelations(); }
+		}
+
+		/// <summary>The CustomerTypeId property of the Entity CustomerDemographics<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "CustomerDemographics"."CustomerTypeID"<br/>
+		/// Table field type characteristics (type, precision, scale, length): NChar, 0, 0, 10<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
+		public virtual System.String CustomerTypeId
+		{
+			get { return (System.String)GetValue((int)CustomerDemographicsFieldIndex.CustomerTypeId, true); }
+			set	{ SetValue((int)CustomerDemographicsFieldIndex.CustomerTypeId, value, true); }
+		}
+
+		/// <summary>The CustomerDesc property of the Entity CustomerDemographics<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "CustomerDemographics"."CustomerDesc"<br/>
+		/// Table field type characteristics (type, precision, scale, length): NText, 0, 0, 1073741823<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
+		public virtual System.String CustomerDesc
+		{
+			get { return (System.String)GetValue((int)CustomerDemographicsFieldIndex.CustomerDesc, true); }
+			set	{ SetValue((int)CustomerDemographicsFieldIndex.CustomerDesc, value, true); }
+		}
+
+		/// <summary>Gets the CustomerCustomerDemoEntity objects which refer to this entity over CustomerCustomerDemo.CustomerTypeId (1:n, navigator 'CustomerCustomerDemo'), fetched on first read in the
+		/// transaction of this entity; empty for a new entity.</summary>
+		public virtual CustomerCustomerDemoCollection CustomerCustomerDemo
+		{
+			get
+			{
+				if(_customerCustomerDemo == null)
+				{
+					_customerCustomerDemo = new CustomerCustomerDemoCollection();
+					if(!this.IsNew)
+					{
+						_customerCustomerDemo.Transaction = this.Transaction;
+						_customerCustomerDemo.GetMulti(new FieldCompareValuePredicate(CustomerCustomerDemoFields.CustomerTypeId, ComparisonOperator.Equal, this.CustomerTypeId));
+					}
+				}
+				return _customerCustomerDemo;
+			}
+		}
+		#endregion
+	}
+}

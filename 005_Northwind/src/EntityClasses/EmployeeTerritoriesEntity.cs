@@ -1,0 +1,165 @@
+using System;
+using System.Runtime.Serialization;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind.FactoryClasses;
+using Northwind.HelperClasses;
+using Northwind.RelationClasses;
+
+namespace Northwind.EntityClasses
+{
+	/// <summary>Entity class which represents the entity 'EmployeeTerritories' (table "EmployeeTerritories"). It fetches, saves and deletes itself through EmployeeTerritoriesDAO.</summary>
+	[Serializable]
+	public class EmployeeTerritoriesEntity : CommonEntityBase
+	{
+		#region Class Member Declarations
+		private EmployeesEntity _employees;
+		private TerritoriesEntity _territories;
+		private static readonly EmployeeTerritoriesEntityStaticMetaData _staticMetaData = new EmployeeTerritoriesEntityStaticMetaData();
+		#endregion
+
+		/// <summary>Static meta-data storage of the entity.</summary>
+		protected class EmployeeTerritoriesEntityStaticMetaData : EntityStaticMetaDataBase
+		{
+			/// <summary>CTor</summary>
+			public EmployeeTerritoriesEntityStaticMetaData()
+			{
+				SetEntityCoreInfo("EmployeeTerritoriesEntity", InheritanceHierarchyType.None, false, (int)EntityType.EmployeeTerritoriesEntity, typeof(EmployeeTerritoriesEntity), typeof(EmployeeTerritoriesEntityFactory), false);
+			}
+		}
+
+		/// <summary>CTor</summary>
+		public EmployeeTerritoriesEntity() : base()
+		{
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object.</summary>
+		/// <param name="employeeId">PK value for EmployeeTerritories which data should be fetched into this EmployeeTerritories object</param>
+		/// <param name="territoryId">PK value for EmployeeTerritories which data should be fetched into this EmployeeTerritories object</param>
+		public EmployeeTerritoriesEntity(System.Int32 employeeId, System.String territoryId) : this()
+		{
+			FetchUsingPK(employeeId, territoryId);
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="employeeId">PK value for EmployeeTerritories which data should be fetched into this EmployeeTerritories object</param>
+		/// <param name="territoryId">PK value for EmployeeTerritories which data should be fetched into this EmployeeTerritories object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		public EmployeeTerritoriesEntity(System.Int32 employeeId, System.String territoryId, IPrefetchPath prefetchPathToUse) : this()
+		{
+			FetchUsingPK(employeeId, territoryId, prefetchPathToUse);
+		}
+
+		/// <summary>Deserialization CTor</summary>
+		/// <param name="info">Serialization Info object</param>
+		/// <param name="context">Serialization context information</param>
+		protected EmployeeTerritoriesEntity(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object. When no row is found, the entity stays new.</summary>
+		/// <param name="employeeId">PK value for EmployeeTerritories which data should be fetched into this EmployeeTerritories object</param>
+		/// <param name="territoryId">PK value for EmployeeTerritories which data should be fetched into this EmployeeTerritories object</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.Int32 employeeId, System.String territoryId)
+		{
+			return FetchUsingPK(employeeId, territoryId, null);
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="employeeId">PK value for EmployeeTerritories which data should be fetched into this EmployeeTerritories object</param>
+		/// <param name="territoryId">PK value for EmployeeTerritories which data should be fetched into this EmployeeTerritories object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.Int32 employeeId, System.String territoryId, IPrefetchPath prefetchPathToUse)
+		{
+			return FetchUsingPKValues(prefetchPathToUse, employeeId, territoryId);
+		}
+
+		/// <summary>Creates the DAO instance for this type</summary>
+		/// <returns></returns>
+		protected override IDao CreateDAOInstance()
+		{
+			return DAOFactory.CreateEmployeeTerritoriesDAO();
+		}
+
+		/// <summary>Creates the entity factory for this type.</summary>
+		/// <returns></returns>
+		protected override IEntityFactory CreateEntityFactory()
+		{
+			return new EmployeeTerritoriesEntityFactory();
+		}
+
+		/// <summary>Gets the static meta data of the entity.</summary>
+		/// <returns></returns>
+		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
+		{
+			return _staticMetaData;
+		}
+
+		#region Class Property Declarations
+		/// <summary>The relations factory of EmployeeTerritoriesEntity, with the relations of this entity with other entities.</summary>
+		public static EmployeeTerritoriesRelations Relations
+		{
+			get { return new EmployeeTerritoriesRelations(); }
+		}
+
+		/// <summary>The EmployeeId property of the Entity EmployeeTerritories<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "EmployeeTerritories"."EmployeeID"<br/>
+		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
+		public virtual System.Int32 EmployeeId
+		{
+			get { return (System.Int32)GetValue((int)EmployeeTerritoriesFieldIndex.EmployeeId, true); }
+			set	{ SetValue((int)EmployeeTerritoriesFieldIndex.EmployeeId, value, true); }
+		}
+
+		/// <summary>The TerritoryId property of the Entity EmployeeTerritories<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "EmployeeTerritories"."TerritoryID"<br/>
+		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 20<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
+		public virtual System.String TerritoryId
+		{
+			get { return (System.String)GetValue((int)EmployeeTerritoriesFieldIndex.TerritoryId, true); }
+			set	{ SetValue((int)EmployeeTerritoriesFieldIndex.TerritoryId, value, true); }
+		}
+
+		/// <summary>Gets the EmployeesEntity this entity refers to over EmployeeId (m:1, navigator 'Employees'), fetched on first read in the transaction of
+		/// this entity; null when EmployeeId is null or no such row exists.</summary>
+		public virtual EmployeesEntity Employees
+		{
+			get
+			{
+				if((_employees == null) && !this.IsNew && true)
+				{
+					EmployeesEntity related = new EmployeesEntity();
+					related.Transaction = this.Transaction;
+					if(related.FetchUsingPK(this.EmployeeId))
+					{
+						_employees = related;
+					}
+				}
+				return _employees;
+			}
+		}
+
+		/// <summary>Gets the TerritoriesEntity this entity refers to over TerritoryId (m:1, navigator 'Territories'), fetched on first read in the transaction of
+		/// this entity; null when TerritoryId is null or no such row exists.</summary>
+		public virtual TerritoriesEntity Territories
+		{
+			get
+			{
+				if((_territories == null) && !this.IsNew && this.TerritoryId != null)
+				{
+					TerritoriesEntity related = new TerritoriesEntity();
+					related.Transaction = this.Transaction;
+					if(related.FetchUsingPK(this.TerritoryId))
+					{
+						_territories = related;
+					}
+				}
+				return _territories;
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,262 @@
+using System;
+using System.Runtime.Serialization;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind.CollectionClasses;
+using Northwind.FactoryClasses;
+using Northwind.HelperClasses;
+using Northwind.RelationClasses;
+
+namespace Northwind.EntityClasses
+{
+	/// <summary>Entity class which represents the entity 'Products' (table "Products"). It fetches, saves and deletes itself through ProductsDAO.</summary>
+	[Serializable]
+	public class ProductsEntity : CommonEntityBase
+	{
+		#region Class Member Declarations
+		private CategoriesEntity _categories;
+		private OrderDetailsCollection _orderDetails;
+		private SuppliersEntity _suppliers;
+		private static readonly ProductsEntityStaticMetaData _staticMetaData = new ProductsEntityStaticMetaData();
+		#endregion
+
+		/// <summary>Static meta-data storage of the entity.</summary>
+		protected class ProductsEntityStaticMetaData : EntityStaticMetaDataBase
+		{
+			/// <summary>CTor</summary>
+			public ProductsEntityStaticMetaData()
+			{
+				SetEntityCoreInfo("ProductsEntity", InheritanceHierarchyType.None, false, (int)EntityType.ProductsEntity, typeof(ProductsEntity), typeof(ProductsEntityFactory), false);
+			}
+		}
+
+		/// <summary>CTor</summary>
+		public ProductsEntity() : base()
+		{
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object.</summary>
+		/// <param name="productId">PK value for Products which data should be fetched into this Products object</param>
+		public ProductsEntity(System.Int32 productId) : this()
+		{
+			FetchUsingPK(productId);
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="productId">PK value for Products which data should be fetched into this Products object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		public ProductsEntity(System.Int32 productId, IPrefetchPath prefetchPathToUse) : this()
+		{
+			FetchUsingPK(productId, prefetchPathToUse);
+		}
+
+		/// <summary>Deserialization CTor</summary>
+		/// <param name="info">Serialization Info object</param>
+		/// <param name="context">Serialization context information</param>
+		protected ProductsEntity(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object. When no row is found, the entity stays new.</summary>
+		/// <param name="productId">PK value for Products which data should be fetched into this Products object</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.Int32 productId)
+		{
+			return FetchUsingPK(productId, null);
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="productId">PK value for Products which data should be fetched into this Products object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.Int32 productId, IPrefetchPath prefetchPathToUse)
+		{
+			return FetchUsingPKValues(prefetchPathToUse, productId);
+		}
+
+		/// <summary>Creates the DAO instance for this type</summary>
+		/// <returns></returns>
+		protected override IDao CreateDAOInstance()
+		{
+			return DAOFactory.CreateProductsDAO();
+		}
+
+		/// <summary>Creates the entity factory for this type.</summary>
+		/// <returns></returns>
+		protected override IEntityFactory CreateEntityFactory()
+		{
+			return new ProductsEntityFactory();
+		}
+
+		/// <summary>Gets the static meta data of the entity.</summary>
+		/// <returns></returns>
+		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
+		{
+			return _staticMetaData;
+		}
+
+		#region Class Property Declarations
+		/// <summary>The relations factory of ProductsEntity, with the relations of this entity with other entities.</summary>
+		public static ProductsRelations Relations
+		{
+			get { return new ProductsRelations(); }
+		}
+
+		/// <summary>The ProductId property of the Entity Products<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Products"."ProductID"<br/>
+		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, True</remarks>
+		public virtual System.Int32 ProductId
+		{
+			get { return (System.Int32)GetValue((int)ProductsFieldIndex.ProductId, true); }
+			set	{ SetValue((int)ProductsFieldIndex.ProductId, value, true); }
+		}
+
+		/// <summary>The ProductName property of the Entity Products<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Products"."ProductName"<br/>
+		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 40<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
+		public virtual System.String ProductName
+		{
+			get { return (System.String)GetValue((int)ProductsFieldIndex.ProductName, true); }
+			set	{ SetValue((int)ProductsFieldIndex.ProductName, value, true); }
+		}
+
+		/// <summary>The SupplierId property of the Entity Products<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Products"."SupplierID"<br/>
+		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
+		public virtual Nullable<System.Int32> SupplierId
+		{
+			get { return (Nullable<System.Int32>)GetValue((int)ProductsFieldIndex.SupplierId, true); }
+			set	{ SetValue((int)ProductsFieldIndex.SupplierId, value, true); }
+		}
+
+		/// <summary>The CategoryId property of the Entity Products<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Products"."CategoryID"<br/>
+		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
+		public virtual Nullable<System.Int32> CategoryId
+		{
+			get { return (Nullable<System.Int32>)GetValue((int)ProductsFieldIndex.CategoryId, true); }
+			set	{ SetValue((int)ProductsFieldIndex.CategoryId, value, true); }
+		}
+
+		/// <summary>The QuantityPerUnit property of the Entity Products<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Products"."QuantityPerUnit"<br/>
+		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 20<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
+		public virtual System.String QuantityPerUnit
+		{
+			get { return (System.String)GetValue((int)ProductsFieldIndex.QuantityPerUnit, true); }
+			set	{ SetValue((int)ProductsFieldIndex.QuantityPerUnit, value, true); }
+		}
+
+		/// <summary>The UnitPrice property of the Entity Products<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Products"."UnitPrice"<br/>
+		/// Table field type characteristics (type, precision, scale, length): Money, 19, 4, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
+		public virtual Nullable<System.Decimal> UnitPrice
+		{
+			get { return (Nullable<System.Decimal>)GetValue((int)ProductsFieldIndex.UnitPrice, true); }
+			set	{ SetValue((int)ProductsFieldIndex.UnitPrice, value, true); }
+		}
+
+		/// <summary>The UnitsInStock property of the Entity Products<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Products"."UnitsInStock"<br/>
+		/// Table field type characteristics (type, precision, scale, length): SmallInt, 5, 0, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
+		public virtual Nullable<System.Int16> UnitsInStock
+		{
+			get { return (Nullable<System.Int16>)GetValue((int)ProductsFieldIndex.UnitsInStock, true); }
+			set	{ SetValue((int)ProductsFieldIndex.UnitsInStock, value, true); }
+		}
+
+		/// <summary>The UnitsOnOrder property of the Entity Products<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Products"."UnitsOnOrder"<br/>
+		/// Table field type characteristics (type, precision, scale, length): SmallInt, 5, 0, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
+		public virtual Nullable<System.Int16> UnitsOnOrder
+		{
+			get { return (Nullable<System.Int16>)GetValue((int)ProductsFieldIndex.UnitsOnOrder, true); }
+			set	{ SetValue((int)ProductsFieldIndex.UnitsOnOrder, value, true); }
+		}
+
+		/// <summary>The ReorderLevel property of the Entity Products<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Products"."ReorderLevel"<br/>
+		/// Table field type characteristics (type, precision, scale, length): SmallInt, 5, 0, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
+		public virtual Nullable<System.Int16> ReorderLevel
+		{
+			get { return (Nullable<System.Int16>)GetValue((int)ProductsFieldIndex.ReorderLevel, true); }
+			set	{ SetValue((int)ProductsFieldIndex.ReorderLevel, value, true); }
+		}
+
+		/// <summary>The Discontinued property of the Entity Products<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Products"."Discontinued"<br/>
+		/// Table field type characteristics (type, precision, scale, length): Bit, 0, 0, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
+		public virtual System.Boolean Discontinued
+		{
+			get { return (System.Boolean)GetValue((int)ProductsFieldIndex.Discontinued, true); }
+			set	{ SetValue((int)ProductsFieldIndex.Discontinued, value, true); }
+		}
+
+		/// <summary>Gets the CategoriesEntity this entity refers to over CategoryId (m:1, navigator 'Categories'), fetched on first read in the transaction of
+		/// this entity; null when CategoryId is null or no such row exists.</summary>
+		public virtual CategoriesEntity Categories
+		{
+			get
+			{
+				if((_categories == null) && !this.IsNew && this.CategoryId.HasValue)
+				{
+					CategoriesEntity related = new CategoriesEntity();
+					related.Transaction = this.Transaction;
+					if(related.FetchUsingPK(this.CategoryId.Value))
+					{
+						_categories = related;
+					}
+				}
+				return _categories;
+			}
+		}
+
+		/// <summary>Gets the OrderDetailsEntity objects which refer to this entity over OrderDetails.ProductId (1:n, navigator 'OrderDetails'), fetched on first read in the
+		/// transaction of this entity; empty for a new entity.</summary>
+		public virtual OrderDetailsCollection OrderDetails
+		{
+			get
+			{
+				if(_orderDetails == null)
+				{
+					_orderDetails = new OrderDetailsCollection();
+					if(!this.IsNew)
+					{
+						_orderDetails.Transaction = this.Transaction;
+						_orderDetails.GetMulti(new FieldCompareValuePredicate(OrderDetailsFields.ProductId, ComparisonOperator.Equal, this.ProductId));
+					}
+				}
+				return _orderDetails;
+			}
+		}
+
+		/// <summary>Gets the SuppliersEntity this entity refers to over SupplierId (m:1, navigator 'Suppliers'), fetched on first read in the transaction of
+		/// this entity; null when SupplierId is null or no such row exists.</summary>
+		public virtual SuppliersEntity Suppliers
+		{
+			get
+			{
+				if((_suppliers == null) && !this.IsNew && this.SupplierId.HasValue)
+				{
+					SuppliersEntity related = new SuppliersEntity();
+					related.Transaction = this.Transaction;
+					if(related.FetchUsingPK(this.SupplierId.Value))
+					{
+						_suppliers = related;
+					}
+				}
+				return _suppliers;
+			}
+		}
+		#endregion
+	}
+}

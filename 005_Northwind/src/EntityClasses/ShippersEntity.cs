@@ -1,0 +1,152 @@
+using System;
+using System.Runtime.Serialization;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind.CollectionClasses;
+using Northwind.FactoryClasses;
+using Northwind.HelperClasses;
+using Northwind.RelationClasses;
+
+namespace Northwind.EntityClasses
+{
+	/// <summary>Entity class which represents the entity 'Shippers' (table "Shippers"). It fetches, saves and deletes itself through ShippersDAO.</summary>
+	[Serializable]
+	public class ShippersEntity : CommonEntityBase
+	{
+		#region Class Member Declarations
+		private OrdersCollection _orders;
+		private static readonly ShippersEntityStaticMetaData _staticMetaData = new ShippersEntityStaticMetaData();
+		#endregion
+
+		/// <summary>Static meta-data storage of the entity.</summary>
+		protected class ShippersEntityStaticMetaData : EntityStaticMetaDataBase
+		{
+			/// <summary>CTor</summary>
+			public ShippersEntityStaticMetaData()
+			{
+				SetEntityCoreInfo("ShippersEntity", InheritanceHierarchyType.None, false, (int)EntityType.ShippersEntity, typeof(ShippersEntity), typeof(ShippersEntityFactory), false);
+			}
+		}
+
+		/// <summary>CTor</summary>
+		public ShippersEntity() : base()
+		{
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object.</summary>
+		/// <param name="shipperId">PK value for Shippers which data should be fetched into this Shippers object</param>
+		public ShippersEntity(System.Int32 shipperId) : this()
+		{
+			FetchUsingPK(shipperId);
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="shipperId">PK value for Shippers which data should be fetched into this Shippers object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		public ShippersEntity(System.Int32 shipperId, IPrefetchPath prefetchPathToUse) : this()
+		{
+			FetchUsingPK(shipperId, prefetchPathToUse);
+		}
+
+		/// <summary>Deserialization CTor</summary>
+		/// <param name="info">Serialization Info object</param>
+		/// <param name="context">Serialization context information</param>
+		protected ShippersEntity(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object. When no row is found, the entity stays new.</summary>
+		/// <param name="shipperId">PK value for Shippers which data should be fetched into this Shippers object</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.Int32 shipperId)
+		{
+			return FetchUsingPK(shipperId, null);
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="shipperId">PK value for Shippers which data should be fetched into this Shippers object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.Int32 shipperId, IPrefetchPath prefetchPathToUse)
+		{
+			return FetchUsingPKValues(prefetchPathToUse, shipperId);
+		}
+
+		/// <summary>Creates the DAO instance for this type</summary>
+		/// <returns></returns>
+		protected override IDao CreateDAOInstance()
+		{
+			return DAOFactory.CreateShippersDAO();
+		}
+
+		/// <summary>Creates the entity factory for this type.</summary>
+		/// <returns></returns>
+		protected override IEntityFactory CreateEntityFactory()
+		{
+			return new ShippersEntityFactory();
+		}
+
+		/// <summary>Gets the static meta data of the entity.</summary>
+		/// <returns></returns>
+		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
+		{
+			return _staticMetaData;
+		}
+
+		#region Class Property Declarations
+		/// <summary>The relations factory of ShippersEntity, with the relations of this entity with other entities.</summary>
+		public static ShippersRelations Relations
+		{
+			get { return new ShippersRelations(); }
+		}
+
+		/// <summary>The ShipperId property of the Entity Shippers<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Shippers"."ShipperID"<br/>
+		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, True</remarks>
+		public virtual System.Int32 ShipperId
+		{
+			get { return (System.Int32)GetValue((int)ShippersFieldIndex.ShipperId, true); }
+			set	{ SetValue((int)ShippersFieldIndex.ShipperId, value, true); }
+		}
+
+		/// <summary>The CompanyName property of the Entity Shippers<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Shippers"."CompanyName"<br/>
+		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 40<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
+		public virtual System.String CompanyName
+		{
+			get { return (System.String)GetValue((int)ShippersFieldIndex.CompanyName, true); }
+			set	{ SetValue((int)ShippersFieldIndex.CompanyName, value, true); }
+		}
+
+		/// <summary>The Phone property of the Entity Shippers<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Shippers"."Phone"<br/>
+		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 24<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
+		public virtual System.String Phone
+		{
+			get { return (System.String)GetValue((int)ShippersFieldIndex.Phone, true); }
+			set	{ SetValue((int)ShippersFieldIndex.Phone, value, true); }
+		}
+
+		/// <summary>Gets the OrdersEntity objects which refer to this entity over Orders.ShipVia (1:n, navigator 'Orders'), fetched on first read in the
+		/// transaction of this entity; empty for a new entity.</summary>
+		public virtual OrdersCollection Orders
+		{
+			get
+			{
+				if(_orders == null)
+				{
+					_orders = new OrdersCollection();
+					if(!this.IsNew)
+					{
+						_orders.Transaction = this.Transaction;
+						_orders.GetMulti(new FieldCompareValuePredicate(OrdersFields.ShipVia, ComparisonOperator.Equal, this.ShipperId));
+					}
+				}
+				return _orders;
+			}
+		}
+		#endregion
+	}
+}

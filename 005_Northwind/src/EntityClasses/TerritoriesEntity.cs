@@ -1,0 +1,172 @@
+using System;
+using System.Runtime.Serialization;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind.CollectionClasses;
+using Northwind.FactoryClasses;
+using Northwind.HelperClasses;
+using Northwind.RelationClasses;
+
+namespace Northwind.EntityClasses
+{
+	/// <summary>Entity class which represents the entity 'Territories' (table "Territories"). It fetches, saves and deletes itself through TerritoriesDAO.</summary>
+	[Serializable]
+	public class TerritoriesEntity : CommonEntityBase
+	{
+		#region Class Member Declarations
+		private EmployeeTerritoriesCollection _employeeTerritories;
+		private RegionEntity _region;
+		private static readonly TerritoriesEntityStaticMetaData _staticMetaData = new TerritoriesEntityStaticMetaData();
+		#endregion
+
+		/// <summary>Static meta-data storage of the entity.</summary>
+		protected class TerritoriesEntityStaticMetaData : EntityStaticMetaDataBase
+		{
+			/// <summary>CTor</summary>
+			public TerritoriesEntityStaticMetaData()
+			{
+				SetEntityCoreInfo("TerritoriesEntity", InheritanceHierarchyType.None, false, (int)EntityType.TerritoriesEntity, typeof(TerritoriesEntity), typeof(TerritoriesEntityFactory), false);
+			}
+		}
+
+		/// <summary>CTor</summary>
+		public TerritoriesEntity() : base()
+		{
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object.</summary>
+		/// <param name="territoryId">PK value for Territories which data should be fetched into this Territories object</param>
+		public TerritoriesEntity(System.String territoryId) : this()
+		{
+			FetchUsingPK(territoryId);
+		}
+
+		/// <summary>CTor: fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="territoryId">PK value for Territories which data should be fetched into this Territories object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		public TerritoriesEntity(System.String territoryId, IPrefetchPath prefetchPathToUse) : this()
+		{
+			FetchUsingPK(territoryId, prefetchPathToUse);
+		}
+
+		/// <summary>Deserialization CTor</summary>
+		/// <param name="info">Serialization Info object</param>
+		/// <param name="context">Serialization context information</param>
+		protected TerritoriesEntity(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object. When no row is found, the entity stays new.</summary>
+		/// <param name="territoryId">PK value for Territories which data should be fetched into this Territories object</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.String territoryId)
+		{
+			return FetchUsingPK(territoryId, null);
+		}
+
+		/// <summary>Fetches the entity with the primary key specified into this object, with the related entities of the prefetch path specified.</summary>
+		/// <param name="territoryId">PK value for Territories which data should be fetched into this Territories object</param>
+		/// <param name="prefetchPathToUse">the PrefetchPath which defines the graph of objects to fetch as well</param>
+		/// <returns>true if the entity was found</returns>
+		public bool FetchUsingPK(System.String territoryId, IPrefetchPath prefetchPathToUse)
+		{
+			return FetchUsingPKValues(prefetchPathToUse, territoryId);
+		}
+
+		/// <summary>Creates the DAO instance for this type</summary>
+		/// <returns></returns>
+		protected override IDao CreateDAOInstance()
+		{
+			return DAOFactory.CreateTerritoriesDAO();
+		}
+
+		/// <summary>Creates the entity factory for this type.</summary>
+		/// <returns></returns>
+		protected override IEntityFactory CreateEntityFactory()
+		{
+			return new TerritoriesEntityFactory();
+		}
+
+		/// <summary>Gets the static meta data of the entity.</summary>
+		/// <returns></returns>
+		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
+		{
+			return _staticMetaData;
+		}
+
+		#region Class Property Declarations
+		/// <summary>The relations factory of TerritoriesEntity, with the relations of this entity with other entities.</summary>
+		public static TerritoriesRelations Relations
+		{
+			get { return new TerritoriesRelations(); }
+		}
+
+		/// <summary>The TerritoryId property of the Entity Territories<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Territories"."TerritoryID"<br/>
+		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 20<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
+		public virtual System.String TerritoryId
+		{
+			get { return (System.String)GetValue((int)TerritoriesFieldIndex.TerritoryId, true); }
+			set	{ SetValue((int)TerritoriesFieldIndex.TerritoryId, value, true); }
+		}
+
+		/// <summary>The TerritoryDescription property of the Entity Territories<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Territories"."TerritoryDescription"<br/>
+		/// Table field type characteristics (type, precision, scale, length): NChar, 0, 0, 50<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
+		public virtual System.String TerritoryDescription
+		{
+			get { return (System.String)GetValue((int)TerritoriesFieldIndex.TerritoryDescription, true); }
+			set	{ SetValue((int)TerritoriesFieldIndex.TerritoryDescription, value, true); }
+		}
+
+		/// <summary>The RegionId property of the Entity Territories<br/><br/></summary>
+		/// <remarks>Mapped on  table field: "Territories"."RegionID"<br/>
+		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
+		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
+		public virtual System.Int32 RegionId
+		{
+			get { return (System.Int32)GetValue((int)TerritoriesFieldIndex.RegionId, true); }
+			set	{ SetValue((int)TerritoriesFieldIndex.RegionId, value, true); }
+		}
+
+		/// <summary>Gets the EmployeeTerritoriesEntity objects which refer to this entity over EmployeeTerritories.TerritoryId (1:n, navigator 'EmployeeTerritories'), fetched on first read in the
+		/// transaction of this entity; empty for a new entity.</summary>
+		public virtual EmployeeTerritoriesCollection EmployeeTerritories
+		{
+			get
+			{
+				if(_employeeTerritories == null)
+				{
+					_employeeTerritories = new EmployeeTerritoriesCollection();
+					if(!this.IsNew)
+					{
+						_employeeTerritories.Transaction = this.Transaction;
+						_employeeTerritories.GetMulti(new FieldCompareValuePredicate(EmployeeTerritoriesFields.TerritoryId, ComparisonOperator.Equal, this.TerritoryId));
+					}
+				}
+				return _employeeTerritories;
+			}
+		}
+
+		/// <summary>Gets the RegionEntity this entity refers to over RegionId (m:1, navigator 'Region'), fetched on first read in the transaction of
+		/// this entity; null when RegionId is null or no such row exists.</summary>
+		public virtual RegionEntity Region
+		{
+			get
+			{
+				if((_region == null) && !this.IsNew && true)
+				{
+					RegionEntity related = new RegionEntity();
+					related.Transaction = this.Transaction;
+					if(related.FetchUsingPK(this.RegionId))
+					{
+						_region = related;
+					}
+				}
+				return _region;
+			}
+		}
+		#endregion
+	}
+}
