@@ -1,5 +1,5 @@
--- The Northwind tables the generated layer (005) maps, in a form SQLite runs: the column types keep their SQL Server names (SQLite takes
--- them as type names; the provider reads the values back by them), identity columns are INTEGER PRIMARY KEY AUTOINCREMENT.
+-- The Northwind tables the generated layer (005) maps, in a form SQLite runs. The column types keep their SQL Server names (SQLite
+-- takes them as type names and the provider reads the values back by them). Identity columns are INTEGER PRIMARY KEY AUTOINCREMENT.
 -- Customers has the extra column Bool the layer declares. The rows below are a small data set written for the example and the tests.
 
 CREATE TABLE [Categories] (
