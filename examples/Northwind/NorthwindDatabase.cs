@@ -20,14 +20,14 @@ namespace NorthwindExample
 		public const string ScriptFileName = "Northwind.sql";
 
 		/// <summary>
-		/// Configures the runtime: the SQL Server engine uses the stand-in's provider factory and leaves out the catalog and schema names, which
-		/// a SQLite database file doesn't have; the layer's connection string ("Main.ConnectionString") points at the database file specified.
+		/// Configures the runtime: the SQL Server engine (compatibility level SQL Server 2005, the default) uses the stand-in's provider factory and
+		/// leaves out the catalog and schema names, which a SQLite database file doesn't have; the layer's connection string ("Main.ConnectionString") points at the database file specified.
 		/// </summary>
 		/// <param name="databaseFile">The database file.</param>
 		public static void Configure(string databaseFile)
 		{
 			RuntimeConfiguration.ConfigureDQE<SQLServerDQEConfiguration>(c => c.AddDbProviderFactory(typeof(SqlServerOnSqliteFactory))
-																				.SetDefaultCompatibilityLevel(SqlServerCompatibilityLevel.SqlServer2012)
+																				.SetDefaultCompatibilityLevel(SqlServerCompatibilityLevel.SqlServer2005)
 																				.AddCatalogNameOverwrite("Northwind", string.Empty)
 																				.AddSchemaNameOverwrite("dbo", string.Empty));
 			RuntimeConfiguration.AddConnectionString("Main.ConnectionString", "Data Source=" + databaseFile);

@@ -2,13 +2,18 @@ using System;
 using System.Data;
 using System.Linq;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind;
+using Northwind.CollectionClasses;
+using Northwind.EntityClasses;
+using Northwind.FactoryClasses;
+using Northwind.HelperClasses;
 using Xunit;
 
 namespace Runtime.Tests
 {
 	/// <summary>
-	/// The SelfServicing persistence (entities, collections, DAOs, transactions) through the SQL Server engine and its SQLite stand-in, on a
-	/// fresh database per test. In the engine tests' collection: both set the engine's statics.
+	/// The SelfServicing persistence through the generated Northwind layer (entities, collections, DAOs, transactions), the SQL Server engine
+	/// and its SQLite stand-in, on a fresh database per test. In the engine tests' collection: both set the engine's statics.
 	/// </summary>
 	[Collection("SQL Server engine")]
 	public sealed class SelfServicingTests : IDisposable
@@ -20,32 +25,27 @@ namespace Runtime.Tests
 			_database.Dispose();
 		}
 
-		private static EntityField Field(string entityName, int index)
-		{
-			return NorthwindTestLayer.Create(entityName, index);
-		}
-
-		private static TestCollection<OrderEntity> Orders()
-		{
-			return new TestCollection<OrderEntity>(new TestEntityFactory<OrderEntity>("OrdersEntity"));
-		}
-
-		private static int[] Ids(TestCollection<OrderEntity> orders)
+		private static int[] Ids(OrdersCollection orders)
 		{
 			return orders.Select(o => o.OrderId).ToArray();
+		}
+
+		private static SortExpression SortOn(IEntityField field, SortOperator direction = SortOperator.Ascending)
+		{
+			return new SortExpression(new SortClause(field, direction));
 		}
 
 		[Fact]
 		public void GetMulti_FilteredSortedPaged_ReturnsThePageOfEntities()
 		{
-			var orders = Orders();
-			var filter = new FieldCompareValuePredicate(Field("OrdersEntity", 4), ComparisonOperator.GreaterThan, 15m);
+			var orders = new OrdersCollection();
 
-			orders.GetMulti(filter, 0, new SortExpression(new SortClause(Field("OrdersEntity", 4), SortOperator.Descending)), null, 2, 2);
+			orders.GetMulti(new FieldCompareValuePredicate(OrdersFields.Freight, ComparisonOperator.GreaterThan, 15m), 0,
+							SortOn(OrdersFields.Freight, SortOperator.Descending), null, 2, 2);
 
-			Assert.Equal(new[] { 3, 2 }, Ids(orders));
-			Assert.Equal("Mannheim", orders[0].ShipCity);
-			Assert.Equal(30m, orders[0].Freight);
+			Assert.Equal(new[] { 7, 5 }, Ids(orders));
+			Assert.Equal("Hamburg", orders[0].ShipCity);
+			Assert.Equal(33.1m, orders[0].Freight);
 			Assert.False(orders[0].IsNew);
 			Assert.False(orders[0].IsDirty);
 		}
@@ -53,13 +53,13 @@ namespace Runtime.Tests
 		[Theory]
 		[InlineData(3, 0, 0, new[] { 1, 2, 3 })]	// limit
 		[InlineData(1, 1, 2, new[] { 1, 2 })]		// a page size overrules the limit
-		[InlineData(0, 3, 2, new[] { 5 })]			// last, partial page
-		[InlineData(0, 0, 2, new[] { 1, 2, 3, 4, 5 })]	// page number 0: no paging
+		[InlineData(0, 4, 2, new[] { 7 })]			// last, partial page
+		[InlineData(0, 0, 2, new[] { 1, 2, 3, 4, 5, 6, 7 })]	// page number 0: no paging
 		public void GetMulti_LimitAndPaging_FollowTheRules(long limit, int pageNumber, int pageSize, int[] expectedIds)
 		{
-			var orders = Orders();
+			var orders = new OrdersCollection();
 
-			orders.GetMulti(null, limit, new SortExpression(new SortClause(Field("OrdersEntity", 0), SortOperator.Ascending)), null, pageNumber, pageSize);
+			orders.GetMulti(null, limit, SortOn(OrdersFields.OrderId), null, pageNumber, pageSize);
 
 			Assert.Equal(expectedIds, Ids(orders));
 		}
@@ -67,59 +67,79 @@ namespace Runtime.Tests
 		[Fact]
 		public void GetMulti_FilterOnRelatedEntity_JoinsAndReturnsEachEntityOnce()
 		{
-			var orders = Orders();
+			var orders = new OrdersCollection();
 			var relations = new RelationCollection();
-			relations.Add(NorthwindTestLayer.CustomersEntityUsingCustomerId);
+			relations.Add(OrdersEntity.Relations.CustomersEntityUsingCustomerId);
 
-			orders.GetMulti(new FieldCompareValuePredicate(Field("CustomersEntity", 2), ComparisonOperator.Equal, "Germany"), 0,
-							new SortExpression(new SortClause(Field("OrdersEntity", 0), SortOperator.Ascending)), relations, 0, 0);
+			orders.GetMulti(new FieldCompareValuePredicate(CustomersFields.Country, ComparisonOperator.Equal, "Germany"), 0, SortOn(OrdersFields.OrderId), relations, 0, 0);
 
-			Assert.Equal(new[] { 1, 2, 3 }, Ids(orders));
+			Assert.Equal(new[] { 2, 4, 5, 7 }, Ids(orders));
+		}
+
+		[Fact]
+		public void GetMultiManyToOne_AndTheManyToOneNavigator_FetchTheRelatedEntities()
+		{
+			var orders = new OrdersCollection();
+
+			orders.GetMultiManyToOne(new CustomersEntity("BERGS"), null, null);
+
+			Assert.Equal(new[] { 1, 6 }, Ids(orders).OrderBy(i => i).ToArray());
+			Assert.Equal("Hanse Grocers", new OrdersEntity(4).Customers.CompanyName);
+			Assert.Null(new OrdersEntity().Customers);
+		}
+
+		[Fact]
+		public void GetMultiManyToMany_ThroughTheLinkTable_FetchesTheRelatedEntities()
+		{
+			var territories = new TerritoriesCollection();
+			var employees = new EmployeesCollection();
+
+			territories.GetMultiManyToManyUsingEmployeesCollectionViaEmployeeTerritories(new EmployeesEntity(3), 0, SortOn(TerritoriesFields.TerritoryId));
+			employees.GetMultiManyToManyUsingTerritoriesCollectionViaEmployeeTerritories(new TerritoriesEntity("10010"));
+
+			Assert.Equal(new[] { "20010", "20020" }, territories.Select(t => t.TerritoryId).ToArray());
+			Assert.Equal(new[] { "Okafor" }, employees.Select(e => e.LastName).ToArray());
 		}
 
 		[Fact]
 		public void GetMultiAsDataTable_ReturnsAColumnPerField()
 		{
-			var dao = new TestDao(new TestEntityFactory<OrderEntity>("OrdersEntity"));
-
-			DataTable table = dao.GetMultiAsDataTable(2, new SortExpression(new SortClause(Field("OrdersEntity", 4), SortOperator.Descending)), null, null, 0, 0);
+			DataTable table = OrdersCollection.GetMultiAsDataTable(null, 2, SortOn(OrdersFields.Freight, SortOperator.Descending));
 
 			Assert.Equal(2, table.Rows.Count);
+			Assert.Equal((int)OrdersFieldIndex.AmountOfFields, table.Columns.Count);
 			Assert.Equal("OrderId", table.Columns[0].ColumnName);
-			Assert.Equal("Buenos Aires", table.Rows[0]["ShipCity"]);
-			Assert.Equal(5, Convert.ToInt32(table.Rows[0]["OrderId"]));
+			Assert.Equal("Hamburg", table.Rows[0]["ShipCity"]);
+			Assert.Equal(4, Convert.ToInt32(table.Rows[0]["OrderId"]));
 		}
 
 		[Fact]
 		public void GetScalar_AggregateWithFilterAndGroupBy()
 		{
-			var dao = new TestDao(new TestEntityFactory<OrderEntity>("OrdersEntity"));
-			var freight = Field("OrdersEntity", 4);
-			freight.AggregateFunctionToApply = AggregateFunction.Sum;
-			var count = Field("OrdersEntity", 0);
-			count.AggregateFunctionToApply = AggregateFunction.Count;
-			var groupBy = new GroupByCollection(Field("OrdersEntity", 1));
+			var orders = new OrdersCollection();
 
-			object total = dao.GetScalar(new EntityFields(new IEntityFieldCore[] { freight }, null), null, null, null, null);
-			object perCustomer = dao.GetScalar(new EntityFields(new IEntityFieldCore[] { count }, null), null,
-											   new FieldCompareValuePredicate(Field("OrdersEntity", 1), ComparisonOperator.Equal, "CACTU"), null, groupBy);
+			object total = orders.GetScalar(OrdersFieldIndex.Freight, AggregateFunction.Sum);
+			object perCustomer = orders.GetScalar(OrdersFieldIndex.OrderId, null, AggregateFunction.Count,
+												  new FieldCompareValuePredicate(OrdersFields.CustomerId, ComparisonOperator.Equal, "HANSE"), new GroupByCollection(OrdersFields.CustomerId));
 
-			Assert.Equal(150.75m, Convert.ToDecimal(total));
-			Assert.Equal(2, Convert.ToInt32(perCustomer));
+			Assert.Equal(186.85m, Convert.ToDecimal(total));
+			Assert.Equal(3, Convert.ToInt32(perCustomer));
 		}
 
 		[Fact]
 		public void FetchUsingPK_FillsTheEntity_AndAMissingKeyLeavesItNew()
 		{
-			var order = new OrderEntity();
-			var missing = new OrderEntity();
+			var order = new OrdersEntity(4);
+			var missing = new OrdersEntity();
+			var orderLine = new OrderDetailsEntity(2, 2);
 
-			Assert.True(order.FetchUsingPK(4));
 			Assert.False(missing.FetchUsingPK(999));
 
-			Assert.Equal("CACTU", order.CustomerId);
-			Assert.Equal(40m, order.Freight);
+			Assert.Equal("HANSE", order.CustomerId);
+			Assert.Equal(55.2m, order.Freight);
 			Assert.False(order.IsNew);
+			Assert.Equal(24, orderLine.Quantity);
+			Assert.Equal(0.1f, orderLine.Discount);
 			Assert.True(missing.IsNew);
 			Assert.Null(missing.ShipCity);
 		}
@@ -127,27 +147,26 @@ namespace Runtime.Tests
 		[Fact]
 		public void Save_NewEntity_InsertsAndReadsBackTheIdentity()
 		{
-			var order = new OrderEntity { CustomerId = "BLAUS", Freight = 5m, ShipCity = "Mannheim" };
+			var order = new OrdersEntity { CustomerId = "RHEIN", Freight = 5m, ShipCity = "Cologne" };
 
 			Assert.True(order.Save());
 
-			Assert.Equal(6, order.OrderId);
+			Assert.Equal(8, order.OrderId);
 			Assert.False(order.IsNew);
-			Assert.Equal("Mannheim", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 6"));
-			Assert.Equal(DBNull.Value, TestDatabase.Execute("SELECT EmployeeID FROM Orders WHERE OrderID = 6"));
+			Assert.Equal("Cologne", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 8"));
+			Assert.Equal(DBNull.Value, TestDatabase.Execute("SELECT EmployeeID FROM Orders WHERE OrderID = 8"));
 		}
 
 		[Fact]
 		public void Save_ExistingEntity_UpdatesOnlyTheChangedFields()
 		{
-			var order = new OrderEntity();
-			order.FetchUsingPK(1);
+			var order = new OrdersEntity(1);
 			TestDatabase.Execute("UPDATE Orders SET Freight = 99 WHERE OrderID = 1");
 
-			order.ShipCity = "Hamburg";
+			order.ShipCity = "Uppsala";
 			Assert.True(order.Save());
 
-			Assert.Equal("Hamburg", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 1"));
+			Assert.Equal("Uppsala", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 1"));
 			Assert.Equal(99m, Convert.ToDecimal(TestDatabase.Execute("SELECT Freight FROM Orders WHERE OrderID = 1")));
 			// out of sync after the save: the next read refetches.
 			Assert.Equal(99m, order.Freight);
@@ -156,57 +175,53 @@ namespace Runtime.Tests
 		[Fact]
 		public void Delete_RemovesTheRow()
 		{
-			var order = new OrderEntity();
-			order.FetchUsingPK(2);
+			var orderLine = new OrderDetailsEntity(3, 1);
 
-			Assert.True(order.Delete());
+			Assert.True(orderLine.Delete());
 
-			Assert.Equal(0L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders WHERE OrderID = 2"));
+			Assert.Equal(0L, TestDatabase.Execute("SELECT COUNT(*) FROM [Order Details] WHERE OrderID = 3"));
 		}
 
 		[Fact]
 		public void UpdateMultiAndDeleteMulti_ActOnTheRowsOfTheFilter()
 		{
-			var orders = Orders();
-			var newValues = new OrderEntity { ShipCity = "Rosario" };
+			var orders = new OrdersCollection();
+			var orderLines = new OrderDetailsCollection();
 
-			int updated = orders.UpdateMulti(newValues, new FieldCompareValuePredicate(Field("OrdersEntity", 1), ComparisonOperator.Equal, "CACTU"));
-			int deleted = orders.DeleteMulti(new FieldCompareValuePredicate(Field("OrdersEntity", 4), ComparisonOperator.LesserThan, 25m));
+			int updated = orders.UpdateMulti(new OrdersEntity { ShipCity = "Altona" }, new FieldCompareValuePredicate(OrdersFields.CustomerId, ComparisonOperator.Equal, "HANSE"));
+			int deleted = orderLines.DeleteMulti(new FieldCompareValuePredicate(OrderDetailsFields.Quantity, ComparisonOperator.LesserThan, (short)6));
 
-			Assert.Equal(2, updated);
-			Assert.Equal(2, deleted);
-			Assert.Equal(2L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders WHERE ShipCity = 'Rosario'"));
-			Assert.Equal(3L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
-			Assert.Equal(3L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders WHERE CustomerID IS NOT NULL AND EmployeeID IS NOT NULL"));
+			Assert.Equal(3, updated);
+			Assert.Equal(3, deleted);
+			Assert.Equal(3L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders WHERE ShipCity = 'Altona' AND EmployeeID IS NOT NULL AND Freight IS NOT NULL"));
+			Assert.Equal(10L, TestDatabase.Execute("SELECT COUNT(*) FROM [Order Details]"));
 		}
 
 		[Fact]
 		public void Transaction_CommitKeepsTheChanges_RollbackLeavesTheRowsAndEntitiesUnchanged()
 		{
-			var committed = new OrderEntity();
-			committed.FetchUsingPK(1);
-			var rolledBack = new OrderEntity();
-			rolledBack.FetchUsingPK(3);
+			var committed = new OrdersEntity(1);
+			var rolledBack = new OrdersEntity(3);
 
-			var commit = new TestTransaction(IsolationLevel.ReadCommitted, "commit");
+			var commit = new Transaction(IsolationLevel.ReadCommitted, "commit");
 			commit.Add(committed);
-			committed.ShipCity = "Hamburg";
+			committed.ShipCity = "Uppsala";
 			committed.Save();
 			commit.Commit();
-			var rollback = new TestTransaction(IsolationLevel.ReadCommitted, "rollback");
+			var rollback = new Transaction(IsolationLevel.ReadCommitted, "rollback");
 			rollback.Add(rolledBack);
-			rolledBack.ShipCity = "Bremen";
+			rolledBack.ShipCity = "Villeurbanne";
 			rolledBack.Save();
-			var inserted = new OrderEntity { CustomerId = "ALFKI", ShipCity = "Bremen" };
+			var inserted = new OrdersEntity { CustomerId = "BERGS", ShipCity = "Malmo" };
 			rollback.Add(inserted);
 			inserted.Save();
 			rollback.Rollback();
 
-			Assert.Equal("Hamburg", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 1"));
-			Assert.Equal("Mannheim", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 3"));
-			Assert.Equal(5L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
+			Assert.Equal("Uppsala", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 1"));
+			Assert.Equal("Lyon", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 3"));
+			Assert.Equal(7L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
 			// the entities are back in the state they had when they joined the transaction.
-			Assert.Equal("Mannheim", rolledBack.ShipCity);
+			Assert.Equal("Lyon", rolledBack.ShipCity);
 			Assert.False(rolledBack.IsDirty);
 			Assert.True(inserted.IsNew);
 		}
@@ -214,7 +229,7 @@ namespace Runtime.Tests
 		[Fact]
 		public void SetValue_InvalidValue_IsRejectedAndNothingIsSaved()
 		{
-			var customer = new CustomerEntity { CustomerId = "WOLZA" };
+			var customer = new CustomersEntity { CustomerId = "WOLZA" };
 
 			Assert.Throws<ArgumentOutOfRangeException>(() => customer.CompanyName = new string('x', 41));
 			Assert.Throws<ArgumentOutOfRangeException>(() => customer.CustomerId = "TOOLONG");
@@ -226,16 +241,29 @@ namespace Runtime.Tests
 		[Fact]
 		public void GetMulti_WithPrefetchPath_FetchesTheRelatedEntitiesIntoTheirParents()
 		{
-			var customers = new TestCollection<CustomerEntity>(new TestEntityFactory<CustomerEntity>("CustomersEntity"));
-			var path = new PrefetchPath(CustomerEntity.TypeValue);
-			path.Add(new PrefetchPathElement(Orders(), NorthwindTestLayer.OrdersEntityUsingCustomerId, CustomerEntity.TypeValue, OrderEntity.TypeValue, 0,
-											 null, null, null, "Orders", RelationType.OneToMany));
+			var customers = new CustomersCollection();
+			var path = new PrefetchPath((int)EntityType.CustomersEntity);
+			path.Add(new PrefetchPathElement(new OrdersCollection(), CustomersEntity.Relations.OrdersEntityUsingCustomerId, (int)EntityType.CustomersEntity,
+											 (int)EntityType.OrdersEntity, 0, null, null, null, "Orders", RelationType.OneToMany));
 
-			customers.GetMulti(new FieldCompareValuePredicate(Field("CustomersEntity", 2), ComparisonOperator.Equal, "Germany"), path);
+			customers.GetMulti(new FieldCompareValuePredicate(CustomersFields.Country, ComparisonOperator.Equal, "Germany"), path);
+			TestDatabase.Execute("DELETE FROM [Order Details]; DELETE FROM Orders");
 
-			Assert.Equal(new[] { "ALFKI", "BLAUS" }, customers.Select(c => c.CustomerId).OrderBy(c => c).ToArray());
-			Assert.Equal(new[] { 1, 2 }, customers.Single(c => c.CustomerId == "ALFKI").Orders.Select(o => o.OrderId).OrderBy(i => i).ToArray());
-			Assert.Equal(new[] { 3 }, customers.Single(c => c.CustomerId == "BLAUS").Orders.Select(o => o.OrderId).ToArray());
+			Assert.Equal(new[] { "HANSE", "RHEIN" }, customers.Select(c => c.CustomerId).OrderBy(c => c).ToArray());
+			Assert.Equal(new[] { 2, 4, 7 }, customers.Single(c => c.CustomerId == "HANSE").Orders.Select(o => o.OrderId).OrderBy(i => i).ToArray());
+			Assert.Equal(new[] { 5 }, customers.Single(c => c.CustomerId == "RHEIN").Orders.Select(o => o.OrderId).ToArray());
+		}
+
+		[Fact]
+		public void Mapping_EveryEntityOfTheLayer_FetchesFromTheTablesOfTheScript()
+		{
+			foreach(EntityType entityType in Enum.GetValues(typeof(EntityType)))
+			{
+				IEntityCollection collection = GeneralEntityCollectionFactory.Create(entityType);
+
+				Assert.True(collection.GetMulti(null, 0, null, null, 0, 0), entityType.ToString());
+				Assert.True(collection.Count > 0, entityType.ToString());
+			}
 		}
 	}
 }

@@ -5,12 +5,15 @@ using System.Data.SqlClient;
 using System.Linq;
 using BRINENOR.EldeRia.Pro.DQE.SqlServer;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind;
+using Northwind.EntityClasses;
+using Northwind.FactoryClasses;
 using Xunit;
 
 namespace Runtime.Tests
 {
 	/// <summary>
-	/// The SQL Server dynamic query engine with its creator, on fields declared as the generated layer declares them. No database: the tests
+	/// The SQL Server dynamic query engine with its creator, on the fields of the generated Northwind layer. No database: the tests
 	/// check the SQL and the typed parameters produced. One class, so the tests which set engine statics don't run in parallel with the others.
 	/// </summary>
 	[Collection("SQL Server engine")]
@@ -18,14 +21,26 @@ namespace Runtime.Tests
 	{
 		private const string Orders = "[Northwind].[dbo].[Orders]";
 
-		private static EntityField Field(string entityName, int index, string objectAlias = null)
+		private static EntityField Field(OrdersFieldIndex index, string objectAlias = null)
 		{
-			var toReturn = NorthwindTestLayer.Create(entityName, index);
+			var toReturn = (EntityField)EntityFieldFactory.Create(index);
 			toReturn.ObjectAlias = objectAlias;
 			return toReturn;
 		}
 
-		// dynamic: the parameters are the ones of the provider factory the engine is configured with (SqlClient, or the SQLite stand-in).
+		private static EntityField Field(CustomersFieldIndex index, string objectAlias = null)
+		{
+			var toReturn = (EntityField)EntityFieldFactory.Create(index);
+			toReturn.ObjectAlias = objectAlias;
+			return toReturn;
+		}
+
+		private static IEntityFieldCore[] AllOrdersFields()
+		{
+			var fields = EntityFieldsFactory.CreateEntityFieldsObject(EntityType.OrdersEntity);
+			return Enumerable.Range(0, (int)OrdersFieldIndex.AmountOfFields).Select(i => (IEntityFieldCore)fields[i]).ToArray();
+		}
+
 		private static dynamic Parameter(IQuery query, string name)
 		{
 			return query.Command.Parameters.Cast<DbParameter>().Single(p => p.ParameterName == name);
@@ -34,14 +49,14 @@ namespace Runtime.Tests
 		[Fact]
 		public void Select_WithCompoundFilterJoinSortAndPaging_RendersRowNumberPagingWithTypedParameters()
 		{
-			var orderDate = Field("OrdersEntity", 3, "O");
+			var orderDate = Field(OrdersFieldIndex.OrderDate, "O");
 			var filter = new PredicateExpression();
-			filter.Add(new FieldCompareValuePredicate(Field("CustomersEntity", 2, "C"), ComparisonOperator.Equal, "Germany"));
-			filter.AddWithOr(new PredicateExpression().Add(new FieldCompareValuePredicate(Field("OrdersEntity", 2, "O"), ComparisonOperator.GreaterThan, 3))
-													   .AddWithAnd(new FieldCompareNullPredicate(Field("OrdersEntity", 3, "O"))));
+			filter.Add(new FieldCompareValuePredicate(Field(CustomersFieldIndex.Country, "C"), ComparisonOperator.Equal, "Germany"));
+			filter.AddWithOr(new PredicateExpression().Add(new FieldCompareValuePredicate(Field(OrdersFieldIndex.EmployeeId, "O"), ComparisonOperator.GreaterThan, 3))
+													   .AddWithAnd(new FieldCompareNullPredicate(Field(OrdersFieldIndex.OrderDate, "O"))));
 			var relations = new RelationCollection();
-			relations.Add(NorthwindTestLayer.CustomersEntityUsingCustomerId, "O", "C", JoinHint.Inner);
-			var parameters = new QueryParameters(new IEntityFieldCore[] { Field("OrdersEntity", 0, "O"), orderDate, Field("CustomersEntity", 1, "C") }, null)
+			relations.Add(OrdersEntity.Relations.CustomersEntityUsingCustomerId, "O", "C", JoinHint.Inner);
+			var parameters = new QueryParameters(new IEntityFieldCore[] { Field(OrdersFieldIndex.OrderId, "O"), orderDate, Field(CustomersFieldIndex.CompanyName, "C") }, null)
 			{
 				FilterToUse = filter, RelationsToUse = relations, SorterToUse = new SortExpression(new SortClause(orderDate, SortOperator.Descending)),
 				RowsToSkip = 20, RowsToTake = 10
@@ -64,9 +79,9 @@ namespace Runtime.Tests
 		[Fact]
 		public void Insert_WithIdentityField_ReadsTheIdentityValueBackIntoTheField()
 		{
-			var fields = NorthwindTestLayer.CreateAll("OrdersEntity");
-			fields[1].CurrentValue = "ALFKI";
-			fields[4].CurrentValue = 12.5m;
+			var fields = AllOrdersFields();
+			fields[(int)OrdersFieldIndex.CustomerId].CurrentValue = "ALFKI";
+			fields[(int)OrdersFieldIndex.Freight].CurrentValue = 12.5m;
 			var infos = fields.Cast<IFieldPersistenceInfo>().ToArray();
 
 			var query = new DynamicQueryEngine().CreateInsertDQ(fields, infos, null);
@@ -79,16 +94,16 @@ namespace Runtime.Tests
 			// the database returns SCOPE_IDENTITY() as decimal; the field is an Int32
 			Parameter(query, "@p1").Value = 10248m;
 			query.ReflectOutputValuesInRelatedFields();
-			Assert.Equal(10248, fields[0].CurrentValue);
-			Assert.Equal(10248, fields[0].DbValue);
+			Assert.Equal(10248, fields[(int)OrdersFieldIndex.OrderId].CurrentValue);
+			Assert.Equal(10248, fields[(int)OrdersFieldIndex.OrderId].DbValue);
 		}
 
 		[Fact]
 		public void Update_WithFilter_SetsOnlyTheChangedFields()
 		{
-			var fields = NorthwindTestLayer.CreateAll("OrdersEntity");
-			fields[5].CurrentValue = "Berlin";
-			var filter = new FieldCompareValuePredicate(Field("OrdersEntity", 0), ComparisonOperator.Equal, 10248);
+			var fields = AllOrdersFields();
+			fields[(int)OrdersFieldIndex.ShipCity].CurrentValue = "Berlin";
+			var filter = new FieldCompareValuePredicate(Field(OrdersFieldIndex.OrderId), ComparisonOperator.Equal, 10248);
 
 			var query = new DynamicQueryEngine().CreateUpdateDQ(fields, fields.Cast<IFieldPersistenceInfo>().ToArray(), filter, null, null);
 
@@ -101,8 +116,8 @@ namespace Runtime.Tests
 		[Fact]
 		public void Delete_WithFilter_DeletesFromTheTargetOfThePersistenceInfos()
 		{
-			var fields = NorthwindTestLayer.CreateAll("OrdersEntity");
-			var filter = new FieldCompareValuePredicate(Field("OrdersEntity", 1), ComparisonOperator.NotEqual, "ALFKI");
+			var fields = AllOrdersFields();
+			var filter = new FieldCompareValuePredicate(Field(OrdersFieldIndex.CustomerId), ComparisonOperator.NotEqual, "ALFKI");
 
 			var query = new DynamicQueryEngine().CreateDeleteDQ(fields.Cast<IFieldPersistenceInfo>().ToArray(), filter, null, null);
 
@@ -113,8 +128,8 @@ namespace Runtime.Tests
 		[Fact]
 		public void Aggregate_WithGroupByAndHaving_RendersTheAggregateInSelectListAndHaving()
 		{
-			var customerId = Field("OrdersEntity", 1);
-			var numberOfOrders = Field("OrdersEntity", 0);
+			var customerId = Field(OrdersFieldIndex.CustomerId);
+			var numberOfOrders = Field(OrdersFieldIndex.OrderId);
 			numberOfOrders.Alias = "NumberOfOrders";
 			numberOfOrders.AggregateFunctionToApply = AggregateFunction.Count;
 			var groupBy = new GroupByCollection(customerId);
@@ -145,7 +160,7 @@ namespace Runtime.Tests
 		[Fact]
 		public void CompatibilityLevel_SetAsStaticDefault_IsUsedByNewEngines()
 		{
-			var parameters = new QueryParameters(new IEntityFieldCore[] { Field("OrdersEntity", 0) }, null) { RowsToSkip = 10, RowsToTake = 5 };
+			var parameters = new QueryParameters(new IEntityFieldCore[] { Field(OrdersFieldIndex.OrderId) }, null) { RowsToSkip = 10, RowsToTake = 5 };
 			try
 			{
 				// the form the generated DbUtils uses
@@ -169,9 +184,9 @@ namespace Runtime.Tests
 		[Fact]
 		public void Distinct_WithSortOnFieldOutsideSelectList_FiltersDuplicatesOnTheClient()
 		{
-			var parameters = new QueryParameters(new IEntityFieldCore[] { Field("OrdersEntity", 1) }, null)
+			var parameters = new QueryParameters(new IEntityFieldCore[] { Field(OrdersFieldIndex.CustomerId) }, null)
 			{
-				AllowDuplicates = false, RowsToTake = 3, SorterToUse = new SortExpression(new SortClause(Field("OrdersEntity", 3), SortOperator.Ascending))
+				AllowDuplicates = false, RowsToTake = 3, SorterToUse = new SortExpression(new SortClause(Field(OrdersFieldIndex.OrderDate), SortOperator.Ascending))
 			};
 
 			var query = new DynamicQueryEngine().CreateSelectDQ(parameters, null);
@@ -193,8 +208,8 @@ namespace Runtime.Tests
 		public void Select_WithFieldOfAnAliasTheRelationsDontDefine_Throws()
 		{
 			var relations = new RelationCollection();
-			relations.Add(NorthwindTestLayer.CustomersEntityUsingCustomerId, "O", "C", JoinHint.Inner);
-			var parameters = new QueryParameters(new IEntityFieldCore[] { Field("OrdersEntity", 0, "O"), Field("CustomersEntity", 1, "X") }, null) { RelationsToUse = relations };
+			relations.Add(OrdersEntity.Relations.CustomersEntityUsingCustomerId, "O", "C", JoinHint.Inner);
+			var parameters = new QueryParameters(new IEntityFieldCore[] { Field(OrdersFieldIndex.OrderId, "O"), Field(CustomersFieldIndex.CompanyName, "X") }, null) { RelationsToUse = relations };
 
 			var ex = Assert.Throws<ORMQueryConstructionException>(() => new DynamicQueryEngine().CreateSelectDQ(parameters, null));
 			Assert.Contains("'X'", ex.Message);

@@ -13,7 +13,9 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private CustomersEntity _customers;
+		private bool _alreadyFetchedCustomers;
 		private CustomerDemographicsEntity _customerDemographics;
+		private bool _alreadyFetchedCustomerDemographics;
 		private static readonly CustomerCustomerDemoEntityStaticMetaData _staticMetaData = new CustomerCustomerDemoEntityStaticMetaData();
 		#endregion
 
@@ -96,6 +98,27 @@ namespace Northwind.EntityClasses
 			return _staticMetaData;
 		}
 
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "Customers":
+					_customers = (CustomersEntity)entity;
+					_alreadyFetchedCustomers = true;
+					break;
+				case "CustomerDemographics":
+					_customerDemographics = (CustomerDemographicsEntity)entity;
+					_alreadyFetchedCustomerDemographics = true;
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
 		#region Class Property Declarations
 		/// <summary>The relations factory of CustomerCustomerDemoEntity, with the relations of this entity with other entities.</summary>
 		public static CustomerCustomerDemoRelations Relations
@@ -124,13 +147,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the CustomersEntity this entity refers to over CustomerId (m:1, navigator 'Customers'), fetched on first read in the transaction of
-		/// this entity; null when CustomerId is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when CustomerId is null or no such row exists.</summary>
 		public virtual CustomersEntity Customers
 		{
 			get
 			{
-				if((_customers == null) && !this.IsNew && this.CustomerId != null)
+				if(!_alreadyFetchedCustomers && !this.IsNew && this.CustomerId != null)
 				{
+					_alreadyFetchedCustomers = true;
 					CustomersEntity related = new CustomersEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.CustomerId))
@@ -143,13 +167,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the CustomerDemographicsEntity this entity refers to over CustomerTypeId (m:1, navigator 'CustomerDemographics'), fetched on first read in the transaction of
-		/// this entity; null when CustomerTypeId is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when CustomerTypeId is null or no such row exists.</summary>
 		public virtual CustomerDemographicsEntity CustomerDemographics
 		{
 			get
 			{
-				if((_customerDemographics == null) && !this.IsNew && this.CustomerTypeId != null)
+				if(!_alreadyFetchedCustomerDemographics && !this.IsNew && this.CustomerTypeId != null)
 				{
+					_alreadyFetchedCustomerDemographics = true;
 					CustomerDemographicsEntity related = new CustomerDemographicsEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.CustomerTypeId))

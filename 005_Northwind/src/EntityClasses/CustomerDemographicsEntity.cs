@@ -14,6 +14,7 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private CustomerCustomerDemoCollection _customerCustomerDemo;
+		private bool _alreadyFetchedCustomerCustomerDemo;
 		private static readonly CustomerDemographicsEntityStaticMetaData _staticMetaData = new CustomerDemographicsEntityStaticMetaData();
 		#endregion
 
@@ -92,6 +93,27 @@ namespace Northwind.EntityClasses
 			return _staticMetaData;
 		}
 
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "CustomerCustomerDemo":
+					if(!_alreadyFetchedCustomerCustomerDemo)
+					{
+						_customerCustomerDemo = new CustomerCustomerDemoCollection();
+						_alreadyFetchedCustomerCustomerDemo = true;
+					}
+					_customerCustomerDemo.Add((CustomerCustomerDemoEntity)entity);
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
 		#region Class Property Declarations
 		/// <summary>The relations factory of CustomerDemographicsEntity, with the relations of this entity with other entities.</summary>
 		public static CustomerDemographicsRelations Relations
@@ -120,13 +142,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the CustomerCustomerDemoEntity objects which refer to this entity over CustomerCustomerDemo.CustomerTypeId (1:n, navigator 'CustomerCustomerDemo'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual CustomerCustomerDemoCollection CustomerCustomerDemo
 		{
 			get
 			{
-				if(_customerCustomerDemo == null)
+				if(!_alreadyFetchedCustomerCustomerDemo)
 				{
+					_alreadyFetchedCustomerCustomerDemo = true;
 					_customerCustomerDemo = new CustomerCustomerDemoCollection();
 					if(!this.IsNew)
 					{

@@ -14,7 +14,9 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private CustomerCustomerDemoCollection _customerCustomerDemo;
+		private bool _alreadyFetchedCustomerCustomerDemo;
 		private OrdersCollection _orders;
+		private bool _alreadyFetchedOrders;
 		private static readonly CustomersEntityStaticMetaData _staticMetaData = new CustomersEntityStaticMetaData();
 		#endregion
 
@@ -91,6 +93,35 @@ namespace Northwind.EntityClasses
 		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
 		{
 			return _staticMetaData;
+		}
+
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "CustomerCustomerDemo":
+					if(!_alreadyFetchedCustomerCustomerDemo)
+					{
+						_customerCustomerDemo = new CustomerCustomerDemoCollection();
+						_alreadyFetchedCustomerCustomerDemo = true;
+					}
+					_customerCustomerDemo.Add((CustomerCustomerDemoEntity)entity);
+					break;
+				case "Orders":
+					if(!_alreadyFetchedOrders)
+					{
+						_orders = new OrdersCollection();
+						_alreadyFetchedOrders = true;
+					}
+					_orders.Add((OrdersEntity)entity);
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
 		}
 
 		#region Class Property Declarations
@@ -221,13 +252,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the CustomerCustomerDemoEntity objects which refer to this entity over CustomerCustomerDemo.CustomerId (1:n, navigator 'CustomerCustomerDemo'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual CustomerCustomerDemoCollection CustomerCustomerDemo
 		{
 			get
 			{
-				if(_customerCustomerDemo == null)
+				if(!_alreadyFetchedCustomerCustomerDemo)
 				{
+					_alreadyFetchedCustomerCustomerDemo = true;
 					_customerCustomerDemo = new CustomerCustomerDemoCollection();
 					if(!this.IsNew)
 					{
@@ -240,13 +272,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the OrdersEntity objects which refer to this entity over Orders.CustomerId (1:n, navigator 'Orders'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual OrdersCollection Orders
 		{
 			get
 			{
-				if(_orders == null)
+				if(!_alreadyFetchedOrders)
 				{
+					_alreadyFetchedOrders = true;
 					_orders = new OrdersCollection();
 					if(!this.IsNew)
 					{

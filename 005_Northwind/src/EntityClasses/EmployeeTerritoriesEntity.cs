@@ -13,7 +13,9 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private EmployeesEntity _employees;
+		private bool _alreadyFetchedEmployees;
 		private TerritoriesEntity _territories;
+		private bool _alreadyFetchedTerritories;
 		private static readonly EmployeeTerritoriesEntityStaticMetaData _staticMetaData = new EmployeeTerritoriesEntityStaticMetaData();
 		#endregion
 
@@ -96,6 +98,27 @@ namespace Northwind.EntityClasses
 			return _staticMetaData;
 		}
 
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "Employees":
+					_employees = (EmployeesEntity)entity;
+					_alreadyFetchedEmployees = true;
+					break;
+				case "Territories":
+					_territories = (TerritoriesEntity)entity;
+					_alreadyFetchedTerritories = true;
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
 		#region Class Property Declarations
 		/// <summary>The relations factory of EmployeeTerritoriesEntity, with the relations of this entity with other entities.</summary>
 		public static EmployeeTerritoriesRelations Relations
@@ -124,13 +147,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the EmployeesEntity this entity refers to over EmployeeId (m:1, navigator 'Employees'), fetched on first read in the transaction of
-		/// this entity; null when EmployeeId is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when EmployeeId is null or no such row exists.</summary>
 		public virtual EmployeesEntity Employees
 		{
 			get
 			{
-				if((_employees == null) && !this.IsNew && true)
+				if(!_alreadyFetchedEmployees && !this.IsNew && true)
 				{
+					_alreadyFetchedEmployees = true;
 					EmployeesEntity related = new EmployeesEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.EmployeeId))
@@ -143,13 +167,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the TerritoriesEntity this entity refers to over TerritoryId (m:1, navigator 'Territories'), fetched on first read in the transaction of
-		/// this entity; null when TerritoryId is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when TerritoryId is null or no such row exists.</summary>
 		public virtual TerritoriesEntity Territories
 		{
 			get
 			{
-				if((_territories == null) && !this.IsNew && this.TerritoryId != null)
+				if(!_alreadyFetchedTerritories && !this.IsNew && this.TerritoryId != null)
 				{
+					_alreadyFetchedTerritories = true;
 					TerritoriesEntity related = new TerritoriesEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.TerritoryId))

@@ -14,9 +14,13 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private OrdersCollection _orders;
+		private bool _alreadyFetchedOrders;
 		private EmployeeTerritoriesCollection _employeeTerritories;
+		private bool _alreadyFetchedEmployeeTerritories;
 		private EmployeesCollection _employees;
+		private bool _alreadyFetchedEmployees;
 		private EmployeesEntity _reportsToEmployee;
+		private bool _alreadyFetchedReportsToEmployee;
 		private static readonly EmployeesEntityStaticMetaData _staticMetaData = new EmployeesEntityStaticMetaData();
 		#endregion
 
@@ -93,6 +97,47 @@ namespace Northwind.EntityClasses
 		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
 		{
 			return _staticMetaData;
+		}
+
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "Orders":
+					if(!_alreadyFetchedOrders)
+					{
+						_orders = new OrdersCollection();
+						_alreadyFetchedOrders = true;
+					}
+					_orders.Add((OrdersEntity)entity);
+					break;
+				case "EmployeeTerritories":
+					if(!_alreadyFetchedEmployeeTerritories)
+					{
+						_employeeTerritories = new EmployeeTerritoriesCollection();
+						_alreadyFetchedEmployeeTerritories = true;
+					}
+					_employeeTerritories.Add((EmployeeTerritoriesEntity)entity);
+					break;
+				case "Employees":
+					if(!_alreadyFetchedEmployees)
+					{
+						_employees = new EmployeesCollection();
+						_alreadyFetchedEmployees = true;
+					}
+					_employees.Add((EmployeesEntity)entity);
+					break;
+				case "ReportsToEmployee":
+					_reportsToEmployee = (EmployeesEntity)entity;
+					_alreadyFetchedReportsToEmployee = true;
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
 		}
 
 		#region Class Property Declarations
@@ -283,13 +328,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the OrdersEntity objects which refer to this entity over Orders.EmployeeId (1:n, navigator 'Orders'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual OrdersCollection Orders
 		{
 			get
 			{
-				if(_orders == null)
+				if(!_alreadyFetchedOrders)
 				{
+					_alreadyFetchedOrders = true;
 					_orders = new OrdersCollection();
 					if(!this.IsNew)
 					{
@@ -302,13 +348,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the EmployeeTerritoriesEntity objects which refer to this entity over EmployeeTerritories.EmployeeId (1:n, navigator 'EmployeeTerritories'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual EmployeeTerritoriesCollection EmployeeTerritories
 		{
 			get
 			{
-				if(_employeeTerritories == null)
+				if(!_alreadyFetchedEmployeeTerritories)
 				{
+					_alreadyFetchedEmployeeTerritories = true;
 					_employeeTerritories = new EmployeeTerritoriesCollection();
 					if(!this.IsNew)
 					{
@@ -321,13 +368,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the EmployeesEntity objects which refer to this entity over Employees.ReportsTo (1:n, navigator 'Employees'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual EmployeesCollection Employees
 		{
 			get
 			{
-				if(_employees == null)
+				if(!_alreadyFetchedEmployees)
 				{
+					_alreadyFetchedEmployees = true;
 					_employees = new EmployeesCollection();
 					if(!this.IsNew)
 					{
@@ -340,13 +388,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the EmployeesEntity this entity refers to over ReportsTo (m:1, navigator 'ReportsToEmployee'), fetched on first read in the transaction of
-		/// this entity; null when ReportsTo is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when ReportsTo is null or no such row exists.</summary>
 		public virtual EmployeesEntity ReportsToEmployee
 		{
 			get
 			{
-				if((_reportsToEmployee == null) && !this.IsNew && this.ReportsTo.HasValue)
+				if(!_alreadyFetchedReportsToEmployee && !this.IsNew && this.ReportsTo.HasValue)
 				{
+					_alreadyFetchedReportsToEmployee = true;
 					EmployeesEntity related = new EmployeesEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.ReportsTo.Value))

@@ -13,7 +13,9 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private OrdersEntity _orders;
+		private bool _alreadyFetchedOrders;
 		private ProductsEntity _products;
+		private bool _alreadyFetchedProducts;
 		private static readonly OrderDetailsEntityStaticMetaData _staticMetaData = new OrderDetailsEntityStaticMetaData();
 		#endregion
 
@@ -96,6 +98,27 @@ namespace Northwind.EntityClasses
 			return _staticMetaData;
 		}
 
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "Orders":
+					_orders = (OrdersEntity)entity;
+					_alreadyFetchedOrders = true;
+					break;
+				case "Products":
+					_products = (ProductsEntity)entity;
+					_alreadyFetchedProducts = true;
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
 		#region Class Property Declarations
 		/// <summary>The relations factory of OrderDetailsEntity, with the relations of this entity with other entities.</summary>
 		public static OrderDetailsRelations Relations
@@ -154,13 +177,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the OrdersEntity this entity refers to over OrderId (m:1, navigator 'Orders'), fetched on first read in the transaction of
-		/// this entity; null when OrderId is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when OrderId is null or no such row exists.</summary>
 		public virtual OrdersEntity Orders
 		{
 			get
 			{
-				if((_orders == null) && !this.IsNew && true)
+				if(!_alreadyFetchedOrders && !this.IsNew && true)
 				{
+					_alreadyFetchedOrders = true;
 					OrdersEntity related = new OrdersEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.OrderId))
@@ -173,13 +197,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the ProductsEntity this entity refers to over ProductId (m:1, navigator 'Products'), fetched on first read in the transaction of
-		/// this entity; null when ProductId is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when ProductId is null or no such row exists.</summary>
 		public virtual ProductsEntity Products
 		{
 			get
 			{
-				if((_products == null) && !this.IsNew && true)
+				if(!_alreadyFetchedProducts && !this.IsNew && true)
 				{
+					_alreadyFetchedProducts = true;
 					ProductsEntity related = new ProductsEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.ProductId))

@@ -14,9 +14,13 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private CustomersEntity _customers;
+		private bool _alreadyFetchedCustomers;
 		private EmployeesEntity _employees;
+		private bool _alreadyFetchedEmployees;
 		private OrderDetailsCollection _orderDetails;
+		private bool _alreadyFetchedOrderDetails;
 		private ShippersEntity _shippers;
+		private bool _alreadyFetchedShippers;
 		private static readonly OrdersEntityStaticMetaData _staticMetaData = new OrdersEntityStaticMetaData();
 		#endregion
 
@@ -93,6 +97,39 @@ namespace Northwind.EntityClasses
 		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
 		{
 			return _staticMetaData;
+		}
+
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "Customers":
+					_customers = (CustomersEntity)entity;
+					_alreadyFetchedCustomers = true;
+					break;
+				case "Employees":
+					_employees = (EmployeesEntity)entity;
+					_alreadyFetchedEmployees = true;
+					break;
+				case "OrderDetails":
+					if(!_alreadyFetchedOrderDetails)
+					{
+						_orderDetails = new OrderDetailsCollection();
+						_alreadyFetchedOrderDetails = true;
+					}
+					_orderDetails.Add((OrderDetailsEntity)entity);
+					break;
+				case "Shippers":
+					_shippers = (ShippersEntity)entity;
+					_alreadyFetchedShippers = true;
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
 		}
 
 		#region Class Property Declarations
@@ -243,13 +280,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the CustomersEntity this entity refers to over CustomerId (m:1, navigator 'Customers'), fetched on first read in the transaction of
-		/// this entity; null when CustomerId is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when CustomerId is null or no such row exists.</summary>
 		public virtual CustomersEntity Customers
 		{
 			get
 			{
-				if((_customers == null) && !this.IsNew && this.CustomerId != null)
+				if(!_alreadyFetchedCustomers && !this.IsNew && this.CustomerId != null)
 				{
+					_alreadyFetchedCustomers = true;
 					CustomersEntity related = new CustomersEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.CustomerId))
@@ -262,13 +300,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the EmployeesEntity this entity refers to over EmployeeId (m:1, navigator 'Employees'), fetched on first read in the transaction of
-		/// this entity; null when EmployeeId is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when EmployeeId is null or no such row exists.</summary>
 		public virtual EmployeesEntity Employees
 		{
 			get
 			{
-				if((_employees == null) && !this.IsNew && this.EmployeeId.HasValue)
+				if(!_alreadyFetchedEmployees && !this.IsNew && this.EmployeeId.HasValue)
 				{
+					_alreadyFetchedEmployees = true;
 					EmployeesEntity related = new EmployeesEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.EmployeeId.Value))
@@ -281,13 +320,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the OrderDetailsEntity objects which refer to this entity over OrderDetails.OrderId (1:n, navigator 'OrderDetails'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual OrderDetailsCollection OrderDetails
 		{
 			get
 			{
-				if(_orderDetails == null)
+				if(!_alreadyFetchedOrderDetails)
 				{
+					_alreadyFetchedOrderDetails = true;
 					_orderDetails = new OrderDetailsCollection();
 					if(!this.IsNew)
 					{
@@ -300,13 +340,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the ShippersEntity this entity refers to over ShipVia (m:1, navigator 'Shippers'), fetched on first read in the transaction of
-		/// this entity; null when ShipVia is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when ShipVia is null or no such row exists.</summary>
 		public virtual ShippersEntity Shippers
 		{
 			get
 			{
-				if((_shippers == null) && !this.IsNew && this.ShipVia.HasValue)
+				if(!_alreadyFetchedShippers && !this.IsNew && this.ShipVia.HasValue)
 				{
+					_alreadyFetchedShippers = true;
 					ShippersEntity related = new ShippersEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.ShipVia.Value))

@@ -14,8 +14,11 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private CategoriesEntity _categories;
+		private bool _alreadyFetchedCategories;
 		private OrderDetailsCollection _orderDetails;
+		private bool _alreadyFetchedOrderDetails;
 		private SuppliersEntity _suppliers;
+		private bool _alreadyFetchedSuppliers;
 		private static readonly ProductsEntityStaticMetaData _staticMetaData = new ProductsEntityStaticMetaData();
 		#endregion
 
@@ -92,6 +95,35 @@ namespace Northwind.EntityClasses
 		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
 		{
 			return _staticMetaData;
+		}
+
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "Categories":
+					_categories = (CategoriesEntity)entity;
+					_alreadyFetchedCategories = true;
+					break;
+				case "OrderDetails":
+					if(!_alreadyFetchedOrderDetails)
+					{
+						_orderDetails = new OrderDetailsCollection();
+						_alreadyFetchedOrderDetails = true;
+					}
+					_orderDetails.Add((OrderDetailsEntity)entity);
+					break;
+				case "Suppliers":
+					_suppliers = (SuppliersEntity)entity;
+					_alreadyFetchedSuppliers = true;
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
 		}
 
 		#region Class Property Declarations
@@ -202,13 +234,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the CategoriesEntity this entity refers to over CategoryId (m:1, navigator 'Categories'), fetched on first read in the transaction of
-		/// this entity; null when CategoryId is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when CategoryId is null or no such row exists.</summary>
 		public virtual CategoriesEntity Categories
 		{
 			get
 			{
-				if((_categories == null) && !this.IsNew && this.CategoryId.HasValue)
+				if(!_alreadyFetchedCategories && !this.IsNew && this.CategoryId.HasValue)
 				{
+					_alreadyFetchedCategories = true;
 					CategoriesEntity related = new CategoriesEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.CategoryId.Value))
@@ -221,13 +254,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the OrderDetailsEntity objects which refer to this entity over OrderDetails.ProductId (1:n, navigator 'OrderDetails'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual OrderDetailsCollection OrderDetails
 		{
 			get
 			{
-				if(_orderDetails == null)
+				if(!_alreadyFetchedOrderDetails)
 				{
+					_alreadyFetchedOrderDetails = true;
 					_orderDetails = new OrderDetailsCollection();
 					if(!this.IsNew)
 					{
@@ -240,13 +274,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the SuppliersEntity this entity refers to over SupplierId (m:1, navigator 'Suppliers'), fetched on first read in the transaction of
-		/// this entity; null when SupplierId is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when SupplierId is null or no such row exists.</summary>
 		public virtual SuppliersEntity Suppliers
 		{
 			get
 			{
-				if((_suppliers == null) && !this.IsNew && this.SupplierId.HasValue)
+				if(!_alreadyFetchedSuppliers && !this.IsNew && this.SupplierId.HasValue)
 				{
+					_alreadyFetchedSuppliers = true;
 					SuppliersEntity related = new SuppliersEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.SupplierId.Value))

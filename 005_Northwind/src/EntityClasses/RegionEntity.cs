@@ -14,6 +14,7 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private TerritoriesCollection _territories;
+		private bool _alreadyFetchedTerritories;
 		private static readonly RegionEntityStaticMetaData _staticMetaData = new RegionEntityStaticMetaData();
 		#endregion
 
@@ -92,6 +93,27 @@ namespace Northwind.EntityClasses
 			return _staticMetaData;
 		}
 
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "Territories":
+					if(!_alreadyFetchedTerritories)
+					{
+						_territories = new TerritoriesCollection();
+						_alreadyFetchedTerritories = true;
+					}
+					_territories.Add((TerritoriesEntity)entity);
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
 		#region Class Property Declarations
 		/// <summary>The relations factory of RegionEntity, with the relations of this entity with other entities.</summary>
 		public static RegionRelations Relations
@@ -120,13 +142,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the TerritoriesEntity objects which refer to this entity over Territories.RegionId (1:n, navigator 'Territories'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual TerritoriesCollection Territories
 		{
 			get
 			{
-				if(_territories == null)
+				if(!_alreadyFetchedTerritories)
 				{
+					_alreadyFetchedTerritories = true;
 					_territories = new TerritoriesCollection();
 					if(!this.IsNew)
 					{

@@ -14,6 +14,7 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private OrdersCollection _orders;
+		private bool _alreadyFetchedOrders;
 		private static readonly ShippersEntityStaticMetaData _staticMetaData = new ShippersEntityStaticMetaData();
 		#endregion
 
@@ -92,6 +93,27 @@ namespace Northwind.EntityClasses
 			return _staticMetaData;
 		}
 
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "Orders":
+					if(!_alreadyFetchedOrders)
+					{
+						_orders = new OrdersCollection();
+						_alreadyFetchedOrders = true;
+					}
+					_orders.Add((OrdersEntity)entity);
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
 		#region Class Property Declarations
 		/// <summary>The relations factory of ShippersEntity, with the relations of this entity with other entities.</summary>
 		public static ShippersRelations Relations
@@ -130,13 +152,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the OrdersEntity objects which refer to this entity over Orders.ShipVia (1:n, navigator 'Orders'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual OrdersCollection Orders
 		{
 			get
 			{
-				if(_orders == null)
+				if(!_alreadyFetchedOrders)
 				{
+					_alreadyFetchedOrders = true;
 					_orders = new OrdersCollection();
 					if(!this.IsNew)
 					{

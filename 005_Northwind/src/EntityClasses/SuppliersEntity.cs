@@ -14,6 +14,7 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private ProductsCollection _products;
+		private bool _alreadyFetchedProducts;
 		private static readonly SuppliersEntityStaticMetaData _staticMetaData = new SuppliersEntityStaticMetaData();
 		#endregion
 
@@ -90,6 +91,27 @@ namespace Northwind.EntityClasses
 		protected override EntityStaticMetaDataBase GetEntityStaticMetaData()
 		{
 			return _staticMetaData;
+		}
+
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "Products":
+					if(!_alreadyFetchedProducts)
+					{
+						_products = new ProductsCollection();
+						_alreadyFetchedProducts = true;
+					}
+					_products.Add((ProductsEntity)entity);
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
 		}
 
 		#region Class Property Declarations
@@ -220,13 +242,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the ProductsEntity objects which refer to this entity over Products.SupplierId (1:n, navigator 'Products'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual ProductsCollection Products
 		{
 			get
 			{
-				if(_products == null)
+				if(!_alreadyFetchedProducts)
 				{
+					_alreadyFetchedProducts = true;
 					_products = new ProductsCollection();
 					if(!this.IsNew)
 					{

@@ -14,7 +14,9 @@ namespace Northwind.EntityClasses
 	{
 		#region Class Member Declarations
 		private EmployeeTerritoriesCollection _employeeTerritories;
+		private bool _alreadyFetchedEmployeeTerritories;
 		private RegionEntity _region;
+		private bool _alreadyFetchedRegion;
 		private static readonly TerritoriesEntityStaticMetaData _staticMetaData = new TerritoriesEntityStaticMetaData();
 		#endregion
 
@@ -93,6 +95,31 @@ namespace Northwind.EntityClasses
 			return _staticMetaData;
 		}
 
+		/// <summary>Sets the related entity fetched by a prefetch path into the navigator specified.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="entity">The related entity.</param>
+		protected override void SetRelatedEntityProperty(string navigator, IEntityCore entity)
+		{
+			switch(navigator)
+			{
+				case "EmployeeTerritories":
+					if(!_alreadyFetchedEmployeeTerritories)
+					{
+						_employeeTerritories = new EmployeeTerritoriesCollection();
+						_alreadyFetchedEmployeeTerritories = true;
+					}
+					_employeeTerritories.Add((EmployeeTerritoriesEntity)entity);
+					break;
+				case "Region":
+					_region = (RegionEntity)entity;
+					_alreadyFetchedRegion = true;
+					break;
+				default:
+					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
 		#region Class Property Declarations
 		/// <summary>The relations factory of TerritoriesEntity, with the relations of this entity with other entities.</summary>
 		public static TerritoriesRelations Relations
@@ -131,13 +158,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the EmployeeTerritoriesEntity objects which refer to this entity over EmployeeTerritories.TerritoryId (1:n, navigator 'EmployeeTerritories'), fetched on first read in the
-		/// transaction of this entity; empty for a new entity.</summary>
+		/// transaction of this entity, unless a prefetch path filled it; empty for a new entity.</summary>
 		public virtual EmployeeTerritoriesCollection EmployeeTerritories
 		{
 			get
 			{
-				if(_employeeTerritories == null)
+				if(!_alreadyFetchedEmployeeTerritories)
 				{
+					_alreadyFetchedEmployeeTerritories = true;
 					_employeeTerritories = new EmployeeTerritoriesCollection();
 					if(!this.IsNew)
 					{
@@ -150,13 +178,14 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>Gets the RegionEntity this entity refers to over RegionId (m:1, navigator 'Region'), fetched on first read in the transaction of
-		/// this entity; null when RegionId is null or no such row exists.</summary>
+		/// this entity, unless a prefetch path set it; null when RegionId is null or no such row exists.</summary>
 		public virtual RegionEntity Region
 		{
 			get
 			{
-				if((_region == null) && !this.IsNew && true)
+				if(!_alreadyFetchedRegion && !this.IsNew && true)
 				{
+					_alreadyFetchedRegion = true;
 					RegionEntity related = new RegionEntity();
 					related.Transaction = this.Transaction;
 					if(related.FetchUsingPK(this.RegionId))
