@@ -122,43 +122,43 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The CategoryId property of the Entity Categories<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Categories"."CategoryID"<br/>
+		/// <remarks>Mapped on table field: "Categories"."CategoryID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, True</remarks>
 		public virtual System.Int32 CategoryId
 		{
 			get { return (System.Int32)GetValue((int)CategoriesFieldIndex.CategoryId, true); }
-			set	{ SetValue((int)CategoriesFieldIndex.CategoryId, value, true); }
+			set { SetValue((int)CategoriesFieldIndex.CategoryId, value, true); }
 		}
 
 		/// <summary>The CategoryName property of the Entity Categories<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Categories"."CategoryName"<br/>
+		/// <remarks>Mapped on table field: "Categories"."CategoryName"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.String CategoryName
 		{
 			get { return (System.String)GetValue((int)CategoriesFieldIndex.CategoryName, true); }
-			set	{ SetValue((int)CategoriesFieldIndex.CategoryName, value, true); }
+			set { SetValue((int)CategoriesFieldIndex.CategoryName, value, true); }
 		}
 
 		/// <summary>The Description property of the Entity Categories<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Categories"."Description"<br/>
+		/// <remarks>Mapped on table field: "Categories"."Description"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NText, 0, 0, 1073741823<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Description
 		{
 			get { return (System.String)GetValue((int)CategoriesFieldIndex.Description, true); }
-			set	{ SetValue((int)CategoriesFieldIndex.Description, value, true); }
+			set { SetValue((int)CategoriesFieldIndex.Description, value, true); }
 		}
 
 		/// <summary>The Picture property of the Entity Categories<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Categories"."Picture"<br/>
+		/// <remarks>Mapped on table field: "Categories"."Picture"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Image, 0, 0, 2147483647<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.Byte[] Picture
 		{
 			get { return (System.Byte[])GetValue((int)CategoriesFieldIndex.Picture, true); }
-			set	{ SetValue((int)CategoriesFieldIndex.Picture, value, true); }
+			set { SetValue((int)CategoriesFieldIndex.Picture, value, true); }
 		}
 
 		/// <summary>Gets the ProductsEntity objects which refer to this entity over Products.CategoryId (1:n, navigator 'Products'), fetched on first read in the

@@ -127,23 +127,23 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The CustomerId property of the Entity CustomerCustomerDemo<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "CustomerCustomerDemo"."CustomerID"<br/>
+		/// <remarks>Mapped on table field: "CustomerCustomerDemo"."CustomerID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NChar, 0, 0, 5<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
 		public virtual System.String CustomerId
 		{
 			get { return (System.String)GetValue((int)CustomerCustomerDemoFieldIndex.CustomerId, true); }
-			set	{ SetValue((int)CustomerCustomerDemoFieldIndex.CustomerId, value, true); }
+			set { SetValue((int)CustomerCustomerDemoFieldIndex.CustomerId, value, true); }
 		}
 
 		/// <summary>The CustomerTypeId property of the Entity CustomerCustomerDemo<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "CustomerCustomerDemo"."CustomerTypeID"<br/>
+		/// <remarks>Mapped on table field: "CustomerCustomerDemo"."CustomerTypeID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NChar, 0, 0, 10<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
 		public virtual System.String CustomerTypeId
 		{
 			get { return (System.String)GetValue((int)CustomerCustomerDemoFieldIndex.CustomerTypeId, true); }
-			set	{ SetValue((int)CustomerCustomerDemoFieldIndex.CustomerTypeId, value, true); }
+			set { SetValue((int)CustomerCustomerDemoFieldIndex.CustomerTypeId, value, true); }
 		}
 
 		/// <summary>Gets the CustomersEntity this entity refers to over CustomerId (m:1, navigator 'Customers'), fetched on first read in the transaction of
@@ -152,7 +152,7 @@ namespace Northwind.EntityClasses
 		{
 			get
 			{
-				if(!_alreadyFetchedCustomers && !this.IsNew && this.CustomerId != null)
+				if(!_alreadyFetchedCustomers && !this.IsNew && (this.CustomerId != null))
 				{
 					_alreadyFetchedCustomers = true;
 					CustomersEntity related = new CustomersEntity();
@@ -172,7 +172,7 @@ namespace Northwind.EntityClasses
 		{
 			get
 			{
-				if(!_alreadyFetchedCustomerDemographics && !this.IsNew && this.CustomerTypeId != null)
+				if(!_alreadyFetchedCustomerDemographics && !this.IsNew && (this.CustomerTypeId != null))
 				{
 					_alreadyFetchedCustomerDemographics = true;
 					CustomerDemographicsEntity related = new CustomerDemographicsEntity();

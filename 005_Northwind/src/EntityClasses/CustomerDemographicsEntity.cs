@@ -122,23 +122,23 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The CustomerTypeId property of the Entity CustomerDemographics<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "CustomerDemographics"."CustomerTypeID"<br/>
+		/// <remarks>Mapped on table field: "CustomerDemographics"."CustomerTypeID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NChar, 0, 0, 10<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
 		public virtual System.String CustomerTypeId
 		{
 			get { return (System.String)GetValue((int)CustomerDemographicsFieldIndex.CustomerTypeId, true); }
-			set	{ SetValue((int)CustomerDemographicsFieldIndex.CustomerTypeId, value, true); }
+			set { SetValue((int)CustomerDemographicsFieldIndex.CustomerTypeId, value, true); }
 		}
 
 		/// <summary>The CustomerDesc property of the Entity CustomerDemographics<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "CustomerDemographics"."CustomerDesc"<br/>
+		/// <remarks>Mapped on table field: "CustomerDemographics"."CustomerDesc"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NText, 0, 0, 1073741823<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String CustomerDesc
 		{
 			get { return (System.String)GetValue((int)CustomerDemographicsFieldIndex.CustomerDesc, true); }
-			set	{ SetValue((int)CustomerDemographicsFieldIndex.CustomerDesc, value, true); }
+			set { SetValue((int)CustomerDemographicsFieldIndex.CustomerDesc, value, true); }
 		}
 
 		/// <summary>Gets the CustomerCustomerDemoEntity objects which refer to this entity over CustomerCustomerDemo.CustomerTypeId (1:n, navigator 'CustomerCustomerDemo'), fetched on first read in the

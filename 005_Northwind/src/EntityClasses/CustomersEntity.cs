@@ -132,123 +132,123 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The CustomerId property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."CustomerID"<br/>
+		/// <remarks>Mapped on table field: "Customers"."CustomerID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NChar, 0, 0, 5<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
 		public virtual System.String CustomerId
 		{
 			get { return (System.String)GetValue((int)CustomersFieldIndex.CustomerId, true); }
-			set	{ SetValue((int)CustomersFieldIndex.CustomerId, value, true); }
+			set { SetValue((int)CustomersFieldIndex.CustomerId, value, true); }
 		}
 
 		/// <summary>The CompanyName property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."CompanyName"<br/>
+		/// <remarks>Mapped on table field: "Customers"."CompanyName"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 40<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.String CompanyName
 		{
 			get { return (System.String)GetValue((int)CustomersFieldIndex.CompanyName, true); }
-			set	{ SetValue((int)CustomersFieldIndex.CompanyName, value, true); }
+			set { SetValue((int)CustomersFieldIndex.CompanyName, value, true); }
 		}
 
 		/// <summary>The ContactName property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."ContactName"<br/>
+		/// <remarks>Mapped on table field: "Customers"."ContactName"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 30<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String ContactName
 		{
 			get { return (System.String)GetValue((int)CustomersFieldIndex.ContactName, true); }
-			set	{ SetValue((int)CustomersFieldIndex.ContactName, value, true); }
+			set { SetValue((int)CustomersFieldIndex.ContactName, value, true); }
 		}
 
 		/// <summary>The ContactTitle property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."ContactTitle"<br/>
+		/// <remarks>Mapped on table field: "Customers"."ContactTitle"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 30<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String ContactTitle
 		{
 			get { return (System.String)GetValue((int)CustomersFieldIndex.ContactTitle, true); }
-			set	{ SetValue((int)CustomersFieldIndex.ContactTitle, value, true); }
+			set { SetValue((int)CustomersFieldIndex.ContactTitle, value, true); }
 		}
 
 		/// <summary>The Address property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."Address"<br/>
+		/// <remarks>Mapped on table field: "Customers"."Address"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 60<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Address
 		{
 			get { return (System.String)GetValue((int)CustomersFieldIndex.Address, true); }
-			set	{ SetValue((int)CustomersFieldIndex.Address, value, true); }
+			set { SetValue((int)CustomersFieldIndex.Address, value, true); }
 		}
 
 		/// <summary>The City property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."City"<br/>
+		/// <remarks>Mapped on table field: "Customers"."City"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String City
 		{
 			get { return (System.String)GetValue((int)CustomersFieldIndex.City, true); }
-			set	{ SetValue((int)CustomersFieldIndex.City, value, true); }
+			set { SetValue((int)CustomersFieldIndex.City, value, true); }
 		}
 
 		/// <summary>The Region property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."Region"<br/>
+		/// <remarks>Mapped on table field: "Customers"."Region"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Region
 		{
 			get { return (System.String)GetValue((int)CustomersFieldIndex.Region, true); }
-			set	{ SetValue((int)CustomersFieldIndex.Region, value, true); }
+			set { SetValue((int)CustomersFieldIndex.Region, value, true); }
 		}
 
 		/// <summary>The PostalCode property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."PostalCode"<br/>
+		/// <remarks>Mapped on table field: "Customers"."PostalCode"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 10<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String PostalCode
 		{
 			get { return (System.String)GetValue((int)CustomersFieldIndex.PostalCode, true); }
-			set	{ SetValue((int)CustomersFieldIndex.PostalCode, value, true); }
+			set { SetValue((int)CustomersFieldIndex.PostalCode, value, true); }
 		}
 
 		/// <summary>The Country property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."Country"<br/>
+		/// <remarks>Mapped on table field: "Customers"."Country"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Country
 		{
 			get { return (System.String)GetValue((int)CustomersFieldIndex.Country, true); }
-			set	{ SetValue((int)CustomersFieldIndex.Country, value, true); }
+			set { SetValue((int)CustomersFieldIndex.Country, value, true); }
 		}
 
 		/// <summary>The Phone property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."Phone"<br/>
+		/// <remarks>Mapped on table field: "Customers"."Phone"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 24<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Phone
 		{
 			get { return (System.String)GetValue((int)CustomersFieldIndex.Phone, true); }
-			set	{ SetValue((int)CustomersFieldIndex.Phone, value, true); }
+			set { SetValue((int)CustomersFieldIndex.Phone, value, true); }
 		}
 
 		/// <summary>The Fax property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."Fax"<br/>
+		/// <remarks>Mapped on table field: "Customers"."Fax"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 24<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Fax
 		{
 			get { return (System.String)GetValue((int)CustomersFieldIndex.Fax, true); }
-			set	{ SetValue((int)CustomersFieldIndex.Fax, value, true); }
+			set { SetValue((int)CustomersFieldIndex.Fax, value, true); }
 		}
 
 		/// <summary>The Bool property of the Entity Customers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Customers"."Bool"<br/>
+		/// <remarks>Mapped on table field: "Customers"."Bool"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Bit, 0, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.Boolean> Bool
 		{
 			get { return (Nullable<System.Boolean>)GetValue((int)CustomersFieldIndex.Bool, true); }
-			set	{ SetValue((int)CustomersFieldIndex.Bool, value, true); }
+			set { SetValue((int)CustomersFieldIndex.Bool, value, true); }
 		}
 
 		/// <summary>Gets the CustomerCustomerDemoEntity objects which refer to this entity over CustomerCustomerDemo.CustomerId (1:n, navigator 'CustomerCustomerDemo'), fetched on first read in the

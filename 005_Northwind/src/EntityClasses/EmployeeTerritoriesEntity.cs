@@ -127,23 +127,23 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The EmployeeId property of the Entity EmployeeTerritories<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "EmployeeTerritories"."EmployeeID"<br/>
+		/// <remarks>Mapped on table field: "EmployeeTerritories"."EmployeeID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
 		public virtual System.Int32 EmployeeId
 		{
 			get { return (System.Int32)GetValue((int)EmployeeTerritoriesFieldIndex.EmployeeId, true); }
-			set	{ SetValue((int)EmployeeTerritoriesFieldIndex.EmployeeId, value, true); }
+			set { SetValue((int)EmployeeTerritoriesFieldIndex.EmployeeId, value, true); }
 		}
 
 		/// <summary>The TerritoryId property of the Entity EmployeeTerritories<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "EmployeeTerritories"."TerritoryID"<br/>
+		/// <remarks>Mapped on table field: "EmployeeTerritories"."TerritoryID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 20<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
 		public virtual System.String TerritoryId
 		{
 			get { return (System.String)GetValue((int)EmployeeTerritoriesFieldIndex.TerritoryId, true); }
-			set	{ SetValue((int)EmployeeTerritoriesFieldIndex.TerritoryId, value, true); }
+			set { SetValue((int)EmployeeTerritoriesFieldIndex.TerritoryId, value, true); }
 		}
 
 		/// <summary>Gets the EmployeesEntity this entity refers to over EmployeeId (m:1, navigator 'Employees'), fetched on first read in the transaction of
@@ -152,7 +152,7 @@ namespace Northwind.EntityClasses
 		{
 			get
 			{
-				if(!_alreadyFetchedEmployees && !this.IsNew && true)
+				if(!_alreadyFetchedEmployees && !this.IsNew)
 				{
 					_alreadyFetchedEmployees = true;
 					EmployeesEntity related = new EmployeesEntity();
@@ -172,7 +172,7 @@ namespace Northwind.EntityClasses
 		{
 			get
 			{
-				if(!_alreadyFetchedTerritories && !this.IsNew && this.TerritoryId != null)
+				if(!_alreadyFetchedTerritories && !this.IsNew && (this.TerritoryId != null))
 				{
 					_alreadyFetchedTerritories = true;
 					TerritoriesEntity related = new TerritoriesEntity();

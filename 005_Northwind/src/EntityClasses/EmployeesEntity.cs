@@ -148,183 +148,183 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The EmployeeId property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."EmployeeID"<br/>
+		/// <remarks>Mapped on table field: "Employees"."EmployeeID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, True</remarks>
 		public virtual System.Int32 EmployeeId
 		{
 			get { return (System.Int32)GetValue((int)EmployeesFieldIndex.EmployeeId, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.EmployeeId, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.EmployeeId, value, true); }
 		}
 
 		/// <summary>The LastName property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."LastName"<br/>
+		/// <remarks>Mapped on table field: "Employees"."LastName"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 20<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.String LastName
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.LastName, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.LastName, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.LastName, value, true); }
 		}
 
 		/// <summary>The FirstName property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."FirstName"<br/>
+		/// <remarks>Mapped on table field: "Employees"."FirstName"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 10<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.String FirstName
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.FirstName, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.FirstName, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.FirstName, value, true); }
 		}
 
 		/// <summary>The Title property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."Title"<br/>
+		/// <remarks>Mapped on table field: "Employees"."Title"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 30<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Title
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.Title, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.Title, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.Title, value, true); }
 		}
 
 		/// <summary>The TitleOfCourtesy property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."TitleOfCourtesy"<br/>
+		/// <remarks>Mapped on table field: "Employees"."TitleOfCourtesy"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 25<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String TitleOfCourtesy
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.TitleOfCourtesy, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.TitleOfCourtesy, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.TitleOfCourtesy, value, true); }
 		}
 
 		/// <summary>The BirthDate property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."BirthDate"<br/>
+		/// <remarks>Mapped on table field: "Employees"."BirthDate"<br/>
 		/// Table field type characteristics (type, precision, scale, length): DateTime, 0, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.DateTime> BirthDate
 		{
 			get { return (Nullable<System.DateTime>)GetValue((int)EmployeesFieldIndex.BirthDate, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.BirthDate, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.BirthDate, value, true); }
 		}
 
 		/// <summary>The HireDate property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."HireDate"<br/>
+		/// <remarks>Mapped on table field: "Employees"."HireDate"<br/>
 		/// Table field type characteristics (type, precision, scale, length): DateTime, 0, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.DateTime> HireDate
 		{
 			get { return (Nullable<System.DateTime>)GetValue((int)EmployeesFieldIndex.HireDate, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.HireDate, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.HireDate, value, true); }
 		}
 
 		/// <summary>The Address property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."Address"<br/>
+		/// <remarks>Mapped on table field: "Employees"."Address"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 60<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Address
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.Address, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.Address, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.Address, value, true); }
 		}
 
 		/// <summary>The City property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."City"<br/>
+		/// <remarks>Mapped on table field: "Employees"."City"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String City
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.City, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.City, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.City, value, true); }
 		}
 
 		/// <summary>The Region property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."Region"<br/>
+		/// <remarks>Mapped on table field: "Employees"."Region"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Region
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.Region, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.Region, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.Region, value, true); }
 		}
 
 		/// <summary>The PostalCode property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."PostalCode"<br/>
+		/// <remarks>Mapped on table field: "Employees"."PostalCode"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 10<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String PostalCode
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.PostalCode, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.PostalCode, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.PostalCode, value, true); }
 		}
 
 		/// <summary>The Country property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."Country"<br/>
+		/// <remarks>Mapped on table field: "Employees"."Country"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Country
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.Country, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.Country, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.Country, value, true); }
 		}
 
 		/// <summary>The HomePhone property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."HomePhone"<br/>
+		/// <remarks>Mapped on table field: "Employees"."HomePhone"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 24<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String HomePhone
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.HomePhone, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.HomePhone, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.HomePhone, value, true); }
 		}
 
 		/// <summary>The Extension property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."Extension"<br/>
+		/// <remarks>Mapped on table field: "Employees"."Extension"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 4<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Extension
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.Extension, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.Extension, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.Extension, value, true); }
 		}
 
 		/// <summary>The Photo property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."Photo"<br/>
+		/// <remarks>Mapped on table field: "Employees"."Photo"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Image, 0, 0, 2147483647<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.Byte[] Photo
 		{
 			get { return (System.Byte[])GetValue((int)EmployeesFieldIndex.Photo, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.Photo, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.Photo, value, true); }
 		}
 
 		/// <summary>The Notes property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."Notes"<br/>
+		/// <remarks>Mapped on table field: "Employees"."Notes"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NText, 0, 0, 1073741823<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Notes
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.Notes, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.Notes, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.Notes, value, true); }
 		}
 
 		/// <summary>The ReportsTo property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."ReportsTo"<br/>
+		/// <remarks>Mapped on table field: "Employees"."ReportsTo"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.Int32> ReportsTo
 		{
 			get { return (Nullable<System.Int32>)GetValue((int)EmployeesFieldIndex.ReportsTo, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.ReportsTo, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.ReportsTo, value, true); }
 		}
 
 		/// <summary>The PhotoPath property of the Entity Employees<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Employees"."PhotoPath"<br/>
+		/// <remarks>Mapped on table field: "Employees"."PhotoPath"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 255<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String PhotoPath
 		{
 			get { return (System.String)GetValue((int)EmployeesFieldIndex.PhotoPath, true); }
-			set	{ SetValue((int)EmployeesFieldIndex.PhotoPath, value, true); }
+			set { SetValue((int)EmployeesFieldIndex.PhotoPath, value, true); }
 		}
 
 		/// <summary>Gets the OrdersEntity objects which refer to this entity over Orders.EmployeeId (1:n, navigator 'Orders'), fetched on first read in the

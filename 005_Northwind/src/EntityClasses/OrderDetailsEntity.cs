@@ -127,53 +127,53 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The OrderId property of the Entity OrderDetails<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Order Details"."OrderID"<br/>
+		/// <remarks>Mapped on table field: "Order Details"."OrderID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
 		public virtual System.Int32 OrderId
 		{
 			get { return (System.Int32)GetValue((int)OrderDetailsFieldIndex.OrderId, true); }
-			set	{ SetValue((int)OrderDetailsFieldIndex.OrderId, value, true); }
+			set { SetValue((int)OrderDetailsFieldIndex.OrderId, value, true); }
 		}
 
 		/// <summary>The ProductId property of the Entity OrderDetails<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Order Details"."ProductID"<br/>
+		/// <remarks>Mapped on table field: "Order Details"."ProductID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
 		public virtual System.Int32 ProductId
 		{
 			get { return (System.Int32)GetValue((int)OrderDetailsFieldIndex.ProductId, true); }
-			set	{ SetValue((int)OrderDetailsFieldIndex.ProductId, value, true); }
+			set { SetValue((int)OrderDetailsFieldIndex.ProductId, value, true); }
 		}
 
 		/// <summary>The UnitPrice property of the Entity OrderDetails<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Order Details"."UnitPrice"<br/>
+		/// <remarks>Mapped on table field: "Order Details"."UnitPrice"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Money, 19, 4, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.Decimal UnitPrice
 		{
 			get { return (System.Decimal)GetValue((int)OrderDetailsFieldIndex.UnitPrice, true); }
-			set	{ SetValue((int)OrderDetailsFieldIndex.UnitPrice, value, true); }
+			set { SetValue((int)OrderDetailsFieldIndex.UnitPrice, value, true); }
 		}
 
 		/// <summary>The Quantity property of the Entity OrderDetails<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Order Details"."Quantity"<br/>
+		/// <remarks>Mapped on table field: "Order Details"."Quantity"<br/>
 		/// Table field type characteristics (type, precision, scale, length): SmallInt, 5, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.Int16 Quantity
 		{
 			get { return (System.Int16)GetValue((int)OrderDetailsFieldIndex.Quantity, true); }
-			set	{ SetValue((int)OrderDetailsFieldIndex.Quantity, value, true); }
+			set { SetValue((int)OrderDetailsFieldIndex.Quantity, value, true); }
 		}
 
 		/// <summary>The Discount property of the Entity OrderDetails<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Order Details"."Discount"<br/>
+		/// <remarks>Mapped on table field: "Order Details"."Discount"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Real, 24, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.Single Discount
 		{
 			get { return (System.Single)GetValue((int)OrderDetailsFieldIndex.Discount, true); }
-			set	{ SetValue((int)OrderDetailsFieldIndex.Discount, value, true); }
+			set { SetValue((int)OrderDetailsFieldIndex.Discount, value, true); }
 		}
 
 		/// <summary>Gets the OrdersEntity this entity refers to over OrderId (m:1, navigator 'Orders'), fetched on first read in the transaction of
@@ -182,7 +182,7 @@ namespace Northwind.EntityClasses
 		{
 			get
 			{
-				if(!_alreadyFetchedOrders && !this.IsNew && true)
+				if(!_alreadyFetchedOrders && !this.IsNew)
 				{
 					_alreadyFetchedOrders = true;
 					OrdersEntity related = new OrdersEntity();
@@ -202,7 +202,7 @@ namespace Northwind.EntityClasses
 		{
 			get
 			{
-				if(!_alreadyFetchedProducts && !this.IsNew && true)
+				if(!_alreadyFetchedProducts && !this.IsNew)
 				{
 					_alreadyFetchedProducts = true;
 					ProductsEntity related = new ProductsEntity();

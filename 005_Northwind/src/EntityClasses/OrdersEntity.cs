@@ -140,143 +140,143 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The OrderId property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."OrderID"<br/>
+		/// <remarks>Mapped on table field: "Orders"."OrderID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, True</remarks>
 		public virtual System.Int32 OrderId
 		{
 			get { return (System.Int32)GetValue((int)OrdersFieldIndex.OrderId, true); }
-			set	{ SetValue((int)OrdersFieldIndex.OrderId, value, true); }
+			set { SetValue((int)OrdersFieldIndex.OrderId, value, true); }
 		}
 
 		/// <summary>The CustomerId property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."CustomerID"<br/>
+		/// <remarks>Mapped on table field: "Orders"."CustomerID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NChar, 0, 0, 5<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String CustomerId
 		{
 			get { return (System.String)GetValue((int)OrdersFieldIndex.CustomerId, true); }
-			set	{ SetValue((int)OrdersFieldIndex.CustomerId, value, true); }
+			set { SetValue((int)OrdersFieldIndex.CustomerId, value, true); }
 		}
 
 		/// <summary>The EmployeeId property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."EmployeeID"<br/>
+		/// <remarks>Mapped on table field: "Orders"."EmployeeID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.Int32> EmployeeId
 		{
 			get { return (Nullable<System.Int32>)GetValue((int)OrdersFieldIndex.EmployeeId, true); }
-			set	{ SetValue((int)OrdersFieldIndex.EmployeeId, value, true); }
+			set { SetValue((int)OrdersFieldIndex.EmployeeId, value, true); }
 		}
 
 		/// <summary>The OrderDate property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."OrderDate"<br/>
+		/// <remarks>Mapped on table field: "Orders"."OrderDate"<br/>
 		/// Table field type characteristics (type, precision, scale, length): DateTime, 0, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.DateTime> OrderDate
 		{
 			get { return (Nullable<System.DateTime>)GetValue((int)OrdersFieldIndex.OrderDate, true); }
-			set	{ SetValue((int)OrdersFieldIndex.OrderDate, value, true); }
+			set { SetValue((int)OrdersFieldIndex.OrderDate, value, true); }
 		}
 
 		/// <summary>The RequiredDate property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."RequiredDate"<br/>
+		/// <remarks>Mapped on table field: "Orders"."RequiredDate"<br/>
 		/// Table field type characteristics (type, precision, scale, length): DateTime, 0, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.DateTime> RequiredDate
 		{
 			get { return (Nullable<System.DateTime>)GetValue((int)OrdersFieldIndex.RequiredDate, true); }
-			set	{ SetValue((int)OrdersFieldIndex.RequiredDate, value, true); }
+			set { SetValue((int)OrdersFieldIndex.RequiredDate, value, true); }
 		}
 
 		/// <summary>The ShippedDate property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."ShippedDate"<br/>
+		/// <remarks>Mapped on table field: "Orders"."ShippedDate"<br/>
 		/// Table field type characteristics (type, precision, scale, length): DateTime, 0, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.DateTime> ShippedDate
 		{
 			get { return (Nullable<System.DateTime>)GetValue((int)OrdersFieldIndex.ShippedDate, true); }
-			set	{ SetValue((int)OrdersFieldIndex.ShippedDate, value, true); }
+			set { SetValue((int)OrdersFieldIndex.ShippedDate, value, true); }
 		}
 
 		/// <summary>The ShipVia property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."ShipVia"<br/>
+		/// <remarks>Mapped on table field: "Orders"."ShipVia"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.Int32> ShipVia
 		{
 			get { return (Nullable<System.Int32>)GetValue((int)OrdersFieldIndex.ShipVia, true); }
-			set	{ SetValue((int)OrdersFieldIndex.ShipVia, value, true); }
+			set { SetValue((int)OrdersFieldIndex.ShipVia, value, true); }
 		}
 
 		/// <summary>The Freight property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."Freight"<br/>
+		/// <remarks>Mapped on table field: "Orders"."Freight"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Money, 19, 4, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.Decimal> Freight
 		{
 			get { return (Nullable<System.Decimal>)GetValue((int)OrdersFieldIndex.Freight, true); }
-			set	{ SetValue((int)OrdersFieldIndex.Freight, value, true); }
+			set { SetValue((int)OrdersFieldIndex.Freight, value, true); }
 		}
 
 		/// <summary>The ShipName property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."ShipName"<br/>
+		/// <remarks>Mapped on table field: "Orders"."ShipName"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 40<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String ShipName
 		{
 			get { return (System.String)GetValue((int)OrdersFieldIndex.ShipName, true); }
-			set	{ SetValue((int)OrdersFieldIndex.ShipName, value, true); }
+			set { SetValue((int)OrdersFieldIndex.ShipName, value, true); }
 		}
 
 		/// <summary>The ShipAddress property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."ShipAddress"<br/>
+		/// <remarks>Mapped on table field: "Orders"."ShipAddress"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 60<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String ShipAddress
 		{
 			get { return (System.String)GetValue((int)OrdersFieldIndex.ShipAddress, true); }
-			set	{ SetValue((int)OrdersFieldIndex.ShipAddress, value, true); }
+			set { SetValue((int)OrdersFieldIndex.ShipAddress, value, true); }
 		}
 
 		/// <summary>The ShipCity property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."ShipCity"<br/>
+		/// <remarks>Mapped on table field: "Orders"."ShipCity"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String ShipCity
 		{
 			get { return (System.String)GetValue((int)OrdersFieldIndex.ShipCity, true); }
-			set	{ SetValue((int)OrdersFieldIndex.ShipCity, value, true); }
+			set { SetValue((int)OrdersFieldIndex.ShipCity, value, true); }
 		}
 
 		/// <summary>The ShipRegion property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."ShipRegion"<br/>
+		/// <remarks>Mapped on table field: "Orders"."ShipRegion"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String ShipRegion
 		{
 			get { return (System.String)GetValue((int)OrdersFieldIndex.ShipRegion, true); }
-			set	{ SetValue((int)OrdersFieldIndex.ShipRegion, value, true); }
+			set { SetValue((int)OrdersFieldIndex.ShipRegion, value, true); }
 		}
 
 		/// <summary>The ShipPostalCode property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."ShipPostalCode"<br/>
+		/// <remarks>Mapped on table field: "Orders"."ShipPostalCode"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 10<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String ShipPostalCode
 		{
 			get { return (System.String)GetValue((int)OrdersFieldIndex.ShipPostalCode, true); }
-			set	{ SetValue((int)OrdersFieldIndex.ShipPostalCode, value, true); }
+			set { SetValue((int)OrdersFieldIndex.ShipPostalCode, value, true); }
 		}
 
 		/// <summary>The ShipCountry property of the Entity Orders<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Orders"."ShipCountry"<br/>
+		/// <remarks>Mapped on table field: "Orders"."ShipCountry"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String ShipCountry
 		{
 			get { return (System.String)GetValue((int)OrdersFieldIndex.ShipCountry, true); }
-			set	{ SetValue((int)OrdersFieldIndex.ShipCountry, value, true); }
+			set { SetValue((int)OrdersFieldIndex.ShipCountry, value, true); }
 		}
 
 		/// <summary>Gets the CustomersEntity this entity refers to over CustomerId (m:1, navigator 'Customers'), fetched on first read in the transaction of
@@ -285,7 +285,7 @@ namespace Northwind.EntityClasses
 		{
 			get
 			{
-				if(!_alreadyFetchedCustomers && !this.IsNew && this.CustomerId != null)
+				if(!_alreadyFetchedCustomers && !this.IsNew && (this.CustomerId != null))
 				{
 					_alreadyFetchedCustomers = true;
 					CustomersEntity related = new CustomersEntity();

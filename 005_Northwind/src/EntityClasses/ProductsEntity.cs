@@ -134,103 +134,103 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The ProductId property of the Entity Products<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Products"."ProductID"<br/>
+		/// <remarks>Mapped on table field: "Products"."ProductID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, True</remarks>
 		public virtual System.Int32 ProductId
 		{
 			get { return (System.Int32)GetValue((int)ProductsFieldIndex.ProductId, true); }
-			set	{ SetValue((int)ProductsFieldIndex.ProductId, value, true); }
+			set { SetValue((int)ProductsFieldIndex.ProductId, value, true); }
 		}
 
 		/// <summary>The ProductName property of the Entity Products<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Products"."ProductName"<br/>
+		/// <remarks>Mapped on table field: "Products"."ProductName"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 40<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.String ProductName
 		{
 			get { return (System.String)GetValue((int)ProductsFieldIndex.ProductName, true); }
-			set	{ SetValue((int)ProductsFieldIndex.ProductName, value, true); }
+			set { SetValue((int)ProductsFieldIndex.ProductName, value, true); }
 		}
 
 		/// <summary>The SupplierId property of the Entity Products<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Products"."SupplierID"<br/>
+		/// <remarks>Mapped on table field: "Products"."SupplierID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.Int32> SupplierId
 		{
 			get { return (Nullable<System.Int32>)GetValue((int)ProductsFieldIndex.SupplierId, true); }
-			set	{ SetValue((int)ProductsFieldIndex.SupplierId, value, true); }
+			set { SetValue((int)ProductsFieldIndex.SupplierId, value, true); }
 		}
 
 		/// <summary>The CategoryId property of the Entity Products<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Products"."CategoryID"<br/>
+		/// <remarks>Mapped on table field: "Products"."CategoryID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.Int32> CategoryId
 		{
 			get { return (Nullable<System.Int32>)GetValue((int)ProductsFieldIndex.CategoryId, true); }
-			set	{ SetValue((int)ProductsFieldIndex.CategoryId, value, true); }
+			set { SetValue((int)ProductsFieldIndex.CategoryId, value, true); }
 		}
 
 		/// <summary>The QuantityPerUnit property of the Entity Products<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Products"."QuantityPerUnit"<br/>
+		/// <remarks>Mapped on table field: "Products"."QuantityPerUnit"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 20<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String QuantityPerUnit
 		{
 			get { return (System.String)GetValue((int)ProductsFieldIndex.QuantityPerUnit, true); }
-			set	{ SetValue((int)ProductsFieldIndex.QuantityPerUnit, value, true); }
+			set { SetValue((int)ProductsFieldIndex.QuantityPerUnit, value, true); }
 		}
 
 		/// <summary>The UnitPrice property of the Entity Products<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Products"."UnitPrice"<br/>
+		/// <remarks>Mapped on table field: "Products"."UnitPrice"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Money, 19, 4, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.Decimal> UnitPrice
 		{
 			get { return (Nullable<System.Decimal>)GetValue((int)ProductsFieldIndex.UnitPrice, true); }
-			set	{ SetValue((int)ProductsFieldIndex.UnitPrice, value, true); }
+			set { SetValue((int)ProductsFieldIndex.UnitPrice, value, true); }
 		}
 
 		/// <summary>The UnitsInStock property of the Entity Products<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Products"."UnitsInStock"<br/>
+		/// <remarks>Mapped on table field: "Products"."UnitsInStock"<br/>
 		/// Table field type characteristics (type, precision, scale, length): SmallInt, 5, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.Int16> UnitsInStock
 		{
 			get { return (Nullable<System.Int16>)GetValue((int)ProductsFieldIndex.UnitsInStock, true); }
-			set	{ SetValue((int)ProductsFieldIndex.UnitsInStock, value, true); }
+			set { SetValue((int)ProductsFieldIndex.UnitsInStock, value, true); }
 		}
 
 		/// <summary>The UnitsOnOrder property of the Entity Products<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Products"."UnitsOnOrder"<br/>
+		/// <remarks>Mapped on table field: "Products"."UnitsOnOrder"<br/>
 		/// Table field type characteristics (type, precision, scale, length): SmallInt, 5, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.Int16> UnitsOnOrder
 		{
 			get { return (Nullable<System.Int16>)GetValue((int)ProductsFieldIndex.UnitsOnOrder, true); }
-			set	{ SetValue((int)ProductsFieldIndex.UnitsOnOrder, value, true); }
+			set { SetValue((int)ProductsFieldIndex.UnitsOnOrder, value, true); }
 		}
 
 		/// <summary>The ReorderLevel property of the Entity Products<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Products"."ReorderLevel"<br/>
+		/// <remarks>Mapped on table field: "Products"."ReorderLevel"<br/>
 		/// Table field type characteristics (type, precision, scale, length): SmallInt, 5, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual Nullable<System.Int16> ReorderLevel
 		{
 			get { return (Nullable<System.Int16>)GetValue((int)ProductsFieldIndex.ReorderLevel, true); }
-			set	{ SetValue((int)ProductsFieldIndex.ReorderLevel, value, true); }
+			set { SetValue((int)ProductsFieldIndex.ReorderLevel, value, true); }
 		}
 
 		/// <summary>The Discontinued property of the Entity Products<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Products"."Discontinued"<br/>
+		/// <remarks>Mapped on table field: "Products"."Discontinued"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Bit, 0, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.Boolean Discontinued
 		{
 			get { return (System.Boolean)GetValue((int)ProductsFieldIndex.Discontinued, true); }
-			set	{ SetValue((int)ProductsFieldIndex.Discontinued, value, true); }
+			set { SetValue((int)ProductsFieldIndex.Discontinued, value, true); }
 		}
 
 		/// <summary>Gets the CategoriesEntity this entity refers to over CategoryId (m:1, navigator 'Categories'), fetched on first read in the transaction of

@@ -122,23 +122,23 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The RegionId property of the Entity Region<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Region"."RegionID"<br/>
+		/// <remarks>Mapped on table field: "Region"."RegionID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
 		public virtual System.Int32 RegionId
 		{
 			get { return (System.Int32)GetValue((int)RegionFieldIndex.RegionId, true); }
-			set	{ SetValue((int)RegionFieldIndex.RegionId, value, true); }
+			set { SetValue((int)RegionFieldIndex.RegionId, value, true); }
 		}
 
 		/// <summary>The RegionDescription property of the Entity Region<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Region"."RegionDescription"<br/>
+		/// <remarks>Mapped on table field: "Region"."RegionDescription"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NChar, 0, 0, 50<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.String RegionDescription
 		{
 			get { return (System.String)GetValue((int)RegionFieldIndex.RegionDescription, true); }
-			set	{ SetValue((int)RegionFieldIndex.RegionDescription, value, true); }
+			set { SetValue((int)RegionFieldIndex.RegionDescription, value, true); }
 		}
 
 		/// <summary>Gets the TerritoriesEntity objects which refer to this entity over Territories.RegionId (1:n, navigator 'Territories'), fetched on first read in the

@@ -122,33 +122,33 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The ShipperId property of the Entity Shippers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Shippers"."ShipperID"<br/>
+		/// <remarks>Mapped on table field: "Shippers"."ShipperID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, True</remarks>
 		public virtual System.Int32 ShipperId
 		{
 			get { return (System.Int32)GetValue((int)ShippersFieldIndex.ShipperId, true); }
-			set	{ SetValue((int)ShippersFieldIndex.ShipperId, value, true); }
+			set { SetValue((int)ShippersFieldIndex.ShipperId, value, true); }
 		}
 
 		/// <summary>The CompanyName property of the Entity Shippers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Shippers"."CompanyName"<br/>
+		/// <remarks>Mapped on table field: "Shippers"."CompanyName"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 40<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.String CompanyName
 		{
 			get { return (System.String)GetValue((int)ShippersFieldIndex.CompanyName, true); }
-			set	{ SetValue((int)ShippersFieldIndex.CompanyName, value, true); }
+			set { SetValue((int)ShippersFieldIndex.CompanyName, value, true); }
 		}
 
 		/// <summary>The Phone property of the Entity Shippers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Shippers"."Phone"<br/>
+		/// <remarks>Mapped on table field: "Shippers"."Phone"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 24<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Phone
 		{
 			get { return (System.String)GetValue((int)ShippersFieldIndex.Phone, true); }
-			set	{ SetValue((int)ShippersFieldIndex.Phone, value, true); }
+			set { SetValue((int)ShippersFieldIndex.Phone, value, true); }
 		}
 
 		/// <summary>Gets the OrdersEntity objects which refer to this entity over Orders.ShipVia (1:n, navigator 'Orders'), fetched on first read in the

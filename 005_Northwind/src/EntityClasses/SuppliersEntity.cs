@@ -122,123 +122,123 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The SupplierId property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."SupplierID"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."SupplierID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, True</remarks>
 		public virtual System.Int32 SupplierId
 		{
 			get { return (System.Int32)GetValue((int)SuppliersFieldIndex.SupplierId, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.SupplierId, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.SupplierId, value, true); }
 		}
 
 		/// <summary>The CompanyName property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."CompanyName"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."CompanyName"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 40<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.String CompanyName
 		{
 			get { return (System.String)GetValue((int)SuppliersFieldIndex.CompanyName, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.CompanyName, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.CompanyName, value, true); }
 		}
 
 		/// <summary>The ContactName property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."ContactName"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."ContactName"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 30<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String ContactName
 		{
 			get { return (System.String)GetValue((int)SuppliersFieldIndex.ContactName, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.ContactName, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.ContactName, value, true); }
 		}
 
 		/// <summary>The ContactTitle property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."ContactTitle"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."ContactTitle"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 30<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String ContactTitle
 		{
 			get { return (System.String)GetValue((int)SuppliersFieldIndex.ContactTitle, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.ContactTitle, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.ContactTitle, value, true); }
 		}
 
 		/// <summary>The Address property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."Address"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."Address"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 60<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Address
 		{
 			get { return (System.String)GetValue((int)SuppliersFieldIndex.Address, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.Address, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.Address, value, true); }
 		}
 
 		/// <summary>The City property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."City"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."City"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String City
 		{
 			get { return (System.String)GetValue((int)SuppliersFieldIndex.City, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.City, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.City, value, true); }
 		}
 
 		/// <summary>The Region property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."Region"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."Region"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Region
 		{
 			get { return (System.String)GetValue((int)SuppliersFieldIndex.Region, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.Region, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.Region, value, true); }
 		}
 
 		/// <summary>The PostalCode property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."PostalCode"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."PostalCode"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 10<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String PostalCode
 		{
 			get { return (System.String)GetValue((int)SuppliersFieldIndex.PostalCode, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.PostalCode, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.PostalCode, value, true); }
 		}
 
 		/// <summary>The Country property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."Country"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."Country"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 15<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Country
 		{
 			get { return (System.String)GetValue((int)SuppliersFieldIndex.Country, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.Country, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.Country, value, true); }
 		}
 
 		/// <summary>The Phone property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."Phone"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."Phone"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 24<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Phone
 		{
 			get { return (System.String)GetValue((int)SuppliersFieldIndex.Phone, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.Phone, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.Phone, value, true); }
 		}
 
 		/// <summary>The Fax property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."Fax"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."Fax"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 24<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String Fax
 		{
 			get { return (System.String)GetValue((int)SuppliersFieldIndex.Fax, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.Fax, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.Fax, value, true); }
 		}
 
 		/// <summary>The HomePage property of the Entity Suppliers<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Suppliers"."HomePage"<br/>
+		/// <remarks>Mapped on table field: "Suppliers"."HomePage"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NText, 0, 0, 1073741823<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): True, False, False</remarks>
 		public virtual System.String HomePage
 		{
 			get { return (System.String)GetValue((int)SuppliersFieldIndex.HomePage, true); }
-			set	{ SetValue((int)SuppliersFieldIndex.HomePage, value, true); }
+			set { SetValue((int)SuppliersFieldIndex.HomePage, value, true); }
 		}
 
 		/// <summary>Gets the ProductsEntity objects which refer to this entity over Products.SupplierId (1:n, navigator 'Products'), fetched on first read in the

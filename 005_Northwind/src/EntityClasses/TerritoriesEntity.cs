@@ -128,33 +128,33 @@ namespace Northwind.EntityClasses
 		}
 
 		/// <summary>The TerritoryId property of the Entity Territories<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Territories"."TerritoryID"<br/>
+		/// <remarks>Mapped on table field: "Territories"."TerritoryID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NVarChar, 0, 0, 20<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, True, False</remarks>
 		public virtual System.String TerritoryId
 		{
 			get { return (System.String)GetValue((int)TerritoriesFieldIndex.TerritoryId, true); }
-			set	{ SetValue((int)TerritoriesFieldIndex.TerritoryId, value, true); }
+			set { SetValue((int)TerritoriesFieldIndex.TerritoryId, value, true); }
 		}
 
 		/// <summary>The TerritoryDescription property of the Entity Territories<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Territories"."TerritoryDescription"<br/>
+		/// <remarks>Mapped on table field: "Territories"."TerritoryDescription"<br/>
 		/// Table field type characteristics (type, precision, scale, length): NChar, 0, 0, 50<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.String TerritoryDescription
 		{
 			get { return (System.String)GetValue((int)TerritoriesFieldIndex.TerritoryDescription, true); }
-			set	{ SetValue((int)TerritoriesFieldIndex.TerritoryDescription, value, true); }
+			set { SetValue((int)TerritoriesFieldIndex.TerritoryDescription, value, true); }
 		}
 
 		/// <summary>The RegionId property of the Entity Territories<br/><br/></summary>
-		/// <remarks>Mapped on  table field: "Territories"."RegionID"<br/>
+		/// <remarks>Mapped on table field: "Territories"."RegionID"<br/>
 		/// Table field type characteristics (type, precision, scale, length): Int, 10, 0, 0<br/>
 		/// Table field behavior characteristics (is nullable, is PK, is identity): False, False, False</remarks>
 		public virtual System.Int32 RegionId
 		{
 			get { return (System.Int32)GetValue((int)TerritoriesFieldIndex.RegionId, true); }
-			set	{ SetValue((int)TerritoriesFieldIndex.RegionId, value, true); }
+			set { SetValue((int)TerritoriesFieldIndex.RegionId, value, true); }
 		}
 
 		/// <summary>Gets the EmployeeTerritoriesEntity objects which refer to this entity over EmployeeTerritories.TerritoryId (1:n, navigator 'EmployeeTerritories'), fetched on first read in the
@@ -183,7 +183,7 @@ namespace Northwind.EntityClasses
 		{
 			get
 			{
-				if(!_alreadyFetchedRegion && !this.IsNew && true)
+				if(!_alreadyFetchedRegion && !this.IsNew)
 				{
 					_alreadyFetchedRegion = true;
 					RegionEntity related = new RegionEntity();
