@@ -3,6 +3,7 @@ using System.Linq;
 using System.Data.Common;
 using System.Data.SqlTypes;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using BRINENOR.EldeRia.Pro.LinqSupportClasses;
 
 namespace BRINENOR.EldeRia.Pro.QuerySpec
 {

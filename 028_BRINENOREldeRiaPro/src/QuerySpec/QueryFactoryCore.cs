@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
-using BRINENOR.EldeRia.Pro.ORMSupportClasses.Persistence;
 
 namespace BRINENOR.EldeRia.Pro.QuerySpec
 {

@@ -11,6 +11,23 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	public static class FieldUtilities
 	{
 		/// <summary>
+		/// Determines the type of the values of the type specified: the underlying type of a Nullable&lt;T&gt; if unwrapNullableTypes is set, otherwise the
+		/// type itself.
+		/// </summary>
+		/// <param name="typeToCheck">The type.</param>
+		/// <param name="unwrapNullableTypes">if set to <c>true</c> a Nullable&lt;T&gt; gives T.</param>
+		/// <returns>the type</returns>
+		public static Type DetermineRealType(Type typeToCheck, bool unwrapNullableTypes)
+		{
+			if(unwrapNullableTypes && (typeToCheck != null))
+			{
+				return Nullable.GetUnderlyingType(typeToCheck) ?? typeToCheck;
+			}
+			return typeToCheck;
+		}
+
+
+		/// <summary>
 		/// Determines the number of primary key fields of one entity type in the list of primary key fields specified. In an entity of a target
 		/// per entity hierarchy the primary key fields of all types on the path to the root are in the list, ordered per type, and each type has
 		/// the same number of primary key fields. The fields of one type are the fields with the same actual containing object name.

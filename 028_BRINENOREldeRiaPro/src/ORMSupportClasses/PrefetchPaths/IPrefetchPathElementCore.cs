@@ -45,5 +45,13 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Gets the sub path of the fetched entities.
 		/// </summary>
 		IPrefetchPathCore SubPath { get; }
+		/// <summary>
+		/// Gets a value indicating whether the fetched entities ignore the caching directive of the parent's query.
+		/// </summary>
+		bool NoCaching { get; }
+		/// <summary>
+		/// Gets the fields to exclude from or include in the fetch of the entities; null if all fields are fetched.
+		/// </summary>
+		ExcludeIncludeFieldsList ExcludedIncludedFields { get; }
 	}
 }

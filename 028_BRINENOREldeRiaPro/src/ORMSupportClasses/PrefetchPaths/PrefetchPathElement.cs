@@ -148,6 +148,16 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		{
 			get { return _subPath; }
 		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the fetched entities ignore the caching directive of the parent's query.
+		/// </summary>
+		public bool NoCaching { get; set; }
+
+		/// <summary>
+		/// Gets or sets the fields to exclude from or include in the fetch of the entities; null if all fields are fetched.
+		/// </summary>
+		public ExcludeIncludeFieldsList ExcludedIncludedFields { get; set; }
 		#endregion
 	}
 }
