@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
+using System.Data.Common;
 using System.Linq;
+using System.Threading.Tasks;
 using BRINENOR.EldeRia.Pro.DQE.SqlServer;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 using BRINENOR.EldeRia.Pro.QuerySpec;
+using BRINENOR.EldeRia.Pro.QuerySpec.SelfServicing;
 using Xunit;
 
 namespace Runtime.Tests
@@ -13,16 +15,18 @@ namespace Runtime.Tests
 	/// The query API (QuerySpec): queries built through a query factory become the query objects the SQL Server engine renders, and text through the
 	/// Textualizer.
 	/// </summary>
+	[Collection("SQL Server engine")]
 	public class QuerySpecTests
 	{
 		private const string Orders = "[Northwind].[dbo].[Orders]";
 		private const string Customers = "[Northwind].[dbo].[Customers]";
 
 		/// <summary>The element creator a generated layer has, over the test entities.</summary>
-		private sealed class TestElementCreator : IElementCreatorCore
+		private sealed class TestElementCreator : IElementCreator
 		{
 			public IEntityFactoryCore GetFactory(int entityTypeValue) { return entityTypeValue == OrderEntity.TypeValue ? GetFactory(typeof(OrderEntity)) : GetFactory(typeof(CustomerEntity)); }
-			public IEntityFactoryCore GetFactory(Type typeOfEntity)
+			IEntityFactoryCore IElementCreatorCore.GetFactory(Type typeOfEntity) { return GetFactory(typeOfEntity); }
+			public IEntityFactory GetFactory(Type typeOfEntity)
 			{
 				if(typeOfEntity == typeof(OrderEntity))
 				{
@@ -30,11 +34,12 @@ namespace Runtime.Tests
 				}
 				return typeOfEntity == typeof(CustomerEntity) ? new TestEntityFactory<CustomerEntity>("CustomersEntity") : null;
 			}
+			public IDao GetTypedListDao() { return new TestDao(GetFactory(typeof(OrderEntity))); }
 			public IDynamicRelation CreateDynamicRelation(DerivedTableDefinition leftOperand) { return new DynamicRelation(leftOperand); }
 			public IDynamicRelation CreateDynamicRelation(PlainSQLQuerySpecification leftOperand) { throw new NotSupportedException(); }
 		}
 
-		private sealed class TestQueryFactory : QueryFactoryCore
+		internal sealed class TestQueryFactory : QueryFactoryCore
 		{
 			protected override IElementCreatorCore CreateElementCreator() { return new TestElementCreator(); }
 			protected override Func<string, string, Type, IEntityFieldCore> GetFieldCreatorFunc() { return (name, alias, type) => new EntityField(name, null, type); }
@@ -46,7 +51,7 @@ namespace Runtime.Tests
 			public int NumberOfOrders { get; set; }
 		}
 
-		private static RelationCollection OrdersWithCustomers()
+		internal static RelationCollection OrdersWithCustomers()
 		{
 			var toReturn = new RelationCollection();
 			toReturn.Add(NorthwindTestLayer.CustomersEntityUsingCustomerId);
@@ -62,7 +67,7 @@ namespace Runtime.Tests
 
 		private static object ParameterValue(IQuery query, string name)
 		{
-			return query.Command.Parameters.Cast<SqlParameter>().Single(p => p.ParameterName == name).Value;
+			return query.Command.Parameters.Cast<DbParameter>().Single(p => p.ParameterName == name).Value;
 		}
 
 		[Fact]
@@ -85,7 +90,7 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
-		public void DynamicQuery_WithAggregateGroupByHavingAndFunction_RendersTheProjectionAndMapsRowsOnTheType()
+		public void DynamicQuery_WithAggregateGroupByHavingAndFunction_RendersTheProjectionWithParameters()
 		{
 			var customerId = NorthwindTestLayer.Create("OrdersEntity", 1);
 			var numberOfOrders = NorthwindTestLayer.Create("OrdersEntity", 0);
@@ -104,9 +109,6 @@ namespace Runtime.Tests
 						 + Orders + ".[CustomerID] HAVING (COUNT(" + Orders + ".[OrderID]) > @p2) ORDER BY " + Orders + ".[CustomerID] ASC", rendered.Command.CommandText);
 			Assert.Equal(3, ParameterValue(rendered, "@p1"));
 			Assert.Equal(1, ParameterValue(rendered, "@p2"));
-			var row = query.ProjectorFunc(new object[] { "ALFKI", 6 });
-			Assert.Equal("ALFKI", row.CustomerId);
-			Assert.Equal(6, row.NumberOfOrders);
 		}
 
 		[Fact]
@@ -148,6 +150,56 @@ namespace Runtime.Tests
 							.Select(NorthwindTestLayer.Create("OrdersEntity", 0), NorthwindTestLayer.Create("CustomersEntity", 1));
 
 			Assert.Throws<ORMQueryConstructionException>(() => query.GetQueryParameters());
+		}
+	}
+
+
+	/// <summary>
+	/// Fetches of queries of the query API through the SelfServicing collections and DAOs, on a fresh database per test.
+	/// </summary>
+	[Collection("SQL Server engine")]
+	public sealed class QuerySpecFetchTests : IDisposable
+	{
+		private readonly TestDatabase _database = new TestDatabase();
+
+		public void Dispose()
+		{
+			_database.Dispose();
+		}
+
+		[Fact]
+		public async Task EntityQuery_FetchedIntoACollection_ReturnsTheFilteredSortedLimitedEntities()
+		{
+			var orders = new TestCollection<OrderEntity>(new TestEntityFactory<OrderEntity>("OrdersEntity"));
+			var query = new QuerySpecTests.TestQueryFactory().Create<OrderEntity>()
+							.From(QuerySpecTests.OrdersWithCustomers())
+							.Where(NorthwindTestLayer.Create("CustomersEntity", 2).Equal("Germany"))
+							.OrderBy(new SortClause(NorthwindTestLayer.Create("OrdersEntity", 4), SortOperator.Descending))
+							.Limit(2);
+
+			await orders.GetMultiAsync(query);
+
+			Assert.Equal(new[] { 3, 2 }, orders.Select(o => o.OrderId).ToArray());
+			Assert.False(orders[0].IsNew);
+		}
+
+		[Fact]
+		public async Task DynamicQuery_FetchedThroughADao_ReturnsTypedRowsAndRawRows()
+		{
+			var dao = new TestDao(new TestEntityFactory<OrderEntity>("OrdersEntity"));
+			var customerId = NorthwindTestLayer.Create("OrdersEntity", 1);
+			var numberOfOrders = NorthwindTestLayer.Create("OrdersEntity", 0);
+			numberOfOrders.Alias = "NumberOfOrders";
+			numberOfOrders.AggregateFunctionToApply = AggregateFunction.Count;
+			var factory = new QuerySpecTests.TestQueryFactory();
+
+			var rows = await dao.FetchQueryAsync(factory.Create().Select<QuerySpecTests.CustomerOrders>(customerId, numberOfOrders).GroupBy(customerId)
+												 .OrderBy(new SortClause(customerId, SortOperator.Ascending)));
+			var rawRows = await dao.FetchQueryAsync(factory.Create().Select(NorthwindTestLayer.Create("OrdersEntity", 0), NorthwindTestLayer.Create("CustomersEntity", 2))
+													.From(QuerySpecTests.OrdersWithCustomers()).Where(NorthwindTestLayer.Create("OrdersEntity", 0).LesserThan(2)));
+
+			Assert.Equal(new[] { "ALFKI:2", "BLAUS:1", "CACTU:2" }, rows.Select(r => r.CustomerId + ":" + r.NumberOfOrders).ToArray());
+			Assert.Equal(new object[] { 1, "Germany" }, rawRows.Single());
 		}
 	}
 }

@@ -12,6 +12,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 	{
 		#region Class Member Declarations
 		private IEntityFieldCore[] _projection;
+		private readonly List<NestedQuerySpecification> _nestedQueries = new List<NestedQuerySpecification>();
 		#endregion
 
 		#region Class Constructors
@@ -72,6 +73,33 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 		public IEntityFieldCore[] GetAllFieldsFromProjection()
 		{
 			return _projection;
+		}
+
+
+		/// <summary>
+		/// Gets the value projectors of the projection: per field, its value in a row by index, typed after the field.
+		/// </summary>
+		/// <returns>the value projectors</returns>
+		public List<IDataValueProjector> GetProjectionAsProjectorsList()
+		{
+			var fields = this.GetFieldsForQuery();
+			var toReturn = new List<IDataValueProjector>(fields.Length);
+			for(int i = 0; i < fields.Length; i++)
+			{
+				toReturn.Add(new DataValueProjector(GetFieldName(fields[i]), i, fields[i].DataType));
+			}
+			return toReturn;
+		}
+
+
+		/// <summary>
+		/// Gets the fields of the projection as SelfServicing entity fields, to fetch them through a DAO.
+		/// </summary>
+		/// <returns>the fields</returns>
+		public IEntityFields GetProjectionAsEntityFields()
+		{
+			IEntityFieldCore[] fields = this.GetFieldsForQuery().Select(f => FieldExtensionMethods.CoerceToSelfServicingField(f)).ToArray();
+			return new EntityFields(fields, null);
 		}
 
 
@@ -151,6 +179,14 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 		public virtual Type ResultsetType
 		{
 			get { return typeof(object[]); }
+		}
+
+		/// <summary>
+		/// Gets the queries nested in the projection. The projection of this API holds fields and expressions only, so it's empty.
+		/// </summary>
+		public List<NestedQuerySpecification> NestedQueries
+		{
+			get { return _nestedQueries; }
 		}
 
 		/// <summary>

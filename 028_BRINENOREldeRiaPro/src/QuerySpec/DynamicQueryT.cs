@@ -12,7 +12,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 	public class DynamicQuery<T> : DynamicQuery
 	{
 		#region Class Member Declarations
-		private readonly Func<object[], T> _projectorFunc;
+		private readonly Func<object[], Dictionary<string, int>, T> _projectorFunc;
 		#endregion
 
 		#region Class Constructors
@@ -36,13 +36,13 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 				}
 				setters[i] = property;
 			}
-			_projectorFunc = values =>
+			_projectorFunc = (values, nameToIndexMap) =>
 			{
 				T toReturn = Activator.CreateInstance<T>();
-				for(int i = 0; i < setters.Length; i++)
+				foreach(PropertyInfo setter in setters)
 				{
-					object value = values[i];
-					setters[i].SetValue(toReturn, ((value == null) || (value == DBNull.Value)) ? null : ConvertValue(value, setters[i].PropertyType), null);
+					object value = values[nameToIndexMap[setter.Name]];
+					setter.SetValue(toReturn, ((value == null) || (value == DBNull.Value)) ? null : ConvertValue(value, setter.PropertyType), null);
 				}
 				return toReturn;
 			};
@@ -70,9 +70,9 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 
 		#region Class Property Declarations
 		/// <summary>
-		/// Gets the function which makes a T of the values of a row, in the order of the projection.
+		/// Gets the function which makes a T of the values of a row, finding each value by name in the map (GetProjectionNameToIndexMap).
 		/// </summary>
-		public Func<object[], T> ProjectorFunc
+		public Func<object[], Dictionary<string, int>, T> ProjectorFunc
 		{
 			get { return _projectorFunc; }
 		}

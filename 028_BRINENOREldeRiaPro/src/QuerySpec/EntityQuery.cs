@@ -66,6 +66,11 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 		}
 
 		/// <summary>
+		/// Gets or sets the context the collection fetched into is added to, so the fetched entities are in it; null if none.
+		/// </summary>
+		public Context ContextToUse { get; set; }
+
+		/// <summary>
 		/// Gets the kind of this query.
 		/// </summary>
 		protected override string QueryKind

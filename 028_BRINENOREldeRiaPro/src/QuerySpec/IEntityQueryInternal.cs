@@ -30,5 +30,10 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 		/// Gets the type of the entities the query returns.
 		/// </summary>
 		Type EntityType { get; }
+
+		/// <summary>
+		/// Gets the context the collection fetched into is added to; null if none.
+		/// </summary>
+		Context ContextToUse { get; }
 	}
 }

@@ -41,6 +41,25 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Removes the entity specified from the context.
 		/// </summary>
 		/// <param name="toRemove">The entity.</param>
+		/// <summary>
+		/// Adds the collection specified to this context: the collection's entities, and the entities fetched into it later, are in this context.
+		/// </summary>
+		/// <param name="toAdd">The collection.</param>
+		public void Add(IEntityCollectionCore toAdd)
+		{
+			var participant = toAdd as IActiveContextParticipant;
+			if(participant == null)
+			{
+				return;
+			}
+			participant.ActiveContext = this;
+			foreach(object element in toAdd)
+			{
+				this.Add(element as IEntityCore);
+			}
+		}
+
+
 		public void Remove(IEntityCore toRemove)
 		{
 			if(toRemove == null)

@@ -36,5 +36,12 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Gets or sets a value indicating whether GetMulti leaves the entities already in the collection.
 		/// </summary>
 		bool SuppressClearInGetMulti { get; set; }
+		/// <summary>
+		/// Fetches the entities of the query the parameters specified describe into this collection, asynchronously.
+		/// </summary>
+		/// <param name="parameters">The query parameters, with the fields of the entity type.</param>
+		/// <param name="cancellationToken">The cancellation token.</param>
+		/// <returns>the task of the fetch</returns>
+		System.Threading.Tasks.Task PerformGetMultiAsync(QueryParameters parameters, System.Threading.CancellationToken cancellationToken);
 	}
 }

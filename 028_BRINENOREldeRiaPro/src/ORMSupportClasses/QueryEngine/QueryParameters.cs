@@ -142,6 +142,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		public bool WithTies { get; set; }
 
 		/// <summary>
+		/// Gets or sets a value indicating whether the DBNull values of a projection fetch are returned as null.
+		/// </summary>
+		public bool PostProcessDBNullValues { get; set; }
+
+		/// <summary>
 		/// Gets a value indicating whether relations are specified.
 		/// </summary>
 		public bool RelationsSpecified

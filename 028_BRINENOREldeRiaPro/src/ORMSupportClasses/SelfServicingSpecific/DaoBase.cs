@@ -12,7 +12,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	/// on the connection (and transaction) the generated DAO determines.
 	/// </summary>
 	[Serializable]
-	public abstract class DaoBase : IDao
+	public abstract partial class DaoBase : IDao
 	{
 		#region Class Member Declarations
 		private readonly IInheritanceInfoProvider _inheritanceInfoProvider;

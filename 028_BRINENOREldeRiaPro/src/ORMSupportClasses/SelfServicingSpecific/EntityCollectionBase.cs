@@ -12,7 +12,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	/// </summary>
 	/// <typeparam name="TEntity">The type of the entities.</typeparam>
 	[Serializable]
-	public abstract class EntityCollectionBase<TEntity> : IEntityCollection, IList<TEntity>, ISerializable, IEntityCollectionCoreInternal
+	public abstract partial class EntityCollectionBase<TEntity> : IEntityCollection, IList<TEntity>, ISerializable, IEntityCollectionCoreInternal
 		where TEntity : EntityBase, IEntity
 	{
 		#region Class Member Declarations

@@ -1,3 +1,8 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Threading;
+using System.Threading.Tasks;
+
 namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 {
 	/// <summary>
@@ -76,5 +81,40 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <param name="deleteRestriction">An extra filter (e.g. a concurrency predicate). Can be null.</param>
 		/// <returns>true if the row was deleted</returns>
 		bool DeleteExisting(IEntityFields fields, ITransaction containingTransaction, IPredicate deleteRestriction);
+		/// <summary>
+		/// Fetches the rows of the query the parameters specified describe and hands each to the projector specified.
+		/// </summary>
+		/// <param name="valueProjectors">The value projectors, one per value of a row.</param>
+		/// <param name="projector">The projector which receives the rows.</param>
+		/// <param name="containingTransaction">The transaction to run in. Can be null.</param>
+		/// <param name="parameters">The query parameters.</param>
+		/// <param name="cancellationToken">The cancellation token.</param>
+		/// <returns>the task of the fetch</returns>
+		Task GetAsProjectionAsync(List<IDataValueProjector> valueProjectors, IGeneralDataProjector projector, ITransaction containingTransaction, QueryParameters parameters,
+								  CancellationToken cancellationToken);
+		/// <summary>
+		/// Fetches the rows of the query specified and hands each to the projector specified.
+		/// </summary>
+		/// <param name="valueProjectors">The value projectors, one per value of a row.</param>
+		/// <param name="projector">The projector which receives the rows.</param>
+		/// <param name="containingTransaction">The transaction to run in. Can be null.</param>
+		/// <param name="source">The query to run.</param>
+		/// <param name="cancellationToken">The cancellation token.</param>
+		/// <returns>the task of the fetch</returns>
+		Task GetAsProjectionAsync(List<IDataValueProjector> valueProjectors, IGeneralDataProjector projector, ITransaction containingTransaction, IRetrievalQuery source,
+								  CancellationToken cancellationToken);
+		/// <summary>
+		/// Runs the query the parameters specified describe and returns an open data reader on its rows.
+		/// </summary>
+		/// <param name="containingTransaction">The transaction to run in. Can be null: the reader then owns the connection.</param>
+		/// <param name="behavior">The command behavior.</param>
+		/// <param name="parameters">The query parameters.</param>
+		/// <param name="cancellationToken">The cancellation token.</param>
+		/// <returns>the data reader</returns>
+		Task<IDataReader> GetAsDataReaderAsync(ITransaction containingTransaction, CommandBehavior behavior, QueryParameters parameters, CancellationToken cancellationToken);
+		/// <summary>
+		/// Gets the function mappings of the query engine of this DAO.
+		/// </summary>
+		FunctionMappingStore FunctionMappings { get; }
 	}
 }

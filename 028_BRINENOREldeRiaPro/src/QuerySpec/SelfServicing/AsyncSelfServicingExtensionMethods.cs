@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using BRINENOR.EldeRia.Pro.LinqSupportClasses;
 
 namespace BRINENOR.EldeRia.Pro.QuerySpec.SelfServicing
 {
