@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 using System.Threading.Tasks;
@@ -7,44 +6,26 @@ using BRINENOR.EldeRia.Pro.DQE.SqlServer;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 using BRINENOR.EldeRia.Pro.QuerySpec;
 using BRINENOR.EldeRia.Pro.QuerySpec.SelfServicing;
+using Northwind.CollectionClasses;
+using Northwind.DaoClasses;
+using Northwind.EntityClasses;
+using Northwind.FactoryClasses;
+using Northwind.HelperClasses;
 using Xunit;
 
 namespace Runtime.Tests
 {
 	/// <summary>
-	/// The query API (QuerySpec): queries built through a query factory become the query objects the SQL Server engine renders, and text through the
-	/// Textualizer.
+	/// The query API (QuerySpec) over the Northwind layer: queries made by its query factory become the query objects the SQL Server engine
+	/// renders, and text through the Textualizer. No database.
 	/// </summary>
 	[Collection("SQL Server engine")]
 	public class QuerySpecTests
 	{
 		private const string Orders = "[Northwind].[dbo].[Orders]";
-		private const string Customers = "[Northwind].[dbo].[Customers]";
+		private const string Shippers = "[Northwind].[dbo].[Shippers]";
 
-		/// <summary>The element creator a generated layer has, over the test entities.</summary>
-		private sealed class TestElementCreator : IElementCreator
-		{
-			public IEntityFactoryCore GetFactory(int entityTypeValue) { return entityTypeValue == OrderEntity.TypeValue ? GetFactory(typeof(OrderEntity)) : GetFactory(typeof(CustomerEntity)); }
-			IEntityFactoryCore IElementCreatorCore.GetFactory(Type typeOfEntity) { return GetFactory(typeOfEntity); }
-			public IEntityFactory GetFactory(Type typeOfEntity)
-			{
-				if(typeOfEntity == typeof(OrderEntity))
-				{
-					return new TestEntityFactory<OrderEntity>("OrdersEntity");
-				}
-				return typeOfEntity == typeof(CustomerEntity) ? new TestEntityFactory<CustomerEntity>("CustomersEntity") : null;
-			}
-			public IDao GetTypedListDao() { return new TestDao(GetFactory(typeof(OrderEntity))); }
-			public IDynamicRelation CreateDynamicRelation(DerivedTableDefinition leftOperand) { return new DynamicRelation(leftOperand); }
-			public IDynamicRelation CreateDynamicRelation(PlainSQLQuerySpecification leftOperand) { throw new NotSupportedException(); }
-		}
-
-		internal sealed class TestQueryFactory : QueryFactoryCore
-		{
-			protected override IElementCreatorCore CreateElementCreator() { return new TestElementCreator(); }
-			protected override Func<string, string, Type, IEntityFieldCore> GetFieldCreatorFunc() { return (name, alias, type) => new EntityField(name, null, type); }
-		}
-
+		/// <summary>A row of the number of orders per customer.</summary>
 		public sealed class CustomerOrders
 		{
 			public string CustomerId { get; set; }
@@ -54,7 +35,15 @@ namespace Runtime.Tests
 		internal static RelationCollection OrdersWithCustomers()
 		{
 			var toReturn = new RelationCollection();
-			toReturn.Add(NorthwindTestLayer.CustomersEntityUsingCustomerId);
+			toReturn.Add(OrdersEntity.Relations.CustomersEntityUsingCustomerId);
+			return toReturn;
+		}
+
+		internal static EntityField NumberOfOrders()
+		{
+			var toReturn = OrdersFields.OrderId;
+			toReturn.Alias = "NumberOfOrders";
+			toReturn.AggregateFunctionToApply = AggregateFunction.Count;
 			return toReturn;
 		}
 
@@ -73,51 +62,51 @@ namespace Runtime.Tests
 		[Fact]
 		public void EntityQuery_WithFilterJoinSortAndLimit_RendersTheEntitySelectWithParameters()
 		{
-			var query = new TestQueryFactory().Create<OrderEntity>()
-							.From(OrdersWithCustomers())
-							.Where(NorthwindTestLayer.Create("CustomersEntity", 2).Equal("Germany"))
-							.Where(NorthwindTestLayer.Create("OrdersEntity", 4).GreaterThan(10m))
-							.OrderBy(new SortClause(NorthwindTestLayer.Create("OrdersEntity", 3), SortOperator.Descending))
+			var ordersWithShippers = new RelationCollection();
+			ordersWithShippers.Add(OrdersEntity.Relations.ShippersEntityUsingShipVia);
+			var query = new QueryFactory().Shippers
+							.From(ordersWithShippers)
+							.Where(OrdersFields.Freight.GreaterThan(10m))
+							.Where(OrdersFields.ShipCountry.Equal("Germany"))
+							.OrderBy(new SortClause(ShippersFields.CompanyName, SortOperator.Descending))
 							.Limit(5);
 
 			var rendered = Render(query);
 
-			Assert.Equal("SELECT TOP(5) " + Orders + ".[OrderID] AS [OrderId], " + Orders + ".[CustomerID] AS [CustomerId], " + Orders + ".[EmployeeID] AS [EmployeeId], " + Orders + ".[OrderDate] AS [OrderDate], "
-						 + Orders + ".[Freight] AS [Freight], " + Orders + ".[ShipCity] AS [ShipCity] FROM " + Orders + " INNER JOIN " + Customers + " ON " + Customers + ".[CustomerID]=" + Orders + ".[CustomerID] WHERE (" + Customers + ".[Country] = @p1 AND "
-						 + Orders + ".[Freight] > @p2) ORDER BY " + Orders + ".[OrderDate] DESC", rendered.Command.CommandText);
-			Assert.Equal("Germany", ParameterValue(rendered, "@p1"));
-			Assert.Equal(10m, ParameterValue(rendered, "@p2"));
+			Assert.Equal("SELECT DISTINCT TOP(5) " + Shippers + ".[ShipperID] AS [ShipperId], " + Shippers + ".[CompanyName] AS [CompanyName], "
+						 + Shippers + ".[Phone] AS [Phone] FROM " + Orders + " INNER JOIN " + Shippers + " ON " + Shippers + ".[ShipperID]=" + Orders + ".[ShipVia] WHERE (" + Orders + ".[Freight] > @p1 "
+						 + "AND " + Orders + ".[ShipCountry] = @p2) ORDER BY " + Shippers + ".[CompanyName] DESC", rendered.Command.CommandText);
+			Assert.Equal(10m, ParameterValue(rendered, "@p1"));
+			Assert.Equal("Germany", ParameterValue(rendered, "@p2"));
 		}
 
 		[Fact]
 		public void DynamicQuery_WithAggregateGroupByHavingAndFunction_RendersTheProjectionWithParameters()
 		{
-			var customerId = NorthwindTestLayer.Create("OrdersEntity", 1);
-			var numberOfOrders = NorthwindTestLayer.Create("OrdersEntity", 0);
-			numberOfOrders.Alias = "NumberOfOrders";
-			numberOfOrders.AggregateFunctionToApply = AggregateFunction.Count;
-			var query = new TestQueryFactory().Create()
-							.Select<CustomerOrders>(customerId, numberOfOrders)
-							.Where(StringFunctions.Length(NorthwindTestLayer.Create("OrdersEntity", 5)).GreaterEqual(3))
-							.GroupBy(customerId)
+			var numberOfOrders = NumberOfOrders();
+			var query = new QueryFactory().Create()
+							.Select<CustomerOrders>(OrdersFields.CustomerId, numberOfOrders)
+							.Where(StringFunctions.Length(OrdersFields.ShipCity).GreaterEqual(5))
+							.GroupBy(OrdersFields.CustomerId)
 							.Having(numberOfOrders.GreaterThan(1))
-							.OrderBy(new SortClause(customerId, SortOperator.Ascending));
+							.OrderBy(new SortClause(OrdersFields.CustomerId, SortOperator.Ascending));
 
 			var rendered = Render(query);
 
-			Assert.Equal("SELECT " + Orders + ".[CustomerID] AS [CustomerId], COUNT(" + Orders + ".[OrderID]) AS [NumberOfOrders] FROM " + Orders + " WHERE (LEN(" + Orders + ".[ShipCity]) >= @p1) GROUP BY "
-						 + Orders + ".[CustomerID] HAVING (COUNT(" + Orders + ".[OrderID]) > @p2) ORDER BY " + Orders + ".[CustomerID] ASC", rendered.Command.CommandText);
-			Assert.Equal(3, ParameterValue(rendered, "@p1"));
+			Assert.Equal("SELECT " + Orders + ".[CustomerID] AS [CustomerId], COUNT(" + Orders + ".[OrderID]) AS [NumberOfOrders] FROM " + Orders + " WHERE "
+						 + "(LEN(" + Orders + ".[ShipCity]) >= @p1) GROUP BY " + Orders + ".[CustomerID] HAVING (COUNT(" + Orders + ".[OrderID]) > @p2) ORDER BY "
+						 + Orders + ".[CustomerID] ASC", rendered.Command.CommandText);
+			Assert.Equal(5, ParameterValue(rendered, "@p1"));
 			Assert.Equal(1, ParameterValue(rendered, "@p2"));
 		}
 
 		[Fact]
 		public void Textualizer_OfAQuery_ListsItsProjectionSourceFilterAndLimit()
 		{
-			var query = new TestQueryFactory().Create()
-							.Select(NorthwindTestLayer.Create("OrdersEntity", 0), NorthwindTestLayer.Create("CustomersEntity", 1))
+			var query = new QueryFactory().Create()
+							.Select(OrdersFields.OrderId, CustomersFields.CompanyName)
 							.From(OrdersWithCustomers())
-							.Where(Functions.In(NorthwindTestLayer.Create("OrdersEntity", 2), 1, 2))
+							.Where(Functions.In(OrdersFields.EmployeeId, 1, 2))
 							.Limit(3);
 
 			var textualizer = new Textualizer(0);
@@ -146,8 +135,7 @@ namespace Runtime.Tests
 		[Fact]
 		public void Projection_OfAnEntityNotInTheFromClause_IsAQueryConstructionError()
 		{
-			var query = new TestQueryFactory().Create()
-							.Select(NorthwindTestLayer.Create("OrdersEntity", 0), NorthwindTestLayer.Create("CustomersEntity", 1));
+			var query = new QueryFactory().Create().Select(OrdersFields.OrderId, CustomersFields.CompanyName);
 
 			Assert.Throws<ORMQueryConstructionException>(() => query.GetQueryParameters());
 		}
@@ -155,7 +143,7 @@ namespace Runtime.Tests
 
 
 	/// <summary>
-	/// Fetches of queries of the query API through the SelfServicing collections and DAOs, on a fresh database per test.
+	/// Fetches of queries of the query API through the Northwind collections and DAOs, on a fresh Northwind database per test.
 	/// </summary>
 	[Collection("SQL Server engine")]
 	public sealed class QuerySpecFetchTests : IDisposable
@@ -170,36 +158,32 @@ namespace Runtime.Tests
 		[Fact]
 		public async Task EntityQuery_FetchedIntoACollection_ReturnsTheFilteredSortedLimitedEntities()
 		{
-			var orders = new TestCollection<OrderEntity>(new TestEntityFactory<OrderEntity>("OrdersEntity"));
-			var query = new QuerySpecTests.TestQueryFactory().Create<OrderEntity>()
+			var orders = new OrdersCollection();
+			var query = new QueryFactory().Orders
 							.From(QuerySpecTests.OrdersWithCustomers())
-							.Where(NorthwindTestLayer.Create("CustomersEntity", 2).Equal("Germany"))
-							.OrderBy(new SortClause(NorthwindTestLayer.Create("OrdersEntity", 4), SortOperator.Descending))
+							.Where(CustomersFields.Country.Equal("Germany"))
+							.OrderBy(new SortClause(OrdersFields.Freight, SortOperator.Descending))
 							.Limit(2);
 
 			await orders.GetMultiAsync(query);
 
-			Assert.Equal(new[] { 3, 2 }, orders.Select(o => o.OrderId).ToArray());
+			Assert.Equal(new[] { 4, 2 }, orders.Select(o => o.OrderId).ToArray());
 			Assert.False(orders[0].IsNew);
 		}
 
 		[Fact]
 		public async Task DynamicQuery_FetchedThroughADao_ReturnsTypedRowsAndRawRows()
 		{
-			var dao = new TestDao(new TestEntityFactory<OrderEntity>("OrdersEntity"));
-			var customerId = NorthwindTestLayer.Create("OrdersEntity", 1);
-			var numberOfOrders = NorthwindTestLayer.Create("OrdersEntity", 0);
-			numberOfOrders.Alias = "NumberOfOrders";
-			numberOfOrders.AggregateFunctionToApply = AggregateFunction.Count;
-			var factory = new QuerySpecTests.TestQueryFactory();
+			var dao = DAOFactory.CreateTypedListDAO();
+			var factory = new QueryFactory();
 
-			var rows = await dao.FetchQueryAsync(factory.Create().Select<QuerySpecTests.CustomerOrders>(customerId, numberOfOrders).GroupBy(customerId)
-												 .OrderBy(new SortClause(customerId, SortOperator.Ascending)));
-			var rawRows = await dao.FetchQueryAsync(factory.Create().Select(NorthwindTestLayer.Create("OrdersEntity", 0), NorthwindTestLayer.Create("CustomersEntity", 2))
-													.From(QuerySpecTests.OrdersWithCustomers()).Where(NorthwindTestLayer.Create("OrdersEntity", 0).LesserThan(2)));
+			var rows = await dao.FetchQueryAsync(factory.Create().Select<QuerySpecTests.CustomerOrders>(OrdersFields.CustomerId, QuerySpecTests.NumberOfOrders())
+												 .GroupBy(OrdersFields.CustomerId).OrderBy(new SortClause(OrdersFields.CustomerId, SortOperator.Ascending)));
+			var rawRows = await dao.FetchQueryAsync(factory.Create().Select(OrdersFields.OrderId, CustomersFields.Country)
+													.From(QuerySpecTests.OrdersWithCustomers()).Where(OrdersFields.OrderId.LesserThan(2)));
 
-			Assert.Equal(new[] { "ALFKI:2", "BLAUS:1", "CACTU:2" }, rows.Select(r => r.CustomerId + ":" + r.NumberOfOrders).ToArray());
-			Assert.Equal(new object[] { 1, "Germany" }, rawRows.Single());
+			Assert.Equal(new[] { "BERGS:2", "CAFEM:1", "HANSE:3", "RHEIN:1" }, rows.Select(r => r.CustomerId + ":" + r.NumberOfOrders).ToArray());
+			Assert.Equal(new object[] { 1, "Sweden" }, rawRows.Single());
 		}
 	}
 }

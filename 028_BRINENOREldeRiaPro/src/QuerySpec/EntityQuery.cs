@@ -71,6 +71,14 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 		public Context ContextToUse { get; set; }
 
 		/// <summary>
+		/// Gets a value indicating whether the query returns each row once when it joins relations: true, each entity is fetched once.
+		/// </summary>
+		protected override bool ReturnsEachRowOnceOverRelations
+		{
+			get { return true; }
+		}
+
+		/// <summary>
 		/// Gets the kind of this query.
 		/// </summary>
 		protected override string QueryKind

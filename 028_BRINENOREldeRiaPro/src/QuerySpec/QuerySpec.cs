@@ -111,7 +111,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 				GroupByToUse = ((_groupBy == null) || (_groupBy.Count == 0)) ? null : _groupBy,
 				RowsToTake = _rowsToTake,
 				RowsToSkip = _rowsToSkip,
-				AllowDuplicates = _allowDuplicates
+				AllowDuplicates = _allowDuplicates && !(this.ReturnsEachRowOnceOverRelations && (_relations != null) && (_relations.Count > 0))
 			};
 		}
 
@@ -412,6 +412,15 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 		/// Gets the kind of this query, as its text names it.
 		/// </summary>
 		protected abstract string QueryKind { get; }
+
+		/// <summary>
+		/// Gets a value indicating whether the query returns each row once when it joins relations (SELECT DISTINCT), as a fetch of entities does: a
+		/// join over a 1:n relation would otherwise return an entity once per related row.
+		/// </summary>
+		protected virtual bool ReturnsEachRowOnceOverRelations
+		{
+			get { return false; }
+		}
 		#endregion
 
 
