@@ -37,6 +37,7 @@ namespace NorthwindExample
 			InsertUpdateAndDelete();
 			UpdateAndDeleteMulti();
 			CommitAndRollBack();
+			QuerySpecSteps.RunAsync().GetAwaiter().GetResult();
 			return 0;
 		}
 
