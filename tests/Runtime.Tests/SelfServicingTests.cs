@@ -276,5 +276,46 @@ namespace Runtime.Tests
 				Assert.True(collection.Count > 0, entityType.ToString());
 			}
 		}
+
+		[Fact]
+		public void ReadConnectionStringFromConfig_PrefersTheOneSetInCode()
+		{
+			RuntimeConfiguration.AddConnectionString("Tests.ConnectionString", "Data Source=tests.db");
+
+			Assert.Equal("Data Source=tests.db", ConfigFileHelper.ReadConnectionStringFromConfig("Tests.ConnectionString"));
+			Assert.Null(ConfigFileHelper.ReadConnectionStringFromConfig("Tests.Unknown"));
+		}
+
+		[Fact]
+		public void Save_WithAnInjectedValidatorRejectingTheEntity_SavesNothing()
+		{
+			RuntimeConfiguration.SetDependencyInjectionInfo(new[] { typeof(FreightValidator).Assembly }, new[] { "Runtime.Tests" });
+			try
+			{
+				var order = new OrdersEntity { CustomerId = "ALFKI", Freight = -1m };
+
+				Assert.IsType<FreightValidator>(order.Validator);
+				Assert.Throws<ORMEntityValidationException>(() => order.Save());
+				Assert.Equal(7L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
+			}
+			finally
+			{
+				RuntimeConfiguration.SetDependencyInjectionInfo(new System.Reflection.Assembly[0], null);
+			}
+		}
+	}
+
+
+	/// <summary>Validator injected into the orders: a negative freight can't be saved.</summary>
+	[DependencyInjectionInfo(typeof(OrdersEntity), "Validator")]
+	public class FreightValidator : ValidatorBase
+	{
+		public override void ValidateEntityBeforeSave(IEntityCore involvedEntity)
+		{
+			if(((OrdersEntity)involvedEntity).Freight < 0m)
+			{
+				throw new ORMEntityValidationException("The freight can't be negative.", involvedEntity);
+			}
+		}
 	}
 }
