@@ -57,6 +57,12 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 					}
 				}
 			}
+			// an entity is also handed to the injecting functions set with a service provider (RuntimeConfiguration.SetDependencyInjectionInfo).
+			IEntityCore entity = injectionTarget as IEntityCore;
+			if(entity != null)
+			{
+				GetInstance().InjectThroughServiceProvider(entity);
+			}
 		}
 	}
 }

@@ -37,6 +37,7 @@ namespace NorthwindExample
 			InsertUpdateAndDelete();
 			UpdateAndDeleteMulti();
 			CommitAndRollBack();
+			EntityServices.Run();
 			return 0;
 		}
 

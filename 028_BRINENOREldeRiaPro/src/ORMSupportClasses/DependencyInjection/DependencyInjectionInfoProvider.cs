@@ -17,6 +17,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		private readonly Dictionary<Type, object> _singletons = new Dictionary<Type, object>();
 		private IServiceProvider _injectableProvider;
 		private Action<IServiceProvider, IEntityCore>[] _injectingFuncs;
+		private DependencyInjectionConfigInformation _discoveredFrom;
 		#endregion
 
 		#region Class Methods
@@ -47,6 +48,60 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				_injectables = found;
 				_singletons.Clear();
+				_discoveredFrom = null;
+			}
+		}
+
+
+		/// <summary>
+		/// Performs the automatic discovery (DependencyInjectionDiscoveryInformation) when it's switched on and hasn't run for its current
+		/// configuration: the injectables of the entry assembly and of the configuration's additional assemblies, in the namespaces of its
+		/// namespace filter fragments, are added to the known ones.
+		/// </summary>
+		private void DiscoverIfRequired()
+		{
+			DependencyInjectionConfigInformation configInformation = DependencyInjectionDiscoveryInformation.ConfigInformation;
+			if(!DependencyInjectionDiscoveryInformation.PerformAutoDiscoveryDependencyInjectionInformation || (configInformation == null) ||
+			   (configInformation == _discoveredFrom))
+			{
+				return;
+			}
+			List<Assembly> assemblies = new List<Assembly>(configInformation.AdditionalAssemblies);
+			Assembly entryAssembly = Assembly.GetEntryAssembly();
+			if((entryAssembly != null) && !assemblies.Contains(entryAssembly))
+			{
+				assemblies.Add(entryAssembly);
+			}
+			List<KeyValuePair<Type, DependencyInjectionInfoAttribute>> known = _injectables;
+			Init(assemblies, configInformation.NamespaceFilterFragments);
+			lock(_semaphore)
+			{
+				_injectables.AddRange(known.Where(k => !_injectables.Contains(k)));
+				_discoveredFrom = configInformation;
+			}
+		}
+
+
+		/// <summary>
+		/// Hands the entity specified to the injecting functions set with the service provider, which inject its services into it.
+		/// </summary>
+		/// <param name="entity">The entity.</param>
+		internal void InjectThroughServiceProvider(IEntityCore entity)
+		{
+			IServiceProvider injectableProvider;
+			Action<IServiceProvider, IEntityCore>[] injectingFuncs;
+			lock(_semaphore)
+			{
+				injectableProvider = _injectableProvider;
+				injectingFuncs = _injectingFuncs;
+			}
+			if((injectableProvider == null) || (injectingFuncs == null))
+			{
+				return;
+			}
+			foreach(Action<IServiceProvider, IEntityCore> injectingFunc in injectingFuncs)
+			{
+				injectingFunc(injectableProvider, entity);
 			}
 		}
 
@@ -67,13 +122,13 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
-		/// Gets the instances to inject into an object of the type specified, per property name. An entity is also handed to the injecting
-		/// functions set with the service provider.
+		/// Gets the instances to inject into an object of the type specified, per property name (after the automatic discovery, if switched on).
 		/// </summary>
 		/// <param name="targetType">The type of the object.</param>
 		/// <returns>the instances per property name, or null if there's nothing to inject</returns>
 		internal Dictionary<string, InjectionValue> GetInstancesToInject(Type targetType)
 		{
+			DiscoverIfRequired();
 			Dictionary<string, InjectionValue> toReturn = null;
 			lock(_semaphore)
 			{

@@ -119,6 +119,16 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 					FillFields(entityFields, row);
 					IEntity entity = factory.Create(entityFields);
 					entity.IsNew = false;
+					IEntityCoreInternal entityInternal = entity as IEntityCoreInternal;
+					if((entityInternal != null) && !entityInternal.CallOnCanLoadEntity())
+					{
+						// a denied load: the entity is thrown away or returned without its data, as its authorizer hints.
+						if(entityInternal.CallOnGetFetchNewAuthorizationFailureResultHint() == FetchNewAuthorizationFailureResultHint.ThrowAway)
+						{
+							continue;
+						}
+						entity.Fields = factory.CreateFields();
+					}
 					if(contextToUse != null)
 					{
 						entity.ActiveContext = contextToUse;

@@ -63,6 +63,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <param name="updateRestriction">An extra filter for the update (e.g. a concurrency predicate). Can be null.</param>
 		/// <returns>true if the save succeeded or there was nothing to save</returns>
 		/// <exception cref="ORMEntityIsDeletedException">when the entity was deleted.</exception>
+		/// <exception cref="ORMConcurrencyException">when an update under a restriction (given, or the concurrency predicate) touched no row.</exception>
 		public virtual bool Save(IPredicate updateRestriction)
 		{
 			if(this.Fields.State == EntityState.Deleted)
@@ -93,6 +94,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 					updateRestriction = GetConcurrencyPredicate(ConcurrencyPredicateType.Save);
 				}
 				succeeded = dao.UpdateExisting(this.Fields, this.Transaction, updateRestriction);
+				if(!succeeded && (updateRestriction != null))
+				{
+					throw new ORMConcurrencyException("The entity wasn't updated: its row no longer matches the update restriction (it was changed or deleted by another party).", this);
+				}
 			}
 			if(!succeeded)
 			{
@@ -131,6 +136,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <param name="deleteRestriction">An extra filter (e.g. a concurrency predicate). Can be null.</param>
 		/// <returns>true if the row was deleted</returns>
 		/// <exception cref="ORMGeneralOperationException">when the entity is new.</exception>
+		/// <exception cref="ORMConcurrencyException">when a delete under a restriction (given, or the concurrency predicate) touched no row.</exception>
 		public virtual bool Delete(IPredicate deleteRestriction)
 		{
 			if(this.IsNew)
@@ -147,6 +153,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				deleteRestriction = GetConcurrencyPredicate(ConcurrencyPredicateType.Delete);
 			}
 			bool succeeded = CreateDAOInstance().DeleteExisting(this.Fields, this.Transaction, deleteRestriction);
+			if(!succeeded && (deleteRestriction != null))
+			{
+				throw new ORMConcurrencyException("The entity wasn't deleted: its row no longer matches the delete restriction (it was changed or deleted by another party).", this);
+			}
 			if(succeeded)
 			{
 				CallOnAuditDeleteOfEntity();

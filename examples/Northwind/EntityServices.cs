@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind;
+using Northwind.CollectionClasses;
+using Northwind.EntityClasses;
+using Northwind.HelperClasses;
+
+namespace NorthwindExample
+{
+	/// <summary>
+	/// The entity services of the runtime on the Northwind entities, one short step per service, printing what the service did.
+	/// </summary>
+	public static class EntityServices
+	{
+		/// <summary>
+		/// Runs the steps, on the database the runtime is configured with.
+		/// </summary>
+		public static void Run()
+		{
+			ValidatorRejectsValues();
+			AuditorRecordsSaves();
+			AuthorizerDeniesSaves();
+			ConcurrencyPredicateGuardsUpdates();
+			DependencyInjection();
+		}
+
+
+		private static void ValidatorRejectsValues()
+		{
+			Step("Validation: a validator rejects a negative freight on set and an empty ship city on save");
+			OrdersEntity order = new OrdersEntity(1) { Validator = new OrderValidator() };
+			order.Freight = -5m;
+			Console.WriteLine("  freight after setting -5: {0:0.00}, error of the field: '{1}'", order.Freight, ((IDataErrorInfo)order)["Freight"]);
+			order.ShipCity = string.Empty;
+			try
+			{
+				order.Save();
+			}
+			catch(ORMEntityValidationException ex)
+			{
+				Console.WriteLine("  save refused: {0}", ex.Message);
+			}
+		}
+
+
+		private static void AuditorRecordsSaves()
+		{
+			Step("Auditing: an auditor records the saves of a new order");
+			OrderAuditor auditor = new OrderAuditor();
+			OrdersEntity order = new OrdersEntity { AuditorToUse = auditor, CustomerId = "RHEIN", ShipCity = "Bonn" };
+			order.Save();
+			order.ShipCity = "Koblenz";
+			order.Save();
+			order.Delete();
+			Console.WriteLine("  audit trail: {0}", string.Join(", ", auditor.Entries));
+		}
+
+
+		private static void AuthorizerDeniesSaves()
+		{
+			Step("Authorization: an authorizer denies saving existing orders");
+			OrdersEntity order = new OrdersEntity(2) { AuthorizerToUse = new NoUpdatesAuthorizer() };
+			order.ShipCity = "Bremen";
+			Console.WriteLine("  save returned {0}; ship city in the database: {1}", order.Save(), new OrdersEntity(2).ShipCity);
+		}
+
+
+		private static void ConcurrencyPredicateGuardsUpdates()
+		{
+			Step("Concurrency: an order changed by another party after the fetch isn't overwritten");
+			OrdersEntity order = new OrdersEntity(3) { ConcurrencyPredicateFactoryToUse = new FreightUnchangedFactory() };
+			OrdersEntity otherParty = new OrdersEntity(3);
+			otherParty.Freight = 9m;
+			otherParty.Save();
+			order.ShipCity = "Grenoble";
+			try
+			{
+				order.Save();
+			}
+			catch(ORMConcurrencyException ex)
+			{
+				Console.WriteLine("  save refused: {0}", ex.Message);
+			}
+		}
+
+
+		private static void DependencyInjection()
+		{
+			Step("Dependency injection: new orders get the validator marked for them and the services of a service provider");
+			RuntimeConfiguration.SetDependencyInjectionInfo(new[] { typeof(OrderValidator).Assembly }, new[] { "NorthwindExample" });
+			RuntimeConfiguration.SetDependencyInjectionInfo(new ServiceProvider(new OrderAuditor()),
+															(provider, entity) => ((EntityBase)entity).AuditorToUse = (IAuditor)provider.GetService(typeof(IAuditor)));
+			OrdersEntity order = new OrdersEntity();
+			Console.WriteLine("  validator: {0}, auditor: {1}", order.Validator.GetType().Name, order.AuditorToUse.GetType().Name);
+			RuntimeConfiguration.SetDependencyInjectionInfo(new System.Reflection.Assembly[0], null);
+			RuntimeConfiguration.SetDependencyInjectionInfo(new ServiceProvider(null));
+		}
+
+
+		private static void Step(string title)
+		{
+			Console.WriteLine();
+			Console.WriteLine(title);
+		}
+	}
+
+
+	/// <summary>
+	/// Validator of the orders: a negative freight is rejected on set, an empty ship city before save. Injected into every new order when the
+	/// dependency injection info is set (see the DependencyInjection step).
+	/// </summary>
+	[DependencyInjectionInfo(typeof(OrdersEntity), "Validator")]
+	public class OrderValidator : ValidatorBase
+	{
+		/// <summary>Rejects a negative freight, reporting it as the field's error.</summary>
+		public override bool ValidateFieldValue(IEntityCore involvedEntity, int fieldIndex, object value)
+		{
+			if((fieldIndex == (int)OrdersFieldIndex.Freight) && ((decimal?)value < 0m))
+			{
+				((EntityBase)involvedEntity).SetEntityFieldError("Freight", "the freight can't be negative", false);
+				return false;
+			}
+			return true;
+		}
+
+		/// <summary>Rejects an order without ship city.</summary>
+		public override void ValidateEntityBeforeSave(IEntityCore involvedEntity)
+		{
+			if(string.IsNullOrEmpty(((OrdersEntity)involvedEntity).ShipCity))
+			{
+				throw new ORMEntityValidationException("an order needs a ship city", involvedEntity);
+			}
+		}
+	}
+
+
+	/// <summary>Auditor which records the inserts, updates and deletes of orders.</summary>
+	public class OrderAuditor : IAuditor
+	{
+		/// <summary>Gets the recorded entries.</summary>
+		public List<string> Entries { get; } = new List<string>();
+
+		/// <summary>No transaction is needed: the entries are kept in memory.</summary>
+		public bool RequiresTransactionForAuditEntities(SingleStatementQueryAction actionToStart) { return false; }
+		/// <summary>Not recorded.</summary>
+		public void AuditEntityFieldGet(IEntityCore entity, int fieldIndex) { }
+		/// <summary>Not recorded.</summary>
+		public void AuditEntityFieldSet(IEntityCore entity, int fieldIndex, object originalValue) { }
+		/// <summary>Not recorded.</summary>
+		public void AuditDereferenceOfRelatedEntity(IEntityCore entity, IEntityCore relatedEntity, string mappedFieldName) { }
+		/// <summary>Not recorded.</summary>
+		public void AuditReferenceOfRelatedEntity(IEntityCore entity, IEntityCore relatedEntity, string mappedFieldName) { }
+		/// <summary>Records the insert.</summary>
+		public void AuditInsertOfNewEntity(IEntityCore entity) { this.Entries.Add("inserted order " + ((OrdersEntity)entity).OrderId); }
+		/// <summary>Records the update.</summary>
+		public void AuditUpdateOfExistingEntity(IEntityCore entity) { this.Entries.Add("updated order " + ((OrdersEntity)entity).OrderId); }
+		/// <summary>Not recorded.</summary>
+		public void AuditDirectUpdateOfEntities(IEntityCore entity, IPredicate filter, IRelationCollection relations, int numberOfEntitiesUpdated) { }
+		/// <summary>Records the delete.</summary>
+		public void AuditDeleteOfEntity(IEntityCore entity) { this.Entries.Add("deleted order " + ((OrdersEntity)entity).OrderId); }
+		/// <summary>Not recorded.</summary>
+		public void AuditLoadOfEntity(IEntityCore entity) { }
+		/// <summary>Not recorded.</summary>
+		public void AuditDirectDeleteOfEntities(Type typeOfEntity, IPredicate filter, IRelationCollection relations, int numberOfEntitiesDeleted) { }
+		/// <summary>Not recorded.</summary>
+		public void AuditDirectInsertOfEntities(Type typeOfEntity, BRINENOR.EldeRia.Pro.QuerySpec.DynamicQuery selectQuery, int numberOfEntitiesInserted) { }
+	}
+
+
+	/// <summary>Authorizer which allows everything but saving an existing entity.</summary>
+	public class NoUpdatesAuthorizer : IAuthorizer
+	{
+		/// <summary>A denied load throws the entity away.</summary>
+		public FetchNewAuthorizationFailureResultHint GetFetchNewAuthorizationFailureResultHint() { return FetchNewAuthorizationFailureResultHint.ThrowAway; }
+		/// <summary>Allowed.</summary>
+		public bool CanGetFieldValue(IEntityCore entity, int fieldIndex) { return true; }
+		/// <summary>Allowed.</summary>
+		public bool CanSetFieldValue(IEntityCore entity, int fieldIndex) { return true; }
+		/// <summary>Allowed.</summary>
+		public bool CanLoadEntity(IEntityCore entity) { return true; }
+		/// <summary>Allowed.</summary>
+		public bool CanSaveNewEntity(IEntityCore entity) { return true; }
+		/// <summary>Denied.</summary>
+		public bool CanSaveExistingEntity(IEntityCore entity) { return false; }
+		/// <summary>Allowed.</summary>
+		public bool CanBatchUpdateEntitiesDirectly(IEntityCore entity) { return true; }
+		/// <summary>Allowed.</summary>
+		public bool CanBatchDeleteEntitiesDirectly(Type typeOfEntity) { return true; }
+		/// <summary>Allowed.</summary>
+		public bool CanBatchInsertEntitiesDirectly(Type typeOfEntity) { return true; }
+		/// <summary>Allowed.</summary>
+		public bool CanDeleteEntity(IEntityCore entity) { return true; }
+	}
+
+
+	/// <summary>Concurrency predicate factory: an order is only updated or deleted while its freight in the database is the one fetched.</summary>
+	public class FreightUnchangedFactory : IConcurrencyPredicateFactory
+	{
+		/// <summary>Creates the filter on the fetched freight.</summary>
+		public IPredicateExpression CreatePredicate(ConcurrencyPredicateType predicateTypeToCreate, object containingEntity)
+		{
+			IPredicateExpression toReturn = new PredicateExpression();
+			toReturn.Add(new FieldCompareValuePredicate(OrdersFields.Freight, ComparisonOperator.Equal,
+														((OrdersEntity)containingEntity).Fields[(int)OrdersFieldIndex.Freight].DbValue));
+			return toReturn;
+		}
+	}
+
+
+	/// <summary>Service provider which serves the one service it was given.</summary>
+	public class ServiceProvider : IServiceProvider
+	{
+		private readonly object _service;
+
+		/// <summary>CTor</summary>
+		public ServiceProvider(object service)
+		{
+			_service = service;
+		}
+
+		/// <summary>Gets the service if it's of the type specified.</summary>
+		public object GetService(Type serviceType)
+		{
+			return serviceType.IsInstanceOfType(_service) ? _service : null;
+		}
+	}
+}

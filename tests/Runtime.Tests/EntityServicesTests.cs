@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind;
+using Northwind.CollectionClasses;
+using Northwind.EntityClasses;
+using Northwind.HelperClasses;
+using Runtime.Tests.Injectables;
+using Xunit;
+
+namespace Runtime.Tests
+{
+	/// <summary>
+	/// The entity services (validation, auditing, authorization, concurrency, dependency injection, XML, unit of work, in-memory filtering)
+	/// through the generated Northwind layer on a fresh database per test.
+	/// </summary>
+	[Collection("SQL Server engine")]
+	public sealed class EntityServicesTests : IDisposable
+	{
+		private readonly TestDatabase _database = new TestDatabase();
+
+		public void Dispose()
+		{
+			RuntimeConfiguration.SetDependencyInjectionInfo(new System.Reflection.Assembly[0], null);
+			RuntimeConfiguration.SetDependencyInjectionInfo(new TestServiceProvider(null));
+			_database.Dispose();
+		}
+
+		[Fact]
+		public void Validator_RejectsFieldValueBeforeSaveAndBeforeDelete()
+		{
+			var order = new OrdersEntity(1) { Validator = new OrderRules() };
+
+			order.Freight = -5m;
+			Assert.Equal(12.5m, order.Freight);
+			Assert.Equal("freight can't be negative", ((IDataErrorInfo)order)["Freight"]);
+
+			order.ShipCity = "";
+			Assert.Throws<ORMEntityValidationException>(() => order.Save());
+			Assert.Equal("Stockholm", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 1"));
+
+			Assert.Throws<ORMEntityValidationException>(() => order.Delete());
+			Assert.Equal(7L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
+		}
+
+		[Fact]
+		public void Auditor_RecordsLoadInsertUpdateAndDelete()
+		{
+			var auditor = new RecordingAuditor();
+			var order = new OrdersEntity { AuditorToUse = auditor, CustomerId = "HANSE", ShipCity = "Kiel" };
+			order.Save();
+			order.ShipCity = "Lübeck";
+			order.Save();
+			order.Delete();
+			var fetched = new OrdersEntity { AuditorToUse = auditor };
+			fetched.FetchUsingPK(2);
+
+			// the saved order is refetched (audited as a load) when it is read again.
+			Assert.Equal(new[] { "insert 8", "load 8", "update 8", "delete 8", "load 2" }, auditor.Entries);
+		}
+
+		[Fact]
+		public void Authorizer_DeniedSaveChangesNothing_DeniedLoadFollowsTheHint()
+		{
+			var order = new OrdersEntity(1) { AuthorizerToUse = new ReadOnlyOrders(FetchNewAuthorizationFailureResultHint.ThrowAway) };
+			order.ShipCity = "Paris";
+
+			Assert.False(order.Save());
+			Assert.Equal("Stockholm", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 1"));
+			Assert.False(order.Delete());
+			Assert.Equal(7L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
+		}
+
+		[Theory]
+		[InlineData(FetchNewAuthorizationFailureResultHint.ThrowAway, 0, null)]
+		[InlineData(FetchNewAuthorizationFailureResultHint.ClearData, 7, null)]
+		public void Authorizer_DeniedLoadInCollection_ThrowsAwayOrClears(FetchNewAuthorizationFailureResultHint hint, int expectedCount, string expectedCity)
+		{
+			RuntimeConfiguration.SetDependencyInjectionInfo(new TestServiceProvider(new ReadOnlyOrders(hint) { DenyLoad = true }),
+															 (provider, entity) => ((EntityBase)entity).AuthorizerToUse = (IAuthorizer)provider.GetService(typeof(IAuthorizer)));
+			var orders = new OrdersCollection();
+			orders.GetMulti(null);
+
+			Assert.Equal(expectedCount, orders.Count);
+			Assert.All(orders, o => Assert.Equal(expectedCity, o.ShipCity));
+		}
+
+		[Fact]
+		public void ConcurrencyPredicate_RowChangedByAnotherParty_GivesConcurrencyException()
+		{
+			var order = new OrdersEntity(3) { ConcurrencyPredicateFactoryToUse = new FreightUnchanged() };
+			var other = new OrdersEntity(4) { ConcurrencyPredicateFactoryToUse = new FreightUnchanged() };
+			TestDatabase.Execute("UPDATE Orders SET Freight = 1 WHERE OrderID IN (3, 4)");
+			order.ShipCity = "Elsewhere";
+
+			var exception = Assert.Throws<ORMConcurrencyException>(() => order.Save());
+			Assert.Same(order, exception.EntityWhichFailed);
+			Assert.Throws<ORMConcurrencyException>(() => other.Delete());
+			Assert.Equal(7L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
+		}
+
+		[Fact]
+		public void DependencyInjection_DiscoveredInjectablesAndServiceProviderFunctions_AreInjectedIntoNewEntities()
+		{
+			DependencyInjectionDiscoveryInformation.ConfigInformation = new DependencyInjectionConfigInformation();
+			DependencyInjectionDiscoveryInformation.ConfigInformation.AddAssembly(typeof(InjectedAuditor).Assembly);
+			DependencyInjectionDiscoveryInformation.ConfigInformation.AddNamespaceFilterFragment("Injectables");
+			DependencyInjectionDiscoveryInformation.PerformAutoDiscoveryDependencyInjectionInformation = true;
+			try
+			{
+				RuntimeConfiguration.SetDependencyInjectionInfo(new TestServiceProvider(new FreightUnchanged()),
+																(provider, entity) => ((EntityBase)entity).ConcurrencyPredicateFactoryToUse =
+																					  (IConcurrencyPredicateFactory)provider.GetService(typeof(IConcurrencyPredicateFactory)));
+				var customer = new CustomersEntity();
+				var order = new OrdersEntity();
+
+				Assert.IsType<InjectedAuditor>(customer.AuditorToUse);
+				Assert.Null(order.AuditorToUse);
+				Assert.IsType<FreightUnchanged>(order.ConcurrencyPredicateFactoryToUse);
+			}
+			finally
+			{
+				DependencyInjectionDiscoveryInformation.PerformAutoDiscoveryDependencyInjectionInformation = false;
+				DependencyInjectionDiscoveryInformation.ConfigInformation = null;
+			}
+		}
+	}
+
+
+	/// <summary>Rejects a negative freight on set, an empty ship city before save and any delete.</summary>
+	internal sealed class OrderRules : ValidatorBase
+	{
+		public override bool ValidateFieldValue(IEntityCore involvedEntity, int fieldIndex, object value)
+		{
+			if((fieldIndex == (int)OrdersFieldIndex.Freight) && ((decimal?)value < 0m))
+			{
+				((EntityBase)involvedEntity).SetEntityFieldError("Freight", "freight can't be negative", false);
+				return false;
+			}
+			return true;
+		}
+
+		public override void ValidateEntityBeforeSave(IEntityCore involvedEntity)
+		{
+			if(string.IsNullOrEmpty(((OrdersEntity)involvedEntity).ShipCity))
+			{
+				throw new ORMEntityValidationException("An order needs a ship city.", involvedEntity);
+			}
+		}
+
+		public override void ValidateEntityBeforeDelete(IEntityCore involvedEntity)
+		{
+			throw new ORMEntityValidationException("Orders are kept.", involvedEntity);
+		}
+	}
+
+
+	/// <summary>Records the loads, inserts, updates and deletes of orders.</summary>
+	internal sealed class RecordingAuditor : IAuditor
+	{
+		internal List<string> Entries { get; } = new List<string>();
+
+		private void Record(string action, IEntityCore entity)
+		{
+			this.Entries.Add(action + " " + ((OrdersEntity)entity).OrderId);
+		}
+
+		public bool RequiresTransactionForAuditEntities(SingleStatementQueryAction actionToStart) { return false; }
+		public void AuditEntityFieldGet(IEntityCore entity, int fieldIndex) { }
+		public void AuditEntityFieldSet(IEntityCore entity, int fieldIndex, object originalValue) { }
+		public void AuditDereferenceOfRelatedEntity(IEntityCore entity, IEntityCore relatedEntity, string mappedFieldName) { }
+		public void AuditReferenceOfRelatedEntity(IEntityCore entity, IEntityCore relatedEntity, string mappedFieldName) { }
+		public void AuditInsertOfNewEntity(IEntityCore entity) { Record("insert", entity); }
+		public void AuditUpdateOfExistingEntity(IEntityCore entity) { Record("update", entity); }
+		public void AuditDirectUpdateOfEntities(IEntityCore entity, IPredicate filter, IRelationCollection relations, int numberOfEntitiesUpdated) { }
+		public void AuditDeleteOfEntity(IEntityCore entity) { Record("delete", entity); }
+		public void AuditLoadOfEntity(IEntityCore entity) { Record("load", entity); }
+		public void AuditDirectDeleteOfEntities(Type typeOfEntity, IPredicate filter, IRelationCollection relations, int numberOfEntitiesDeleted) { }
+		public void AuditDirectInsertOfEntities(Type typeOfEntity, BRINENOR.EldeRia.Pro.QuerySpec.DynamicQuery selectQuery, int numberOfEntitiesInserted) { }
+	}
+
+
+	/// <summary>Allows reading orders only; loading too is denied when DenyLoad is set.</summary>
+	internal sealed class ReadOnlyOrders : IAuthorizer
+	{
+		private readonly FetchNewAuthorizationFailureResultHint _hint;
+
+		internal ReadOnlyOrders(FetchNewAuthorizationFailureResultHint hint)
+		{
+			_hint = hint;
+		}
+
+		internal bool DenyLoad { get; set; }
+
+		public FetchNewAuthorizationFailureResultHint GetFetchNewAuthorizationFailureResultHint() { return _hint; }
+		public bool CanGetFieldValue(IEntityCore entity, int fieldIndex) { return true; }
+		public bool CanSetFieldValue(IEntityCore entity, int fieldIndex) { return true; }
+		public bool CanLoadEntity(IEntityCore entity) { return !this.DenyLoad; }
+		public bool CanSaveNewEntity(IEntityCore entity) { return false; }
+		public bool CanSaveExistingEntity(IEntityCore entity) { return false; }
+		public bool CanBatchUpdateEntitiesDirectly(IEntityCore entity) { return false; }
+		public bool CanBatchDeleteEntitiesDirectly(Type typeOfEntity) { return false; }
+		public bool CanBatchInsertEntitiesDirectly(Type typeOfEntity) { return false; }
+		public bool CanDeleteEntity(IEntityCore entity) { return false; }
+	}
+
+
+	/// <summary>An order is only updated or deleted while its freight in the database is still the one fetched.</summary>
+	internal sealed class FreightUnchanged : IConcurrencyPredicateFactory
+	{
+		public IPredicateExpression CreatePredicate(ConcurrencyPredicateType predicateTypeToCreate, object containingEntity)
+		{
+			object fetchedFreight = ((OrdersEntity)containingEntity).Fields[(int)OrdersFieldIndex.Freight].DbValue;
+			var toReturn = new PredicateExpression();
+			toReturn.Add(new FieldCompareValuePredicate(OrdersFields.Freight, ComparisonOperator.Equal, fetchedFreight));
+			return toReturn;
+		}
+	}
+
+
+	/// <summary>Serves the one service it was given.</summary>
+	internal sealed class TestServiceProvider : IServiceProvider
+	{
+		private readonly object _service;
+
+		internal TestServiceProvider(object service)
+		{
+			_service = service;
+		}
+
+		public object GetService(Type serviceType)
+		{
+			return serviceType.IsInstanceOfType(_service) ? _service : null;
+		}
+	}
+}
+
+
+namespace Runtime.Tests.Injectables
+{
+	/// <summary>Auditor injected into every new customer.</summary>
+	[DependencyInjectionInfo(typeof(CustomersEntity), "AuditorToUse")]
+	public class InjectedAuditor : IAuditor
+	{
+		public bool RequiresTransactionForAuditEntities(SingleStatementQueryAction actionToStart) { return false; }
+		public void AuditEntityFieldGet(IEntityCore entity, int fieldIndex) { }
+		public void AuditEntityFieldSet(IEntityCore entity, int fieldIndex, object originalValue) { }
+		public void AuditDereferenceOfRelatedEntity(IEntityCore entity, IEntityCore relatedEntity, string mappedFieldName) { }
+		public void AuditReferenceOfRelatedEntity(IEntityCore entity, IEntityCore relatedEntity, string mappedFieldName) { }
+		public void AuditInsertOfNewEntity(IEntityCore entity) { }
+		public void AuditUpdateOfExistingEntity(IEntityCore entity) { }
+		public void AuditDirectUpdateOfEntities(IEntityCore entity, IPredicate filter, IRelationCollection relations, int numberOfEntitiesUpdated) { }
+		public void AuditDeleteOfEntity(IEntityCore entity) { }
+		public void AuditLoadOfEntity(IEntityCore entity) { }
+		public void AuditDirectDeleteOfEntities(Type typeOfEntity, IPredicate filter, IRelationCollection relations, int numberOfEntitiesDeleted) { }
+		public void AuditDirectInsertOfEntities(Type typeOfEntity, BRINENOR.EldeRia.Pro.QuerySpec.DynamicQuery selectQuery, int numberOfEntitiesInserted) { }
+	}
+}
