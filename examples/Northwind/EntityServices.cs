@@ -24,6 +24,7 @@ namespace NorthwindExample
 			AuthorizerDeniesSaves();
 			ConcurrencyPredicateGuardsUpdates();
 			DependencyInjection();
+			XmlRoundTrip();
 		}
 
 
@@ -96,6 +97,27 @@ namespace NorthwindExample
 			Console.WriteLine("  validator: {0}, auditor: {1}", order.Validator.GetType().Name, order.AuditorToUse.GetType().Name);
 			RuntimeConfiguration.SetDependencyInjectionInfo(new System.Reflection.Assembly[0], null);
 			RuntimeConfiguration.SetDependencyInjectionInfo(new ServiceProvider(null));
+		}
+
+
+		private static void XmlRoundTrip()
+		{
+			Step("XML: order 6 written in the compact format and read back into a new entity; the shippers in the verbose format");
+			OrdersEntity order = new OrdersEntity(6);
+			order.ShipCity = "Uppsala";
+			string xml;
+			order.WriteXml(XmlFormatAspect.Compact25 | XmlFormatAspect.DatesInXmlDataType, out xml);
+			Console.WriteLine("  {0}", xml);
+			OrdersEntity read = new OrdersEntity();
+			read.ReadXml(xml);
+			Console.WriteLine("  read back: order {0}, ordered {1:yyyy-MM-dd}, ship city {2}, new: {3}, changed: {4}", read.OrderId, read.OrderDate, read.ShipCity,
+							  read.IsNew, read.IsDirty);
+			ShippersCollection shippers = new ShippersCollection();
+			shippers.GetMulti(null);
+			shippers.WriteXml(XmlFormatAspect.None, out xml);
+			ShippersCollection readShippers = new ShippersCollection();
+			readShippers.ReadXml(xml);
+			Console.WriteLine("  {0} characters of XML; read back: {1} shippers, the first {2}", xml.Length, readShippers.Count, readShippers[0].CompanyName);
 		}
 
 

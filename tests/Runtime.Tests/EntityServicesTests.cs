@@ -126,6 +126,36 @@ namespace Runtime.Tests
 				DependencyInjectionDiscoveryInformation.ConfigInformation = null;
 			}
 		}
+
+		[Theory]
+		[InlineData(XmlFormatAspect.None)]
+		[InlineData(XmlFormatAspect.Compact25 | XmlFormatAspect.MLTextInCDataBlocks | XmlFormatAspect.DatesInXmlDataType)]
+		[InlineData(XmlFormatAspect.Compact25)]
+		public void Xml_EntityAndCollectionRoundTrip_KeepValuesAndState(XmlFormatAspect aspects)
+		{
+			var order = new OrdersEntity(5);
+			order.ShipCity = "Köln <am Rhein>";
+			string xml;
+			order.WriteXml(aspects, out xml);
+			var read = new OrdersEntity();
+			read.ReadXml(xml);
+
+			Assert.False(read.IsNew);
+			Assert.True(read.IsDirty);
+			Assert.Equal(new DateTime(2024, 3, 4), read.OrderDate);
+			Assert.Null(read.ShippedDate);
+			Assert.Equal(21m, read.Freight);
+			Assert.True(read.Save());
+			Assert.Equal("Köln <am Rhein>", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 5"));
+
+			var orders = new OrdersCollection();
+			orders.GetMulti(new FieldCompareValuePredicate(OrdersFields.CustomerId, ComparisonOperator.Equal, "HANSE"));
+			orders.WriteXml(aspects, out xml);
+			var readOrders = new OrdersCollection();
+			readOrders.ReadXml(xml);
+			Assert.Equal(orders.Select(o => o.OrderId + o.ShipName), readOrders.Select(o => o.OrderId + o.ShipName));
+			Assert.All(readOrders, o => Assert.False(o.IsNew || o.IsDirty));
+		}
 	}
 
 

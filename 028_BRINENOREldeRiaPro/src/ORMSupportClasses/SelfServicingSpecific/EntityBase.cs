@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.Serialization;
+using System.Xml;
 
 namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 {
@@ -341,14 +343,226 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		}
 
 
+		#endregion
+
+		#region Xml methods
 		/// <summary>
-		/// Reads the entity from the XML node specified; the generated entity overrides this.
+		/// Writes the entity as an element of the name specified: its object id, type and state, and per field its value. In the compact format
+		/// (Compact25) a field is an element holding its value (flagged IsChanged / IsNull); otherwise it holds the current value and the db value
+		/// with their types, and the IsChanged and IsNull flags. The root element carries the aspects in its Format attribute.
+		/// </summary>
+		/// <param name="rootNodeName">The name of the element.</param>
+		/// <param name="writer">The writer.</param>
+		/// <param name="processedObjectIDs">The entities written so far, per object id.</param>
+		/// <param name="aspects">The format aspects.</param>
+		/// <param name="isRootElement">if set to <c>true</c> the element is the root of the document.</param>
+		/// <param name="emitEntityType">not used: the type is always written.</param>
+		protected internal override void Entity2Xml(string rootNodeName, XmlWriter writer, Dictionary<Guid, IEntityCore> processedObjectIDs, XmlFormatAspect aspects,
+													bool isRootElement, bool emitEntityType)
+		{
+			writer.WriteStartElement(rootNodeName);
+			if(isRootElement)
+			{
+				writer.WriteAttributeString("Format", ((int)aspects).ToString(CultureInfo.InvariantCulture));
+			}
+			writer.WriteAttributeString("Type", GetType().FullName);
+			writer.WriteAttributeString("ObjectID", this.ObjectID.ToString());
+			processedObjectIDs[this.ObjectID] = this;
+			bool isCompact = (aspects & XmlFormatAspect.Compact25) == XmlFormatAspect.Compact25;
+			if(isCompact)
+			{
+				writer.WriteAttributeString("IsNew", XmlConvert.ToString(this.IsNew));
+				writer.WriteAttributeString("IsDirty", XmlConvert.ToString(this.Fields.IsDirty));
+				writer.WriteAttributeString("State", this.Fields.State.ToString());
+			}
+			else
+			{
+				writer.WriteStartElement("Fields");
+			}
+			for(int i = 0; i < this.Fields.Count; i++)
+			{
+				IEntityField field = this.Fields[i];
+				writer.WriteStartElement(field.Name);
+				if(isCompact)
+				{
+					if(field.IsChanged)
+					{
+						writer.WriteAttributeString("IsChanged", XmlConvert.ToString(true));
+					}
+					if(field.CurrentValue == null)
+					{
+						writer.WriteAttributeString("IsNull", XmlConvert.ToString(true));
+					}
+					WriteXmlValue(writer, field.CurrentValue, aspects);
+				}
+				else
+				{
+					WriteXmlValueElement(writer, "CurrentValue", field.CurrentValue, aspects);
+					WriteXmlValueElement(writer, "DbValue", field.DbValue, aspects);
+					writer.WriteElementString("IsChanged", XmlConvert.ToString(field.IsChanged));
+					writer.WriteElementString("IsNull", XmlConvert.ToString(field.IsNull));
+				}
+				writer.WriteEndElement();
+			}
+			if(!isCompact)
+			{
+				writer.WriteEndElement();
+				writer.WriteElementString("IsNew", XmlConvert.ToString(this.IsNew));
+				writer.WriteElementString("IsDirty", XmlConvert.ToString(this.Fields.IsDirty));
+				writer.WriteElementString("EntityState", this.Fields.State.ToString());
+			}
+			writer.WriteEndElement();
+		}
+
+
+		/// <summary>
+		/// Reads the entity from the XML node specified (written with a non-compact format).
 		/// </summary>
 		/// <param name="node">The node.</param>
-		/// <param name="processedObjectIDs">The entities read so far.</param>
+		/// <param name="processedObjectIDs">The entities read so far, per object id.</param>
 		/// <param name="nodeEntityReferences">The references to resolve afterwards.</param>
-		protected internal override void Xml2Entity(System.Xml.XmlNode node, Dictionary<Guid, IEntityCore> processedObjectIDs, List<NodeEntityReference> nodeEntityReferences)
+		protected internal override void Xml2Entity(XmlNode node, Dictionary<Guid, IEntityCore> processedObjectIDs, List<NodeEntityReference> nodeEntityReferences)
 		{
+			ReadXmlElement((XmlElement)node, processedObjectIDs, GetXmlFormatAspects((XmlElement)node));
+		}
+
+
+		/// <summary>
+		/// Reads the entity from the element the reader is on (written with the compact format).
+		/// </summary>
+		/// <param name="reader">The reader.</param>
+		/// <param name="processedObjectIDs">The entities read so far, per object id.</param>
+		/// <param name="nodeEntityReferences">The references to resolve afterwards.</param>
+		protected internal override void Xml2Entity(XmlReader reader, Dictionary<Guid, IEntityCore> processedObjectIDs, List<NodeEntityReference> nodeEntityReferences)
+		{
+			reader.MoveToContent();
+			XmlElement element = (XmlElement)new XmlDocument().ReadNode(reader);
+			ReadXmlElement(element, processedObjectIDs, GetXmlFormatAspects(element));
+		}
+
+
+		/// <summary>
+		/// Reads the entity from the element specified, written by Entity2Xml with the aspects specified: new fields with the values, flags and
+		/// state read.
+		/// </summary>
+		/// <param name="element">The element.</param>
+		/// <param name="processedObjectIDs">The entities read so far, per object id.</param>
+		/// <param name="aspects">The format aspects the element was written with.</param>
+		internal void ReadXmlElement(XmlElement element, Dictionary<Guid, IEntityCore> processedObjectIDs, XmlFormatAspect aspects)
+		{
+			bool isCompact = (aspects & XmlFormatAspect.Compact25) == XmlFormatAspect.Compact25;
+			IEntityFields fields = CreateFields();
+			XmlNode fieldsNode = isCompact ? element : element["Fields"];
+			foreach(XmlNode node in fieldsNode.ChildNodes)
+			{
+				XmlElement fieldElement = node as XmlElement;
+				IEntityFieldCore field = (fieldElement == null) ? null : fields[fieldElement.LocalName];
+				if(field == null)
+				{
+					continue;
+				}
+				object currentValue;
+				object dbValue;
+				bool isChanged;
+				bool isNull;
+				if(isCompact)
+				{
+					isChanged = fieldElement.HasAttribute("IsChanged") && XmlConvert.ToBoolean(fieldElement.GetAttribute("IsChanged"));
+					isNull = fieldElement.HasAttribute("IsNull") && XmlConvert.ToBoolean(fieldElement.GetAttribute("IsNull"));
+					currentValue = isNull ? null : ReadXmlValue(field.DataType, fieldElement.InnerText, aspects);
+					dbValue = isChanged ? null : currentValue;
+				}
+				else
+				{
+					currentValue = ReadXmlValueElement(fieldElement["CurrentValue"], aspects);
+					dbValue = ReadXmlValueElement(fieldElement["DbValue"], aspects);
+					isChanged = XmlConvert.ToBoolean(fieldElement["IsChanged"].InnerText);
+					isNull = XmlConvert.ToBoolean(fieldElement["IsNull"].InnerText);
+				}
+				field.ForcedCurrentValueWrite(currentValue, dbValue);
+				field.IsChanged = isChanged;
+				field.IsNull = isNull;
+			}
+			this.Fields = fields;
+			this.IsNew = XmlConvert.ToBoolean(isCompact ? element.GetAttribute("IsNew") : element["IsNew"].InnerText);
+			this.Fields.IsDirty = XmlConvert.ToBoolean(isCompact ? element.GetAttribute("IsDirty") : element["IsDirty"].InnerText);
+			this.Fields.State = (EntityState)Enum.Parse(typeof(EntityState), isCompact ? element.GetAttribute("State") : element["EntityState"].InnerText);
+			if(element.HasAttribute("ObjectID"))
+			{
+				processedObjectIDs[new Guid(element.GetAttribute("ObjectID"))] = this;
+			}
+		}
+
+
+		/// <summary>
+		/// Gets the format aspects the element specified was written with (its Format attribute; none when absent).
+		/// </summary>
+		/// <param name="element">The element.</param>
+		/// <returns>the aspects</returns>
+		internal static XmlFormatAspect GetXmlFormatAspects(XmlElement element)
+		{
+			return element.HasAttribute("Format") ? (XmlFormatAspect)int.Parse(element.GetAttribute("Format"), CultureInfo.InvariantCulture) : XmlFormatAspect.None;
+		}
+
+
+		/// <summary>
+		/// Writes the value specified as an element of the name specified with its type in the Type attribute.
+		/// </summary>
+		private static void WriteXmlValueElement(XmlWriter writer, string elementName, object value, XmlFormatAspect aspects)
+		{
+			writer.WriteStartElement(elementName);
+			writer.WriteAttributeString("Type", (value == null) ? XmlHelper.UnknownTypeName : value.GetType().FullName);
+			WriteXmlValue(writer, value, aspects);
+			writer.WriteEndElement();
+		}
+
+
+		/// <summary>
+		/// Writes the value specified as text: a string in a CDATA block with MLTextInCDataBlocks, a date in the xml data type with
+		/// DatesInXmlDataType (otherwise as its ticks).
+		/// </summary>
+		private static void WriteXmlValue(XmlWriter writer, object value, XmlFormatAspect aspects)
+		{
+			if((value is string) && ((aspects & XmlFormatAspect.MLTextInCDataBlocks) == XmlFormatAspect.MLTextInCDataBlocks))
+			{
+				writer.WriteCData((string)value);
+			}
+			else if((value is DateTime) && ((aspects & XmlFormatAspect.DatesInXmlDataType) != XmlFormatAspect.DatesInXmlDataType))
+			{
+				writer.WriteString(((DateTime)value).Ticks.ToString(CultureInfo.InvariantCulture));
+			}
+			else if(value != null)
+			{
+				writer.WriteString(XmlHelper.ObjectToXmlValue(value));
+			}
+		}
+
+
+		/// <summary>
+		/// Reads the value of the element specified, written by WriteXmlValueElement.
+		/// </summary>
+		private static object ReadXmlValueElement(XmlElement element, XmlFormatAspect aspects)
+		{
+			string typeName = element.GetAttribute("Type");
+			if(typeName == XmlHelper.UnknownTypeName)
+			{
+				return null;
+			}
+			return ReadXmlValue(XmlHelper.FindType(typeName), element.InnerText, aspects);
+		}
+
+
+		/// <summary>
+		/// Reads a value of the type specified from the text specified, written by WriteXmlValue.
+		/// </summary>
+		private static object ReadXmlValue(Type valueType, string text, XmlFormatAspect aspects)
+		{
+			Type type = Nullable.GetUnderlyingType(valueType) ?? valueType;
+			if((type == typeof(DateTime)) && ((aspects & XmlFormatAspect.DatesInXmlDataType) != XmlFormatAspect.DatesInXmlDataType))
+			{
+				return new DateTime(long.Parse(text, CultureInfo.InvariantCulture));
+			}
+			return new XmlHelper().XmlValueToObject(type.FullName, text);
 		}
 		#endregion
 

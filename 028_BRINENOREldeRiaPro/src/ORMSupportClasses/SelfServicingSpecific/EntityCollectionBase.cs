@@ -2,7 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
+using System.IO;
 using System.Runtime.Serialization;
+using System.Xml;
 
 namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 {
@@ -386,6 +389,57 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 		void ITransactionalElement.TransactionRollback()
 		{
+		}
+		#endregion
+
+		#region Xml methods
+		/// <summary>
+		/// Writes the collection as XML: an element of the collection type's name, with the aspects in its Format attribute, holding an element
+		/// per entity in the format the aspects specify (see EntityBase.Entity2Xml).
+		/// </summary>
+		/// <param name="aspects">The format aspects.</param>
+		/// <param name="collectionXml">The XML written.</param>
+		public void WriteXml(XmlFormatAspect aspects, out string collectionXml)
+		{
+			StringWriter output = new StringWriter(CultureInfo.InvariantCulture);
+			using(XmlWriter writer = XmlWriter.Create(output, new XmlWriterSettings { OmitXmlDeclaration = true }))
+			{
+				writer.WriteStartElement(GetType().Name);
+				writer.WriteAttributeString("Format", ((int)aspects).ToString(CultureInfo.InvariantCulture));
+				Dictionary<Guid, IEntityCore> processedObjectIDs = new Dictionary<Guid, IEntityCore>();
+				foreach(TEntity entity in _contents)
+				{
+					entity.Entity2Xml(entity.EldeRiaProEntityName, writer, processedObjectIDs, aspects, false, true);
+				}
+				writer.WriteEndElement();
+			}
+			collectionXml = output.ToString();
+		}
+
+
+		/// <summary>
+		/// Replaces the contents of this collection with the entities in the XML specified, written by WriteXml: a new entity per element, made
+		/// by the entity factory of the collection.
+		/// </summary>
+		/// <param name="xmlData">The XML.</param>
+		public void ReadXml(string xmlData)
+		{
+			XmlDocument document = new XmlDocument();
+			document.LoadXml(xmlData);
+			XmlFormatAspect aspects = EntityBase.GetXmlFormatAspects(document.DocumentElement);
+			Dictionary<Guid, IEntityCore> processedObjectIDs = new Dictionary<Guid, IEntityCore>();
+			Clear();
+			foreach(XmlNode node in document.DocumentElement.ChildNodes)
+			{
+				XmlElement element = node as XmlElement;
+				if(element == null)
+				{
+					continue;
+				}
+				TEntity entity = (TEntity)this.EntityFactoryToUse.Create();
+				entity.ReadXmlElement(element, processedObjectIDs, aspects);
+				Add(entity);
+			}
 		}
 		#endregion
 

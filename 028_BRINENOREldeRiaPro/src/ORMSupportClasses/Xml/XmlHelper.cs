@@ -58,7 +58,13 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				return XmlFormatAspect.None;
 			}
-			return (XmlFormatAspect)format;
+			// the attribute holds all aspects written; the format is the compact flag among them.
+			XmlFormatAspect aspects = (XmlFormatAspect)format;
+			if((aspects & XmlFormatAspect.Compact25) == XmlFormatAspect.Compact25)
+			{
+				return XmlFormatAspect.Compact25;
+			}
+			return ((aspects & XmlFormatAspect.Compact20) == XmlFormatAspect.Compact20) ? XmlFormatAspect.Compact20 : XmlFormatAspect.None;
 		}
 
 
