@@ -292,7 +292,7 @@ namespace Runtime.Tests
 			RuntimeConfiguration.SetDependencyInjectionInfo(new[] { typeof(FreightValidator).Assembly }, new[] { "Runtime.Tests" });
 			try
 			{
-				var order = new OrdersEntity { CustomerId = "ALFKI", Freight = -1m };
+				var order = new OrdersEntity { CustomerId = "BERGS", Freight = -1m };
 
 				Assert.IsType<FreightValidator>(order.Validator);
 				Assert.Throws<ORMEntityValidationException>(() => order.Save());
