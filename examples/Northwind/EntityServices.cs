@@ -25,6 +25,7 @@ namespace NorthwindExample
 			ConcurrencyPredicateGuardsUpdates();
 			DependencyInjection();
 			XmlRoundTrip();
+			InMemoryFiltering();
 		}
 
 
@@ -118,6 +119,30 @@ namespace NorthwindExample
 			ShippersCollection readShippers = new ShippersCollection();
 			readShippers.ReadXml(xml);
 			Console.WriteLine("  {0} characters of XML; read back: {1} shippers, the first {2}", xml.Length, readShippers.Count, readShippers[0].CompanyName);
+		}
+
+
+		private static void InMemoryFiltering()
+		{
+			Step("In-memory filtering: the fetched orders to Sweden, or to Germany with a freight above 30 which are shipped");
+			PredicateExpression filter = new PredicateExpression();
+			filter.Add(new FieldCompareValuePredicate(OrdersFields.ShipCountry, ComparisonOperator.Equal, "Sweden"));
+			filter.AddWithOr(new FieldCompareValuePredicate(OrdersFields.ShipCountry, ComparisonOperator.Equal, "Germany"));
+			filter.AddWithAnd(new FieldCompareValuePredicate(OrdersFields.Freight, ComparisonOperator.GreaterThan, 30m));
+			filter.AddWithAnd(new DelegatePredicate<OrdersEntity>(o => o.ShippedDate != null));
+			OrdersCollection orders = new OrdersCollection();
+			orders.GetMulti(null);
+			string matches = string.Empty;
+			int matchCount = 0;
+			foreach(OrdersEntity order in orders)
+			{
+				if(filter.Interpret(order))
+				{
+					matchCount++;
+					matches += string.Format("{0}{1} ({2}, {3:0.00})", (matches.Length > 0) ? ", " : string.Empty, order.OrderId, order.ShipCountry, order.Freight);
+				}
+			}
+			Console.WriteLine("  {0} of {1} orders match: {2}", matchCount, orders.Count, matches);
 		}
 
 

@@ -156,6 +156,26 @@ namespace Runtime.Tests
 			Assert.Equal(orders.Select(o => o.OrderId + o.ShipName), readOrders.Select(o => o.OrderId + o.ShipName));
 			Assert.All(readOrders, o => Assert.False(o.IsNew || o.IsDirty));
 		}
+
+		[Fact]
+		public void Predicates_InterpretedOnFetchedEntities_MatchAsTheDatabaseDoes()
+		{
+			var filter = new PredicateExpression();
+			filter.Add(new FieldCompareValuePredicate(OrdersFields.ShipCountry, ComparisonOperator.Equal, "Sweden"));
+			filter.AddWithOr(new FieldCompareValuePredicate(OrdersFields.ShipCountry, ComparisonOperator.Equal, "Germany"));
+			filter.AddWithAnd(new FieldCompareValuePredicate(OrdersFields.Freight, ComparisonOperator.GreaterThan, 30));
+			var fromDatabase = new OrdersCollection();
+			fromDatabase.GetMulti(filter);
+			var all = new OrdersCollection();
+			all.GetMulti(null);
+
+			Assert.Equal(new[] { 1, 2, 4, 6, 7 }, fromDatabase.Select(o => o.OrderId).OrderBy(i => i));
+			Assert.Equal(new[] { 1, 2, 4, 6, 7 }, all.Where(o => filter.Interpret(o)).Select(o => o.OrderId));
+			filter.AddWithAnd(new DelegatePredicate<OrdersEntity>(o => o.ShippedDate == null, true));
+			Assert.Equal(new[] { 1, 2, 4, 6 }, all.Where(o => filter.Interpret(o)).Select(o => o.OrderId));
+			filter.Negate = true;
+			Assert.Equal(new[] { 3, 5, 7 }, all.Where(o => filter.Interpret(o)).Select(o => o.OrderId));
+		}
 	}
 
 

@@ -55,6 +55,54 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 		#region Class Methods
 		/// <summary>
+		/// Evaluates the predicate on the entity specified, in memory: the current value of the entity's field of the same name compared with
+		/// the value (converted to the field's type) with the operator; null compares as smallest. Negated if Negate is set.
+		/// </summary>
+		/// <param name="entity">The entity.</param>
+		/// <returns>true if the entity matches</returns>
+		protected override bool InterpretPredicate(IEntityCore entity)
+		{
+			IEntityFieldCore entityField = entity.Fields[this.FieldCore.Name];
+			if(entityField == null)
+			{
+				throw new ORMGeneralOperationException(string.Format("The entity '{0}' has no field '{1}'.", entity.GetType().Name, this.FieldCore.Name));
+			}
+			object fieldValue = entityField.CurrentValue;
+			object value = _value;
+			if((fieldValue != null) && (value != null) && (value.GetType() != fieldValue.GetType()) && (value is IConvertible))
+			{
+				value = Convert.ChangeType(value, fieldValue.GetType(), System.Globalization.CultureInfo.InvariantCulture);
+			}
+			int comparison = System.Collections.Comparer.DefaultInvariant.Compare(fieldValue, value);
+			bool toReturn;
+			switch(_operator)
+			{
+				case ComparisonOperator.Equal:
+					toReturn = comparison == 0;
+					break;
+				case ComparisonOperator.NotEqual:
+					toReturn = comparison != 0;
+					break;
+				case ComparisonOperator.LessEqual:
+					toReturn = comparison <= 0;
+					break;
+				case ComparisonOperator.LesserThan:
+					toReturn = comparison < 0;
+					break;
+				case ComparisonOperator.GreaterEqual:
+					toReturn = comparison >= 0;
+					break;
+				case ComparisonOperator.GreaterThan:
+					toReturn = comparison > 0;
+					break;
+				default:
+					throw new NotSupportedException(string.Format("The operator '{0}' can't be evaluated in memory.", _operator));
+			}
+			return toReturn ^ this.Negate;
+		}
+
+
+		/// <summary>
 		/// Creates the SQL of this predicate, e.g. [Customers].[Country] = @p1, or NOT ([Customers].[Country] = @p1) if negated. The value becomes
 		/// a parameter typed after the field.
 		/// </summary>

@@ -112,6 +112,42 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
+		/// Evaluates the expression on the entity specified, in memory, as the database evaluates its SQL: AND binds stronger than OR, so the
+		/// expression matches when one of its OR-separated groups of AND-joined predicates matches; an empty expression matches. Negated if
+		/// Negate is set.
+		/// </summary>
+		/// <param name="entity">The entity.</param>
+		/// <returns>true if the entity matches</returns>
+		protected override bool InterpretPredicate(IEntityCore entity)
+		{
+			bool anyGroupMatched = false;
+			bool? currentGroup = null;
+			PredicateExpressionOperator operatorToApply = PredicateExpressionOperator.And;
+			foreach(IPredicateExpressionElement element in _elements)
+			{
+				if(element.Type == PredicateExpressionElementType.Operator)
+				{
+					operatorToApply = (PredicateExpressionOperator)element.Contents;
+					continue;
+				}
+				if(element.Type != PredicateExpressionElementType.Predicate)
+				{
+					continue;
+				}
+				bool result = ((Predicate)element.Contents).Interpret(entity);
+				if(currentGroup.HasValue && (operatorToApply == PredicateExpressionOperator.Or))
+				{
+					anyGroupMatched |= currentGroup.Value;
+					currentGroup = null;
+				}
+				currentGroup = (currentGroup ?? true) && result;
+			}
+			bool toReturn = !currentGroup.HasValue || anyGroupMatched || currentGroup.Value;
+			return toReturn ^ this.Negate;
+		}
+
+
+		/// <summary>
 		/// Gets the framework elements in this expression: its predicates.
 		/// </summary>
 		/// <returns>list with the predicates</returns>
