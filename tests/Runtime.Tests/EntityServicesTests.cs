@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data.Common;
 using System.Linq;
+using BRINENOR.EldeRia.Pro.DQE.SqlServer;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 using Northwind;
 using Northwind.CollectionClasses;
@@ -175,6 +177,18 @@ namespace Runtime.Tests
 			Assert.Equal(new[] { 1, 2, 4, 6 }, all.Where(o => filter.Interpret(o)).Select(o => o.OrderId));
 			filter.Negate = true;
 			Assert.Equal(new[] { 3, 5, 7 }, all.Where(o => filter.Interpret(o)).Select(o => o.OrderId));
+		}
+
+		[Fact]
+		public void TypeConverter_NamedByThePersistenceInfo_ConvertsTheValueTheEngineWrites()
+		{
+			var field = new EntityField(new EntityFieldInfo("RoundedFreight", "OrdersEntity", typeof(int), false, false, false, true, 0, 0, 0, 10),
+										new FieldPersistenceInfo("Northwind", "dbo", "Orders", "Freight", true, "Money", 0, 4, 19, false, "", new Int32DecimalConverter(), typeof(decimal)));
+			field.CurrentValue = 42;
+
+			var query = new DynamicQueryEngine().CreateInsertDQ(new IEntityFieldCore[] { field }, new IFieldPersistenceInfo[] { field }, null);
+
+			Assert.Equal(42m, query.Command.Parameters.Cast<DbParameter>().Single().Value);
 		}
 	}
 
