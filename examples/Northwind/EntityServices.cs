@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 using Northwind;
 using Northwind.CollectionClasses;
@@ -26,6 +27,7 @@ namespace NorthwindExample
 			DependencyInjection();
 			XmlRoundTrip();
 			InMemoryFiltering();
+			UnitOfWorkScope();
 		}
 
 
@@ -146,10 +148,65 @@ namespace NorthwindExample
 		}
 
 
+		private static void UnitOfWorkScope()
+		{
+			Step("Unit of work: a DataScope with the orders of BERGS commits a changed order, a new order and a removed order (with its lines) in one transaction");
+			CustomerOrdersScope scope = new CustomerOrdersScope();
+			scope.FetchData("BERGS");
+			Console.WriteLine("  fetched orders: {0}; lines of order 1: {1}", scope.Orders.Count, LinesOfOrder(1));
+			scope.Orders[1].ShipCity = "Malmö";
+			scope.Orders.Remove(scope.Orders[0]);
+			scope.Orders.Add(new OrdersEntity { CustomerId = "BERGS", ShipCity = "Uppsala", OrderDate = new DateTime(2024, 4, 2) });
+			bool committed = scope.CommitChanges(new Transaction(IsolationLevel.ReadCommitted, "OrdersOfBergs"));
+			OrdersCollection orders = new OrdersCollection();
+			orders.GetMulti(new FieldCompareValuePredicate(OrdersFields.CustomerId, ComparisonOperator.Equal, "BERGS"));
+			string shipCities = string.Empty;
+			foreach(OrdersEntity order in orders)
+			{
+				shipCities += string.Format("{0}{1} {2}", (shipCities.Length > 0) ? ", " : string.Empty, order.OrderId, order.ShipCity);
+			}
+			Console.WriteLine("  committed: {0}; orders of BERGS now: {1}; lines of order 1: {2}", committed, shipCities, LinesOfOrder(1));
+		}
+
+
+		private static int LinesOfOrder(int orderId)
+		{
+			OrderDetailsCollection lines = new OrderDetailsCollection();
+			lines.GetMulti(new FieldCompareValuePredicate(OrderDetailsFields.OrderId, ComparisonOperator.Equal, orderId));
+			return lines.Count;
+		}
+
+
 		private static void Step(string title)
 		{
 			Console.WriteLine();
 			Console.WriteLine(title);
+		}
+	}
+
+
+	/// <summary>
+	/// Unit of work over the orders of a customer (FetchData(customerId)): changed and new orders are saved, removed orders deleted, each
+	/// after its lines (a cascade over the relation with the order lines).
+	/// </summary>
+	public class CustomerOrdersScope : DataScope
+	{
+		/// <summary>Gets the orders fetched.</summary>
+		public OrdersCollection Orders { get; private set; }
+
+		/// <summary>Fetches the orders of the customer specified and attaches them.</summary>
+		protected override bool FetchDataImpl(params object[] fetchMethodParameters)
+		{
+			this.Orders = new OrdersCollection();
+			this.Orders.GetMulti(new FieldCompareValuePredicate(OrdersFields.CustomerId, ComparisonOperator.Equal, fetchMethodParameters[0]));
+			Attach(this.Orders);
+			return true;
+		}
+
+		/// <summary>An order's lines are deleted before the order.</summary>
+		protected override void OnEntityDelete(IEntityCore toDelete, WorkDataCollector workData)
+		{
+			workData.EdgesToTraverse.Add(new ValuePair<IEntityRelation, CascadeActionType>(OrdersEntity.Relations.OrderDetailsEntityUsingOrderId, CascadeActionType.Delete));
 		}
 	}
 

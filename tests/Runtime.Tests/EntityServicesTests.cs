@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
 using System.Data.Common;
 using System.Linq;
 using BRINENOR.EldeRia.Pro.DQE.SqlServer;
@@ -189,6 +190,60 @@ namespace Runtime.Tests
 			var query = new DynamicQueryEngine().CreateInsertDQ(new IEntityFieldCore[] { field }, new IFieldPersistenceInfo[] { field }, null);
 
 			Assert.Equal(42m, query.Command.Parameters.Cast<DbParameter>().Single().Value);
+		}
+
+		[Fact]
+		public void DataScope_CommitsChangedNewAndRemovedEntitiesInOneTransaction()
+		{
+			var scope = new CustomerOrdersScope();
+			scope.FetchData("HANSE");
+			int changes = 0;
+			scope.ContainedDataChanged += (sender, e) => changes++;
+			scope.Orders.Single(o => o.OrderId == 4).ShipCity = "Altona";
+			scope.Orders.Remove(scope.Orders.Single(o => o.OrderId == 2));
+			scope.Orders.Add(new OrdersEntity { CustomerId = "HANSE", ShipCity = "Lübeck" });
+
+			Assert.True(scope.CommitChanges(new Transaction(IsolationLevel.ReadCommitted, "Scope")));
+			Assert.True(changes > 0);
+			Assert.Equal("Altona", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 4"));
+			Assert.Equal(1L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders WHERE ShipCity = 'Lübeck'"));
+			Assert.Equal(0L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders WHERE OrderID = 2"));
+			// the lines of the removed order went first, through the cascade its OnEntityDelete asks for.
+			Assert.Equal(0L, TestDatabase.Execute("SELECT COUNT(*) FROM [Order Details] WHERE OrderID = 2"));
+			Assert.False(scope.CommitChanges(new Transaction(IsolationLevel.ReadCommitted, "Nothing")));
+		}
+
+		[Fact]
+		public void DataScope_FailingSave_RollsTheWholeCommitBack()
+		{
+			var scope = new CustomerOrdersScope();
+			scope.FetchData("HANSE");
+			scope.Orders.Single(o => o.OrderId == 4).ShipCity = "Altona";
+			scope.Orders.Add(new OrdersEntity { CustomerId = "HANSE", Validator = new OrderRules() });
+
+			Assert.Throws<ORMEntityValidationException>(() => scope.CommitChanges(new Transaction(IsolationLevel.ReadCommitted, "Scope")));
+			Assert.Equal("Hamburg", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 4"));
+			Assert.Equal(7L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
+		}
+	}
+
+
+	/// <summary>The orders of a customer; an order's lines are deleted with it.</summary>
+	internal sealed class CustomerOrdersScope : DataScope
+	{
+		internal OrdersCollection Orders { get; private set; }
+
+		protected override bool FetchDataImpl(params object[] fetchMethodParameters)
+		{
+			this.Orders = new OrdersCollection();
+			this.Orders.GetMulti(new FieldCompareValuePredicate(OrdersFields.CustomerId, ComparisonOperator.Equal, fetchMethodParameters[0]));
+			Attach(this.Orders);
+			return true;
+		}
+
+		protected override void OnEntityDelete(IEntityCore toDelete, WorkDataCollector workData)
+		{
+			workData.EdgesToTraverse.Add(new ValuePair<IEntityRelation, CascadeActionType>(OrdersEntity.Relations.OrderDetailsEntityUsingOrderId, CascadeActionType.Delete));
 		}
 	}
 

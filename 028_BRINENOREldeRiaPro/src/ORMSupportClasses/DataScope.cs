@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using BRINENOR.Tools.Algorithms.Utility;
 using System.Threading;
 using System.Threading.Tasks;
 

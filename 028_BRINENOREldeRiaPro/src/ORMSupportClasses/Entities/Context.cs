@@ -27,7 +27,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Adds the entity specified to the context.
 		/// </summary>
 		/// <param name="toAdd">The entity.</param>
-		public void Add(IEntityCore toAdd)
+		public virtual void Add(IEntityCore toAdd)
 		{
 			if(toAdd == null)
 			{
@@ -41,7 +41,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Removes the entity specified from the context.
 		/// </summary>
 		/// <param name="toRemove">The entity.</param>
-		public void Remove(IEntityCore toRemove)
+		public virtual void Remove(IEntityCore toRemove)
 		{
 			if(toRemove == null)
 			{

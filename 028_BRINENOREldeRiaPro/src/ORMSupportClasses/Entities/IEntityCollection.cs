@@ -31,5 +31,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Gets or sets a value indicating whether GetMulti leaves the entities already in the collection.
 		/// </summary>
 		bool SuppressClearInGetMulti { get; set; }
+		/// <summary>
+		/// Deletes the rows of the entity type matching the filter specified, without loading them.
+		/// </summary>
+		/// <param name="deleteFilter">The filter. Can be null (all rows).</param>
+		/// <returns>the number of deleted rows</returns>
+		int DeleteMulti(IPredicate deleteFilter);
+		/// <summary>
+		/// Sets the changed fields of the entity specified in the rows of the entity type matching the filter specified, without loading them.
+		/// </summary>
+		/// <param name="entityWithNewValues">The entity with the new values.</param>
+		/// <param name="updateFilter">The filter. Can be null (all rows).</param>
+		/// <returns>the number of updated rows</returns>
+		int UpdateMulti(IEntity entityWithNewValues, IPredicate updateFilter);
 	}
 }

@@ -121,6 +121,12 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		void RejectChanges();
 		/// <summary>
+		/// Gets the current value of the field with the index specified.
+		/// </summary>
+		/// <param name="fieldIndex">The index of the field.</param>
+		/// <returns>the value</returns>
+		object GetCurrentFieldValue(int fieldIndex);
+		/// <summary>
 		/// Gets the related entities this entity depends on (on the PK side of a relation with this entity).
 		/// </summary>
 		/// <returns>the entities</returns>

@@ -12,6 +12,12 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		IEntityCore Create();
 
 		/// <summary>
+		/// Creates a collection for the entity type.
+		/// </summary>
+		/// <returns>the collection</returns>
+		IEntityCollectionCore CreateEntityCollection();
+
+		/// <summary>
 		/// Gets the name of the entity type the factory creates, e.g. CustomersEntity.
 		/// </summary>
 		string ForEntityName { get; }

@@ -83,6 +83,17 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		}
 
 		/// <summary>
+		/// Creates the default value of the type specified: the zero value of a value type, null for a reference type.
+		/// </summary>
+		/// <param name="type">The type.</param>
+		/// <returns>the default value</returns>
+		public static object CreateDefaultValueForType(Type type)
+		{
+			return type.IsValueType ? Activator.CreateInstance(type) : null;
+		}
+
+
+		/// <summary>
 		/// Compares the two values specified by value: boxed value types by Equals, byte arrays element by element.
 		/// </summary>
 		/// <param name="value1">The first value. Can be null.</param>

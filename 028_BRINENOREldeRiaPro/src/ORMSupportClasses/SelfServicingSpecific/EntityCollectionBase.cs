@@ -15,7 +15,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	/// </summary>
 	/// <typeparam name="TEntity">The type of the entities.</typeparam>
 	[Serializable]
-	public abstract class EntityCollectionBase<TEntity> : IEntityCollection, IList<TEntity>, ISerializable, IEntityCollectionCoreInternal
+	public abstract class EntityCollectionBase<TEntity> : IEntityCollection, IList<TEntity>, ISerializable, IEntityCollectionCoreInternal, ICollectionMaintenance
 		where TEntity : EntityBase, IEntity
 	{
 		#region Class Member Declarations
@@ -177,6 +177,29 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		}
 
 
+		void IEntityCollectionCore.Add(IEntityCore toAdd)
+		{
+			Add((TEntity)toAdd);
+		}
+
+
+		int IEntityCollection.UpdateMulti(IEntity entityWithNewValues, IPredicate updateFilter)
+		{
+			return UpdateMulti((TEntity)entityWithNewValues, updateFilter);
+		}
+
+
+		/// <summary>
+		/// Gets a description of the collection for a trace: its type and number of entities.
+		/// </summary>
+		/// <param name="switchFlag">The trace switch's flag: no description is made when it's false.</param>
+		/// <returns>the description, or an empty string</returns>
+		public string GetEntityCollectionDescription(bool switchFlag)
+		{
+			return switchFlag ? string.Format("\tEntity collection: {0}. Number of entities: {1}", GetType().FullName, this.Count) : string.Empty;
+		}
+
+
 		/// <summary>
 		/// Creates the DAO of the entity type.
 		/// </summary>
@@ -286,6 +309,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			if(removed && (item.ParentCollection == this))
 			{
 				item.ParentCollection = null;
+			}
+			if(removed && !item.IsNew && (this.RemovedEntitiesTracker != null))
+			{
+				((IList)this.RemovedEntitiesTracker).Add(item);
 			}
 			return removed;
 		}
@@ -461,6 +488,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		{
 			get { return _contents.Count; }
 		}
+
+		/// <summary>
+		/// Gets or sets the collection which receives the entities removed from this collection which exist in the database. Can be null.
+		/// </summary>
+		public IEntityCollectionCore RemovedEntitiesTracker { get; set; }
 
 		/// <summary>
 		/// Gets or sets the factory of the entities.

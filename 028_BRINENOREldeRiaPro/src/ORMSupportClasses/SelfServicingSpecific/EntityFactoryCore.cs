@@ -65,6 +65,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <returns>the collection</returns>
 		public abstract IEntityCollection CreateEntityCollection();
 
+		IEntityCollectionCore IEntityFactoryCore.CreateEntityCollection()
+		{
+			return CreateEntityCollection();
+		}
+
 		IEntityCore IEntityFactoryCore.Create()
 		{
 			return this.Create();

@@ -9,7 +9,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	/// Base class of an ADO.NET transaction: the connection and the physical transaction come from the derived class, which knows the provider.
 	/// The connection is opened and the transaction started on first use.
 	/// </summary>
-	public abstract class TransactionBase : ITransaction
+	public abstract class TransactionBase : ITransaction, ITransactionController
 	{
 		#region Class Member Declarations
 		private readonly List<ITransactionalElement> _participants = new List<ITransactionalElement>();
@@ -44,6 +44,17 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		}
 		#endregion
 
+		#region Events
+		/// <summary>
+		/// Raised when the transaction was committed.
+		/// </summary>
+		public event EventHandler TransactionCommitted;
+		/// <summary>
+		/// Raised when the transaction was rolled back.
+		/// </summary>
+		public event EventHandler TransactionRolledback;
+		#endregion
+
 		#region Class Methods
 		/// <summary>
 		/// Adds the element specified to the transaction.
@@ -76,7 +87,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
-		/// Commits the physical transaction, tells the elements and closes the connection.
+		/// Commits the physical transaction, tells the elements, closes the connection and raises TransactionCommitted.
 		/// </summary>
 		public virtual void Commit()
 		{
@@ -89,11 +100,15 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			}
 			_participants.Clear();
 			Dispose();
+			if(this.TransactionCommitted != null)
+			{
+				this.TransactionCommitted(this, EventArgs.Empty);
+			}
 		}
 
 
 		/// <summary>
-		/// Rolls the physical transaction back, tells the elements (which restore their state) and closes the connection.
+		/// Rolls the physical transaction back, tells the elements (which restore their state), closes the connection and raises TransactionRolledback.
 		/// </summary>
 		public virtual void Rollback()
 		{
@@ -106,6 +121,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			}
 			_participants.Clear();
 			Dispose();
+			if(this.TransactionRolledback != null)
+			{
+				this.TransactionRolledback(this, EventArgs.Empty);
+			}
 		}
 
 
