@@ -59,9 +59,11 @@ namespace Runtime.Tests
 			order.Delete();
 			var fetched = new OrdersEntity { AuditorToUse = auditor };
 			fetched.FetchUsingPK(2);
+			new OrdersCollection().UpdateMulti(new OrdersEntity { AuditorToUse = auditor, ShipCity = "Bremen" },
+											   new FieldCompareValuePredicate(OrdersFields.CustomerId, ComparisonOperator.Equal, "HANSE"));
 
 			// the saved order is refetched (audited as a load) when it is read again.
-			Assert.Equal(new[] { "insert 8", "load 8", "update 8", "delete 8", "load 2" }, auditor.Entries);
+			Assert.Equal(new[] { "insert 8", "load 8", "update 8", "delete 8", "load 2", "direct update of 3" }, auditor.Entries);
 		}
 
 		[Fact]
@@ -74,6 +76,8 @@ namespace Runtime.Tests
 			Assert.Equal("Stockholm", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 1"));
 			Assert.False(order.Delete());
 			Assert.Equal(7L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
+			Assert.Equal(0, new OrdersCollection().UpdateMulti(new OrdersEntity { AuthorizerToUse = order.AuthorizerToUse, ShipCity = "Paris" }, null));
+			Assert.Equal(0L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders WHERE ShipCity = 'Paris'"));
 		}
 
 		[Theory]
@@ -293,7 +297,7 @@ namespace Runtime.Tests
 		public void AuditReferenceOfRelatedEntity(IEntityCore entity, IEntityCore relatedEntity, string mappedFieldName) { }
 		public void AuditInsertOfNewEntity(IEntityCore entity) { Record("insert", entity); }
 		public void AuditUpdateOfExistingEntity(IEntityCore entity) { Record("update", entity); }
-		public void AuditDirectUpdateOfEntities(IEntityCore entity, IPredicate filter, IRelationCollection relations, int numberOfEntitiesUpdated) { }
+		public void AuditDirectUpdateOfEntities(IEntityCore entity, IPredicate filter, IRelationCollection relations, int numberOfEntitiesUpdated) { this.Entries.Add("direct update of " + numberOfEntitiesUpdated); }
 		public void AuditDeleteOfEntity(IEntityCore entity) { Record("delete", entity); }
 		public void AuditLoadOfEntity(IEntityCore entity) { Record("load", entity); }
 		public void AuditDirectDeleteOfEntities(Type typeOfEntity, IPredicate filter, IRelationCollection relations, int numberOfEntitiesDeleted) { }

@@ -158,10 +158,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Deletes the rows of the entity type matching the filter specified, without loading them.
 		/// </summary>
 		/// <param name="deleteFilter">The filter. Can be null (all rows).</param>
-		/// <returns>the number of deleted rows</returns>
+		/// <returns>the number of deleted rows; 0 when the authorizer of the entity type denies it</returns>
 		public int DeleteMulti(IPredicate deleteFilter)
 		{
-			return CreateDAOInstance().DeleteMulti(_transaction, deleteFilter);
+			// the authorizer and auditor of the entity type are those of a new entity of it.
+			TEntity entityOfType = (TEntity)this.EntityFactoryToUse.Create();
+			if(!entityOfType.CallOnCanBatchDeleteEntitiesDirectly())
+			{
+				return 0;
+			}
+			int deleted = CreateDAOInstance().DeleteMulti(_transaction, deleteFilter);
+			entityOfType.CallOnAuditDirectDeleteOfEntities(deleteFilter, null, deleted);
+			return deleted;
 		}
 
 
@@ -170,10 +178,16 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="entityWithNewValues">The entity with the new values.</param>
 		/// <param name="updateFilter">The filter. Can be null (all rows).</param>
-		/// <returns>the number of updated rows</returns>
+		/// <returns>the number of updated rows; 0 when the authorizer of the entity specified denies it</returns>
 		public int UpdateMulti(TEntity entityWithNewValues, IPredicate updateFilter)
 		{
-			return CreateDAOInstance().UpdateMulti(entityWithNewValues, _transaction, updateFilter);
+			if(!entityWithNewValues.CallOnCanBatchUpdateEntitiesDirectly())
+			{
+				return 0;
+			}
+			int updated = CreateDAOInstance().UpdateMulti(entityWithNewValues, _transaction, updateFilter);
+			entityWithNewValues.CallOnAuditDirectUpdateOfEntities(updateFilter, null, updated);
+			return updated;
 		}
 
 
