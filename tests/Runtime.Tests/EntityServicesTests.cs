@@ -106,6 +106,8 @@ namespace Runtime.Tests
 			Assert.Same(order, exception.EntityWhichFailed);
 			Assert.Throws<ORMConcurrencyException>(() => other.Delete());
 			Assert.Equal(7L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
+			// a restriction given by the caller isn't a concurrency check: the save just reports that nothing was updated.
+			Assert.False(order.Save(new FieldCompareValuePredicate(OrdersFields.ShipCity, ComparisonOperator.Equal, "Nowhere")));
 		}
 
 		[Fact]

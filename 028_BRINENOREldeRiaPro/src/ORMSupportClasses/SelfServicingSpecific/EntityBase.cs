@@ -65,7 +65,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <param name="updateRestriction">An extra filter for the update (e.g. a concurrency predicate). Can be null.</param>
 		/// <returns>true if the save succeeded or there was nothing to save</returns>
 		/// <exception cref="ORMEntityIsDeletedException">when the entity was deleted.</exception>
-		/// <exception cref="ORMConcurrencyException">when an update under a restriction (given, or the concurrency predicate) touched no row.</exception>
+		/// <exception cref="ORMConcurrencyException">when an update under the concurrency predicate (no restriction given) touched no row.</exception>
 		public virtual bool Save(IPredicate updateRestriction)
 		{
 			if(this.Fields.State == EntityState.Deleted)
@@ -91,14 +91,16 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			}
 			else
 			{
+				bool restrictedByConcurrencyPredicate = false;
 				if(updateRestriction == null)
 				{
 					updateRestriction = GetConcurrencyPredicate(ConcurrencyPredicateType.Save);
+					restrictedByConcurrencyPredicate = (updateRestriction != null);
 				}
 				succeeded = dao.UpdateExisting(this.Fields, this.Transaction, updateRestriction);
-				if(!succeeded && (updateRestriction != null))
+				if(!succeeded && restrictedByConcurrencyPredicate)
 				{
-					throw new ORMConcurrencyException("The entity wasn't updated: its row no longer matches the update restriction (it was changed or deleted by another party).", this);
+					throw new ORMConcurrencyException("The entity wasn't updated: its row no longer matches the concurrency predicate (it was changed or deleted by another party).", this);
 				}
 			}
 			if(!succeeded)
@@ -138,7 +140,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <param name="deleteRestriction">An extra filter (e.g. a concurrency predicate). Can be null.</param>
 		/// <returns>true if the row was deleted</returns>
 		/// <exception cref="ORMGeneralOperationException">when the entity is new.</exception>
-		/// <exception cref="ORMConcurrencyException">when a delete under a restriction (given, or the concurrency predicate) touched no row.</exception>
+		/// <exception cref="ORMConcurrencyException">when a delete under the concurrency predicate (no restriction given) touched no row.</exception>
 		public virtual bool Delete(IPredicate deleteRestriction)
 		{
 			if(this.IsNew)
@@ -150,14 +152,16 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				return false;
 			}
 			CallValidateEntityBeforeDelete();
+			bool restrictedByConcurrencyPredicate = false;
 			if(deleteRestriction == null)
 			{
 				deleteRestriction = GetConcurrencyPredicate(ConcurrencyPredicateType.Delete);
+				restrictedByConcurrencyPredicate = (deleteRestriction != null);
 			}
 			bool succeeded = CreateDAOInstance().DeleteExisting(this.Fields, this.Transaction, deleteRestriction);
-			if(!succeeded && (deleteRestriction != null))
+			if(!succeeded && restrictedByConcurrencyPredicate)
 			{
-				throw new ORMConcurrencyException("The entity wasn't deleted: its row no longer matches the delete restriction (it was changed or deleted by another party).", this);
+				throw new ORMConcurrencyException("The entity wasn't deleted: its row no longer matches the concurrency predicate (it was changed or deleted by another party).", this);
 			}
 			if(succeeded)
 			{
