@@ -231,6 +231,56 @@ namespace Runtime.Tests
 			Assert.Equal("Hamburg", TestDatabase.Execute("SELECT ShipCity FROM Orders WHERE OrderID = 4"));
 			Assert.Equal(7L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders"));
 		}
+
+		[Fact]
+		public void ObjectGraphUtils_QueuesAnEntityAfterTheEntitiesItDependsOn_AndReportsTypesInACycle()
+		{
+			var order = new GraphOrder();
+			var line = new GraphLine { Order = order };
+			order.Lines.Add(line);
+			var inserts = new List<ActionQueueElement<IEntityCore>>();
+			var updates = new List<ActionQueueElement<IEntityCore>>();
+			new ObjectGraphUtils().DetermineActionQueues<IEntityCore>(line, ref inserts, ref updates);
+			List<Type> fallOutTypes;
+			new ObjectGraphUtils().ProduceTopologyOrderedList<IEntityCore>(order, out fallOutTypes);
+
+			Assert.Equal(new IEntityCore[] { order, line }, inserts.Select(e => e.Entity));
+			Assert.Empty(updates);
+			Assert.Empty(fallOutTypes);
+			order.DependsOnLines = true;
+			new ObjectGraphUtils().ProduceTopologyOrderedList<IEntityCore>(order, out fallOutTypes);
+			Assert.NotEmpty(fallOutTypes);
+		}
+	}
+
+
+	/// <summary>An order which reports its lines as the entities depending on it (and, if set, itself as depending on them).</summary>
+	internal sealed class GraphOrder : OrdersEntity
+	{
+		internal OrderDetailsCollection Lines { get; } = new OrderDetailsCollection();
+		internal bool DependsOnLines { get; set; }
+
+		protected override IEnumerable<IEntityCollectionCore> GetMemberEntityCollectionCoreInstances()
+		{
+			return new[] { this.Lines };
+		}
+
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return this.DependsOnLines ? this.Lines.Cast<IEntityCore>().ToList() : new List<IEntityCore>();
+		}
+	}
+
+
+	/// <summary>An order line which reports its order as the entity it depends on.</summary>
+	internal sealed class GraphLine : OrderDetailsEntity
+	{
+		internal GraphOrder Order { get; set; }
+
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return new IEntityCore[] { this.Order };
+		}
 	}
 
 
