@@ -38,6 +38,7 @@ namespace NorthwindExample
 			UpdateAndDeleteMulti();
 			CommitAndRollBack();
 			QuerySpecSteps.RunAsync().GetAwaiter().GetResult();
+			EntityServices.Run();
 			return 0;
 		}
 

@@ -27,7 +27,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Adds the entity specified to the context.
 		/// </summary>
 		/// <param name="toAdd">The entity.</param>
-		public void Add(IEntityCore toAdd)
+		public virtual void Add(IEntityCore toAdd)
 		{
 			if(toAdd == null)
 			{
@@ -60,7 +60,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		}
 
 
-		public void Remove(IEntityCore toRemove)
+		public virtual void Remove(IEntityCore toRemove)
 		{
 			if(toRemove == null)
 			{

@@ -38,5 +38,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <param name="cancellationToken">The cancellation token.</param>
 		/// <returns>the task of the fetch</returns>
 		System.Threading.Tasks.Task PerformGetMultiAsync(QueryParameters parameters, System.Threading.CancellationToken cancellationToken);
+		/// <summary>
+		/// Deletes the rows of the entity type matching the filter specified, without loading them.
+		/// </summary>
+		/// <param name="deleteFilter">The filter. Can be null (all rows).</param>
+		/// <returns>the number of deleted rows</returns>
+		int DeleteMulti(IPredicate deleteFilter);
+		/// <summary>
+		/// Sets the changed fields of the entity specified in the rows of the entity type matching the filter specified, without loading them.
+		/// </summary>
+		/// <param name="entityWithNewValues">The entity with the new values.</param>
+		/// <param name="updateFilter">The filter. Can be null (all rows).</param>
+		/// <returns>the number of updated rows</returns>
+		int UpdateMulti(IEntity entityWithNewValues, IPredicate updateFilter);
 	}
 }

@@ -2,7 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
+using System.IO;
 using System.Runtime.Serialization;
+using System.Xml;
 
 namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 {
@@ -12,7 +15,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	/// </summary>
 	/// <typeparam name="TEntity">The type of the entities.</typeparam>
 	[Serializable]
-	public abstract partial class EntityCollectionBase<TEntity> : IEntityCollection, IList<TEntity>, ISerializable, IEntityCollectionCoreInternal
+	public abstract partial class EntityCollectionBase<TEntity> : IEntityCollection, IList<TEntity>, ISerializable, IEntityCollectionCoreInternal, ICollectionMaintenance
 		where TEntity : EntityBase, IEntity
 	{
 		#region Class Member Declarations
@@ -155,10 +158,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Deletes the rows of the entity type matching the filter specified, without loading them.
 		/// </summary>
 		/// <param name="deleteFilter">The filter. Can be null (all rows).</param>
-		/// <returns>the number of deleted rows</returns>
+		/// <returns>the number of deleted rows; 0 when the authorizer of the entity type denies it</returns>
 		public int DeleteMulti(IPredicate deleteFilter)
 		{
-			return CreateDAOInstance().DeleteMulti(_transaction, deleteFilter);
+			// the authorizer and auditor of the entity type are those of a new entity of it.
+			TEntity entityOfType = (TEntity)this.EntityFactoryToUse.Create();
+			if(!entityOfType.CallOnCanBatchDeleteEntitiesDirectly())
+			{
+				return 0;
+			}
+			int deleted = CreateDAOInstance().DeleteMulti(_transaction, deleteFilter);
+			entityOfType.CallOnAuditDirectDeleteOfEntities(deleteFilter, null, deleted);
+			return deleted;
 		}
 
 
@@ -167,10 +178,39 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="entityWithNewValues">The entity with the new values.</param>
 		/// <param name="updateFilter">The filter. Can be null (all rows).</param>
-		/// <returns>the number of updated rows</returns>
+		/// <returns>the number of updated rows; 0 when the authorizer of the entity specified denies it</returns>
 		public int UpdateMulti(TEntity entityWithNewValues, IPredicate updateFilter)
 		{
-			return CreateDAOInstance().UpdateMulti(entityWithNewValues, _transaction, updateFilter);
+			if(!entityWithNewValues.CallOnCanBatchUpdateEntitiesDirectly())
+			{
+				return 0;
+			}
+			int updated = CreateDAOInstance().UpdateMulti(entityWithNewValues, _transaction, updateFilter);
+			entityWithNewValues.CallOnAuditDirectUpdateOfEntities(updateFilter, null, updated);
+			return updated;
+		}
+
+
+		void IEntityCollectionCore.Add(IEntityCore toAdd)
+		{
+			Add((TEntity)toAdd);
+		}
+
+
+		int IEntityCollection.UpdateMulti(IEntity entityWithNewValues, IPredicate updateFilter)
+		{
+			return UpdateMulti((TEntity)entityWithNewValues, updateFilter);
+		}
+
+
+		/// <summary>
+		/// Gets a description of the collection for a trace: its type and number of entities.
+		/// </summary>
+		/// <param name="switchFlag">The trace switch's flag: no description is made when it's false.</param>
+		/// <returns>the description, or an empty string</returns>
+		public string GetEntityCollectionDescription(bool switchFlag)
+		{
+			return switchFlag ? string.Format("\tEntity collection: {0}. Number of entities: {1}", GetType().FullName, this.Count) : string.Empty;
 		}
 
 
@@ -284,6 +324,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				item.ParentCollection = null;
 			}
+			if(removed && !item.IsNew && (this.RemovedEntitiesTracker != null))
+			{
+				((IList)this.RemovedEntitiesTracker).Add(item);
+			}
 			return removed;
 		}
 
@@ -389,6 +433,57 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		}
 		#endregion
 
+		#region Xml methods
+		/// <summary>
+		/// Writes the collection as XML: an element of the collection type's name, with the aspects in its Format attribute, holding an element
+		/// per entity in the format the aspects specify (see EntityBase.Entity2Xml).
+		/// </summary>
+		/// <param name="aspects">The format aspects.</param>
+		/// <param name="collectionXml">The XML written.</param>
+		public void WriteXml(XmlFormatAspect aspects, out string collectionXml)
+		{
+			StringWriter output = new StringWriter(CultureInfo.InvariantCulture);
+			using(XmlWriter writer = XmlWriter.Create(output, new XmlWriterSettings { OmitXmlDeclaration = true }))
+			{
+				writer.WriteStartElement(GetType().Name);
+				writer.WriteAttributeString("Format", ((int)aspects).ToString(CultureInfo.InvariantCulture));
+				Dictionary<Guid, IEntityCore> processedObjectIDs = new Dictionary<Guid, IEntityCore>();
+				foreach(TEntity entity in _contents)
+				{
+					entity.Entity2Xml(entity.EldeRiaProEntityName, writer, processedObjectIDs, aspects, false, true);
+				}
+				writer.WriteEndElement();
+			}
+			collectionXml = output.ToString();
+		}
+
+
+		/// <summary>
+		/// Replaces the contents of this collection with the entities in the XML specified, written by WriteXml: a new entity per element, made
+		/// by the entity factory of the collection.
+		/// </summary>
+		/// <param name="xmlData">The XML.</param>
+		public void ReadXml(string xmlData)
+		{
+			XmlDocument document = new XmlDocument();
+			document.LoadXml(xmlData);
+			XmlFormatAspect aspects = EntityBase.GetXmlFormatAspects(document.DocumentElement);
+			Dictionary<Guid, IEntityCore> processedObjectIDs = new Dictionary<Guid, IEntityCore>();
+			Clear();
+			foreach(XmlNode node in document.DocumentElement.ChildNodes)
+			{
+				XmlElement element = node as XmlElement;
+				if(element == null)
+				{
+					continue;
+				}
+				TEntity entity = (TEntity)this.EntityFactoryToUse.Create();
+				entity.ReadXmlElement(element, processedObjectIDs, aspects);
+				Add(entity);
+			}
+		}
+		#endregion
+
 		#region Class Property Declarations
 		/// <summary>
 		/// Gets or sets the entity at the index specified.
@@ -407,6 +502,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		{
 			get { return _contents.Count; }
 		}
+
+		/// <summary>
+		/// Gets or sets the collection which receives the entities removed from this collection which exist in the database. Can be null.
+		/// </summary>
+		public IEntityCollectionCore RemovedEntitiesTracker { get; set; }
 
 		/// <summary>
 		/// Gets or sets the factory of the entities.
