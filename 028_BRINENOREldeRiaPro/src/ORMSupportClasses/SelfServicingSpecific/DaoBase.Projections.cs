@@ -16,8 +16,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	{
 		#region Class Methods
 		/// <summary>
-		/// Fetches the entities of the query the parameters specified describe into the collection specified. With relations, each entity is
-		/// returned once.
+		/// Fetches the entities of the query the parameters specified describe into the collection specified.
 		/// </summary>
 		/// <param name="containingTransaction">The transaction to run in. Can be null.</param>
 		/// <param name="collectionToFill">The collection to fill.</param>
@@ -29,10 +28,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			ArgumentVerifier.CantBeNull(collectionToFill, "collectionToFill");
 			ArgumentVerifier.CantBeNull(parameters, "parameters");
 			IEntityFactory factory = this.EntityFactoryToUse ?? collectionToFill.EntityFactoryToUse;
-			if(parameters.RelationsSpecified)
-			{
-				parameters.AllowDuplicates = false;
-			}
 			var fetched = new List<IEntity>();
 			await ExecuteOnConnectionAsync(containingTransaction, async connection =>
 			{
