@@ -12,7 +12,9 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 	{
 		#region Members
 		private readonly IList<T> _destination;
-		private readonly ProjectionValueProducerFunc _projectionInstantiator;
+		private readonly ProjectionRowProjectorFunc _projectionInstantiator;
+		private readonly Func<object[], Dictionary<string, int>, T> _projectorFunc;
+		private readonly Dictionary<string, int> _nameToIndexMap;
 		private readonly int[] _indices;
 		private readonly List<EntityPreProjectionData> _preProjectionDataBuckets;
 		#endregion
@@ -27,7 +29,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		/// <param name="projectionInstantiator">The projection instantiator func which is executed for every projection result set.</param>
 		/// <param name="indices">the array with the indices in the projected data array as produced by the entity producer to make sure the entity instance ends up on the right place in the func parameter list.</param>
 		/// <param name="preProjectionDataBuckets">The pre projection data buckets, int collection containing indexes which have to be examined to see if entity fields are available to project on them after the projection has been done, so the entities can be projected instead of the values for the fields.</param>
-		public DataProjectorToObjectList(System.Collections.IList destination, ProjectionValueProducerFunc projectionInstantiator, int[] indices, List<EntityPreProjectionData> preProjectionDataBuckets)
+		public DataProjectorToObjectList(System.Collections.IList destination, ProjectionRowProjectorFunc projectionInstantiator, int[] indices, List<EntityPreProjectionData> preProjectionDataBuckets)
 		{
 			if(destination==null)
 			{
@@ -39,6 +41,24 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			_projectionInstantiator = projectionInstantiator;
 			_indices = indices;
 			_preProjectionDataBuckets = preProjectionDataBuckets;
+		}
+
+
+		/// <summary>
+		/// ctor for the projections of the query API: each row's values (DBNull as null) are passed to the projector function with the index of each
+		/// value per name.
+		/// </summary>
+		/// <param name="destination">The list to add the instances to.</param>
+		/// <param name="projectorFunc">The function which makes an instance of the values of a row, finding each value by name in the map.</param>
+		/// <param name="nameToIndexMap">The index of each value in a row, per name.</param>
+		public DataProjectorToObjectList(List<T> destination, Func<object[], Dictionary<string, int>, T> projectorFunc, Dictionary<string, int> nameToIndexMap)
+		{
+			ArgumentVerifier.CantBeNull(destination, "destination");
+			ArgumentVerifier.CantBeNull(projectorFunc, "projectorFunc");
+			ArgumentVerifier.CantBeNull(nameToIndexMap, "nameToIndexMap");
+			_destination = destination;
+			_projectorFunc = projectorFunc;
+			_nameToIndexMap = nameToIndexMap;
 		}
 
 
@@ -60,6 +80,17 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		/// <param name="rawProjectionResult">The raw projection result.</param>
 		void IGeneralDataProjector.AddProjectionResultToContainer(List<IDataValueProjector> valueProjectors, object[] rawProjectionResult)
 		{
+			if(_projectorFunc != null)
+			{
+				var values = new object[valueProjectors.Count];
+				for(int i = 0; i < values.Length; i++)
+				{
+					object value = valueProjectors[i].ProjectValue(rawProjectionResult);
+					values[i] = (value == DBNull.Value) ? null : value;
+				}
+				_destination.Add(_projectorFunc(values, _nameToIndexMap));
+				return;
+			}
 			AddRowToResults(valueProjectors, rawProjectionResult);
 		}
 

@@ -1,6 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 
@@ -36,7 +39,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		/// <param name="creator">The creator.</param>
 		/// <param name="customFunctionMappings">The custom function mappings to pass to the EldeRiaProProvider</param>
 		/// <param name="contextToUse">the Context instance with which this projection will be registered</param>
-		public EldeRiaProProvider(ITransaction transactionToUse, IElementCreatorCore creator, FunctionMappingStore customFunctionMappings, Context contextToUse) : base(creator, customFunctionMappings, true)
+		public EldeRiaProProvider(ITransaction transactionToUse, IElementCreatorCore creator, FunctionMappingStore customFunctionMappings, Context contextToUse) : base(creator, customFunctionMappings, true, contextToUse)
 		{
 			_transactionToUse = transactionToUse;
 			_contextToUse = contextToUse;
@@ -75,10 +78,52 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			IRelationCollection relationsToPass = CreateRelationCollectionToPass(toExecute, projDef.Alias);
 
 			// execute the query
-			collectionToPopulate.GetMulti(toExecute.FilterToUse, toExecute.MaxNumberOfElementsToReturn, toExecute.SorterToUse, 
-				relationsToPass, (IPrefetchPath)toExecute.PrefetchPathToUse, toExecute.ExcludeIncludeFieldsListToUse, toExecute.PageNumber, toExecute.PageSize);
+			collectionToPopulate.PerformGetMultiAsync(CreateQueryParameters(toExecute, collectionToPopulate.EntityFactoryToUse.CreateFields().GetAsEntityFieldCoreArray(),
+				toExecute.FilterToUse, relationsToPass), CancellationToken.None).GetAwaiter().GetResult();
 
 			return collectionToPopulate;
+		}
+
+
+		/// <summary>Executes a single / multi entity projection, asynchronously.</summary>
+		/// <param name="toExecute">To execute.</param>
+		/// <param name="cancellationToken">The cancellation token.</param>
+		/// <returns>the task with the resultset of the query.</returns>
+		protected override Task<object> ExecuteEntityProjectionAsync(QueryExpression toExecute, CancellationToken cancellationToken)
+		{
+			return Task.Run(() => this.ExecuteEntityProjection(toExecute), cancellationToken);
+		}
+
+
+		/// <summary>Executes a value list projection, asynchronously.</summary>
+		/// <param name="toExecute">To execute.</param>
+		/// <param name="cancellationToken">The cancellation token.</param>
+		/// <returns>the task with the resultset of the query.</returns>
+		protected override Task<object> ExecuteValueListProjectionAsync(QueryExpression toExecute, CancellationToken cancellationToken)
+		{
+			return Task.Run(() => this.ExecuteValueListProjection(toExecute), cancellationToken);
+		}
+
+
+		/// <summary>Creates the parameters of the fetch of the query specified: the fields, filter and relations specified, the query's sorter, group
+		/// by, limits and duplicate handling.</summary>
+		/// <param name="toExecute">The query.</param>
+		/// <param name="fields">The fields to fetch.</param>
+		/// <param name="filter">The filter.</param>
+		/// <param name="relations">The relations.</param>
+		/// <returns>the query parameters</returns>
+		private static QueryParameters CreateQueryParameters(QueryExpression toExecute, IEntityFieldCore[] fields, IPredicateExpression filter, IRelationCollection relations)
+		{
+			return new QueryParameters(fields, null)
+			{
+				FilterToUse = filter.IsEmpty() ? null : filter,
+				RelationsToUse = relations,
+				SorterToUse = toExecute.SorterToUse.IsEmpty() ? null : toExecute.SorterToUse,
+				GroupByToUse = toExecute.GroupByToUse.IsEmpty() ? null : toExecute.GroupByToUse,
+				RowsToTake = toExecute.RowsToTake,
+				RowsToSkip = toExecute.RowsToSkip,
+				AllowDuplicates = toExecute.AllowDuplicates
+			};
 		}
 
 
@@ -105,9 +150,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 				// doesn't matter, we use the typed listdao for that. 
 				IDao typedListDaoToUse = this.GetElementCreator().GetTypedListDao();
 				// try to execute the query as a projection. Use a specialized DAO overload to do this.
-				typedListDaoToUse.GetAsProjection(projectionParameters.ValueProjectors, projectionParameters.Projector, _transactionToUse, 
-					projectionParameters.Fields, toExecute.FilterToUse, projectionParameters.Relations, toExecute.MaxNumberOfElementsToReturn, toExecute.SorterToUse, 
-					toExecute.GroupByToUse, toExecute.AllowDuplicates, toExecute.PageNumber, toExecute.PageSize);
+				typedListDaoToUse.GetAsProjectionAsync(projectionParameters.ValueProjectors, projectionParameters.Projector, _transactionToUse, 
+					CreateQueryParameters(toExecute, projectionParameters.Fields, toExecute.FilterToUse, projectionParameters.Relations), CancellationToken.None).GetAwaiter().GetResult();
 				return projectionParameters.Results;
 			}
 		}
@@ -155,14 +199,14 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			// order, so correlation indices from the nested query specification address the same
 			// positions.
 			List<IDataValueProjector> vps = new List<IDataValueProjector>();
-			for(int i = 0; i < projectionParameters.Fields.Count; i++)
+			for(int i = 0; i < projectionParameters.Fields.Length; i++)
 			{
 				vps.Add(new DataValueProjector(i.ToString(), i, typeof(object), false, null, null));
 			}
 
 			// execute the query
-			typedListDaoToUse.GetAsProjection(vps, new DataProjectorToObjectRowList(rowData), this._transactionToUse, projectionParameters.Fields, projectionParameters.Filter, projectionParameters.Relations,
-				toExecute.MaxNumberOfElementsToReturn, toExecute.SorterToUse, toExecute.GroupByToUse, toExecute.AllowDuplicates, toExecute.PageNumber, toExecute.PageSize);
+			typedListDaoToUse.GetAsProjectionAsync(vps, new DataProjectorToObjectRowList(rowData), this._transactionToUse,
+				CreateQueryParameters(toExecute, projectionParameters.Fields, projectionParameters.Filter, projectionParameters.Relations), CancellationToken.None).GetAwaiter().GetResult();
 			HierarchyFetchResults fetchResults = new HierarchyFetchResults();
 			fetchResults.RawRowData = rowData;
 
@@ -189,13 +233,13 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 					// e.g. an entity with a limit of 5, could match 100 entities via a nested query, and those results are cut off by the 5 limit.
 					// we therefore remove the limit as a range will take care of further limits.
 
-					int originalMaxNOfRows = nestedQuery.NestedQuery.MaxNumberOfElementsToReturn;
+					int originalMaxNOfRows = nestedQuery.NestedQuery.RowsToTake;
 					// The nested query is shared state. Its row limit is zeroed so a parent-level
 					// limit can't cut off child rows that belong to other parents. It is put back
 					// after the fetch so later executions of the same query tree see the limit
 					// again. An exception in between leaves it at zero, because there is no
 					// try/finally.
-					nestedQuery.NestedQuery.MaxNumberOfElementsToReturn = 0;
+					nestedQuery.NestedQuery.RowsToTake = 0;
 					// Entity children are fetched as an entity collection and flattened to
 					// object[] rows, so the merge step can correlate them the same way as
 					// value-list rows.
@@ -223,7 +267,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 							{
 								// This stores the field object from the entity's field collection,
 								// not a separately extracted value.
-								entityFields[j] = materializedObjects[i].Fields[j];
+								entityFields[j] = materializedObjects[i].Fields.GetCurrentValue(j);
 							}
 							results.RawRowData.Add(entityFields);
 						}
@@ -236,7 +280,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 						results = ExecuteHierarchicalValueListProjection(nestedQuery.NestedQuery, newFilter, frameworkElementCreator);
 					}
 					// revert back to the original number of rows.
-					nestedQuery.NestedQuery.MaxNumberOfElementsToReturn = originalMaxNOfRows;
+					nestedQuery.NestedQuery.RowsToTake = originalMaxNOfRows;
 
 					// merge the fetch container into the current one. The rows will be added to the rows of the current one. the fetched resultset pointed
 					// to by the materializedobjects property will be added to the list kept in the materializedobjects property at the correct spot. 
@@ -283,14 +327,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			ValueListProjectionDefinition projDef = (ValueListProjectionDefinition)toExecute.Projection;
 			// Each query element is placed at its enumeration index. This index order is what the
 			// index-based value projectors and the correlation indices rely on.
-			toReturn.Fields = this.GetElementCreator().CreateResultsetFields(projDef.QueryElements.Count);
+			toReturn.Fields = projDef.QueryElements.ToArray();
 			toReturn.ValueProjectors = new List<IDataValueProjector>();
-			int fieldIndex=0;
-			foreach(IEntityField fieldToUse in projDef.QueryElements)
-			{
-				toReturn.Fields.DefineField(fieldToUse, fieldIndex);
-				fieldIndex++;
-			}
 			
 			foreach(DataValueProjector valueProjector in projDef.DataValueProjectors)
 			{
@@ -317,7 +355,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 				toReturn.Results = CreateResultsContainer(projDef.DestinationType, GetElementCreator());
 				CheckProjection(projDef);
 				toReturn.Projector = CreateMultiValueProjector(projDef.DestinationType, toReturn.Results, 
-					(ProjectionValueProducerFunc)((ValueListProjectionDefinition)toExecute.Projection).ProjectionInstantiatorLambda.Compile(), projDef.ProjectionFuncIndices, projDef.PreProjectionDataBuckets);
+					GetCompiledProjectionInstantiatorLambda(((ValueListProjectionDefinition)toExecute.Projection).ProjectionInstantiatorLambda), projDef.ProjectionFuncIndices, projDef.PreProjectionDataBuckets);
 			}
 
 			// Get the relations and alias to use. Will be null if not specified
@@ -326,14 +364,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			// Get the filter to use. Will be null if not specified 
 			toReturn.Filter = toExecute.FilterToUse;
 
-			// If no results are found for the generated query, the meta-datasource will be empty. An empty meta-datasource results in no fields being selected,
-			// therefore a query with zero fields selected will be created. This is an error. We check for this and if the case is detected, we add a field 
-			// to at least one of the results so at least one field will be generated for the query. NOTE: this only works if the projection was always entity
-			// based. If the queryable is a simple value query, e.g. Queryable.Select(c=> c.Name), we can't safely add a field of Customer because it's 
-			// most probable the field name differs. This situation is so rare we accept that this scenario won't work for LS. We therefore check
-			// the projection type. This will work for queries which results in an empty set from an grouping operation, because then the Selector will be 
-			// wrapped with a PropertySourceMappingExpression.
-			FixupFieldIfNoSourceFound(toReturn.Fields, toReturn.Relations, toExecute.LastMergedSourceWithProjection, this.GetElementCreator());
+			// A projection without fields (e.g. of constants only) gets a field of its entity from the query expression builder.
 
 			return toReturn;
 		}
@@ -411,7 +442,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		/// </summary>
 		private class ProjectionExecutionElements
 		{
-			internal IEntityFields Fields { get; set; }
+			internal IEntityFieldCore[] Fields { get; set; }
 			internal List<IDataValueProjector> ValueProjectors { get; set; }
 			internal IGeneralDataProjector Projector { get; set; }
 			internal IList Results { get; set; }

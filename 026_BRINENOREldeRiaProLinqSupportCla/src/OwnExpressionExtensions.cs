@@ -21,7 +21,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		}
 
 		/// <summary>
-		/// Gets the LLBL gen pro expression type.
+		/// Gets the expression type of the provider's own expression classes.
 		/// </summary>
 		/// <param name="expressionType">Type of the expression.</param>
 		/// <returns></returns>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 using Northwind.CollectionClasses;
@@ -127,6 +128,13 @@ namespace Northwind.EntityClasses
 		}
 
 		#region Class Property Declarations
+		/// <summary>Gets the relations of this entity with its related entities, one per navigator (MappedFieldName is the navigator).</summary>
+		/// <returns>the relations</returns>
+		protected override List<IEntityRelation> GetAllRelations()
+		{
+			return Relations.GetAllRelations();
+		}
+
 		/// <summary>The relations factory of ProductsEntity, with the relations of this entity with other entities.</summary>
 		public static ProductsRelations Relations
 		{

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
 
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 {
@@ -336,7 +337,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 					throw new ORMQueryConstructionException(string.Format("The QueryExpression expression has a projection with an unsupported type: {0}", querySpec.Projection.TypeOfProjection));
 			}
 			// Checked on the raw result, before post processing reduces a list to one value.
-			this.PerformThrowOnSingleViolation(querySpec, toReturn);
+			PerformThrowOnSingleViolation(querySpec, toReturn);
 			// Untyped execution with no default value returns the raw fetch result. Otherwise a
 			// single value is forced when the target type isn't IQueryable and exactly one row was
 			// requested, e.g. First() gives RowsToTake 1 and a non-queryable type.
@@ -707,7 +708,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 				default:
 					throw new ORMQueryConstructionException(string.Format("The QueryExpression expression has a projection with an unsupported type: {0}", toExecute.Projection.TypeOfProjection));
 			}
-			this.PerformThrowOnSingleViolation(toExecute, toReturn);
+			PerformThrowOnSingleViolation(toExecute, toReturn);
 			
 			return (typeForPostProcessing == typeof(object) && toExecute.DefaultValue==null) ?
 					toReturn :

@@ -1,4 +1,5 @@
 using System.Linq.Expressions;
+using LinqExpression = System.Linq.Expressions.Expression;
 
 namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 {
@@ -24,7 +25,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="expressionToVisit">Expression to visit</param>
 		/// <returns>expressionToVisit unchanged</returns>
-		protected override Expression VisitConstantExpression(ConstantExpression expressionToVisit)
+		protected override LinqExpression VisitConstantExpression(ConstantExpression expressionToVisit)
 		{
 			// Null constants never change the result.
 			if(expressionToVisit.Value != null)

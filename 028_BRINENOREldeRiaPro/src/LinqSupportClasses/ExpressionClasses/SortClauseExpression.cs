@@ -2,6 +2,7 @@ using System;
 using System.Linq.Expressions;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ScopeHandlers;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
 
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 {
@@ -17,7 +18,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		/// <param name="setType">Set of the data to sort.</param>
 		/// <param name="operatorToUse">Operator to use, either ASC or DESC</param>
 		/// <param name="elementToSortLambda">lambda expression which defines the part to sort on.</param>
-		public SortClauseExpression(Type setType, SortOperator operatorToUse, LambdaExpression elementToSortLambda) : base(setType, (ExpressionType)LLBLExpressionType.SortClause)
+		public SortClauseExpression(Type setType, SortOperator operatorToUse, LambdaExpression elementToSortLambda) : base(setType, (ExpressionType)EldeRiaProExpressionType.SortClause)
 		{
 			// The operator and lambda are settable later, so handlers must not assume they stay
 			// fixed after construction.

@@ -2,6 +2,7 @@ using System;
 using System.Linq.Expressions;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ScopeHandlers;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
 
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 {
@@ -24,7 +25,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		/// <param name="typedViewType">Type of the typed view.</param>
 		/// <param name="typedViewTypeEnumValue">Value of the typed view type enum, as Int32.</param>
 		/// <param name="typedViewFields">The typed view fields index object.</param>
-		public TypedViewExpression(Type typedViewType, int typedViewTypeEnumValue, IEntityFieldsCore typedViewFields) : base(typedViewType, (ExpressionType)LLBLExpressionType.TypedView)
+		public TypedViewExpression(Type typedViewType, int typedViewTypeEnumValue, IEntityFieldsCore typedViewFields) : base(typedViewType, (ExpressionType)EldeRiaProExpressionType.TypedView)
 		{
 			this.TypedViewType = typedViewType;
 			this.TypedViewTypeEnumValue = typedViewTypeEnumValue;

@@ -14,7 +14,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 
 		/// <summary>CTor</summary>
 		/// <param name="setElementType">Type of the set elements.</param>
-		public WhereExpression(Type setElementType) : base(setElementType, (ExpressionType)LLBLExpressionType.FilterClause)
+		public WhereExpression(Type setElementType) : base(setElementType, (ExpressionType)EldeRiaProExpressionType.FilterClause)
 		{
 		}
 

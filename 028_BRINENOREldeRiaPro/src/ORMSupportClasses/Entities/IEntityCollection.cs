@@ -6,7 +6,13 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	/// Interface of a collection of SelfServicing entities.
 	/// </summary>
 	public interface IEntityCollection : IEntityCollectionCore, IList, ITransactionalElement, IActiveContextParticipant
-	{
+	{		/// <summary>
+		/// Gets the entity at the index specified.
+		/// </summary>
+		/// <param name="index">The index.</param>
+		new IEntity this[int index] { get; }
+
+
 		/// <summary>
 		/// Fetches the entities matching the filter specified into this collection.
 		/// </summary>

@@ -15,5 +15,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Gets the factory of the entities in the collection.
 		/// </summary>
 		IEntityFactoryCore EntityFactoryToUse { get; }
+
+		/// <summary>
+		/// Gets the entity at the index specified.
+		/// </summary>
+		/// <param name="index">The index.</param>
+		IEntityCore this[int index] { get; }
 	}
 }

@@ -22,7 +22,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Creates the fields of the entity type.
 		/// </summary>
 		/// <returns>the fields</returns>
-		IEntityFields CreateFields();
+		new IEntityFields CreateFields();
 		/// <summary>
 		/// Creates the relations of the inheritance hierarchy of the entity type.
 		/// </summary>
@@ -40,7 +40,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Creates a collection for the entity type.
 		/// </summary>
 		/// <returns>the collection</returns>
-		IEntityCollection CreateEntityCollection();
+		new IEntityCollection CreateEntityCollection();
 		/// <summary>
 		/// Creates an entity of the entity type value specified.
 		/// </summary>

@@ -10,7 +10,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	public abstract class FieldPredicate : Predicate
 	{
 		#region Class Member Declarations
-		private readonly IEntityFieldCore _field;
+		private IEntityFieldCore _field;
 		private readonly IFieldPersistenceInfo _persistenceInfo;
 		#endregion
 
@@ -74,11 +74,12 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 		#region Class Property Declarations
 		/// <summary>
-		/// Gets the field of this predicate.
+		/// Gets / sets the field of this predicate.
 		/// </summary>
 		public IEntityFieldCore FieldCore
 		{
 			get { return _field; }
+			set { _field = value; }
 		}
 
 		/// <summary>

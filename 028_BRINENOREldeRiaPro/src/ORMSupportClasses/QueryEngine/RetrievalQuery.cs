@@ -49,6 +49,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <exception cref="ORMQueryExecutionException">when the database reports an error</exception>
 		public virtual IDataReader Execute(CommandBehavior behavior)
 		{
+			TraceHelper.WriteLineIf(TraceHelper.PersistenceExecutionSwitch.TraceInfo, this.ToString(), "RetrievalQuery.Execute");
 			try
 			{
 				return this.Command.ExecuteReader(behavior);

@@ -19,6 +19,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 		#region Class Method Declarations
 		/// <summary>
+		/// Traces that a cache of compiled lambdas reached its maximum size and was emptied.
+		/// </summary>
+		/// <param name="cacheName">Name of the cache.</param>
+		/// <param name="threadId">The id of the thread which emptied it.</param>
+		/// <param name="maxEntries">The maximum number of entries.</param>
+		public static void TraceLambdaCacheRecycle(string cacheName, int threadId, int maxEntries)
+		{
+			Trace.WriteLineIf(_generalSwitch.TraceInfo, string.Format("The lambda cache '{0}' reached {1} entries and was emptied by thread {2}.", cacheName, maxEntries, threadId),
+							  "TraceHelper.TraceLambdaCacheRecycle");
+		}
+
+		/// <summary>
 		/// Registers the switch specified under its DisplayName, so its level can be set with <see cref="SetTraceLevel"/>. A switch registered
 		/// earlier under the same name is replaced.
 		/// </summary>

@@ -43,6 +43,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		void Clear();
 		/// <summary>
+		/// Removes the relation specified.
+		/// </summary>
+		/// <param name="relationToRemove">The relation to remove.</param>
+		void Remove(IRelation relationToRemove);
+		/// <summary>
 		/// Creates the SQL of the FROM clause formed by the relations (without the FROM keyword), using the DatabaseSpecificCreator set.
 		/// CustomFilterParameters is filled with the parameters created.
 		/// </summary>

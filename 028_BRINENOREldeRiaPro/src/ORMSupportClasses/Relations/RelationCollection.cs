@@ -117,6 +117,16 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
+		/// Removes the relation specified.
+		/// </summary>
+		/// <param name="relationToRemove">The relation to remove.</param>
+		public void Remove(IRelation relationToRemove)
+		{
+			_relations.Remove(relationToRemove);
+		}
+
+
+		/// <summary>
 		/// Creates the SQL of the FROM clause formed by the relations (without the FROM keyword). The values in custom filters, ON clauses and
 		/// derived tables become parameters, available in CustomFilterParameters afterwards.
 		/// </summary>

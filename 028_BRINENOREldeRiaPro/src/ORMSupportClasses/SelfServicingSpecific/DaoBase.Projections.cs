@@ -219,6 +219,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 						 (query.RequiresClientSideLimitation ? query.MaxNumberOfItemsToReturnClientSide : 0);
 			HashSet<string> seen = query.RequiresClientSideDistinctFiltering ? new HashSet<string>() : null;
 			int taken = 0;
+			TraceHelper.WriteLineIf(TraceHelper.PersistenceExecutionSwitch.TraceInfo, query.ToString(), "RetrievalQuery.Execute");
 			using(DbDataReader reader = await query.Command.ExecuteReaderAsync(behavior, cancellationToken).ConfigureAwait(false))
 			{
 				while(await reader.ReadAsync(cancellationToken).ConfigureAwait(false))

@@ -481,6 +481,16 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			get { return _entityFactoryToUse; }
 		}
 
+		IEntityCore IEntityCollectionCore.this[int index]
+		{
+			get { return _contents[index]; }
+		}
+
+		IEntity IEntityCollection.this[int index]
+		{
+			get { return _contents[index]; }
+		}
+
 		object IList.this[int index]
 		{
 			get { return _contents[index]; }

@@ -76,6 +76,30 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Gets the name of the entity type the factory creates, e.g. CustomersEntity.
 		/// </summary>
 		public abstract string ForEntityName { get; }
+
+		/// <summary>
+		/// Creates the fields of the entity type.
+		/// </summary>
+		IEntityFieldsCore IEntityFactoryCore.CreateFields()
+		{
+			return this.CreateFields();
+		}
+
+		/// <summary>
+		/// Creates the fields of the entity type and of its subtypes: a SelfServicing entity type without subtypes has its own fields.
+		/// </summary>
+		IEntityFieldsCore IEntityFactoryCore.CreateHierarchyFields()
+		{
+			return this.CreateFields();
+		}
+
+		/// <summary>
+		/// Creates an empty collection of the entity type.
+		/// </summary>
+		IEntityCollectionCore IEntityFactoryCore.CreateEntityCollection()
+		{
+			return this.CreateEntityCollection();
+		}
 		#endregion
 	}
 }

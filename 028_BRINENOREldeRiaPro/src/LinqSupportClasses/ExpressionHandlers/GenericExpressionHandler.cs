@@ -1,0 +1,101 @@
+using System;
+using System.Linq.Expressions;
+using BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
+
+namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
+{
+	/// <summary>
+	/// Base of the handlers the provider runs over an expression tree, one pass each: it visits the .NET nodes as the visitor does and hands the
+	/// provider's own nodes to the Handle method of their kind. All passes of one tree share the element creators, the tracked mappings and the
+	/// function mappings.
+	/// </summary>
+	public abstract class GenericExpressionHandler : GenericExpressionVisitor
+	{
+		/// <summary>CTor</summary>
+		/// <param name="generatedCodeElementCreator">The element creator of the generated code.</param>
+		/// <param name="frameworkElementCreator">The query object factory of the flavour of the generated code.</param>
+		/// <param name="trackedMappings">The mappings shared by the passes.</param>
+		/// <param name="functionMappings">The function mappings.</param>
+		protected GenericExpressionHandler(IElementCreatorCore generatedCodeElementCreator, ITemplateGroupSpecificCreator frameworkElementCreator,
+										   MappingTracker trackedMappings, FunctionMappingsContainer functionMappings)
+		{
+			this.GeneratedCodeElementCreator = generatedCodeElementCreator;
+			this.FrameworkElementCreator = frameworkElementCreator;
+			this.TrackedMappings = trackedMappings;
+			this.FunctionMappings = functionMappings;
+		}
+
+		/// <summary>Handles the expression specified.</summary>
+		/// <param name="expressionToHandle">The expression.</param>
+		/// <returns>the handled expression</returns>
+		public virtual Expression HandleExpression(Expression expressionToHandle)
+		{
+			return this.VisitExpression(expressionToHandle);
+		}
+
+		/// <summary>Hands the provider's own nodes to the Handle method of their kind.</summary>
+		protected override Expression VisitUnknownExpression(Expression expressionToHandle)
+		{
+			switch(expressionToHandle.NodeType.GetEldeRiaProExpressionType())
+			{
+				case EldeRiaProExpressionType.Entity:
+					return this.HandleEntityExpression((EntityExpression)expressionToHandle);
+				case EldeRiaProExpressionType.Select:
+					return this.HandleSelectExpression((SelectExpression)expressionToHandle);
+				case EldeRiaProExpressionType.Query:
+					return this.HandleQueryExpression((QueryExpression)expressionToHandle);
+				default:
+					return expressionToHandle;
+			}
+		}
+
+		/// <summary>Handles an entity set.</summary>
+		protected virtual Expression HandleEntityExpression(EntityExpression expressionToHandle)
+		{
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles a select: the tree of its projection lambda.</summary>
+		protected internal virtual Expression HandleSelectExpression(SelectExpression expressionToHandle)
+		{
+			if(expressionToHandle.Projection != null)
+			{
+				var lambda = (LambdaExpression)this.HandleExpression(expressionToHandle.Projection.ProjectionLambda);
+				if(lambda != expressionToHandle.Projection.ProjectionLambda)
+				{
+					expressionToHandle.Projection = new ProjectionExpression(expressionToHandle.Projection.Type, lambda);
+				}
+			}
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles a query.</summary>
+		protected virtual Expression HandleQueryExpression(QueryExpression expressionToHandle)
+		{
+			return expressionToHandle;
+		}
+
+		/// <summary>Finds the function mapping of the method or property specified.</summary>
+		/// <param name="definingType">The type defining the member.</param>
+		/// <param name="memberName">The name of the member.</param>
+		/// <param name="numberOfParameters">The number of parameters, the instance counting as one.</param>
+		/// <returns>the mapping or null</returns>
+		protected FunctionMapping FindFunctionMapping(Type definingType, string memberName, int numberOfParameters)
+		{
+			return this.FunctionMappings == null ? null : this.FunctionMappings.FindFunctionMapping(definingType, memberName, numberOfParameters);
+		}
+
+		#region Class Property Declarations
+		/// <summary>Gets the element creator of the generated code.</summary>
+		protected IElementCreatorCore GeneratedCodeElementCreator { get; private set; }
+		/// <summary>Gets the query object factory.</summary>
+		protected ITemplateGroupSpecificCreator FrameworkElementCreator { get; private set; }
+		/// <summary>Gets the mappings shared by the passes.</summary>
+		protected MappingTracker TrackedMappings { get; private set; }
+		/// <summary>Gets the function mappings.</summary>
+		protected FunctionMappingsContainer FunctionMappings { get; private set; }
+		#endregion
+	}
+}

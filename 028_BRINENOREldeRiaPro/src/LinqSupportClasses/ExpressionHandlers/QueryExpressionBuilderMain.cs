@@ -1,0 +1,1075 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
+
+namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
+{
+	/// <summary>
+	/// The main part of the query expression builder: it turns the chain of Queryable (and, inside projections, Enumerable) calls of a tree into one
+	/// QueryExpression: the filter (predicates of the runtime), the relations which navigators and joins need, the sorter, the group by, the limits
+	/// and the projection (entities, or values made into objects by a compiled lambda, with nested queries for collections inside them).
+	/// </summary>
+	/// <remarks>An element of a set is tracked as an expression (the projector) over parameters which stand for entity sets; a lambda applied to a set
+	/// is bound to that projector, so a Where after a Select sees the fields the Select picked.</remarks>
+	public partial class QueryExpressionBuilder : GenericExpressionHandler
+	{
+		#region Class Member Declarations
+		private readonly Dictionary<ParameterExpression, EntityReference> _entityParameters;
+		private readonly Dictionary<ParameterExpression, GroupReference> _groupParameters;
+		private static readonly MethodInfo _getValueMethod = typeof(QueryExpressionBuilder).GetMethod("GetRowValue", BindingFlags.NonPublic | BindingFlags.Static);
+		#endregion
+
+		/// <summary>CTor</summary>
+		public QueryExpressionBuilder(IElementCreatorCore generatedCodeElementCreator, ITemplateGroupSpecificCreator frameworkElementCreator,
+									  MappingTracker trackedMappings, FunctionMappingsContainer functionMappings)
+			: base(generatedCodeElementCreator, frameworkElementCreator, trackedMappings, functionMappings)
+		{
+			_entityParameters = new Dictionary<ParameterExpression, EntityReference>();
+			_groupParameters = new Dictionary<ParameterExpression, GroupReference>();
+		}
+
+		/// <summary>Builds the query of the tree: the tree is a select on top (the base wraps a non-set result in one) or a set.</summary>
+		public override Expression HandleExpression(Expression expressionToHandle)
+		{
+			var asSelect = expressionToHandle as SelectExpression;
+			Expression toTranslate = expressionToHandle;
+			if((asSelect != null) && (asSelect.Projection != null))
+			{
+				toTranslate = asSelect.Projection.ProjectionLambda.Body;
+			}
+			var state = this.TranslateSet(toTranslate);
+			state.Query.ResultType = toTranslate.Type;
+			this.CreateProjection(state);
+			return state.Query;
+		}
+
+		/// <summary>Reduces the handled tree to the query expression it holds.</summary>
+		/// <param name="toReduce">The handled tree.</param>
+		/// <param name="isNowQueryExpression">set to true if the result is a query expression.</param>
+		/// <returns>the query expression</returns>
+		public Expression ReduceSetExpressionToQueryExpression(Expression toReduce, out bool isNowQueryExpression)
+		{
+			var asQuery = toReduce as QueryExpression;
+			isNowQueryExpression = asQuery != null;
+			if(asQuery != null)
+			{
+				return asQuery;
+			}
+			return toReduce;
+		}
+
+		#region Set translation
+		/// <summary>Translates the set expression specified into the state of a query.</summary>
+		private SetState TranslateSet(Expression toTranslate)
+		{
+			toTranslate = toTranslate.RemoveConvertExpressionWrappers();
+			var asEntity = toTranslate as EntityExpression;
+			if(asEntity != null)
+			{
+				return this.CreateEntitySetState(asEntity.EntityType);
+			}
+			var asCall = toTranslate as MethodCallExpression;
+			if((asCall == null) || ((asCall.Method.DeclaringType != typeof(Queryable)) && (asCall.Method.DeclaringType != typeof(Enumerable))))
+			{
+				throw new ORMQueryConstructionException(string.Format("The expression '{0}' isn't a set the query can be built from.", LinqUtils.SafeExpressionToString(toTranslate)));
+			}
+			var arguments = asCall.Arguments;
+			switch(asCall.Method.Name)
+			{
+				case "Where":
+					{
+						var state = this.TranslateSet(arguments[0]);
+						this.ApplyFilter(state, GetLambda(arguments[1]));
+						return state;
+					}
+				case "OrderBy":
+				case "OrderByDescending":
+				case "ThenBy":
+				case "ThenByDescending":
+					{
+						var state = this.TranslateSet(arguments[0]);
+						if(asCall.Method.Name.StartsWith("OrderBy"))
+						{
+							state.Query.SorterToUse = new SortExpression();
+						}
+						var field = this.ToField(this.Bind(GetLambda(arguments[1]), state.Projector), state);
+						state.Query.SorterToUse.Add(this.FrameworkElementCreator.CreateSortClause(field, asCall.Method.Name.EndsWith("Descending") ? SortOperator.Descending : SortOperator.Ascending,
+																								 new SetAlias(field.ObjectAlias)));
+						return state;
+					}
+				case "Select":
+					{
+						var state = this.TranslateSet(arguments[0]);
+						var lambda = GetLambda(arguments[1]);
+						if(lambda.Parameters.Count != 1)
+						{
+							throw new ORMQueryConstructionException("Select with the index of the element can't be converted into a query.");
+						}
+						state.Projector = this.Bind(lambda, state.Projector);
+						return state;
+					}
+				case "Take":
+					{
+						var state = this.TranslateSet(arguments[0]);
+						int toTake = (int)GetConstantValue(arguments[1]);
+						state.Query.RowsToTake = (state.Query.RowsToTake > 0) ? Math.Min(state.Query.RowsToTake, toTake) : toTake;
+						return state;
+					}
+				case "Skip":
+					{
+						var state = this.TranslateSet(arguments[0]);
+						if(state.Query.RowsToTake > 0)
+						{
+							throw new ORMQueryConstructionException("Skip after Take can't be converted into a query: specify Skip first.");
+						}
+						state.Query.RowsToSkip += (int)GetConstantValue(arguments[1]);
+						return state;
+					}
+				case "Distinct":
+					{
+						var state = this.TranslateSet(arguments[0]);
+						state.Query.AllowDuplicates = false;
+						return state;
+					}
+				case "First":
+				case "FirstOrDefault":
+				case "Single":
+				case "SingleOrDefault":
+					{
+						var state = this.TranslateSet(arguments[0]);
+						if(arguments.Count > 1)
+						{
+							this.ApplyFilter(state, GetLambda(arguments[1]));
+						}
+						bool isSingle = asCall.Method.Name.StartsWith("Single");
+						state.Query.RowsToTake = isSingle ? 2 : 1;
+						state.Query.ThrowExceptionIfResultHasMoreThanOneElement = isSingle;
+						state.Query.ThrowExceptionIfResultHasLessThanOneElement = !asCall.Method.Name.EndsWith("OrDefault");
+						return state;
+					}
+				case "Count":
+				case "LongCount":
+				case "Any":
+				case "All":
+					return this.TranslateCountingAggregate(asCall, arguments);
+				case "Sum":
+				case "Min":
+				case "Max":
+				case "Average":
+					{
+						var state = this.TranslateSet(arguments[0]);
+						var group = this.CreateWholeSetGroup(state);
+						var call = (arguments.Count > 1) ? Expression.Call(typeof(Enumerable), asCall.Method.Name, new[] { group.Type.GetGenericArguments()[1] }, group, StripQuote(arguments[1])) :
+														   Expression.Call(typeof(Enumerable), asCall.Method.Name, Type.EmptyTypes, group);
+						state.Projector = call;
+						return state;
+					}
+				case "GroupBy":
+					return this.TranslateGroupBy(asCall, arguments);
+				case "Join":
+					return this.TranslateJoin(arguments);
+				case "ToList":
+				case "ToArray":
+				case "AsEnumerable":
+				case "AsQueryable":
+					return this.TranslateSet(arguments[0]);
+				default:
+					throw new ORMQueryConstructionException(string.Format("The method '{0}' can't be converted into a query.", asCall.Method.Name));
+			}
+		}
+
+		/// <summary>Translates Count, LongCount, Any and All: a count of the (filtered) rows, compared for Any and All.</summary>
+		private SetState TranslateCountingAggregate(MethodCallExpression asCall, IList<Expression> arguments)
+		{
+			var state = this.TranslateSet(arguments[0]);
+			if(arguments.Count > 1)
+			{
+				var lambda = GetLambda(arguments[1]);
+				if(asCall.Method.Name == "All")
+				{
+					lambda = Expression.Lambda(Expression.Not(lambda.Body), lambda.Parameters);
+				}
+				this.ApplyFilter(state, lambda);
+			}
+			var group = this.CreateWholeSetGroup(state);
+			Expression count = Expression.Call(typeof(Enumerable), asCall.Method.Name == "LongCount" ? "LongCount" : "Count", new[] { group.Type.GetGenericArguments()[1] }, group);
+			switch(asCall.Method.Name)
+			{
+				case "Any":
+					count = Expression.GreaterThan(count, Expression.Constant(0));
+					break;
+				case "All":
+					count = Expression.Equal(count, Expression.Constant(0));
+					break;
+			}
+			state.Projector = count;
+			return state;
+		}
+
+		/// <summary>Translates GroupBy: the elements become groups with the key and elements specified; the fields of the key form the group by.</summary>
+		private SetState TranslateGroupBy(MethodCallExpression asCall, IList<Expression> arguments)
+		{
+			var state = this.TranslateSet(arguments[0]);
+			var key = this.Bind(GetLambda(arguments[1]), state.Projector);
+			var element = state.Projector;
+			LambdaExpression resultSelector = null;
+			foreach(var argument in arguments.Skip(2))
+			{
+				var lambda = GetLambda(argument);
+				if(lambda.Parameters.Count == 1)
+				{
+					element = this.Bind(lambda, state.Projector);
+				}
+				else
+				{
+					resultSelector = lambda;
+				}
+			}
+			foreach(var keyLeaf in this.FindLeaves(key, state))
+			{
+				state.Query.GroupByToUse.Add(this.ToField(keyLeaf, state));
+			}
+			var group = Expression.Parameter(typeof(IGrouping<,>).MakeGenericType(key.Type, element.Type), "g" + _groupParameters.Count);
+			_groupParameters.Add(group, new GroupReference(key, element));
+			state.Projector = group;
+			if(resultSelector != null)
+			{
+				state.Projector = this.Bind(resultSelector, key, group);
+			}
+			return state;
+		}
+
+		/// <summary>Translates Join of two sets on equal keys: the inner set's filter joins the outer's, and a relation over the key fields joins them.</summary>
+		private SetState TranslateJoin(IList<Expression> arguments)
+		{
+			var outer = this.TranslateSet(arguments[0]);
+			var inner = this.TranslateSet(arguments[1]);
+			if((inner.Query.RowsToTake > 0) || (inner.Query.RowsToSkip > 0) || (inner.Query.GroupByToUse.Count > 0))
+			{
+				throw new ORMQueryConstructionException("A join with a limited or grouped set can't be converted into a query.");
+			}
+			var outerKeys = this.FindLeaves(this.Bind(GetLambda(arguments[2]), outer.Projector), outer);
+			var innerKeys = this.FindLeaves(this.Bind(GetLambda(arguments[3]), inner.Projector), inner);
+			if((outerKeys.Count != innerKeys.Count) || (outerKeys.Count == 0))
+			{
+				throw new ORMQueryConstructionException("The keys of the join don't match.");
+			}
+			var relation = new EntityRelation(RelationType.OneToMany, string.Empty, true);
+			for(int i = 0; i < outerKeys.Count; i++)
+			{
+				relation.AddEntityFieldPair(this.ToField(outerKeys[i], outer), this.ToField(innerKeys[i], inner));
+			}
+			outer.Query.AddRelation(relation);
+			foreach(IRelation innerRelation in inner.Query.RelationsToUse)
+			{
+				outer.Query.RelationsToUse.Add(innerRelation);
+			}
+			foreach(var element in inner.Query.FilterToUse)
+			{
+				outer.Query.AddPredicateToFilter((IPredicate)element.Contents);
+			}
+			outer.Projector = this.Bind(GetLambda(arguments[4]), outer.Projector, inner.Projector);
+			return outer;
+		}
+
+		/// <summary>Creates the state of the set of all entities of the type specified.</summary>
+		private SetState CreateEntitySetState(Type entityType)
+		{
+			var query = new QueryExpression(typeof(IQueryable<>).MakeGenericType(entityType));
+			var parameter = Expression.Parameter(entityType, "e" + _entityParameters.Count);
+			_entityParameters.Add(parameter, new EntityReference(entityType, string.Empty));
+			return new SetState(query, parameter);
+		}
+
+		/// <summary>Makes the elements of the set one group without a key, for an aggregate over the whole set.</summary>
+		private ParameterExpression CreateWholeSetGroup(SetState state)
+		{
+			var group = Expression.Parameter(typeof(IGrouping<,>).MakeGenericType(typeof(object), state.Projector.Type), "g" + _groupParameters.Count);
+			_groupParameters.Add(group, new GroupReference(null, state.Projector));
+			return group;
+		}
+
+		/// <summary>Adds the predicate of the lambda, bound to the elements of the set, to the filter of the set.</summary>
+		private void ApplyFilter(SetState state, LambdaExpression filter)
+		{
+			if((state.Query.RowsToTake > 0) || (state.Query.RowsToSkip > 0))
+			{
+				throw new ORMQueryConstructionException("A filter after Take or Skip can't be converted into a query: specify it before them.");
+			}
+			if(state.Query.GroupByToUse.Count > 0)
+			{
+				throw new ORMQueryConstructionException("A filter on groups (having) can't be converted into a query.");
+			}
+			state.Query.AddPredicateToFilter(this.ToPredicate(this.Bind(filter, state.Projector), state));
+		}
+		#endregion
+
+		#region Binding
+		/// <summary>Binds the lambda to the elements specified: its parameters are replaced by them and accesses of members of objects made in the
+		/// tree are replaced by the values they were made with.</summary>
+		private Expression Bind(LambdaExpression lambda, params Expression[] elements)
+		{
+			var replacements = new Dictionary<ParameterExpression, Expression>();
+			for(int i = 0; i < lambda.Parameters.Count; i++)
+			{
+				replacements.Add(lambda.Parameters[i], elements[i]);
+			}
+			return new Binder(replacements, _groupParameters).VisitExpression(lambda.Body);
+		}
+
+		/// <summary>Gets the lambda inside the quote specified.</summary>
+		private static LambdaExpression GetLambda(Expression argument)
+		{
+			return (LambdaExpression)argument.RemoveUnaryQuoteExpressionWrappers();
+		}
+
+		/// <summary>Removes a quote around a lambda.</summary>
+		private static Expression StripQuote(Expression argument)
+		{
+			return argument.RemoveUnaryQuoteExpressionWrappers();
+		}
+
+		/// <summary>Gets the value of the constant specified.</summary>
+		private static object GetConstantValue(Expression argument)
+		{
+			var asConstant = argument.RemoveConvertExpressionWrappers() as ConstantExpression;
+			if(asConstant == null)
+			{
+				throw new ORMQueryConstructionException(string.Format("The expression '{0}' isn't a value.", LinqUtils.SafeExpressionToString(argument)));
+			}
+			return asConstant.Value;
+		}
+		#endregion
+
+		#region Fields and predicates
+		/// <summary>Resolves the expression specified to the entity it stands for: an entity set's element or an entity reached over m:1 / 1:1 navigators,
+		/// whose relations are added to the query.</summary>
+		/// <returns>the entity reference, or null if the expression isn't an entity</returns>
+		private EntityReference ResolveEntity(Expression toResolve, SetState state)
+		{
+			toResolve = toResolve.RemoveConvertExpressionWrappers();
+			var asParameter = toResolve as ParameterExpression;
+			if(asParameter != null)
+			{
+				EntityReference toReturn;
+				return _entityParameters.TryGetValue(asParameter, out toReturn) ? toReturn : null;
+			}
+			var asMember = toResolve as MemberExpression;
+			if((asMember == null) || !typeof(IEntityCore).IsAssignableFrom(toResolve.Type) || (asMember.Expression == null))
+			{
+				return null;
+			}
+			var parent = this.ResolveEntity(asMember.Expression, state);
+			if(parent == null)
+			{
+				return null;
+			}
+			var relation = this.FindRelation(parent.EntityType, asMember.Member.Name);
+			state.Query.AddRelation(relation);
+			return new EntityReference(toResolve.Type, string.Empty);
+		}
+
+		/// <summary>Finds the relation of the navigator specified.</summary>
+		private IEntityRelation FindRelation(Type entityType, string navigatorName)
+		{
+			var entity = LinqUtils.GetFactoryInstanceForEntityType(entityType, this.GeneratedCodeElementCreator).Create();
+			var toReturn = entity.GetAllRelations().FirstOrDefault(r => r.MappedFieldName == navigatorName);
+			if(toReturn == null)
+			{
+				throw new ORMQueryConstructionException(string.Format("The member '{0}' of '{1}' is neither a field nor a navigator.", navigatorName, entityType.Name));
+			}
+			return toReturn;
+		}
+
+		/// <summary>Gets the field of the entity specified with the name specified.</summary>
+		private IEntityFieldCore GetEntityField(EntityReference entity, string fieldName)
+		{
+			var fields = LinqUtils.GetFactoryInstanceForEntityType(entity.EntityType, this.GeneratedCodeElementCreator).CreateFields();
+			var field = fields[fieldName];
+			if(field == null)
+			{
+				return null;
+			}
+			var toReturn = LinqUtils.CloneField(field);
+			toReturn.ObjectAlias = entity.Alias;
+			return toReturn;
+		}
+
+		/// <summary>Converts the expression specified into a field of the query: an entity field or an aggregate over a group.</summary>
+		/// <exception cref="ORMQueryConstructionException">when the expression can't be converted</exception>
+		private IEntityFieldCore ToField(Expression toConvert, SetState state)
+		{
+			var toReturn = this.TryToField(toConvert, state);
+			if(toReturn == null)
+			{
+				throw new ORMQueryConstructionException(string.Format("The expression '{0}' can't be converted into a field of the query.", LinqUtils.SafeExpressionToString(toConvert)));
+			}
+			return toReturn;
+		}
+
+		/// <summary>Converts the expression specified into a field of the query, or returns null if it can't be converted.</summary>
+		private IEntityFieldCore TryToField(Expression toConvert, SetState state)
+		{
+			toConvert = toConvert.RemoveConvertExpressionWrappers();
+			var asMember = toConvert as MemberExpression;
+			if((asMember != null) && (asMember.Expression != null) && !typeof(IEntityCore).IsAssignableFrom(toConvert.Type))
+			{
+				if((asMember.Member.Name == "Value") && (Nullable.GetUnderlyingType(asMember.Expression.Type) != null))
+				{
+					return this.TryToField(asMember.Expression, state);
+				}
+				var entity = this.ResolveEntity(asMember.Expression, state);
+				return entity == null ? null : this.GetEntityField(entity, asMember.Member.Name);
+			}
+			var asCall = toConvert as MethodCallExpression;
+			if((asCall != null) && (asCall.Method.DeclaringType == typeof(Enumerable)) && (asCall.Arguments.Count > 0))
+			{
+				var groupParameter = asCall.Arguments[0] as ParameterExpression;
+				GroupReference group;
+				if((groupParameter != null) && _groupParameters.TryGetValue(groupParameter, out group))
+				{
+					return this.CreateAggregateField(asCall, group, state);
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Creates the field of an aggregate (Count, Sum...) over the elements of a group.</summary>
+		private IEntityFieldCore CreateAggregateField(MethodCallExpression aggregateCall, GroupReference group, SetState state)
+		{
+			IEntityFieldCore toReturn;
+			AggregateFunction function;
+			if(aggregateCall.Arguments.Count > 1)
+			{
+				var selected = this.Bind(GetLambda(aggregateCall.Arguments[1]), group.Element);
+				if(aggregateCall.Method.Name.EndsWith("Count"))
+				{
+					throw new ORMQueryConstructionException("Count with a filter on a group can't be converted into a query.");
+				}
+				toReturn = this.ToField(selected, state);
+			}
+			else if(aggregateCall.Method.Name.EndsWith("Count"))
+			{
+				var entity = this.FindFirstEntity(group.Element, state);
+				toReturn = this.GetEntityField(entity, LinqUtils.GetFactoryInstanceForEntityType(entity.EntityType, this.GeneratedCodeElementCreator).CreateFields()[0].Name);
+			}
+			else
+			{
+				toReturn = this.ToField(group.Element, state);
+			}
+			switch(aggregateCall.Method.Name)
+			{
+				case "Count":
+				case "LongCount":
+					function = AggregateFunction.CountRow;
+					break;
+				case "Sum":
+					function = AggregateFunction.Sum;
+					break;
+				case "Min":
+					function = AggregateFunction.Min;
+					break;
+				case "Max":
+					function = AggregateFunction.Max;
+					break;
+				case "Average":
+					function = AggregateFunction.Avg;
+					break;
+				default:
+					throw new ORMQueryConstructionException(string.Format("The aggregate '{0}' can't be converted into a query.", aggregateCall.Method.Name));
+			}
+			toReturn.AggregateFunctionToApply = function;
+			toReturn.Alias = LinqConstants.AggregateResultFieldAlias + (++state.AggregateCounter);
+			return toReturn;
+		}
+
+		/// <summary>Finds the first entity the expression specified reads from.</summary>
+		private EntityReference FindFirstEntity(Expression toSearch, SetState state)
+		{
+			var entity = this.ResolveEntity(toSearch, state);
+			if(entity != null)
+			{
+				return entity;
+			}
+			foreach(var leaf in this.FindLeaves(toSearch, state))
+			{
+				var asMember = leaf.RemoveConvertExpressionWrappers() as MemberExpression;
+				if((asMember != null) && (asMember.Expression != null))
+				{
+					entity = this.ResolveEntity(asMember.Expression, state);
+					if(entity != null)
+					{
+						return entity;
+					}
+				}
+			}
+			throw new ORMQueryConstructionException(string.Format("No entity found in '{0}' to count.", LinqUtils.SafeExpressionToString(toSearch)));
+		}
+
+		/// <summary>Converts the boolean expression specified into a predicate.</summary>
+		/// <exception cref="ORMQueryConstructionException">when the expression can't be converted</exception>
+		private IPredicate ToPredicate(Expression toConvert, SetState state)
+		{
+			toConvert = toConvert.RemoveConvertExpressionWrappers();
+			switch(toConvert.NodeType)
+			{
+				case ExpressionType.AndAlso:
+				case ExpressionType.And:
+				case ExpressionType.OrElse:
+				case ExpressionType.Or:
+					{
+						var binary = (BinaryExpression)toConvert;
+						var toReturn = new PredicateExpression();
+						toReturn.Add(this.ToPredicate(binary.Left, state));
+						var right = this.ToPredicate(binary.Right, state);
+						if((toConvert.NodeType == ExpressionType.AndAlso) || (toConvert.NodeType == ExpressionType.And))
+						{
+							toReturn.AddWithAnd(right);
+						}
+						else
+						{
+							toReturn.AddWithOr(right);
+						}
+						return toReturn;
+					}
+				case ExpressionType.Not:
+					{
+						var toReturn = new PredicateExpression();
+						toReturn.Add(this.ToPredicate(((UnaryExpression)toConvert).Operand, state));
+						toReturn.Negate = true;
+						return toReturn;
+					}
+				case ExpressionType.Equal:
+				case ExpressionType.NotEqual:
+				case ExpressionType.LessThan:
+				case ExpressionType.LessThanOrEqual:
+				case ExpressionType.GreaterThan:
+				case ExpressionType.GreaterThanOrEqual:
+					return this.CreateComparePredicate((BinaryExpression)toConvert, state);
+				case ExpressionType.MemberAccess:
+					if(toConvert.Type == typeof(bool))
+					{
+						return this.FrameworkElementCreator.CreateFieldCompareValuePredicate(this.ToField(toConvert, state), ComparisonOperator.Equal, true);
+					}
+					break;
+				case ExpressionType.Call:
+					{
+						var toReturn = this.CreateMethodPredicate((MethodCallExpression)toConvert, state);
+						if(toReturn != null)
+						{
+							return toReturn;
+						}
+						break;
+					}
+			}
+			throw new ORMQueryConstructionException(string.Format("The expression '{0}' can't be converted into a predicate of the query.", LinqUtils.SafeExpressionToString(toConvert)));
+		}
+
+		/// <summary>Creates the predicate of a comparison: a field with a value, with null, or with another field.</summary>
+		private IPredicate CreateComparePredicate(BinaryExpression comparison, SetState state)
+		{
+			var left = comparison.Left.RemoveConvertExpressionWrappers();
+			var right = comparison.Right.RemoveConvertExpressionWrappers();
+			var nodeType = comparison.NodeType;
+			if((left is ConstantExpression) && !(right is ConstantExpression))
+			{
+				var swap = left;
+				left = right;
+				right = swap;
+				nodeType = MirrorComparison(nodeType);
+			}
+			var field = this.ToField(left, state);
+			var asConstant = right as ConstantExpression;
+			if(asConstant != null)
+			{
+				if(asConstant.Value == null)
+				{
+					if((nodeType != ExpressionType.Equal) && (nodeType != ExpressionType.NotEqual))
+					{
+						throw new ORMQueryConstructionException("Only = and <> compare with null in a query.");
+					}
+					var nullPredicate = this.FrameworkElementCreator.CreateFieldCompareNullPredicate(field);
+					nullPredicate.Negate = nodeType == ExpressionType.NotEqual;
+					return nullPredicate;
+				}
+				return this.FrameworkElementCreator.CreateFieldCompareValuePredicate(field, ToComparisonOperator(nodeType), ConvertValue(asConstant.Value, field.DataType));
+			}
+			var otherField = this.ToField(right, state);
+			return this.FrameworkElementCreator.CreateFieldCompareExpressionPredicate(field, ToComparisonOperator(nodeType), new ORMSupportClasses.Expression(otherField));
+		}
+
+		/// <summary>Creates the predicate of a method returning a boolean: string StartsWith/EndsWith/Contains (LIKE) and Contains of a list of
+		/// values (IN); null for other methods.</summary>
+		private IPredicate CreateMethodPredicate(MethodCallExpression call, SetState state)
+		{
+			if((call.Method.DeclaringType == typeof(string)) && (call.Object != null) && (call.Arguments.Count == 1) &&
+			   ((call.Method.Name == "StartsWith") || (call.Method.Name == "EndsWith") || (call.Method.Name == "Contains")))
+			{
+				var field = this.ToField(call.Object, state);
+				string value = (string)GetConstantValue(call.Arguments[0]);
+				string pattern = (call.Method.Name == "StartsWith" ? string.Empty : "%") + value + (call.Method.Name == "EndsWith" ? string.Empty : "%");
+				return this.FrameworkElementCreator.CreateFieldLikePredicate(field, pattern);
+			}
+			if(call.Method.Name == "Contains")
+			{
+				Expression list;
+				Expression element;
+				if(call.Object != null)
+				{
+					list = call.Object;
+					element = call.Arguments[0];
+				}
+				else
+				{
+					list = call.Arguments[0];
+					element = call.Arguments[1];
+				}
+				var values = GetConstantValue(list) as IEnumerable;
+				if(values != null)
+				{
+					var field = this.ToField(element, state);
+					var valueList = new ArrayList();
+					foreach(var value in values)
+					{
+						valueList.Add(ConvertValue(value, field.DataType));
+					}
+					if(valueList.Count == 0)
+					{
+						// IN () is no SQL: an empty list matches no row.
+						return this.FrameworkElementCreator.CreateFieldCompareExpressionPredicate(field, ComparisonOperator.NotEqual, new ORMSupportClasses.Expression(field));
+					}
+					return this.FrameworkElementCreator.CreateFieldCompareRangePredicate(field, valueList);
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Converts the value specified to the type of the field it's compared with (e.g. an enum to its number).</summary>
+		private static object ConvertValue(object value, Type fieldType)
+		{
+			if((value == null) || (fieldType == null))
+			{
+				return value;
+			}
+			var targetType = Nullable.GetUnderlyingType(fieldType) ?? fieldType;
+			if(targetType.IsInstanceOfType(value) || !(value is IConvertible))
+			{
+				return value;
+			}
+			return Convert.ChangeType(value, targetType, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>Gets the comparison with its operands swapped.</summary>
+		private static ExpressionType MirrorComparison(ExpressionType nodeType)
+		{
+			switch(nodeType)
+			{
+				case ExpressionType.LessThan:
+					return ExpressionType.GreaterThan;
+				case ExpressionType.LessThanOrEqual:
+					return ExpressionType.GreaterThanOrEqual;
+				case ExpressionType.GreaterThan:
+					return ExpressionType.LessThan;
+				case ExpressionType.GreaterThanOrEqual:
+					return ExpressionType.LessThanOrEqual;
+				default:
+					return nodeType;
+			}
+		}
+
+		/// <summary>Gets the operator of the runtime for the comparison specified.</summary>
+		private static ComparisonOperator ToComparisonOperator(ExpressionType nodeType)
+		{
+			switch(nodeType)
+			{
+				case ExpressionType.Equal:
+					return ComparisonOperator.Equal;
+				case ExpressionType.NotEqual:
+					return ComparisonOperator.NotEqual;
+				case ExpressionType.LessThan:
+					return ComparisonOperator.LesserThan;
+				case ExpressionType.LessThanOrEqual:
+					return ComparisonOperator.LessEqual;
+				case ExpressionType.GreaterThan:
+					return ComparisonOperator.GreaterThan;
+				default:
+					return ComparisonOperator.GreaterEqual;
+			}
+		}
+		#endregion
+
+		#region Projection
+		/// <summary>Creates the projection of the query: entities when the elements are entities, otherwise values of fields made into the elements
+		/// by a compiled lambda, with a nested query for each collection of related entities in them.</summary>
+		private void CreateProjection(SetState state)
+		{
+			if(_groupParameters.ContainsKey(state.Projector as ParameterExpression ?? Expression.Parameter(typeof(object))))
+			{
+				throw new ORMQueryConstructionException("Groups can't be returned as they are: project them with Select, e.g. into their key and aggregates.");
+			}
+			var entity = this.ResolveEntity(state.Projector, state);
+			if(entity != null)
+			{
+				state.Query.Projection = new EntityProjectionDefinition(entity.EntityType, new SetAlias(entity.Alias));
+				return;
+			}
+			var leaves = this.FindLeaves(state.Projector, state);
+			var projection = new ValueListProjectionDefinition(state.Query.ElementType, (leaves.Count == 1) && (leaves[0] == state.Projector));
+			var values = Expression.Parameter(typeof(object[]), "values");
+			var replacements = new Dictionary<Expression, Expression>();
+			var nestedLeaves = new List<Expression>();
+			foreach(var leaf in leaves)
+			{
+				if(this.IsNestedQuery(leaf, state))
+				{
+					nestedLeaves.Add(leaf);
+					continue;
+				}
+				var field = this.ToField(leaf, state);
+				int index = projection.AddFieldToProjection(field);
+				replacements[leaf] = Expression.Call(_getValueMethod.MakeGenericMethod(leaf.Type), values, Expression.Constant(index));
+			}
+			int nestedIndex = projection.QueryElements.Count;
+			foreach(var leaf in nestedLeaves)
+			{
+				projection.NestedQueries.Add(this.CreateNestedQuery(leaf, state, projection, nestedIndex));
+				replacements[leaf] = Expression.Call(_getValueMethod.MakeGenericMethod(leaf.Type), values, Expression.Constant(nestedIndex));
+				nestedIndex++;
+			}
+			var body = new LeafReplacer(replacements).VisitExpression(state.Projector);
+			projection.ProjectionInstantiatorLambda = Expression.Lambda<ProjectionRowProjectorFunc>(Expression.Convert(body, typeof(object)), values,
+																									Expression.Parameter(typeof(int[]), "indices"));
+			projection.ProjectionFuncIndices = new int[0];
+			state.Query.Projection = projection;
+		}
+
+		/// <summary>Finds the leaves of the expression specified: the largest parts which are a field, an aggregate or a nested query. What's around
+		/// them is evaluated in memory, per row.</summary>
+		private List<Expression> FindLeaves(Expression toSearch, SetState state)
+		{
+			var toReturn = new List<Expression>();
+			new LeafFinder(e => (e != null) && (this.IsNestedQuery(e, state) || (this.TryToFieldWithoutSideEffects(e, state))), toReturn).VisitExpression(toSearch);
+			return toReturn;
+		}
+
+		/// <summary>Checks whether the expression can be converted into a field, without adding relations to the query.</summary>
+		private bool TryToFieldWithoutSideEffects(Expression toCheck, SetState state)
+		{
+			var probe = new SetState(new QueryExpression(state.Query.Type), state.Projector);
+			try
+			{
+				return this.TryToField(toCheck, probe) != null;
+			}
+			catch(ORMQueryConstructionException)
+			{
+				return false;
+			}
+		}
+
+		/// <summary>Checks whether the expression specified is a collection of related entities (a 1:n / m:n navigator) or a set made of one.</summary>
+		private bool IsNestedQuery(Expression toCheck, SetState state)
+		{
+			if((toCheck.Type == typeof(string)) || !typeof(IEnumerable).IsAssignableFrom(toCheck.Type))
+			{
+				return false;
+			}
+			return this.FindNavigatorCollection(toCheck) != null;
+		}
+
+		/// <summary>Finds the navigator of a collection of related entities the set expression specified starts from.</summary>
+		private MemberExpression FindNavigatorCollection(Expression toSearch)
+		{
+			toSearch = toSearch.RemoveConvertExpressionWrappers();
+			var asMember = toSearch as MemberExpression;
+			if((asMember != null) && (asMember.Expression != null) && typeof(IEntityCore).IsAssignableFrom(asMember.Expression.Type) &&
+			   typeof(IEntityCollectionCore).IsAssignableFrom(asMember.Type))
+			{
+				return asMember;
+			}
+			var asCall = toSearch as MethodCallExpression;
+			if((asCall != null) && (asCall.Method.DeclaringType == typeof(Enumerable)) && (asCall.Arguments.Count > 0))
+			{
+				return this.FindNavigatorCollection(asCall.Arguments[0]);
+			}
+			return null;
+		}
+
+		/// <summary>Creates the nested query of a collection of related entities in the projection: the set of the related entities, filtered per
+		/// parent row by the fields of the relation (added to both projections).</summary>
+		private NestedQuerySpecification CreateNestedQuery(Expression nestedSet, SetState parentState, ValueListProjectionDefinition parentProjection, int indexInResultRow)
+		{
+			var navigator = this.FindNavigatorCollection(nestedSet);
+			var parentEntity = this.ResolveEntity(navigator.Expression, parentState);
+			var relation = this.FindRelation(parentEntity.EntityType, navigator.Member.Name);
+			var childEntityType = ((IEntityCollectionCore)Activator.CreateInstance(navigator.Type)).EntityFactoryToUse.Create().GetType();
+			var childSet = new ReplacingVisitor(navigator, new EntityExpression(childEntityType)).VisitExpression(nestedSet);
+			var childState = this.TranslateSet(childSet);
+			childState.Query.ResultType = typeof(IEnumerable<>).MakeGenericType(GetSequenceElementType(nestedSet.Type));
+			this.CreateProjection(childState);
+			var nested = new NestedQuerySpecification(childState.Query, indexInResultRow, null);
+			var parentFields = relation.GetAllPKEntityFieldCoreObjects();
+			var childFields = relation.GetAllFKEntityFieldCoreObjects();
+			var childProjection = childState.Query.Projection as ValueListProjectionDefinition;
+			for(int i = 0; i < parentFields.Count; i++)
+			{
+				var parentField = this.GetEntityField(parentEntity, parentFields[i].Name);
+				int parentIndex = parentProjection.AddFieldToProjection(parentField);
+				var childField = this.GetEntityField(new EntityReference(childEntityType, string.Empty), childFields[i].Name);
+				int childIndex = (childProjection != null) ? childProjection.AddFieldToProjection(childField) : childField.FieldIndex;
+				nested.AddPredicateInfo(this.FrameworkElementCreator.CreateFieldCompareExpressionPredicate(childField, ComparisonOperator.Equal, new ORMSupportClasses.Expression(parentField)), parentField, childField, parentIndex, childIndex, parentField.Name, childField.Name, true);
+			}
+			return nested;
+		}
+
+		/// <summary>Gets the element type of the sequence type specified.</summary>
+		private static Type GetSequenceElementType(Type sequenceType)
+		{
+			var enumerable = sequenceType.IsGenericType && sequenceType.GetGenericTypeDefinition() == typeof(IEnumerable<>) ? sequenceType :
+								sequenceType.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
+			return enumerable == null ? typeof(object) : enumerable.GetGenericArguments()[0];
+		}
+
+		/// <summary>Gets the value at the index specified of a row as the type specified: null/DBNull as the default of the type, numbers converted
+		/// (a database can return another width), lists of nested rows copied into the collection type asked for.</summary>
+		private static T GetRowValue<T>(object[] values, int index)
+		{
+			object value = values[index];
+			if((value == null) || (value == DBNull.Value))
+			{
+				return default(T);
+			}
+			if(value is T)
+			{
+				return (T)value;
+			}
+			var targetType = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+			if((value is IList) && typeof(IList).IsAssignableFrom(targetType) && !targetType.IsArray && !targetType.IsInterface)
+			{
+				var container = (IList)Activator.CreateInstance(targetType);
+				foreach(var element in (IList)value)
+				{
+					container.Add(element);
+				}
+				return (T)container;
+			}
+			if((value is IList) && targetType.IsArray)
+			{
+				var list = (IList)value;
+				var array = Array.CreateInstance(targetType.GetElementType(), list.Count);
+				list.CopyTo(array, 0);
+				return (T)(object)array;
+			}
+			if(targetType.IsEnum)
+			{
+				return (T)Enum.ToObject(targetType, value);
+			}
+			return (T)Convert.ChangeType(value, targetType, CultureInfo.InvariantCulture);
+		}
+		#endregion
+
+		#region Nested classes
+		/// <summary>The state of a set while its query is built.</summary>
+		private class SetState
+		{
+			internal SetState(QueryExpression query, Expression projector)
+			{
+				this.Query = query;
+				this.Projector = projector;
+			}
+
+			/// <summary>The query.</summary>
+			internal QueryExpression Query { get; private set; }
+			/// <summary>What an element of the set is, over the parameters which stand for entities and groups.</summary>
+			internal Expression Projector { get; set; }
+			/// <summary>The number of aggregates made, for their aliases.</summary>
+			internal int AggregateCounter { get; set; }
+		}
+
+		/// <summary>An entity a parameter or navigator stands for.</summary>
+		private class EntityReference
+		{
+			internal EntityReference(Type entityType, string alias)
+			{
+				this.EntityType = entityType;
+				this.Alias = alias;
+			}
+
+			internal Type EntityType { get; private set; }
+			internal string Alias { get; private set; }
+		}
+
+		/// <summary>The key and the element of the groups a parameter stands for.</summary>
+		private class GroupReference
+		{
+			internal GroupReference(Expression key, Expression element)
+			{
+				this.Key = key;
+				this.Element = element;
+			}
+
+			internal Expression Key { get; private set; }
+			internal Expression Element { get; private set; }
+		}
+
+		/// <summary>Replaces lambda parameters by elements, and reads of members of objects made in the tree (and of the key of groups) by the
+		/// values they were made with.</summary>
+		private class Binder : GenericExpressionVisitor
+		{
+			private readonly Dictionary<ParameterExpression, Expression> _replacements;
+			private readonly Dictionary<ParameterExpression, GroupReference> _groups;
+
+			internal Binder(Dictionary<ParameterExpression, Expression> replacements, Dictionary<ParameterExpression, GroupReference> groups)
+			{
+				_replacements = replacements;
+				_groups = groups;
+			}
+
+			protected override Expression VisitParameterExpression(ParameterExpression expressionToHandle)
+			{
+				Expression toReturn;
+				return _replacements.TryGetValue(expressionToHandle, out toReturn) ? toReturn : expressionToHandle;
+			}
+
+			protected override Expression HandleMemberExpression(MemberExpression expressionToHandle)
+			{
+				var instance = this.VisitExpression(expressionToHandle.Expression);
+				var asNew = instance as NewExpression;
+				if((asNew != null) && (asNew.Members != null))
+				{
+					for(int i = 0; i < asNew.Members.Count; i++)
+					{
+						if(SameMember(asNew.Members[i], expressionToHandle.Member))
+						{
+							return asNew.Arguments[i];
+						}
+					}
+				}
+				var asMemberInit = instance as MemberInitExpression;
+				if(asMemberInit != null)
+				{
+					foreach(var binding in asMemberInit.Bindings.OfType<MemberAssignment>())
+					{
+						if(SameMember(binding.Member, expressionToHandle.Member))
+						{
+							return binding.Expression;
+						}
+					}
+				}
+				var asParameter = instance as ParameterExpression;
+				GroupReference group;
+				if((asParameter != null) && (expressionToHandle.Member.Name == "Key") && _groups.TryGetValue(asParameter, out group) && (group.Key != null))
+				{
+					return group.Key;
+				}
+				return instance == expressionToHandle.Expression ? expressionToHandle : Expression.MakeMemberAccess(instance, expressionToHandle.Member);
+			}
+
+			private static bool SameMember(MemberInfo first, MemberInfo second)
+			{
+				if(first.Name != second.Name)
+				{
+					return false;
+				}
+				return (first.DeclaringType == second.DeclaringType) || (first.Name.StartsWith("get_") || second.Name.StartsWith("get_"));
+			}
+		}
+
+		/// <summary>Finds the largest sub expressions which match a condition.</summary>
+		private class LeafFinder : GenericExpressionVisitor
+		{
+			private readonly Func<Expression, bool> _isLeaf;
+			private readonly List<Expression> _leaves;
+
+			internal LeafFinder(Func<Expression, bool> isLeaf, List<Expression> leaves)
+			{
+				_isLeaf = isLeaf;
+				_leaves = leaves;
+			}
+
+			public override Expression VisitExpression(Expression expressionToHandle)
+			{
+				if((expressionToHandle == null) || (expressionToHandle.NodeType == ExpressionType.Lambda))
+				{
+					return expressionToHandle;
+				}
+				if(_isLeaf(expressionToHandle))
+				{
+					if(!_leaves.Contains(expressionToHandle))
+					{
+						_leaves.Add(expressionToHandle);
+					}
+					return expressionToHandle;
+				}
+				return base.VisitExpression(expressionToHandle);
+			}
+		}
+
+		/// <summary>Replaces the leaves found by the reads of their values from the row.</summary>
+		private class LeafReplacer : GenericExpressionVisitor
+		{
+			private readonly Dictionary<Expression, Expression> _replacements;
+
+			internal LeafReplacer(Dictionary<Expression, Expression> replacements)
+			{
+				_replacements = replacements;
+			}
+
+			public override Expression VisitExpression(Expression expressionToHandle)
+			{
+				Expression toReturn;
+				if((expressionToHandle != null) && _replacements.TryGetValue(expressionToHandle, out toReturn))
+				{
+					return toReturn;
+				}
+				var asParameter = expressionToHandle as ParameterExpression;
+				if(asParameter != null)
+				{
+					throw new ORMQueryConstructionException(string.Format("The projection uses '{0}' as a whole, which can't be converted into values of the query.", asParameter.Type.Name));
+				}
+				return base.VisitExpression(expressionToHandle);
+			}
+		}
+
+		/// <summary>Replaces one expression by another.</summary>
+		private class ReplacingVisitor : GenericExpressionVisitor
+		{
+			private readonly Expression _toReplace;
+			private readonly Expression _replacement;
+
+			internal ReplacingVisitor(Expression toReplace, Expression replacement)
+			{
+				_toReplace = toReplace;
+				_replacement = replacement;
+			}
+
+			public override Expression VisitExpression(Expression expressionToHandle)
+			{
+				return expressionToHandle == _toReplace ? _replacement : base.VisitExpression(expressionToHandle);
+			}
+
+			protected override Expression VisitMethodCallExpression(MethodCallExpression expressionToHandle)
+			{
+				var arguments = this.VisitExpressionList(expressionToHandle.Arguments);
+				if(arguments == expressionToHandle.Arguments)
+				{
+					return expressionToHandle;
+				}
+				// the source is now a set of the provider: the call's types follow the new source.
+				var method = expressionToHandle.Method;
+				if(method.IsGenericMethod)
+				{
+					return Expression.Call(null, method, arguments.Select((a, i) => i == 0 ? Expression.Convert(a, method.GetParameters()[0].ParameterType) : a));
+				}
+				return Expression.Call(expressionToHandle.Object, method, arguments);
+			}
+		}
+		#endregion
+	}
+}

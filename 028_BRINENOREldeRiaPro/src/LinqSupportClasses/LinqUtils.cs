@@ -1,0 +1,283 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
+
+namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
+{
+	/// <summary>
+	/// Helpers of the LINQ provider shared by the handlers, the provider and the runtime.
+	/// </summary>
+	public static class LinqUtils
+	{
+		/// <summary>Removes the Convert wrappers around the expression specified.</summary>
+		/// <param name="toStrip">The expression.</param>
+		/// <returns>the first expression inside the wrappers</returns>
+		public static Expression RemoveConvertExpressionWrappers(this Expression toStrip)
+		{
+			var toReturn = toStrip;
+			while((toReturn != null) && ((toReturn.NodeType == ExpressionType.Convert) || (toReturn.NodeType == ExpressionType.ConvertChecked)))
+			{
+				toReturn = ((UnaryExpression)toReturn).Operand;
+			}
+			return toReturn;
+		}
+
+		/// <summary>Removes the Quote wrappers around the expression specified (a lambda passed to a Queryable method).</summary>
+		/// <param name="toStrip">The expression.</param>
+		/// <returns>the first expression inside the wrappers</returns>
+		public static Expression RemoveUnaryQuoteExpressionWrappers(this Expression toStrip)
+		{
+			var toReturn = toStrip;
+			while((toReturn != null) && (toReturn.NodeType == ExpressionType.Quote))
+			{
+				toReturn = ((UnaryExpression)toReturn).Operand;
+			}
+			return toReturn;
+		}
+
+		/// <summary>Returns the text of the expression specified, or the node type when the text can't be made.</summary>
+		public static string SafeExpressionToString(Expression toConvert)
+		{
+			if(toConvert == null)
+			{
+				return "<null>";
+			}
+			try
+			{
+				return toConvert.ToString();
+			}
+			catch(Exception)
+			{
+				return toConvert.NodeType.GetNodeTypeAsString();
+			}
+		}
+
+		/// <summary>Replaces, in the fields and sort clauses of the query specified, the aliases of DefaultIfEmpty elements by the aliases they stand for.</summary>
+		/// <param name="toCorrect">The handled tree.</param>
+		/// <param name="fromToAliases">The aliases to replace (key) and their replacements (value).</param>
+		public static void CorrectAliasesOfDefaultIfEmptyElements(Expression toCorrect, Dictionary<SetAlias, SetAlias> fromToAliases)
+		{
+			foreach(var pair in fromToAliases)
+			{
+				pair.Key.ReplaceAliasString(pair.Value.AliasString);
+			}
+		}
+
+		/// <summary>Gives a query without a projection the projection of its elements: the entities of its entity set.</summary>
+		/// <param name="toExecute">The query.</param>
+		/// <param name="creator">The query object factory.</param>
+		/// <returns>the projection of the query</returns>
+		public static ProjectionDefinition CreateProjectionForQueryIfNoProjectionAvailable(QueryExpression toExecute, ITemplateGroupSpecificCreator creator)
+		{
+			if(toExecute.Projection != null)
+			{
+				return toExecute.Projection;
+			}
+			return new EntityProjectionDefinition(toExecute.ElementType, toExecute.Alias);
+		}
+
+		/// <summary>Determines the distinct correlation values of the parent rows specified: per distinct value (one correlation field) the value, per
+		/// distinct combination (more fields) the list of values.</summary>
+		/// <param name="parentRows">The parent rows.</param>
+		/// <param name="nestedQuery">The nested query.</param>
+		/// <returns>the distinct values, by their text</returns>
+		public static Dictionary<string, object> DetermineDifferentValuesForNestedQueryFilter(List<object[]> parentRows, NestedQuerySpecification nestedQuery)
+		{
+			var toReturn = new Dictionary<string, object>();
+			var indices = nestedQuery.GetFieldIndicesForCompleteCorrelationFilter(true);
+			foreach(var row in parentRows)
+			{
+				var values = indices.Select(i => row[i]).ToList();
+				if(values.Any(v => (v == null) || (v == DBNull.Value)))
+				{
+					continue;
+				}
+				string key = string.Join("|", values.Select(v => Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)));
+				if(!toReturn.ContainsKey(key))
+				{
+					toReturn.Add(key, values.Count == 1 ? values[0] : (object)values);
+				}
+			}
+			return toReturn;
+		}
+
+		/// <summary>Calculates the hash of each row of the results specified over the values at the indices specified.</summary>
+		public static void CalculateRowHashesForSpecifiedValues(HierarchyFetchResults results, List<int> indices)
+		{
+			results.CalculateRowHashes(indices);
+		}
+
+		/// <summary>Gets the factory of the entity type specified.</summary>
+		/// <param name="entityType">The entity type.</param>
+		/// <param name="creator">The element creator of the generated code.</param>
+		/// <returns>the factory or null if the type isn't an entity type of the generated code</returns>
+		public static IEntityFactoryCore GetFactoryInstanceForEntityType(Type entityType, IElementCreatorCore creator)
+		{
+			if((entityType == null) || !typeof(IEntityCore).IsAssignableFrom(entityType) || entityType.IsAbstract)
+			{
+				return null;
+			}
+			return creator.GetFactory(entityType);
+		}
+
+		/// <summary>Creates the key of the delegate cache for the lambda specified. A lambda which reads a closure gets a key of its own, so its
+		/// delegate is never reused for another lambda.</summary>
+		/// <param name="toCreateKeyFor">The lambda.</param>
+		/// <returns>the key</returns>
+		public static string CreateKeyForExpression(LambdaExpression toCreateKeyFor)
+		{
+			var keyCreator = new ExpressionKeyCreator();
+			keyCreator.VisitExpression(toCreateKeyFor);
+			return keyCreator.HasClosure ? Guid.NewGuid().ToString() : keyCreator.Key.ToString();
+		}
+
+		/// <summary>Gets the entity made of the values of a row the pre-projection data specified points at.</summary>
+		/// <param name="values">The values of the row.</param>
+		/// <param name="preProjectionData">The pre-projection data: the entity type and the indices of its field values in the row.</param>
+		/// <returns>the entity, or null if all its values are null</returns>
+		public static IEntityCore PreProjectProjectDataToEntityInstance(object[] values, EntityPreProjectionData preProjectionData)
+		{
+			var fields = preProjectionData.Factory.CreateFields();
+			bool allNull = true;
+			for(int i = 0; i < preProjectionData.FieldIndices.Count; i++)
+			{
+				object value = values[preProjectionData.FieldIndices[i]];
+				if((value == null) || (value == DBNull.Value))
+				{
+					continue;
+				}
+				allNull = false;
+				fields.SetCurrentValue(i, value);
+			}
+			if(allNull)
+			{
+				return null;
+			}
+			var toReturn = ((IEntityFactory)preProjectionData.Factory).Create((IEntityFields)fields);
+			((IEntity)toReturn).IsNew = false;
+			return toReturn;
+		}
+
+		/// <summary>Clones the field specified.</summary>
+		public static IEntityFieldCore CloneField(IEntityFieldCore toClone)
+		{
+			return toClone.Clone();
+		}
+
+		/// <summary>Adds the field specified to the projection specified, unless a field with that name and alias is in it already.</summary>
+		public static void AddFieldToProjectionIfNotPresent(IEntityFieldCore toAdd, ProjectionDefinition projection, IElementCreatorCore creator)
+		{
+			var valueListProjection = projection as ValueListProjectionDefinition;
+			if(valueListProjection == null)
+			{
+				return;
+			}
+			if(valueListProjection.QueryElements.Any(f => (f.Name == toAdd.Name) && (f.ObjectAlias == toAdd.ObjectAlias) && (f.ContainingObjectName == toAdd.ContainingObjectName)))
+			{
+				return;
+			}
+			valueListProjection.AddFieldToProjection(toAdd);
+		}
+
+		/// <summary>Returns the filter specified without the predicates specified.</summary>
+		/// <param name="toRemove">The predicates to remove.</param>
+		/// <param name="filter">The filter.</param>
+		/// <returns>a new filter with the other predicates, joined with AND</returns>
+		public static IPredicateExpression RemovePredicatesFromFilter(List<IPredicate> toRemove, IPredicateExpression filter)
+		{
+			var toReturn = new PredicateExpression();
+			if(filter == null)
+			{
+				return toReturn;
+			}
+			foreach(var element in filter)
+			{
+				var predicate = element.Contents as IPredicate;
+				if((predicate == null) || toRemove.Contains(predicate))
+				{
+					continue;
+				}
+				toReturn.AddWithAnd(predicate);
+			}
+			return toReturn;
+		}
+
+		#region Nested classes
+		/// <summary>Makes the key of an expression tree: the node types, the types, the members and methods, and the constant values, in tree order.
+		/// A constant of a reference type other than string or Type is a closure: such a tree gets no reusable key.</summary>
+		private class ExpressionKeyCreator : GenericExpressionVisitor
+		{
+			internal ExpressionKeyCreator()
+			{
+				this.Key = new System.Text.StringBuilder();
+			}
+
+			public override Expression VisitExpression(Expression expressionToHandle)
+			{
+				if(expressionToHandle == null)
+				{
+					this.Key.Append("<null>|");
+					return null;
+				}
+				this.Key.Append((int)expressionToHandle.NodeType).Append(':').Append(expressionToHandle.Type.AssemblyQualifiedName).Append('|');
+				return base.VisitExpression(expressionToHandle);
+			}
+
+			protected override Expression VisitConstantExpression(ConstantExpression expressionToHandle)
+			{
+				var value = expressionToHandle.Value;
+				if((value != null) && (Type.GetTypeCode(value.GetType()) == TypeCode.Object) && !(value is Type))
+				{
+					this.HasClosure = true;
+				}
+				this.Key.Append('V').Append(value == null ? "<null>" : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture)).Append('|');
+				return expressionToHandle;
+			}
+
+			protected override Expression VisitParameterExpression(ParameterExpression expressionToHandle)
+			{
+				this.Key.Append('P').Append(expressionToHandle.Name).Append('|');
+				return expressionToHandle;
+			}
+
+			protected override Expression HandleMemberExpression(MemberExpression expressionToHandle)
+			{
+				this.Key.Append('M').Append(expressionToHandle.Member.DeclaringType.AssemblyQualifiedName).Append('.').Append(expressionToHandle.Member.Name).Append('|');
+				return base.HandleMemberExpression(expressionToHandle);
+			}
+
+			protected override Expression VisitMethodCallExpression(MethodCallExpression expressionToHandle)
+			{
+				this.Key.Append('C').Append(expressionToHandle.Method.DeclaringType.AssemblyQualifiedName).Append('.').Append(expressionToHandle.Method).Append('|');
+				return base.VisitMethodCallExpression(expressionToHandle);
+			}
+
+			protected override Expression VisitNewExpression(NewExpression expressionToHandle)
+			{
+				this.Key.Append('N').Append(expressionToHandle.Constructor == null ? "<struct>" : expressionToHandle.Constructor.ToString()).Append('|');
+				return base.VisitNewExpression(expressionToHandle);
+			}
+
+			protected override MemberBinding VisitMemberBinding(MemberBinding bindingToHandle)
+			{
+				this.Key.Append('B').Append(bindingToHandle.Member.Name).Append('|');
+				return base.VisitMemberBinding(bindingToHandle);
+			}
+
+			internal System.Text.StringBuilder Key { get; private set; }
+			internal bool HasClosure { get; private set; }
+		}
+		#endregion
+
+		/// <summary>Checks whether the join specified is a complete query, i.e. its result has to be projected.</summary>
+		public static bool CheckifJoinIsFullQuery(JoinExpression toCheck)
+		{
+			return toCheck.ResultProjection != null;
+		}
+	}
+}

@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind.EntityClasses;
+using Northwind.Linq;
+using Xunit;
+
+namespace Runtime.Tests
+{
+	/// <summary>
+	/// The LINQ provider over the generated Northwind layer: each kind of query becomes the SQL the tests read from the query trace, and returns
+	/// the rows of the test database. In the engine tests' collection: the database setup sets the engine's statics.
+	/// </summary>
+	[Collection("SQL Server engine")]
+	public sealed class LinqTests : IDisposable
+	{
+		private readonly TestDatabase _database = new TestDatabase();
+		private readonly QueryListener _queries = new QueryListener();
+		private readonly LinqMetaData _metaData = new LinqMetaData();
+
+		public void Dispose()
+		{
+			_queries.Dispose();
+			_database.Dispose();
+		}
+
+		/// <summary>Collects the queries the runtime traces when it executes them.</summary>
+		private sealed class QueryListener : TraceListener
+		{
+			internal readonly List<string> Executed = new List<string>();
+
+			internal QueryListener()
+			{
+				TraceHelper.SetTraceLevel("ORMPersistenceExecution", TraceLevel.Info);
+				Trace.Listeners.Add(this);
+			}
+
+			public override void Write(string message)
+			{
+			}
+
+			public override void WriteLine(string message)
+			{
+			}
+
+			public override void WriteLine(string message, string category)
+			{
+				if(category == "RetrievalQuery.Execute")
+				{
+					this.Executed.Add(message);
+				}
+			}
+
+			protected override void Dispose(bool disposing)
+			{
+				Trace.Listeners.Remove(this);
+				TraceHelper.SetTraceLevel("ORMPersistenceExecution", TraceLevel.Off);
+				base.Dispose(disposing);
+			}
+
+			internal string Single()
+			{
+				return this.Executed.Single();
+			}
+		}
+
+		[Fact]
+		public void Entities_FilteredSortedPaged_BecomeOnePagedQueryWithParameters()
+		{
+			var orders = _metaData.Orders.Where(o => o.ShipCountry == "Germany" && o.Freight > 20m).OrderByDescending(o => o.Freight).ThenBy(o => o.OrderId)
+									 .Skip(1).Take(2).ToList();
+
+			Assert.Equal(new[] { 2, 7 }, orders.Select(o => o.OrderId).ToArray());
+			string sql = _queries.Single();
+			Assert.Contains("WHERE (([Orders].[ShipCountry] = @p1 AND [Orders].[Freight] > @p2))", sql);
+			Assert.Contains("ROW_NUMBER() OVER(ORDER BY [Orders].[Freight] DESC, [Orders].[OrderID] ASC)", sql);
+			Assert.Contains("[__rowcnt] > 1 AND [_tmpSet].[__rowcnt] <= 3", sql);
+			Assert.Contains("Value: \"Germany\"", sql);
+		}
+
+		[Fact]
+		public void Projection_AnonymousTypeOverNavigator_JoinsTheRelatedEntity()
+		{
+			var rows = _metaData.Orders.Where(o => o.Customers.Country == "Sweden").OrderBy(o => o.OrderId)
+								   .Select(o => new { o.OrderId, Customer = o.Customers.CompanyName, Doubled = o.Freight * 2 }).ToList();
+
+			Assert.Equal(new[] { 1, 6 }, rows.Select(r => r.OrderId).ToArray());
+			Assert.Equal("Bergstrom Deli", rows[0].Customer);
+			Assert.Equal(25m, rows[0].Doubled);
+			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId], [Customers].[CompanyName] AS [CompanyName], [Orders].[Freight] AS [Freight] FROM [Orders] " +
+						 "INNER JOIN [Customers] ON [Customers].[CustomerID]=[Orders].[CustomerID] WHERE ([Customers].[Country] = @p1) ORDER BY [Orders].[OrderID] ASC",
+						 QueryText(_queries.Single()));
+		}
+
+		[Fact]
+		public void ScalarResults_AggregatesAndFirst_FetchOneRow()
+		{
+			Assert.Equal(7, _metaData.Orders.Count());
+			Assert.Equal(3, _metaData.Orders.Count(o => o.CustomerId == "HANSE"));
+			Assert.True(_metaData.Customers.Any(c => c.Country == "France"));
+			Assert.False(_metaData.Orders.All(o => o.Freight > 10m));
+			Assert.Equal(55.2m, _metaData.Orders.Max(o => o.Freight));
+			Assert.Equal("HANSE", _metaData.Orders.Where(o => o.OrderId == 2).Select(o => o.CustomerId).First());
+			Assert.Null(_metaData.Customers.FirstOrDefault(c => c.Country == "Spain"));
+
+			Assert.Equal("SELECT TOP(1) COUNT(*) AS [LPAV_1] FROM [Orders] WHERE ([Orders].[CustomerID] = @p1)", QueryText(_queries.Executed[1]));
+			Assert.Equal("SELECT TOP(1) COUNT(*) AS [LPAV_1] FROM [Orders] WHERE (NOT ([Orders].[Freight] > @p1))", QueryText(_queries.Executed[3]));
+			Assert.Equal("SELECT TOP(1) MAX([Orders].[Freight]) AS [LPAV_1] FROM [Orders]", QueryText(_queries.Executed[4]));
+		}
+
+		[Fact]
+		public void Single_WithMoreThanOneRow_Throws()
+		{
+			Assert.Throws<NotSupportedException>(() => _metaData.Orders.Single(o => o.CustomerId == "HANSE"));
+		}
+
+		[Fact]
+		public void GroupBy_WithCountAndSum_BecomesAGroupByQuery()
+		{
+			var rows = _metaData.Orders.GroupBy(o => o.CustomerId).Select(g => new { Customer = g.Key, Count = g.Count(), Total = g.Sum(o => o.Freight) })
+								   .OrderBy(r => r.Customer).ToList();
+
+			Assert.Equal(new[] { "BERGS", "CAFEM", "HANSE", "RHEIN" }, rows.Select(r => r.Customer).ToArray());
+			Assert.Equal(3, rows[2].Count);
+			Assert.Equal(128.3m, rows[2].Total);
+			Assert.Equal("SELECT [Orders].[CustomerID] AS [CustomerId], COUNT(*) AS [LPAV_1], SUM([Orders].[Freight]) AS [LPAV_2] FROM [Orders] " +
+						 "GROUP BY [Orders].[CustomerID] ORDER BY [Orders].[CustomerID] ASC", QueryText(_queries.Single()));
+		}
+
+		[Fact]
+		public void NestedCollection_ContainsOnAList_FetchesTheChildrenOfTheParentsInASecondQuery()
+		{
+			var ids = new List<string> { "BERGS", "CAFEM", "HANSE" };
+			var rows = _metaData.Customers.Where(c => ids.Contains(c.CustomerId) && c.CustomerId != "HANSE").OrderBy(c => c.CustomerId)
+								   .Select(c => new { c.CustomerId, Orders = c.Orders.Where(o => o.Freight > 10m).Select(o => o.OrderId).ToList() }).ToList();
+
+			Assert.Equal(new[] { "BERGS", "CAFEM" }, rows.Select(r => r.CustomerId).ToArray());
+			Assert.Equal(new[] { 1, 6 }, rows[0].Orders.OrderBy(i => i).ToArray());
+			Assert.Empty(rows[1].Orders);
+			Assert.Equal(2, _queries.Executed.Count);
+			Assert.Contains("[Customers].[CustomerID] IN (@p1, @p2, @p3)", _queries.Executed[0]);
+			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId], [Orders].[CustomerID] AS [CustomerId] FROM [Orders] " +
+						 "WHERE ([Orders].[Freight] > @p1 AND ([Orders].[CustomerID] IN (@p2, @p3)))", QueryText(_queries.Executed[1]));
+		}
+
+		[Fact]
+		public void Join_OnKeys_BecomesAnInnerJoin()
+		{
+			var rows = (from o in _metaData.Orders
+						join s in _metaData.Shippers on o.ShipVia equals s.ShipperId
+						where s.CompanyName == "Rail Express"
+						orderby o.OrderId
+						select new { o.OrderId, Shipper = s.CompanyName }).ToList();
+
+			Assert.Equal(new[] { 4, 7 }, rows.Select(r => r.OrderId).ToArray());
+			Assert.Equal("Rail Express", rows[0].Shipper);
+			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId], [Shippers].[CompanyName] AS [CompanyName] FROM [Orders] INNER JOIN [Shippers] " +
+						 "ON [Orders].[ShipVia]=[Shippers].[ShipperID] WHERE ([Shippers].[CompanyName] = @p1) ORDER BY [Orders].[OrderID] ASC",
+						 QueryText(_queries.Single()));
+		}
+
+		[Fact]
+		public void UntranslatableMethod_ThrowsBeforeAnyQueryRuns()
+		{
+			var ex = Assert.Throws<ORMQueryConstructionException>(() => _metaData.Customers.Where(c => c.CompanyName.GetHashCode() == 3).ToList());
+
+			Assert.Contains("GetHashCode()", ex.Message);
+			Assert.Empty(_queries.Executed);
+		}
+
+		/// <summary>The SQL of a traced query, without its parameters.</summary>
+		private static string QueryText(string traced)
+		{
+			string text = traced.Trim();
+			int parameters = text.IndexOf("Parameters:", StringComparison.Ordinal);
+			if(parameters >= 0)
+			{
+				text = text.Substring(0, parameters).Trim();
+			}
+			return text.StartsWith("Query: ") ? text.Substring(7) : text;
+		}
+	}
+}
