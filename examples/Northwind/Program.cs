@@ -38,6 +38,7 @@ namespace NorthwindExample
 			UpdateAndDeleteMulti();
 			CommitAndRollBack();
 			QuerySpecSteps.RunAsync().GetAwaiter().GetResult();
+			LinqSteps.Run();
 			return 0;
 		}
 
