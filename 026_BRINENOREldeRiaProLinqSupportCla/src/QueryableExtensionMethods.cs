@@ -5,6 +5,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.PrefetchPathAPI;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
 
 
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using BRINENOR.EldeRia.Pro.LinqSupportClasses;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 using Northwind.EntityClasses;
 using Northwind.Linq;
@@ -104,10 +105,13 @@ namespace Runtime.Tests
 			Assert.Equal(55.2m, _metaData.Orders.Max(o => o.Freight));
 			Assert.Equal("HANSE", _metaData.Orders.Where(o => o.OrderId == 2).Select(o => o.CustomerId).First());
 			Assert.Null(_metaData.Customers.FirstOrDefault(c => c.Country == "Spain"));
+			Assert.Equal(4, _metaData.Orders.CountColumn(o => o.CustomerId, true));
+			Assert.Equal(new[] { 3, 4 }, _metaData.Orders.OrderBy(o => o.OrderId).TakePage(2, 2).Select(o => o.OrderId).ToArray());
 
 			Assert.Equal("SELECT TOP(1) COUNT(*) AS [LPAV_1] FROM [Orders] WHERE ([Orders].[CustomerID] = @p1)", QueryText(_queries.Executed[1]));
 			Assert.Equal("SELECT TOP(1) COUNT(*) AS [LPAV_1] FROM [Orders] WHERE (NOT ([Orders].[Freight] > @p1))", QueryText(_queries.Executed[3]));
 			Assert.Equal("SELECT TOP(1) MAX([Orders].[Freight]) AS [LPAV_1] FROM [Orders]", QueryText(_queries.Executed[4]));
+			Assert.Equal("SELECT TOP(1) COUNT(DISTINCT [Orders].[CustomerID]) AS [LPAV_1] FROM [Orders]", QueryText(_queries.Executed[7]));
 		}
 
 		[Fact]

@@ -1,5 +1,6 @@
 using System.Linq.Expressions;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ScopeHandlers;
 
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses

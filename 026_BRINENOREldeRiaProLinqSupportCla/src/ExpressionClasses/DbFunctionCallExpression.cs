@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq.Expressions;
 using System.Text;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ScopeHandlers;
 
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses

@@ -6,6 +6,7 @@ using System.Linq.Expressions;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 {
 	/// <summary>

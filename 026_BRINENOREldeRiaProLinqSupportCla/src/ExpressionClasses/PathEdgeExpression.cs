@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq.Expressions;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ScopeHandlers;
 
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
@@ -18,7 +19,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		/// </summary>
 		/// <param name="edgeData">The edge data.</param>
 		public PathEdgeExpression(IPathEdge edgeData) : this(edgeData.PathElement, edgeData.FilterLambda, edgeData.Sorter, 
-			edgeData.Limiter, ProduceEdgeCollection(edgeData.ChildEdges), edgeData.EndNodeType, edgeData.FieldsToExcludeInclude, edgeData.SortClauseExpressions.ToReadOnlyCollection())
+			edgeData.Limiter, ProduceEdgeCollection(edgeData.ChildEdges), edgeData.EndNodeType, edgeData.FieldsToExcludeInclude, edgeData.SortClauseExpressions.ToReadOnlyCollection<Expression>())
 		{
 		}
 

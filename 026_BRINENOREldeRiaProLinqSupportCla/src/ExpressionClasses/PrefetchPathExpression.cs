@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq.Expressions;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ScopeHandlers;
 
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses

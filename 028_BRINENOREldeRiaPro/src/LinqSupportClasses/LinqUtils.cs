@@ -163,6 +163,20 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			return toReturn;
 		}
 
+		/// <summary>Gets the element creator of the generated code the provider of the query specified uses.</summary>
+		/// <param name="source">The query.</param>
+		/// <returns>the element creator</returns>
+		/// <exception cref="ORMQueryConstructionException">when the query isn't a query of this provider</exception>
+		public static IElementCreatorCore GetElementCreator(IQueryable source)
+		{
+			var provider = source.Provider as EldeRiaProProviderBase;
+			if(provider == null)
+			{
+				throw new ORMQueryConstructionException("The query isn't a query of the LINQ provider: it has no element creator.");
+			}
+			return provider.Creator;
+		}
+
 		/// <summary>Clones the field specified.</summary>
 		public static IEntityFieldCore CloneField(IEntityFieldCore toClone)
 		{

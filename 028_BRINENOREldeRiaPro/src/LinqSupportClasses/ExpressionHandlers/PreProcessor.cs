@@ -90,7 +90,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 
 			private static bool IsSetMethod(System.Reflection.MethodInfo method)
 			{
-				return method.DeclaringType == typeof(Queryable);
+				return (method.DeclaringType == typeof(Queryable)) || (method.DeclaringType == typeof(QueryableExtensionMethods));
 			}
 		}
 

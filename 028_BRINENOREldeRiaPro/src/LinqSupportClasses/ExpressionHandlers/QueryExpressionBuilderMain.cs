@@ -23,6 +23,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		#region Class Member Declarations
 		private readonly Dictionary<ParameterExpression, EntityReference> _entityParameters;
 		private readonly Dictionary<ParameterExpression, GroupReference> _groupParameters;
+		private readonly Dictionary<ParameterExpression, IEntityFieldCore> _fieldParameters;
 		private static readonly MethodInfo _getValueMethod = typeof(QueryExpressionBuilder).GetMethod("GetRowValue", BindingFlags.NonPublic | BindingFlags.Static);
 		#endregion
 
@@ -33,6 +34,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		{
 			_entityParameters = new Dictionary<ParameterExpression, EntityReference>();
 			_groupParameters = new Dictionary<ParameterExpression, GroupReference>();
+			_fieldParameters = new Dictionary<ParameterExpression, IEntityFieldCore>();
 		}
 
 		/// <summary>Builds the query of the tree: the tree is a select on top (the base wraps a non-set result in one) or a set.</summary>
@@ -76,7 +78,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				return this.CreateEntitySetState(asEntity.EntityType);
 			}
 			var asCall = toTranslate as MethodCallExpression;
-			if((asCall == null) || ((asCall.Method.DeclaringType != typeof(Queryable)) && (asCall.Method.DeclaringType != typeof(Enumerable))))
+			if((asCall == null) || ((asCall.Method.DeclaringType != typeof(Queryable)) && (asCall.Method.DeclaringType != typeof(Enumerable)) &&
+									(asCall.Method.DeclaringType != typeof(QueryableExtensionMethods))))
 			{
 				throw new ORMQueryConstructionException(string.Format("The expression '{0}' isn't a set the query can be built from.", LinqUtils.SafeExpressionToString(toTranslate)));
 			}
@@ -130,6 +133,44 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 							throw new ORMQueryConstructionException("Skip after Take can't be converted into a query: specify Skip first.");
 						}
 						state.Query.RowsToSkip += (int)GetConstantValue(arguments[1]);
+						return state;
+					}
+				case "TakePage":
+					{
+						var state = this.TranslateSet(arguments[0]);
+						int pageNumber = (int)GetConstantValue(arguments[1]);
+						int pageSize = (int)GetConstantValue(arguments[2]);
+						if((state.Query.RowsToTake > 0) || (state.Query.RowsToSkip > 0))
+						{
+							throw new ORMQueryConstructionException("TakePage after Skip or Take can't be converted into a query.");
+						}
+						state.Query.RowsToSkip = (Math.Max(pageNumber, 1) - 1) * pageSize;
+						state.Query.RowsToTake = pageSize;
+						return state;
+					}
+				case "CountColumn":
+				case "StandardDeviation":
+				case "Variance":
+					{
+						var state = this.TranslateSet(arguments[0]);
+						bool applyDistinct = (arguments.Count > 2) && (bool)GetConstantValue(arguments[2]);
+						var field = this.ToField(this.Bind(GetLambda(arguments[1]), state.Projector), state);
+						switch(asCall.Method.Name)
+						{
+							case "CountColumn":
+								field.AggregateFunctionToApply = applyDistinct ? AggregateFunction.CountDistinct : AggregateFunction.Count;
+								break;
+							case "StandardDeviation":
+								field.AggregateFunctionToApply = applyDistinct ? AggregateFunction.StDevDistinct : AggregateFunction.StDev;
+								break;
+							default:
+								field.AggregateFunctionToApply = applyDistinct ? AggregateFunction.VarianceDistinct : AggregateFunction.Variance;
+								break;
+						}
+						field.Alias = LinqConstants.AggregateResultFieldAlias + (++state.AggregateCounter);
+						var fieldParameter = Expression.Parameter(asCall.Type, field.Alias);
+						_fieldParameters.Add(fieldParameter, field);
+						state.Projector = fieldParameter;
 						return state;
 					}
 				case "Distinct":
@@ -418,6 +459,12 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		private IEntityFieldCore TryToField(Expression toConvert, SetState state)
 		{
 			toConvert = toConvert.RemoveConvertExpressionWrappers();
+			var asFieldParameter = toConvert as ParameterExpression;
+			IEntityFieldCore precomputed;
+			if((asFieldParameter != null) && _fieldParameters.TryGetValue(asFieldParameter, out precomputed))
+			{
+				return precomputed;
+			}
 			var asMember = toConvert as MemberExpression;
 			if((asMember != null) && (asMember.Expression != null) && !typeof(IEntityCore).IsAssignableFrom(toConvert.Type))
 			{

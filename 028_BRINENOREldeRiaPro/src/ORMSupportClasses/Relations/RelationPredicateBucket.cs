@@ -35,6 +35,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				_predicateExpression.Add(filter);
 			}
 		}
+
+
+		/// <summary>
+		/// CTor
+		/// </summary>
+		/// <param name="filter">The filter. Can be null (a new, empty filter).</param>
+		/// <param name="relations">The relations. Can be null (a new, empty collection).</param>
+		public RelationPredicateBucket(IPredicateExpression filter, IRelationCollection relations)
+		{
+			_predicateExpression = filter ?? new PredicateExpression();
+			_relations = relations ?? new RelationCollection();
+		}
 		#endregion
 
 		#region Class Methods

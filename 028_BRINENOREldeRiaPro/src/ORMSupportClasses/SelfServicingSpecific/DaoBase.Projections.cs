@@ -64,7 +64,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		{
 			ArgumentVerifier.CantBeNull(parameters, "parameters");
 			return GetAsProjectionAsync(valueProjectors, projector, containingTransaction, connection => _dqe.CreateSelectDQ(parameters, connection),
-										parameters.PostProcessDBNullValues, cancellationToken);
+										parameters.PostProcessDBNullValues, cancellationToken, parameters.FieldsForQueryAsArray);
 		}
 
 
@@ -158,6 +158,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				PrepareQuery(query, containingTransaction);
 				await ReadRowsAsync(query, CommandBehavior.Default, row =>
 				{
+					if((fieldsOfSource != null) && (row.Length > fieldsOfSource.Length))
+					{
+						// a paging query adds its row number column: the projectors get the values of the fields only.
+						Array.Resize(ref row, fieldsOfSource.Length);
+					}
 					for(int i = 0; i < row.Length; i++)
 					{
 						if(row[i] == DBNull.Value)
