@@ -90,9 +90,12 @@ namespace Runtime.Tests
 			Assert.Equal(new[] { 1, 6 }, rows.Select(r => r.OrderId).ToArray());
 			Assert.Equal("Bergstrom Deli", rows[0].Customer);
 			Assert.Equal(25m, rows[0].Doubled);
+			var withEntity = _metaData.Orders.Where(o => o.OrderId == 3).Select(o => new { o.OrderId, o.Customers }).Single();
+			Assert.Equal("Cafe Mondial", withEntity.Customers.CompanyName);
+			Assert.False(withEntity.Customers.IsNew);
 			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId], [Customers].[CompanyName] AS [CompanyName], [Orders].[Freight] AS [Freight] FROM [Orders] " +
 						 "INNER JOIN [Customers] ON [Customers].[CustomerID]=[Orders].[CustomerID] WHERE ([Customers].[Country] = @p1) ORDER BY [Orders].[OrderID] ASC",
-						 QueryText(_queries.Single()));
+						 QueryText(_queries.Executed[0]));
 		}
 
 		[Fact]
@@ -130,7 +133,10 @@ namespace Runtime.Tests
 			Assert.Equal(3, rows[2].Count);
 			Assert.Equal(128.3m, rows[2].Total);
 			Assert.Equal("SELECT [Orders].[CustomerID] AS [CustomerId], COUNT(*) AS [LPAV_1], SUM([Orders].[Freight]) AS [LPAV_2] FROM [Orders] " +
-						 "GROUP BY [Orders].[CustomerID] ORDER BY [Orders].[CustomerID] ASC", QueryText(_queries.Single()));
+						 "GROUP BY [Orders].[CustomerID] ORDER BY [Orders].[CustomerID] ASC", QueryText(_queries.Executed[0]));
+			Assert.Equal(new[] { "BERGS", "HANSE" }, _metaData.Orders.GroupBy(o => o.CustomerId).Where(g => g.Count() > 1).Select(g => g.Key).OrderBy(k => k).ToArray());
+			Assert.Equal("SELECT [Orders].[CustomerID] AS [CustomerId] FROM [Orders] GROUP BY [Orders].[CustomerID] HAVING (COUNT(*) > @p1) ORDER BY [Orders].[CustomerID] ASC",
+						 QueryText(_queries.Executed[1]));
 		}
 
 		[Fact]
@@ -147,6 +153,11 @@ namespace Runtime.Tests
 			Assert.Contains("[Customers].[CustomerID] IN (@p1, @p2, @p3)", _queries.Executed[0]);
 			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId], [Orders].[CustomerID] AS [CustomerId] FROM [Orders] " +
 						 "WHERE ([Orders].[Freight] > @p1 AND ([Orders].[CustomerID] IN (@p2, @p3)))", QueryText(_queries.Executed[1]));
+
+			var withOrders = _metaData.Customers.Where(c => c.Orders.Any(o => o.ShipVia == 3)).Select(c => new { c.CustomerId, c.Orders }).ToList();
+			Assert.Equal("HANSE", withOrders.Single().CustomerId);
+			Assert.Equal(new[] { 2, 4, 7 }, withOrders[0].Orders.Select(o => o.OrderId).OrderBy(i => i).ToArray());
+			Assert.Contains("WHERE ([Customers].[CustomerID] IN (SELECT [Orders].[CustomerID]", _queries.Executed[2]);
 		}
 
 		[Fact]

@@ -344,11 +344,18 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			{
 				throw new ORMQueryConstructionException("A filter after Take or Skip can't be converted into a query: specify it before them.");
 			}
+			var predicate = this.ToPredicate(this.Bind(filter, state.Projector), state);
 			if(state.Query.GroupByToUse.Count > 0)
 			{
-				throw new ORMQueryConstructionException("A filter on groups (having) can't be converted into a query.");
+				// a filter on groups: the having clause.
+				if(state.Query.GroupByToUse.HavingClause == null)
+				{
+					state.Query.GroupByToUse.HavingClause = new PredicateExpression();
+				}
+				state.Query.GroupByToUse.HavingClause.AddWithAnd(predicate);
+				return;
 			}
-			state.Query.AddPredicateToFilter(this.ToPredicate(this.Bind(filter, state.Projector), state));
+			state.Query.AddPredicateToFilter(predicate);
 		}
 		#endregion
 
@@ -664,6 +671,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				string pattern = (call.Method.Name == "StartsWith" ? string.Empty : "%") + value + (call.Method.Name == "EndsWith" ? string.Empty : "%");
 				return this.FrameworkElementCreator.CreateFieldLikePredicate(field, pattern);
 			}
+			if((call.Method.DeclaringType == typeof(Enumerable)) && ((call.Method.Name == "Any") || (call.Method.Name == "All")) && (this.FindNavigatorCollection(call.Arguments[0]) != null))
+			{
+				return this.CreateNavigatorSetPredicate(call, state);
+			}
 			if(call.Method.Name == "Contains")
 			{
 				Expression list;
@@ -696,6 +707,41 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				}
 			}
 			return null;
+		}
+
+		/// <summary>Creates the predicate of Any / All over the related entities of a 1:n navigator: the key of the entity IN the keys the related
+		/// entities (filtered by the predicate of Any, by the negated predicate of All, which is then negated) refer to.</summary>
+		private IPredicate CreateNavigatorSetPredicate(MethodCallExpression call, SetState state)
+		{
+			var navigator = this.FindNavigatorCollection(call.Arguments[0]);
+			var parentEntity = this.ResolveEntity(navigator.Expression, state);
+			if(parentEntity == null)
+			{
+				throw new ORMQueryConstructionException(string.Format("The set '{0}' can't be converted into a query.", LinqUtils.SafeExpressionToString(call.Arguments[0])));
+			}
+			var relation = this.FindRelation(parentEntity.EntityType, navigator.Member.Name);
+			if(relation.AmountFields != 1)
+			{
+				throw new ORMQueryConstructionException(string.Format("Any / All over '{0}' needs a relation over one field.", navigator.Member.Name));
+			}
+			var childEntityType = ((IEntityCollectionCore)Activator.CreateInstance(navigator.Type)).EntityFactoryToUse.Create().GetType();
+			Expression childSet = new ReplacingVisitor(navigator, new EntityExpression(childEntityType)).VisitExpression(call.Arguments[0]);
+			bool isAll = call.Method.Name == "All";
+			if(call.Arguments.Count > 1)
+			{
+				var lambda = GetLambda(call.Arguments[1]);
+				if(isAll)
+				{
+					lambda = Expression.Lambda(Expression.Not(lambda.Body), lambda.Parameters);
+				}
+				childSet = Expression.Call(typeof(Queryable), "Where", new[] { lambda.Parameters[0].Type },
+										   Expression.Convert(childSet, typeof(IQueryable<>).MakeGenericType(lambda.Parameters[0].Type)), Expression.Quote(lambda));
+			}
+			var childState = this.TranslateSet(childSet);
+			var parentField = this.GetEntityField(parentEntity, relation.GetPKEntityFieldCore(0).Name);
+			var childField = this.GetEntityField(new EntityReference(childEntityType, string.Empty), relation.GetFKEntityFieldCore(0).Name);
+			return this.FrameworkElementCreator.CreateFieldCompareSetPredicate(parentField, childField, SetOperator.In, childState.Query.FilterToUse.IsEmpty() ? null : childState.Query.FilterToUse,
+																			   childState.Query.RelationsToUse.IsEmpty() ? null : childState.Query.RelationsToUse, null, null, 0, string.Empty, isAll);
 		}
 
 		/// <summary>Converts the value specified to the type of the field it's compared with (e.g. an enum to its number).</summary>
@@ -779,16 +825,42 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					nestedLeaves.Add(leaf);
 					continue;
 				}
-				var field = this.ToField(leaf, state);
-				int index = projection.AddFieldToProjection(field);
+				int index;
+				var leafEntity = this.ResolveEntity(leaf, state);
+				if(leafEntity != null)
+				{
+					// an entity inside the projection: its fields are fetched and the entity is made of them before the row is projected.
+					var factory = LinqUtils.GetFactoryInstanceForEntityType(leafEntity.EntityType, this.GeneratedCodeElementCreator);
+					var preProjectionData = new EntityPreProjectionData(leafEntity.EntityType, factory);
+					var entityFields = factory.CreateFields();
+					for(int i = 0; i < entityFields.Count; i++)
+					{
+						preProjectionData.FieldIndices.Add(projection.AddFieldToProjection(this.GetEntityField(leafEntity, entityFields[i].Name)));
+					}
+					index = preProjectionData.FieldIndices[0];
+					preProjectionData.ProjectorFuncIndex = index;
+					projection.PreProjectionDataBuckets.Add(preProjectionData);
+				}
+				else
+				{
+					index = projection.AddFieldToProjection(this.ToField(leaf, state));
+				}
 				replacements[leaf] = Expression.Call(_getValueMethod.MakeGenericMethod(leaf.Type), values, Expression.Constant(index));
 			}
-			int nestedIndex = projection.QueryElements.Count;
 			foreach(var leaf in nestedLeaves)
 			{
-				projection.NestedQueries.Add(this.CreateNestedQuery(leaf, state, projection, nestedIndex));
-				replacements[leaf] = Expression.Call(_getValueMethod.MakeGenericMethod(leaf.Type), values, Expression.Constant(nestedIndex));
-				nestedIndex++;
+				// the nested query's results go into a slot of their own in the row: a copy of its first correlation field, replaced when the
+				// children are merged into the rows.
+				var nested = this.CreateNestedQuery(leaf, state, projection);
+				nested.IndexInResultRow = projection.AddFieldToProjection(LinqUtils.CloneField(nested.CorrelationPredicateInfos[0].ParentField));
+				projection.NestedQueries.Add(nested);
+				replacements[leaf] = Expression.Call(_getValueMethod.MakeGenericMethod(leaf.Type), values, Expression.Constant(nested.IndexInResultRow));
+			}
+			if(projection.QueryElements.Count == 0)
+			{
+				// a projection of constants only: the query still selects a field, of the first entity of the set.
+				var firstEntity = this.FindFirstEntity(state.Projector, state);
+				projection.AddFieldToProjection(this.GetEntityField(firstEntity, LinqUtils.GetFactoryInstanceForEntityType(firstEntity.EntityType, this.GeneratedCodeElementCreator).CreateFields()[0].Name));
 			}
 			var body = new LeafReplacer(replacements).VisitExpression(state.Projector);
 			projection.ProjectionInstantiatorLambda = Expression.Lambda<ProjectionRowProjectorFunc>(Expression.Convert(body, typeof(object)), values,
@@ -802,7 +874,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		private List<Expression> FindLeaves(Expression toSearch, SetState state)
 		{
 			var toReturn = new List<Expression>();
-			new LeafFinder(e => (e != null) && (this.IsNestedQuery(e, state) || (this.TryToFieldWithoutSideEffects(e, state))), toReturn).VisitExpression(toSearch);
+			new LeafFinder(e => (e != null) && (this.IsNestedQuery(e, state) || this.TryToFieldWithoutSideEffects(e, state) || this.IsEntityWithoutSideEffects(e, state)),
+						   toReturn).VisitExpression(toSearch);
 			return toReturn;
 		}
 
@@ -813,6 +886,24 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			try
 			{
 				return this.TryToField(toCheck, probe) != null;
+			}
+			catch(ORMQueryConstructionException)
+			{
+				return false;
+			}
+		}
+
+		/// <summary>Checks whether the expression stands for an entity, without adding relations to the query.</summary>
+		private bool IsEntityWithoutSideEffects(Expression toCheck, SetState state)
+		{
+			if(!typeof(IEntityCore).IsAssignableFrom(toCheck.Type))
+			{
+				return false;
+			}
+			var probe = new SetState(new QueryExpression(state.Query.Type), state.Projector);
+			try
+			{
+				return this.ResolveEntity(toCheck, probe) != null;
 			}
 			catch(ORMQueryConstructionException)
 			{
@@ -850,7 +941,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 
 		/// <summary>Creates the nested query of a collection of related entities in the projection: the set of the related entities, filtered per
 		/// parent row by the fields of the relation (added to both projections).</summary>
-		private NestedQuerySpecification CreateNestedQuery(Expression nestedSet, SetState parentState, ValueListProjectionDefinition parentProjection, int indexInResultRow)
+		private NestedQuerySpecification CreateNestedQuery(Expression nestedSet, SetState parentState, ValueListProjectionDefinition parentProjection)
 		{
 			var navigator = this.FindNavigatorCollection(nestedSet);
 			var parentEntity = this.ResolveEntity(navigator.Expression, parentState);
@@ -860,7 +951,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			var childState = this.TranslateSet(childSet);
 			childState.Query.ResultType = typeof(IEnumerable<>).MakeGenericType(GetSequenceElementType(nestedSet.Type));
 			this.CreateProjection(childState);
-			var nested = new NestedQuerySpecification(childState.Query, indexInResultRow, null);
+			var nested = new NestedQuerySpecification(childState.Query, -1, null);
 			var parentFields = relation.GetAllPKEntityFieldCoreObjects();
 			var childFields = relation.GetAllFKEntityFieldCoreObjects();
 			var childProjection = childState.Query.Projection as ValueListProjectionDefinition;
