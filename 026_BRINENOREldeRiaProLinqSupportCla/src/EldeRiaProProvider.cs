@@ -77,7 +77,18 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			// get relations and alias
 			IRelationCollection relationsToPass = CreateRelationCollectionToPass(toExecute, projDef.Alias);
 
-			// execute the query
+			// execute the query. With a prefetch path the DAO's fetch with a path is used; it has a limit but no offset.
+			if((toExecute.PrefetchPathToUse != null) && (toExecute.PrefetchPathToUse.Count > 0))
+			{
+				if(toExecute.RowsToSkip > 0)
+				{
+					throw new ORMQueryConstructionException("A query with a prefetch path can't skip rows.");
+				}
+				((DaoBase)this.GetElementCreator().GetTypedListDao()).GetMulti(_transactionToUse, collectionToPopulate, toExecute.RowsToTake,
+					toExecute.SorterToUse.IsEmpty() ? null : toExecute.SorterToUse, factoryToUse, toExecute.FilterToUse.IsEmpty() ? null : toExecute.FilterToUse,
+					relationsToPass, (IPrefetchPath)toExecute.PrefetchPathToUse);
+				return collectionToPopulate;
+			}
 			collectionToPopulate.PerformGetMultiAsync(CreateQueryParameters(toExecute, collectionToPopulate.EntityFactoryToUse.CreateFields().GetAsEntityFieldCoreArray(),
 				toExecute.FilterToUse, relationsToPass), CancellationToken.None).GetAwaiter().GetResult();
 

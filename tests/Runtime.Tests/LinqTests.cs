@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading.Tasks;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Northwind;
+using Northwind.CollectionClasses;
 using Northwind.EntityClasses;
 using Northwind.Linq;
 using Xunit;
@@ -174,6 +177,21 @@ namespace Runtime.Tests
 			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId], [Shippers].[CompanyName] AS [CompanyName] FROM [Orders] INNER JOIN [Shippers] " +
 						 "ON [Orders].[ShipVia]=[Shippers].[ShipperID] WHERE ([Shippers].[CompanyName] = @p1) ORDER BY [Orders].[OrderID] ASC",
 						 QueryText(_queries.Single()));
+		}
+
+		[Fact]
+		public async Task WithPath_AndAsyncExecution_FetchTheEntitiesWithTheirRelatedEntities()
+		{
+			var path = new PrefetchPath((int)EntityType.CustomersEntity);
+			path.Add(new PrefetchPathElement(new OrdersCollection(), CustomersEntity.Relations.OrdersEntityUsingCustomerId, (int)EntityType.CustomersEntity,
+											 (int)EntityType.OrdersEntity, 0, null, null, null, "Orders", RelationType.OneToMany));
+			var query = _metaData.Customers.Where(c => c.Country == "Germany").OrderBy(c => c.CustomerId).WithPath(path);
+
+			var customers = await ((IEldeRiaProQuery)query).ExecuteAsync<CustomersCollection>();
+			TestDatabase.Execute("DELETE FROM [Order Details]; DELETE FROM Orders");
+
+			Assert.Equal(new[] { "HANSE", "RHEIN" }, customers.Select(c => c.CustomerId).ToArray());
+			Assert.Equal(new[] { 2, 4, 7 }, customers[0].Orders.Select(o => o.OrderId).OrderBy(i => i).ToArray());
 		}
 
 		[Fact]

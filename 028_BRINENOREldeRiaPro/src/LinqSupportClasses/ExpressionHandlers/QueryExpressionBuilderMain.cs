@@ -144,8 +144,23 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 						{
 							throw new ORMQueryConstructionException("TakePage after Skip or Take can't be converted into a query.");
 						}
-						state.Query.RowsToSkip = (Math.Max(pageNumber, 1) - 1) * pageSize;
-						state.Query.RowsToTake = pageSize;
+						if((pageNumber > 0) && (pageSize > 0))
+						{
+							// as the DAOs page: page 0 or size 0 means no paging.
+							state.Query.RowsToSkip = (pageNumber - 1) * pageSize;
+							state.Query.RowsToTake = pageSize;
+						}
+						return state;
+					}
+				case "WithPath":
+					{
+						var state = this.TranslateSet(arguments[0]);
+						var path = GetConstantValue(arguments[1]) as IPrefetchPathCore;
+						if(path == null)
+						{
+							throw new ORMQueryConstructionException("WithPath with path edges can't be converted into a query yet: pass a prefetch path.");
+						}
+						state.Query.PrefetchPathToUse = path;
 						return state;
 					}
 				case "CountColumn":
