@@ -174,9 +174,15 @@ namespace Runtime.Tests
 
 			Assert.Equal(new[] { 4, 7 }, rows.Select(r => r.OrderId).ToArray());
 			Assert.Equal("Rail Express", rows[0].Shipper);
+			var overNavigator = (from c in _metaData.Customers
+								 from o in c.Orders
+								 where c.Country == "Sweden"
+								 select new { c.CustomerId, o.OrderId }).ToList();
+			Assert.Equal(new[] { 1, 6 }, overNavigator.Select(r => r.OrderId).OrderBy(i => i).ToArray());
+			Assert.Contains("FROM [Customers] INNER JOIN [Orders] ON [Customers].[CustomerID]=[Orders].[CustomerID]", _queries.Executed[1]);
 			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId], [Shippers].[CompanyName] AS [CompanyName] FROM [Orders] INNER JOIN [Shippers] " +
 						 "ON [Orders].[ShipVia]=[Shippers].[ShipperID] WHERE ([Shippers].[CompanyName] = @p1) ORDER BY [Orders].[OrderID] ASC",
-						 QueryText(_queries.Single()));
+						 QueryText(_queries.Executed[0]));
 		}
 
 		[Fact]
