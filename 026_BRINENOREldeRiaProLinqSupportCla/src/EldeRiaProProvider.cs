@@ -100,9 +100,26 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		/// <param name="toExecute">To execute.</param>
 		/// <param name="cancellationToken">The cancellation token.</param>
 		/// <returns>the task with the resultset of the query.</returns>
-		protected override Task<object> ExecuteEntityProjectionAsync(QueryExpression toExecute, CancellationToken cancellationToken)
+		protected override async Task<object> ExecuteEntityProjectionAsync(QueryExpression toExecute, CancellationToken cancellationToken)
 		{
-			return Task.Run(() => this.ExecuteEntityProjection(toExecute), cancellationToken);
+			if((toExecute.PrefetchPathToUse != null) && (toExecute.PrefetchPathToUse.Count > 0))
+			{
+				// the DAO's fetch with a path has no asynchronous form.
+				return await Task.Run(() => this.ExecuteEntityProjection(toExecute), cancellationToken).ConfigureAwait(false);
+			}
+			EntityProjectionDefinition projDef = (EntityProjectionDefinition)toExecute.Projection;
+			IEntityCollection collectionToPopulate = this.GetElementCreator().GetFactory(projDef.TypeOfEntity).CreateEntityCollection();
+			if(_contextToUse != null)
+			{
+				_contextToUse.Add(collectionToPopulate);
+			}
+			if(_transactionToUse != null)
+			{
+				_transactionToUse.Add((ITransactionalElement)collectionToPopulate);
+			}
+			await collectionToPopulate.PerformGetMultiAsync(CreateQueryParameters(toExecute, collectionToPopulate.EntityFactoryToUse.CreateFields().GetAsEntityFieldCoreArray(),
+				toExecute.FilterToUse, CreateRelationCollectionToPass(toExecute, projDef.Alias)), cancellationToken).ConfigureAwait(false);
+			return collectionToPopulate;
 		}
 
 
@@ -110,9 +127,17 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		/// <param name="toExecute">To execute.</param>
 		/// <param name="cancellationToken">The cancellation token.</param>
 		/// <returns>the task with the resultset of the query.</returns>
-		protected override Task<object> ExecuteValueListProjectionAsync(QueryExpression toExecute, CancellationToken cancellationToken)
+		protected override async Task<object> ExecuteValueListProjectionAsync(QueryExpression toExecute, CancellationToken cancellationToken)
 		{
-			return Task.Run(() => this.ExecuteValueListProjection(toExecute), cancellationToken);
+			if(((ValueListProjectionDefinition)toExecute.Projection).NestedQueries.Count > 0)
+			{
+				// the levels of a query with nested queries are fetched one after the other, as ExecuteValueListProjection does.
+				return await Task.Run(() => this.ExecuteValueListProjection(toExecute), cancellationToken).ConfigureAwait(false);
+			}
+			ProjectionExecutionElements projectionParameters = this.SetupProjectionElementsForExecution(toExecute);
+			await this.GetElementCreator().GetTypedListDao().GetAsProjectionAsync(projectionParameters.ValueProjectors, projectionParameters.Projector, _transactionToUse,
+				CreateQueryParameters(toExecute, projectionParameters.Fields, toExecute.FilterToUse, projectionParameters.Relations), cancellationToken).ConfigureAwait(false);
+			return projectionParameters.Results;
 		}
 
 

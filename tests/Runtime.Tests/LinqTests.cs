@@ -198,6 +198,11 @@ namespace Runtime.Tests
 
 			Assert.Equal(new[] { "HANSE", "RHEIN" }, customers.Select(c => c.CustomerId).ToArray());
 			Assert.Equal(new[] { 2, 4, 7 }, customers[0].Orders.Select(o => o.OrderId).OrderBy(i => i).ToArray());
+			var names = await ((IEldeRiaProQuery)_metaData.Customers.Where(c => c.Country == "Germany").OrderBy(c => c.CompanyName).Select(c => c.CompanyName))
+							.ExecuteAsync<List<string>>();
+			Assert.Equal(new[] { "Hanse Grocers", "Rhein Markt" }, names);
+			var sweden = await ((IEldeRiaProQuery)_metaData.Customers.Where(c => c.Country == "Sweden")).ExecuteAsync<CustomersCollection>();
+			Assert.Equal("BERGS", sweden.Single().CustomerId);
 		}
 
 		[Fact]
