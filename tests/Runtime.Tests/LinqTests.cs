@@ -188,21 +188,23 @@ namespace Runtime.Tests
 		[Fact]
 		public async Task WithPath_AndAsyncExecution_FetchTheEntitiesWithTheirRelatedEntities()
 		{
+			var ordersOfCustomers = new PrefetchPathElement(new OrdersCollection(), CustomersEntity.Relations.OrdersEntityUsingCustomerId, (int)EntityType.CustomersEntity,
+															(int)EntityType.OrdersEntity, 0, null, null, null, "Orders", RelationType.OneToMany);
 			var path = new PrefetchPath((int)EntityType.CustomersEntity);
-			path.Add(new PrefetchPathElement(new OrdersCollection(), CustomersEntity.Relations.OrdersEntityUsingCustomerId, (int)EntityType.CustomersEntity,
-											 (int)EntityType.OrdersEntity, 0, null, null, null, "Orders", RelationType.OneToMany));
+			path.Add(ordersOfCustomers);
 			var query = _metaData.Customers.Where(c => c.Country == "Germany").OrderBy(c => c.CustomerId).WithPath(path);
 
 			var customers = await ((IEldeRiaProQuery)query).ExecuteAsync<CustomersCollection>();
+			var sweden = await ((IEldeRiaProQuery)_metaData.Customers.Where(c => c.Country == "Sweden")
+										.WithPath(new PathEdge<OrdersEntity>(ordersOfCustomers, o => o.Freight > 15m))).ExecuteAsync<CustomersCollection>();
 			TestDatabase.Execute("DELETE FROM [Order Details]; DELETE FROM Orders");
 
 			Assert.Equal(new[] { "HANSE", "RHEIN" }, customers.Select(c => c.CustomerId).ToArray());
 			Assert.Equal(new[] { 2, 4, 7 }, customers[0].Orders.Select(o => o.OrderId).OrderBy(i => i).ToArray());
+			Assert.Equal(new[] { 6 }, sweden.Single().Orders.Select(o => o.OrderId).ToArray());
 			var names = await ((IEldeRiaProQuery)_metaData.Customers.Where(c => c.Country == "Germany").OrderBy(c => c.CompanyName).Select(c => c.CompanyName))
 							.ExecuteAsync<List<string>>();
 			Assert.Equal(new[] { "Hanse Grocers", "Rhein Markt" }, names);
-			var sweden = await ((IEldeRiaProQuery)_metaData.Customers.Where(c => c.Country == "Sweden")).ExecuteAsync<CustomersCollection>();
-			Assert.Equal("BERGS", sweden.Single().CustomerId);
 		}
 
 		[Fact]

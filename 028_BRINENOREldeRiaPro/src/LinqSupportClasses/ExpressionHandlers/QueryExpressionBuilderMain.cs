@@ -155,10 +155,12 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				case "WithPath":
 					{
 						var state = this.TranslateSet(arguments[0]);
-						var path = GetConstantValue(arguments[1]) as IPrefetchPathCore;
+						var value = GetConstantValue(arguments[1]);
+						var edges = value as IPathEdge[];
+						var path = (edges != null) ? this.CreatePrefetchPath(asCall.Method.GetGenericArguments()[0], edges) : value as IPrefetchPathCore;
 						if(path == null)
 						{
-							throw new ORMQueryConstructionException("WithPath with path edges can't be converted into a query yet: pass a prefetch path.");
+							throw new ORMQueryConstructionException("WithPath needs a prefetch path or path edges.");
 						}
 						state.Query.PrefetchPathToUse = path;
 						return state;
@@ -333,6 +335,45 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			}
 			outer.Projector = this.Bind(GetLambda(arguments[4]), outer.Projector, inner.Projector);
 			return outer;
+		}
+
+		/// <summary>Creates the prefetch path of the path edges specified, from the entity type specified.</summary>
+		private IPrefetchPathCore CreatePrefetchPath(Type rootEntityType, IEnumerable<IPathEdge> edges)
+		{
+			var rootTypeValue = LinqUtils.GetFactoryInstanceForEntityType(rootEntityType, this.GeneratedCodeElementCreator).Create().EldeRiaProEntityTypeValue;
+			var toReturn = (IPrefetchPath)this.FrameworkElementCreator.CreatePrefetchPathObject(rootTypeValue);
+			foreach(var edge in edges)
+			{
+				toReturn.Add(this.CreatePrefetchPathElement(edge));
+			}
+			return toReturn;
+		}
+
+		/// <summary>Creates the element of the path edge specified: its path element with the edge's filter (the lambda as a predicate), sorter and
+		/// limit, and the elements of its child edges in its sub path.</summary>
+		private IPrefetchPathElement CreatePrefetchPathElement(IPathEdge edge)
+		{
+			var source = (IPrefetchPathElement)edge.PathElement;
+			var filter = source.Filter;
+			var filterRelations = source.FilterRelations;
+			if(edge.FilterLambda != null)
+			{
+				var state = this.CreateEntitySetState(edge.EndNodeType);
+				filter = new PredicateExpression();
+				filter.Add(this.ToPredicate(this.Bind(edge.FilterLambda, state.Projector), state));
+				filterRelations = state.Query.RelationsToUse.IsEmpty() ? source.FilterRelations : state.Query.RelationsToUse;
+			}
+			var toReturn = new PrefetchPathElement(source.RetrievalCollection, source.Relation, source.DestinationEntityType, source.ToFetchEntityType,
+												   (edge.Limiter > 0) ? edge.Limiter : source.MaxAmountOfItemsToReturn, edge.Sorter ?? source.Sorter, filter, filterRelations,
+												   source.PropertyName, source.TypeOfRelation);
+			if(edge.ChildEdges != null)
+			{
+				foreach(var childEdge in edge.ChildEdges)
+				{
+					((IPrefetchPath)toReturn.SubPath).Add(this.CreatePrefetchPathElement(childEdge));
+				}
+			}
+			return toReturn;
 		}
 
 		/// <summary>Creates the state of the set of all entities of the type specified.</summary>
