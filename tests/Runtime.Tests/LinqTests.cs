@@ -121,6 +121,15 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void MappedMethod_BecomesTheDatabaseFunction()
+		{
+			var ids = _metaData.Customers.Where(c => c.CompanyName.ToUpper() == "CAFE MONDIAL").Select(c => c.CustomerId).ToList();
+
+			Assert.Equal(new[] { "CAFEM" }, ids);
+			Assert.Equal("SELECT [Customers].[CustomerID] AS [CustomerId] FROM [Customers] WHERE (UPPER([Customers].[CompanyName]) = @p1)", QueryText(_queries.Single()));
+		}
+
+		[Fact]
 		public void Single_WithMoreThanOneRow_Throws()
 		{
 			Assert.Throws<NotSupportedException>(() => _metaData.Orders.Single(o => o.CustomerId == "HANSE"));

@@ -290,9 +290,11 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					resultSelector = lambda;
 				}
 			}
-			foreach(var keyLeaf in this.FindLeaves(key, state))
+			// each part of the key (the key, or each member of a key object) has to be a field: grouping on less would give a group per row of it.
+			var asNewKey = key as NewExpression;
+			foreach(var keyPart in ((asNewKey != null) && (asNewKey.Arguments.Count > 0)) ? (IEnumerable<Expression>)asNewKey.Arguments : new[] { key })
 			{
-				state.Query.GroupByToUse.Add(this.ToField(keyLeaf, state));
+				state.Query.GroupByToUse.Add(this.ToField(keyPart, state));
 			}
 			var group = Expression.Parameter(typeof(IGrouping<,>).MakeGenericType(key.Type, element.Type), "g" + _groupParameters.Count);
 			_groupParameters.Add(group, new GroupReference(key, element));
@@ -536,7 +538,12 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					return this.TryToField(asMember.Expression, state);
 				}
 				var entity = this.ResolveEntity(asMember.Expression, state);
-				return entity == null ? null : this.GetEntityField(entity, asMember.Member.Name);
+				if(entity != null)
+				{
+					return this.GetEntityField(entity, asMember.Member.Name);
+				}
+				var asProperty = asMember.Member as PropertyInfo;
+				return (asProperty == null) ? null : this.CreateFunctionCallField(asProperty.GetGetMethod(), asMember.Expression, new Expression[0], toConvert.Type, state);
 			}
 			var asCall = toConvert as MethodCallExpression;
 			if((asCall != null) && (asCall.Method.DeclaringType == typeof(Enumerable)) && (asCall.Arguments.Count > 0))
@@ -548,7 +555,53 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					return this.CreateAggregateField(asCall, group, state);
 				}
 			}
+			if((asCall != null) && (asCall.Method.DeclaringType != typeof(Enumerable)) && (asCall.Method.DeclaringType != typeof(Queryable)))
+			{
+				return this.CreateFunctionCallField(asCall.Method, asCall.Object, asCall.Arguments, toConvert.Type, state);
+			}
 			return null;
+		}
+
+		/// <summary>Creates the field of a method (or property getter) the function mappings map to a database function: the function called with the
+		/// field of the instance (if any) and the fields or values of the arguments.</summary>
+		/// <returns>the field, or null if the method has no mapping or an operand can't be converted</returns>
+		private IEntityFieldCore CreateFunctionCallField(MethodInfo method, Expression instance, IList<Expression> arguments, Type resultType, SetState state)
+		{
+			if(method == null)
+			{
+				return null;
+			}
+			var mapping = this.FindFunctionMapping(method.DeclaringType, method.Name, arguments.Count);
+			if(mapping == null)
+			{
+				return null;
+			}
+			var parameters = new List<object>();
+			if(instance != null)
+			{
+				var instanceField = this.TryToField(instance, state);
+				if(instanceField == null)
+				{
+					return null;
+				}
+				parameters.Add(instanceField);
+			}
+			foreach(var argument in arguments)
+			{
+				var asConstant = argument.RemoveConvertExpressionWrappers() as ConstantExpression;
+				if(asConstant != null)
+				{
+					parameters.Add(asConstant.Value);
+					continue;
+				}
+				var argumentField = this.TryToField(argument, state);
+				if(argumentField == null)
+				{
+					return null;
+				}
+				parameters.Add(argumentField);
+			}
+			return this.FrameworkElementCreator.CreateExpressionField(new DbFunctionCall(mapping.Pattern, parameters.ToArray()), resultType);
 		}
 
 		/// <summary>Creates the field of an aggregate (Count, Sum...) over the elements of a group.</summary>
