@@ -291,8 +291,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				}
 			}
 			// each part of the key (the key, or each member of a key object) has to be a field: grouping on less would give a group per row of it.
-			var asNewKey = key as NewExpression;
-			foreach(var keyPart in ((asNewKey != null) && (asNewKey.Arguments.Count > 0)) ? (IEnumerable<Expression>)asNewKey.Arguments : new[] { key })
+			foreach(var keyPart in GetKeyParts(key))
 			{
 				state.Query.GroupByToUse.Add(this.ToField(keyPart, state));
 			}
@@ -315,8 +314,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			{
 				throw new ORMQueryConstructionException("A join with a limited or grouped set can't be converted into a query.");
 			}
-			var outerKeys = this.FindLeaves(this.Bind(GetLambda(arguments[2]), outer.Projector), outer);
-			var innerKeys = this.FindLeaves(this.Bind(GetLambda(arguments[3]), inner.Projector), inner);
+			var outerKeys = GetKeyParts(this.Bind(GetLambda(arguments[2]), outer.Projector));
+			var innerKeys = GetKeyParts(this.Bind(GetLambda(arguments[3]), inner.Projector));
 			if((outerKeys.Count != innerKeys.Count) || (outerKeys.Count == 0))
 			{
 				throw new ORMQueryConstructionException("The keys of the join don't match.");
@@ -376,6 +375,22 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				}
 			}
 			return toReturn;
+		}
+
+		/// <summary>Gets the parts of a key: the arguments of a key object (anonymous type, Tuple.Create), or the key itself.</summary>
+		private static List<Expression> GetKeyParts(Expression key)
+		{
+			var asNew = key as NewExpression;
+			if((asNew != null) && (asNew.Arguments.Count > 0))
+			{
+				return asNew.Arguments.ToList();
+			}
+			var asCall = key as MethodCallExpression;
+			if((asCall != null) && (asCall.Method.DeclaringType == typeof(Tuple)) && (asCall.Method.Name == "Create"))
+			{
+				return asCall.Arguments.ToList();
+			}
+			return new List<Expression> { key };
 		}
 
 		/// <summary>Creates the state of the set of all entities of the type specified.</summary>
