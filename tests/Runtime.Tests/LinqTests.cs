@@ -222,6 +222,7 @@ namespace Runtime.Tests
 			var ex = Assert.Throws<ORMQueryConstructionException>(() => _metaData.Customers.Where(c => c.CompanyName.GetHashCode() == 3).ToList());
 
 			Assert.Contains("GetHashCode()", ex.Message);
+			Assert.Throws<ORMQueryConstructionException>(() => _metaData.Orders.Take(3).Count());
 			Assert.Empty(_queries.Executed);
 		}
 

@@ -100,6 +100,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 						var state = this.TranslateSet(arguments[0]);
 						if(asCall.Method.Name.StartsWith("OrderBy"))
 						{
+							if((state.Query.RowsToTake > 0) || (state.Query.RowsToSkip > 0))
+							{
+								throw new ORMQueryConstructionException("Sorting after Take or Skip can't be converted into a query: specify the sort first.");
+							}
 							state.Query.SorterToUse = new SortExpression();
 						}
 						var field = this.ToField(this.Bind(GetLambda(arguments[1]), state.Projector), state);
@@ -170,6 +174,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				case "Variance":
 					{
 						var state = this.TranslateSet(arguments[0]);
+						CheckWholeSetAggregateSource(state);
 						bool applyDistinct = (arguments.Count > 2) && (bool)GetConstantValue(arguments[2]);
 						var field = this.ToField(this.Bind(GetLambda(arguments[1]), state.Projector), state);
 						switch(asCall.Method.Name)
@@ -402,9 +407,20 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			return new SetState(query, parameter);
 		}
 
+		/// <summary>Checks that an aggregate over the whole set can be computed by the query of the set.</summary>
+		/// <exception cref="ORMQueryConstructionException">when the set is limited, grouped or distinct: the aggregate would need it as a derived table</exception>
+		private static void CheckWholeSetAggregateSource(SetState state)
+		{
+			if((state.Query.RowsToTake > 0) || (state.Query.RowsToSkip > 0) || (state.Query.GroupByToUse.Count > 0) || !state.Query.AllowDuplicates)
+			{
+				throw new ORMQueryConstructionException("An aggregate over a set after Take, Skip, GroupBy or Distinct can't be converted into a query.");
+			}
+		}
+
 		/// <summary>Makes the elements of the set one group without a key, for an aggregate over the whole set.</summary>
 		private ParameterExpression CreateWholeSetGroup(SetState state)
 		{
+			CheckWholeSetAggregateSource(state);
 			var group = Expression.Parameter(typeof(IGrouping<,>).MakeGenericType(typeof(object), state.Projector.Type), "g" + _groupParameters.Count);
 			_groupParameters.Add(group, new GroupReference(null, state.Projector));
 			return group;
