@@ -39,6 +39,7 @@ namespace NorthwindExample
 			CommitAndRollBack();
 			QuerySpecSteps.RunAsync().GetAwaiter().GetResult();
 			EntityServices.Run();
+			LinqSteps.Run();
 			return 0;
 		}
 

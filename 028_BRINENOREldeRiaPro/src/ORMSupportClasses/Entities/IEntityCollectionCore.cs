@@ -25,5 +25,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="toAdd">The entity.</param>
 		void Add(IEntityCore toAdd);
+
+		/// <summary>
+		/// Gets the entity at the index specified.
+		/// </summary>
+		/// <param name="index">The index.</param>
+		IEntityCore this[int index] { get; }
 	}
 }

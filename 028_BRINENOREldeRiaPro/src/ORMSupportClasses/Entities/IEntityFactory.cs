@@ -22,7 +22,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Creates the fields of the entity type.
 		/// </summary>
 		/// <returns>the fields</returns>
-		IEntityFields CreateFields();
+		new IEntityFields CreateFields();
 		/// <summary>
 		/// Creates the relations of the inheritance hierarchy of the entity type.
 		/// </summary>

@@ -12,7 +12,19 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		IEntityCore Create();
 
 		/// <summary>
-		/// Creates a collection for the entity type.
+		/// Creates the fields of the entity type.
+		/// </summary>
+		/// <returns>the fields</returns>
+		IEntityFieldsCore CreateFields();
+
+		/// <summary>
+		/// Creates the fields of the entity type and of its subtypes, as a row of a fetch of the hierarchy holds them.
+		/// </summary>
+		/// <returns>the fields</returns>
+		IEntityFieldsCore CreateHierarchyFields();
+
+		/// <summary>
+		/// Creates an empty collection of the entity type.
 		/// </summary>
 		/// <returns>the collection</returns>
 		IEntityCollectionCore CreateEntityCollection();

@@ -3,7 +3,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	/// <summary>
 	/// Persistence logic shared by the flavours.
 	/// </summary>
-	internal static class PersistenceCore
+	public static partial class PersistenceCore
 	{
 		/// <summary>
 		/// Creates the filter on the FK side of the relation specified which matches the rows related to the rows on its PK side (the start side)
