@@ -64,6 +64,24 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		/// only fields which are extracted, we need this lock to be sure not to handle parts of expressions twice
 		/// </summary>
 		public bool IsExtractionLocked { get; set; }
+
+		/// <summary>
+		/// Gets / sets the sets unioned with this set.
+		/// </summary>
+		public UnionList<SetExpression> UnionedQueries { get; set; }
+
+		/// <summary>
+		/// Gets / sets whether this set is merged with its source when the source has a projection.
+		/// </summary>
+		public bool MergeIfSourceHasProjection { get; set; }
+
+		/// <summary>
+		/// Gets whether sets are unioned with this set.
+		/// </summary>
+		public bool UnionedQueriesSpecified
+		{
+			get { return (this.UnionedQueries != null) && (this.UnionedQueries.Count > 0); }
+		}
 		#endregion
 
 		/// <summary>

@@ -198,6 +198,45 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			valueListProjection.AddFieldToProjection(toAdd);
 		}
 
+		/// <summary>Adds the elements of the handled expression specified to the projection list specified.</summary>
+		private static void AddToProjectionList(ProjectionListExpression list, string name, Expression toAdd, ITemplateGroupSpecificCreator frameworkElementCreator)
+		{
+			toAdd = toAdd.RemoveConvertExpressionWrappers();
+			switch(toAdd.NodeType)
+			{
+				case (ExpressionType)EldeRiaProExpressionType.EntityField:
+					list.AddElement(name, ((EntityFieldExpression)toAdd).FieldObject);
+					return;
+				case (ExpressionType)EldeRiaProExpressionType.EldeRiaProExpression:
+					list.AddElement(name, frameworkElementCreator.CreateExpressionField(((EldeRiaProExpressionExpression)toAdd).ExpressionObject, toAdd.Type));
+					return;
+				case (ExpressionType)EldeRiaProExpressionType.ProjectionList:
+					var asList = (ProjectionListExpression)toAdd;
+					foreach(var element in asList.ListElements)
+					{
+						list.AddElement(asList.ElementsPerName.FirstOrDefault(p => p.Value == element).Key, element);
+					}
+					return;
+				case ExpressionType.New:
+					var asNew = (NewExpression)toAdd;
+					for(int i = 0; i < asNew.Arguments.Count; i++)
+					{
+						AddToProjectionList(list, asNew.Members == null ? string.Empty : asNew.Members[i].Name, asNew.Arguments[i], frameworkElementCreator);
+					}
+					return;
+				case ExpressionType.MemberInit:
+					var asMemberInit = (MemberInitExpression)toAdd;
+					AddToProjectionList(list, name, asMemberInit.NewExpression, frameworkElementCreator);
+					foreach(var binding in asMemberInit.Bindings.OfType<MemberAssignment>())
+					{
+						AddToProjectionList(list, binding.Member.Name, binding.Expression, frameworkElementCreator);
+					}
+					return;
+				default:
+					throw new ORMQueryConstructionException(string.Format("The expression '{0}' can't be an element of a projection.", SafeExpressionToString(toAdd)));
+			}
+		}
+
 		/// <summary>Returns the filter specified without the predicates specified.</summary>
 		/// <param name="toRemove">The predicates to remove.</param>
 		/// <param name="filter">The filter.</param>
@@ -218,6 +257,28 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 				}
 				toReturn.AddWithAnd(predicate);
 			}
+			return toReturn;
+		}
+
+		/// <summary>Makes the list of elements of a projection of the handled expression specified: a field, an expression object (made into an
+		/// expression field), or a construction of a type (new / member init) of those, each element under the name of the member it fills.</summary>
+		/// <param name="toCoerce">The handled expression.</param>
+		/// <param name="generatedCodeElementCreator">The element creator of the generated code.</param>
+		/// <param name="frameworkElementCreator">The query object factory.</param>
+		/// <param name="trackedMappings">The mappings shared by the passes.</param>
+		/// <param name="functionMappings">The function mappings.</param>
+		/// <returns>the projection list</returns>
+		/// <exception cref="ORMQueryConstructionException">if an element of the expression can't be a projection element</exception>
+		public static ProjectionListExpression CoerceLinqExpressionToProjectionListExpression(Expression toCoerce, IElementCreatorCore generatedCodeElementCreator,
+							ITemplateGroupSpecificCreator frameworkElementCreator, MappingTracker trackedMappings, FunctionMappingsContainer functionMappings)
+		{
+			var asList = toCoerce as ProjectionListExpression;
+			if(asList != null)
+			{
+				return asList;
+			}
+			var toReturn = new ProjectionListExpression(toCoerce.Type);
+			AddToProjectionList(toReturn, string.Empty, toCoerce, frameworkElementCreator);
 			return toReturn;
 		}
 

@@ -18,6 +18,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		private readonly Dictionary<SetAlias, DerivedTableDefinition> _derivedTablesPerAlias;
 		private readonly HashSet<Type> _typedViewTypes;
 		private readonly HashSet<Type> _plainSqlTypes;
+		private readonly Dictionary<SetAlias, TypedViewExpression> _typedViewExpressionsPerAlias;
+		private readonly Dictionary<SetAlias, GroupJoinExpression> _groupJoinsPerAlias;
 		#endregion
 
 		/// <summary>CTor</summary>
@@ -27,6 +29,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			_selfServicing = selfServicing;
 			_aliasContainers = new Stack<AliasContainer>();
 			_derivedTablesPerAlias = new Dictionary<SetAlias, DerivedTableDefinition>();
+			_typedViewExpressionsPerAlias = new Dictionary<SetAlias, TypedViewExpression>();
+			_groupJoinsPerAlias = new Dictionary<SetAlias, GroupJoinExpression>();
 			_typedViewTypes = new HashSet<Type>();
 			_plainSqlTypes = new HashSet<Type>();
 			this.FromToAliasesForDefaultIfEmptysFound = new Dictionary<SetAlias, SetAlias>();
@@ -100,6 +104,25 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 				{
 					throw new ORMQueryConstructionException(string.Format("The derived table '{0}' replaces the set '{1}' but has another alias.", pair.Value.Alias, pair.Key.AliasString));
 				}
+			}
+		}
+
+		/// <summary>Registers the typed view set specified under the alias specified, its type as a typed view type of the tree.</summary>
+		/// <param name="toAdd">The typed view set.</param>
+		/// <param name="alias">The alias of the set.</param>
+		public void AddTypedViewExpressionForAlias(TypedViewExpression toAdd, SetAlias alias)
+		{
+			_typedViewExpressionsPerAlias[alias] = toAdd;
+			_typedViewTypes.Add(toAdd.TypedViewType);
+		}
+
+		/// <summary>Puts the group join specified in the place of the group join with the same alias in the stores which hold group joins.</summary>
+		/// <param name="toUpdateWith">The new instance of the group join.</param>
+		public void UpdateGroupJoinInstanceInStores(GroupJoinExpression toUpdateWith)
+		{
+			if(_groupJoinsPerAlias.ContainsKey(toUpdateWith.Alias))
+			{
+				_groupJoinsPerAlias[toUpdateWith.Alias] = toUpdateWith;
 			}
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
+using BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 using Expression = System.Linq.Expressions.Expression;
 
@@ -40,6 +41,25 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			_queryElements.Add(toAdd);
 			_dataValueProjectors.Add(new DataValueProjector(string.IsNullOrEmpty(toAdd.Alias) ? toAdd.Name : toAdd.Alias, index, toAdd.DataType));
 			return index;
+		}
+
+		/// <summary>Adds the fields of the projection list specified to this projection, in order.</summary>
+		/// <param name="toAdd">The projection list.</param>
+		/// <param name="frameworkElementCreator">The query object factory.</param>
+		/// <param name="generatedCodeElementCreator">The element creator of the generated code.</param>
+		/// <param name="trackedMappings">The mappings shared by the passes.</param>
+		public void AddProjectionListToProjection(ProjectionListExpression toAdd, ITemplateGroupSpecificCreator frameworkElementCreator,
+												  IElementCreatorCore generatedCodeElementCreator, MappingTracker trackedMappings)
+		{
+			foreach(var element in toAdd.ListElements)
+			{
+				var asField = element as IEntityFieldCore;
+				if(asField == null)
+				{
+					throw new ORMQueryConstructionException(string.Format("The projection element '{0}' isn't a field.", element));
+				}
+				this.AddFieldToProjection(asField);
+			}
 		}
 
 		#region Class Property Declarations

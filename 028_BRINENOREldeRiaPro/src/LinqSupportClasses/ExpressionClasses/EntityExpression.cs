@@ -21,6 +21,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		public Type EntityType { get; private set; }
 		/// <summary>Gets / sets the relation which correlates this set with an outer set, if any.</summary>
 		public IEntityRelation CorrelationRelation { get; set; }
+		/// <summary>Gets / sets the call of the table valued function the entities are fetched from, if any.</summary>
+		internal TableValuedFunctionCall WrappedTvfCall { get; set; }
 
 		/// <summary>Returns the text of this node.</summary>
 		public override string ToString()

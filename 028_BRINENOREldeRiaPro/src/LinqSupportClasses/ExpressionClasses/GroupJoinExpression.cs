@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq.Expressions;
 
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
@@ -21,16 +22,18 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		}
 
 		/// <summary>Gets the left (outer) set.</summary>
-		public SetExpression Left { get; private set; }
+		public SetExpression Left { get; internal set; }
 		/// <summary>Gets the right (inner) set.</summary>
-		public SetExpression Right { get; private set; }
+		public SetExpression Right { get; internal set; }
 		/// <summary>Gets the key selector of the left set.</summary>
-		public Expression LeftSelector { get; private set; }
+		public Expression LeftSelector { get; internal set; }
 		/// <summary>Gets the key selector of the right set.</summary>
-		public Expression RightSelector { get; private set; }
+		public Expression RightSelector { get; internal set; }
 		/// <summary>Gets the projection of a left element with its group.</summary>
-		public ProjectionExpression ResultProjection { get; private set; }
+		public ProjectionExpression ResultProjection { get; internal set; }
 		/// <summary>Gets / sets whether the projection is applied by the handler of the group join.</summary>
 		public bool UseProjectionInHandler { get; set; }
+		/// <summary>Gets / sets the Where and sort clauses extracted from the right side of the group join.</summary>
+		public List<SetExpression> ExtractedExpressionsFromRightSide { get; set; }
 	}
 }

@@ -22,15 +22,15 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		}
 
 		/// <summary>Gets the left (outer) set.</summary>
-		public SetExpression Left { get; private set; }
+		public SetExpression Left { get; internal set; }
 		/// <summary>Gets the right (inner) set.</summary>
-		public SetExpression Right { get; private set; }
+		public SetExpression Right { get; internal set; }
 		/// <summary>Gets the key selector of the left set.</summary>
-		public LambdaExpression LeftSelector { get; private set; }
+		public LambdaExpression LeftSelector { get; internal set; }
 		/// <summary>Gets the key selector of the right set.</summary>
-		public LambdaExpression RightSelector { get; private set; }
+		public LambdaExpression RightSelector { get; internal set; }
 		/// <summary>Gets the projection of a joined pair.</summary>
-		public ProjectionExpression ResultProjection { get; private set; }
+		public ProjectionExpression ResultProjection { get; internal set; }
 		/// <summary>Gets the kind of join.</summary>
 		public ORMSupportClasses.JoinHint HintForJoinType { get; private set; }
 	}

@@ -10,7 +10,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 	/// A query in the runtime's terms, which the query expression builder makes of a LINQ expression tree: filter, relations, sorter, group by,
 	/// limits and the projection, executed by the provider.
 	/// </summary>
-	public class QueryExpression : SetExpression
+	public class QueryExpression : HintableElementExpression
 	{
 		#region Class Member Declarations
 		private Type _resultType;
@@ -209,13 +209,6 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		public bool OverwriteIfPresent { get; set; }
 		/// <summary>Gets / sets whether a limit includes the rows tied with the last row.</summary>
 		public bool WithTies { get; set; }
-		/// <summary>Gets / sets the queries unioned with this one.</summary>
-		public UnionList<SetExpression> UnionedQueries { get; set; }
-		/// <summary>Gets whether queries are unioned with this one.</summary>
-		public bool UnionedQueriesSpecified
-		{
-			get { return (this.UnionedQueries != null) && (this.UnionedQueries.Count > 0); }
-		}
 		#endregion
 	}
 }

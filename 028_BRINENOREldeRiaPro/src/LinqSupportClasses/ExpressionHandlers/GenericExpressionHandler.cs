@@ -46,6 +46,18 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					return this.HandleSelectExpression((SelectExpression)expressionToHandle);
 				case EldeRiaProExpressionType.Query:
 					return this.HandleQueryExpression((QueryExpression)expressionToHandle);
+				case EldeRiaProExpressionType.FilterClause:
+					return this.HandleWhereExpression((WhereExpression)expressionToHandle);
+				case EldeRiaProExpressionType.SortClause:
+					return this.HandleSortClauseExpression((SortClauseExpression)expressionToHandle);
+				case EldeRiaProExpressionType.Join:
+					return this.HandleJoinExpression((JoinExpression)expressionToHandle);
+				case EldeRiaProExpressionType.GroupJoin:
+					return this.HandleGroupJoinExpression((GroupJoinExpression)expressionToHandle);
+				case EldeRiaProExpressionType.DefaultIfEmpty:
+					return this.HandleDefaultIfEmptyExpression((DefaultIfEmptyExpression)expressionToHandle);
+				case EldeRiaProExpressionType.EldeRiaProExpression:
+					return this.HandleEldeRiaProExpressionExpression((EldeRiaProExpressionExpression)expressionToHandle);
 				default:
 					return expressionToHandle;
 			}
@@ -75,6 +87,63 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		protected virtual Expression HandleQueryExpression(QueryExpression expressionToHandle)
 		{
 			return expressionToHandle;
+		}
+
+		/// <summary>Handles a Where set: its source and its filter.</summary>
+		protected virtual Expression HandleWhereExpression(WhereExpression expressionToHandle)
+		{
+			expressionToHandle.Source = this.HandleSource(expressionToHandle.Source);
+			expressionToHandle.FilterLambda = (LambdaExpression)this.HandleExpression(expressionToHandle.FilterLambda);
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles an OrderBy/ThenBy set: its source and the lambda of the element to sort on.</summary>
+		protected virtual Expression HandleSortClauseExpression(SortClauseExpression expressionToHandle)
+		{
+			expressionToHandle.Source = this.HandleSource(expressionToHandle.Source);
+			expressionToHandle.ElementToSortLambda = (LambdaExpression)this.HandleExpression(expressionToHandle.ElementToSortLambda);
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles a join: both sides, the key selectors and the result projection.</summary>
+		protected virtual Expression HandleJoinExpression(JoinExpression expressionToHandle)
+		{
+			expressionToHandle.Left = this.HandleSource(expressionToHandle.Left);
+			expressionToHandle.Right = this.HandleSource(expressionToHandle.Right);
+			expressionToHandle.LeftSelector = (LambdaExpression)this.HandleExpression(expressionToHandle.LeftSelector);
+			expressionToHandle.RightSelector = (LambdaExpression)this.HandleExpression(expressionToHandle.RightSelector);
+			expressionToHandle.ResultProjection = (ProjectionExpression)this.HandleExpression(expressionToHandle.ResultProjection);
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles a group join: both sides, the key selectors and the result projection.</summary>
+		protected virtual Expression HandleGroupJoinExpression(GroupJoinExpression expressionToHandle)
+		{
+			expressionToHandle.Left = this.HandleSource(expressionToHandle.Left);
+			expressionToHandle.Right = this.HandleSource(expressionToHandle.Right);
+			expressionToHandle.LeftSelector = this.HandleExpression(expressionToHandle.LeftSelector);
+			expressionToHandle.RightSelector = this.HandleExpression(expressionToHandle.RightSelector);
+			expressionToHandle.ResultProjection = (ProjectionExpression)this.HandleExpression(expressionToHandle.ResultProjection);
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles a DefaultIfEmpty set: its source.</summary>
+		protected virtual Expression HandleDefaultIfEmptyExpression(DefaultIfEmptyExpression expressionToHandle)
+		{
+			expressionToHandle.Source = this.HandleSource(expressionToHandle.Source);
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles a wrapped expression object of the runtime: it holds no .NET nodes.</summary>
+		protected virtual Expression HandleEldeRiaProExpressionExpression(EldeRiaProExpressionExpression expressionToHandle)
+		{
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles the source set of a set, if any.</summary>
+		private SetExpression HandleSource(SetExpression source)
+		{
+			return source == null ? null : (SetExpression)this.HandleExpression(source);
 		}
 
 		/// <summary>Finds the function mapping of the method or property specified.</summary>

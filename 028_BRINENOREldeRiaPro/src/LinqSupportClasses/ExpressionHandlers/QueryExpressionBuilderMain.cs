@@ -41,11 +41,22 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		public override Expression HandleExpression(Expression expressionToHandle)
 		{
 			var asSelect = expressionToHandle as SelectExpression;
-			Expression toTranslate = expressionToHandle;
-			if((asSelect != null) && (asSelect.Projection != null))
+			if(asSelect != null)
 			{
-				toTranslate = asSelect.Projection.ProjectionLambda.Body;
+				return this.HandleSelectExpression(asSelect);
 			}
+			return this.BuildQuery(expressionToHandle);
+		}
+
+		/// <summary>Builds the query of the select specified: of its projection, or of its source if it has no projection.</summary>
+		protected internal override Expression HandleSelectExpression(SelectExpression expressionToHandle)
+		{
+			return this.BuildQuery(expressionToHandle.Projection != null ? expressionToHandle.Projection.ProjectionLambda.Body : expressionToHandle.Source);
+		}
+
+		/// <summary>Builds the query of the set specified.</summary>
+		private QueryExpression BuildQuery(Expression toTranslate)
+		{
 			var state = this.TranslateSet(toTranslate);
 			state.Query.ResultType = toTranslate.Type;
 			this.CreateProjection(state);
@@ -64,7 +75,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			{
 				return asQuery;
 			}
-			return toReduce;
+			// there's no query built up: coerce the tree into one.
+			var coerced = new QueryExpressionCoercer(this.GeneratedCodeElementCreator, this.FrameworkElementCreator, this.TrackedMappings, this.FunctionMappings).HandleExpression(toReduce);
+			isNowQueryExpression = coerced is QueryExpression;
+			return coerced;
 		}
 
 		#region Set translation
