@@ -14,6 +14,15 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 	/// </summary>
 	public static class LinqUtils
 	{
+		/// <summary>Checks whether the type specified is the type to check against, or the nullable form of it.</summary>
+		/// <param name="toCheck">The type to check.</param>
+		/// <param name="typeToCheckAgainst">The type to check against.</param>
+		/// <returns>true if the type is the type checked against, or its nullable form</returns>
+		public static bool IsOfType(this Type toCheck, Type typeToCheckAgainst)
+		{
+			return (toCheck == typeToCheckAgainst) || (Nullable.GetUnderlyingType(toCheck) == typeToCheckAgainst);
+		}
+
 		/// <summary>Removes the Convert wrappers around the expression specified.</summary>
 		/// <param name="toStrip">The expression.</param>
 		/// <returns>the first expression inside the wrappers</returns>
@@ -181,6 +190,85 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		public static IEntityFieldCore CloneField(IEntityFieldCore toClone)
 		{
 			return toClone.Clone();
+		}
+
+		/// <summary>Clones the field specified.</summary>
+		/// <param name="toClone">The field.</param>
+		/// <param name="resetObjectAlias">if set to <c>true</c> the clone has no object alias (the caller gives it the alias of the set it's read from).</param>
+		/// <returns>the clone</returns>
+		public static IEntityFieldCore CloneField(IEntityFieldCore toClone, bool resetObjectAlias)
+		{
+			var toReturn = toClone.Clone();
+			if(resetObjectAlias)
+			{
+				toReturn.ObjectAlias = string.Empty;
+			}
+			return toReturn;
+		}
+
+		/// <summary>Gets the fields the projection specified selects: the fields of a value list, or the fields of the entity of an entity projection
+		/// (with the alias of the projection).</summary>
+		/// <param name="projection">The projection, can be null.</param>
+		/// <param name="creator">The element creator of the generated code.</param>
+		/// <returns>the fields, empty if there's no projection</returns>
+		public static List<IEntityFieldCore> GetAllFieldsFromProjection(ProjectionDefinition projection, IElementCreatorCore creator)
+		{
+			var toReturn = new List<IEntityFieldCore>();
+			var asValueList = projection as ValueListProjectionDefinition;
+			if(asValueList != null)
+			{
+				toReturn.AddRange(asValueList.QueryElements);
+				return toReturn;
+			}
+			var asEntityProjection = projection as EntityProjectionDefinition;
+			if(asEntityProjection != null)
+			{
+				var fields = GetFactoryInstanceForEntityType(asEntityProjection.TypeOfEntity, creator).CreateFields();
+				for(int i = 0; i < fields.Count; i++)
+				{
+					var field = fields[i];
+					field.ObjectAlias = (asEntityProjection.Alias == null) ? string.Empty : asEntityProjection.Alias.AliasString;
+					toReturn.Add(field);
+				}
+			}
+			return toReturn;
+		}
+
+		/// <summary>Gets a clone of the first field of the projection specified which has no aggregate function applied, to apply an aggregate on
+		/// (e.g. a count of the rows).</summary>
+		/// <param name="projection">The projection.</param>
+		/// <param name="creator">The element creator of the generated code.</param>
+		/// <returns>the clone, or null if the projection has no such field</returns>
+		public static IEntityFieldCore GrabFirstUsuableFieldInProjection(ProjectionDefinition projection, IElementCreatorCore creator)
+		{
+			var toReturn = GetAllFieldsFromProjection(projection, creator).FirstOrDefault(f => f.AggregateFunctionToApply == AggregateFunction.None);
+			return (toReturn == null) ? null : toReturn.Clone();
+		}
+
+		/// <summary>Makes the handled expression specified a parameter value of a database function call: a constant gives its value, a field its
+		/// field object, an expression its expression object, a filter its predicate (wrapped).</summary>
+		/// <param name="toConvert">The handled expression.</param>
+		/// <param name="frameworkElementCreator">The query object factory.</param>
+		/// <param name="functionMappings">The function mappings.</param>
+		/// <returns>the parameter value</returns>
+		/// <exception cref="ORMQueryConstructionException">if the expression can't be a parameter of a function call</exception>
+		public static object CreateUsableDbFunctionCallParameterValue(Expression toConvert, ITemplateGroupSpecificCreator frameworkElementCreator,
+																	  FunctionMappingsContainer functionMappings)
+		{
+			toConvert = toConvert.RemoveConvertExpressionWrappers();
+			switch(toConvert.NodeType)
+			{
+				case ExpressionType.Constant:
+					return ((ConstantExpression)toConvert).Value;
+				case (ExpressionType)EldeRiaProExpressionType.EntityField:
+					return ((EntityFieldExpression)toConvert).FieldObject;
+				case (ExpressionType)EldeRiaProExpressionType.EldeRiaProExpression:
+					return ((EldeRiaProExpressionExpression)toConvert).ExpressionObject;
+				case (ExpressionType)EldeRiaProExpressionType.Filter:
+					return new PredicateWrapper(((FilterExpression)toConvert).PredicateElement);
+				default:
+					throw new ORMQueryConstructionException(string.Format("The expression '{0}' can't be a parameter of a database function call.", SafeExpressionToString(toConvert)));
+			}
 		}
 
 		/// <summary>Adds the field specified to the projection specified, unless a field with that name and alias is in it already.</summary>

@@ -20,6 +20,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		private readonly HashSet<Type> _plainSqlTypes;
 		private readonly Dictionary<SetAlias, TypedViewExpression> _typedViewExpressionsPerAlias;
 		private readonly Dictionary<SetAlias, GroupJoinExpression> _groupJoinsPerAlias;
+		private readonly Dictionary<SetAlias, GroupByExpression> _groupByExpressionsPerAlias;
 		#endregion
 
 		/// <summary>CTor</summary>
@@ -31,6 +32,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			_derivedTablesPerAlias = new Dictionary<SetAlias, DerivedTableDefinition>();
 			_typedViewExpressionsPerAlias = new Dictionary<SetAlias, TypedViewExpression>();
 			_groupJoinsPerAlias = new Dictionary<SetAlias, GroupJoinExpression>();
+			_groupByExpressionsPerAlias = new Dictionary<SetAlias, GroupByExpression>();
 			_typedViewTypes = new HashSet<Type>();
 			_plainSqlTypes = new HashSet<Type>();
 			this.FromToAliasesForDefaultIfEmptysFound = new Dictionary<SetAlias, SetAlias>();
@@ -114,6 +116,24 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		{
 			_typedViewExpressionsPerAlias[alias] = toAdd;
 			_typedViewTypes.Add(toAdd.TypedViewType);
+		}
+
+		/// <summary>Registers the group by specified under the alias specified.</summary>
+		/// <param name="toAdd">The group by.</param>
+		/// <param name="alias">The alias of the group by.</param>
+		public void AddGroupByExpressionForAlias(GroupByExpression toAdd, SetAlias alias)
+		{
+			_groupByExpressionsPerAlias[alias] = toAdd;
+		}
+
+		/// <summary>Finds the group by registered under the alias specified.</summary>
+		/// <param name="alias">The alias.</param>
+		/// <returns>the group by or null if none is registered under the alias</returns>
+		public GroupByExpression FindGroupByExpression(SetAlias alias)
+		{
+			GroupByExpression toReturn;
+			_groupByExpressionsPerAlias.TryGetValue(alias, out toReturn);
+			return toReturn;
 		}
 
 		/// <summary>Puts the group join specified in the place of the group join with the same alias in the stores which hold group joins.</summary>

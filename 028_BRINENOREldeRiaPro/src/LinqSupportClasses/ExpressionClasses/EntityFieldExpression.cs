@@ -8,8 +8,15 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 	/// <summary>
 	/// Node which stands for a field of the runtime (an entity field, or a field of a derived table) read from the set with the alias specified.
 	/// </summary>
-	public class EntityFieldExpression : CommonExpression
+	public class EntityFieldExpression : CommonExpression, IRelationPropagator
 	{
+		/// <summary>CTor, for a field of the type of its values</summary>
+		/// <param name="fieldObject">The field.</param>
+		/// <param name="aliasOfContainingSet">The alias of the set the field is read from.</param>
+		public EntityFieldExpression(IEntityFieldCore fieldObject, SetAlias aliasOfContainingSet) : this(fieldObject, fieldObject.DataType, aliasOfContainingSet)
+		{
+		}
+
 		/// <summary>CTor</summary>
 		/// <param name="fieldObject">The field.</param>
 		/// <param name="typeOfField">The .NET type of the value of the field in the LINQ tree.</param>
@@ -19,6 +26,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		{
 			this.FieldObject = fieldObject;
 			this.AliasOfContainingSet = aliasOfContainingSet;
+			this.RelationsToUse = new RelationCollection();
 		}
 
 		/// <summary>Called when the visitor visits this element: a field holds no set to go on with.</summary>
@@ -38,6 +46,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		public IEntityFieldCore FieldObject { get; private set; }
 		/// <summary>Gets the alias of the set the field is read from.</summary>
 		public SetAlias AliasOfContainingSet { get; private set; }
+		/// <summary>Gets the relations needed to reach the set the field is read from.</summary>
+		public IRelationCollection RelationsToUse { get; private set; }
 		#endregion
 	}
 }

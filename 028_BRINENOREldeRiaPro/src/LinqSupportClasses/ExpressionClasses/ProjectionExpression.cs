@@ -26,6 +26,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		public LambdaExpression ProjectionLambda { get; private set; }
 		/// <summary>Gets / sets the projection definition made of the lambda.</summary>
 		public ProjectionDefinition ProjectionToUse { get; set; }
+		/// <summary>Gets / sets the body of the projection lambda as handled by the query expression builder.</summary>
+		public Expression HandledProjectionLambdaBody { get; set; }
 
 		/// <summary>Returns the text of this node.</summary>
 		public override string ToString()

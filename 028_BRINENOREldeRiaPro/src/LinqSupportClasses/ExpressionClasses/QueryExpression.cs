@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Expressions;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 using Expression = System.Linq.Expressions.Expression;
@@ -60,6 +61,42 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 				}
 			}
 			this.RelationsToUse.Add(toAdd);
+		}
+
+		/// <summary>Merges the relations specified into the relations of this query.</summary>
+		/// <param name="toMerge">The relations to merge, can be null.</param>
+		/// <param name="skipDuplicates">if set to <c>true</c> a relation already present (the same join between the same aliases) isn't added again.</param>
+		public void MergeRelationCollection(IRelationCollection toMerge, bool skipDuplicates)
+		{
+			if(toMerge == null)
+			{
+				return;
+			}
+			foreach(IRelation relation in toMerge)
+			{
+				var asEntityRelation = relation as IEntityRelation;
+				if(skipDuplicates && (asEntityRelation != null))
+				{
+					this.AddRelation(asEntityRelation);
+					continue;
+				}
+				if(skipDuplicates && this.RelationsToUse.Cast<IRelation>().Contains(relation))
+				{
+					continue;
+				}
+				this.RelationsToUse.Add(relation);
+			}
+		}
+
+		/// <summary>Gives this query a projection of the entities it reads, under the alias specified, if it has no projection.</summary>
+		/// <param name="alias">The alias of the set of entities.</param>
+		/// <param name="creator">The query object factory.</param>
+		public void InsertProjectionIfEmpty(SetAlias alias, ITemplateGroupSpecificCreator creator)
+		{
+			if(this.Projection == null)
+			{
+				this.Projection = new EntityProjectionDefinition(this.ElementType, alias);
+			}
 		}
 
 		/// <summary>Adds the type filters of entities in an inheritance hierarchy to the filter. Northwind-style layers without hierarchies need none;

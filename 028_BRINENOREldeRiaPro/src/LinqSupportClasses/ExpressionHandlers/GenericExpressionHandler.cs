@@ -58,6 +58,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					return this.HandleDefaultIfEmptyExpression((DefaultIfEmptyExpression)expressionToHandle);
 				case EldeRiaProExpressionType.EldeRiaProExpression:
 					return this.HandleEldeRiaProExpressionExpression((EldeRiaProExpressionExpression)expressionToHandle);
+				case EldeRiaProExpressionType.DbFunctionCall:
+					return this.HandleDbFunctionCallExpression((DbFunctionCallExpression)expressionToHandle);
+				case EldeRiaProExpressionType.GroupByKeyReference:
+					return this.HandleGroupByKeyReferenceExpression((GroupByKeyReferenceExpression)expressionToHandle);
 				default:
 					return expressionToHandle;
 			}
@@ -140,6 +144,103 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			return expressionToHandle;
 		}
 
+		/// <summary>Handles a database function call: its arguments.</summary>
+		protected virtual Expression HandleDbFunctionCallExpression(DbFunctionCallExpression expressionToHandle)
+		{
+			expressionToHandle.Arguments = this.VisitExpressionList(expressionToHandle.Arguments);
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles a reference to the key of a group: it holds no .NET nodes.</summary>
+		protected virtual Expression HandleGroupByKeyReferenceExpression(GroupByKeyReferenceExpression expressionToHandle)
+		{
+			return expressionToHandle;
+		}
+
+		/// <summary>Hands a binary expression with an arithmetic or bit operator to HandleBinaryExpressionArithmeticOrBitOperator, any other to
+		/// HandleBinaryExpression.</summary>
+		protected override Expression VisitBinaryExpression(BinaryExpression expressionToHandle)
+		{
+			if(IsArithmeticOrBitOperator(expressionToHandle))
+			{
+				return this.HandleBinaryExpressionArithmeticOrBitOperator(expressionToHandle);
+			}
+			return this.HandleBinaryExpression(expressionToHandle);
+		}
+
+		/// <summary>Handles a binary expression with an arithmetic or bit operator (+, -, *, /, %, &amp;, |, ^, &lt;&lt;, &gt;&gt; on values).</summary>
+		protected virtual Expression HandleBinaryExpressionArithmeticOrBitOperator(BinaryExpression expressionToHandle)
+		{
+			return base.VisitBinaryExpression(expressionToHandle);
+		}
+
+		/// <summary>Handles a binary expression with another operator (compares, logical operators, ??).</summary>
+		protected virtual Expression HandleBinaryExpression(BinaryExpression expressionToHandle)
+		{
+			return base.VisitBinaryExpression(expressionToHandle);
+		}
+
+		/// <summary>Checks whether the operator of the binary expression specified is an arithmetic or bit operator. &amp;, | and ^ on booleans are
+		/// logical operators.</summary>
+		/// <param name="toCheck">The binary expression.</param>
+		/// <returns>true if the operator is arithmetic or works on bits</returns>
+		protected internal static bool IsArithmeticOrBitOperator(BinaryExpression toCheck)
+		{
+			switch(toCheck.NodeType)
+			{
+				case ExpressionType.Add:
+				case ExpressionType.AddChecked:
+				case ExpressionType.Subtract:
+				case ExpressionType.SubtractChecked:
+				case ExpressionType.Multiply:
+				case ExpressionType.MultiplyChecked:
+				case ExpressionType.Divide:
+				case ExpressionType.Modulo:
+				case ExpressionType.LeftShift:
+				case ExpressionType.RightShift:
+					return true;
+				case ExpressionType.And:
+				case ExpressionType.Or:
+				case ExpressionType.ExclusiveOr:
+					return !toCheck.Type.IsOfType(typeof(bool));
+				default:
+					return false;
+			}
+		}
+
+		/// <summary>Writes the start of the handling of the scope specified to the trace, on the LinqExpressionHandlers switch at verbose level.</summary>
+		/// <param name="scopeName">The name of the scope (handler::method).</param>
+		protected void TraceScopeStart(string scopeName)
+		{
+			System.Diagnostics.Trace.WriteLineIf(_handlerTraceSwitch.TraceVerbose, "Start", scopeName);
+		}
+
+		/// <summary>Writes the end of the handling of the scope specified to the trace, on the LinqExpressionHandlers switch at verbose level.</summary>
+		/// <param name="scopeName">The name of the scope (handler::method).</param>
+		protected void TraceScopeEnd(string scopeName)
+		{
+			System.Diagnostics.Trace.WriteLineIf(_handlerTraceSwitch.TraceVerbose, "End", scopeName);
+		}
+
+		/// <summary>Finds the function mapping of the function name specified, defined on the type specified.</summary>
+		/// <param name="functionName">The name of the function (the method name in the mapping).</param>
+		/// <param name="definingType">The type defining the function.</param>
+		/// <param name="numberOfParameters">The number of parameters.</param>
+		/// <returns>the mapping or null</returns>
+		protected FunctionMapping FindFunctionMapping(string functionName, Type definingType, int numberOfParameters)
+		{
+			return this.FindFunctionMapping(definingType, functionName, numberOfParameters);
+		}
+
+		/// <summary>Finds the function mapping of the property or method specified: a property has no parameters.</summary>
+		/// <param name="member">The property or method.</param>
+		/// <returns>the mapping or null</returns>
+		protected FunctionMapping FindFunctionMapping(System.Reflection.MemberInfo member)
+		{
+			var asMethod = member as System.Reflection.MethodInfo;
+			return this.FindFunctionMapping(member.DeclaringType, member.Name, asMethod == null ? 0 : asMethod.GetParameters().Length);
+		}
+
 		/// <summary>Handles the source set of a set, if any.</summary>
 		private SetExpression HandleSource(SetExpression source)
 		{
@@ -155,6 +256,11 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		{
 			return this.FunctionMappings == null ? null : this.FunctionMappings.FindFunctionMapping(definingType, memberName, numberOfParameters);
 		}
+
+		#region Class Member Declarations
+		private static readonly System.Diagnostics.TraceSwitch _handlerTraceSwitch =
+			TraceHelper.RegisterSwitch(new System.Diagnostics.TraceSwitch("LinqExpressionHandlers", "Tracer for the handlers of the LINQ provider"));
+		#endregion
 
 		#region Class Property Declarations
 		/// <summary>Gets the element creator of the generated code.</summary>

@@ -525,7 +525,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 							var mappedFunction = FindFunctionMapping("Coalesce", typeof(object), 2);
 							if(mappedFunction != null)
 							{
-								functionCallPattern = mappedFunction.DbFunctionCallPattern;
+								functionCallPattern = mappedFunction.Pattern;
 							}
 							var dbFunctionCallValue = new DbFunctionCall(functionCallPattern, new object[] 
 																	{LinqUtils.CreateUsableDbFunctionCallParameterValue(left, this.FrameworkElementCreator, this.FunctionMappings),

@@ -24,6 +24,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		private readonly Dictionary<ParameterExpression, EntityReference> _entityParameters;
 		private readonly Dictionary<ParameterExpression, GroupReference> _groupParameters;
 		private readonly Dictionary<ParameterExpression, IEntityFieldCore> _fieldParameters;
+		private readonly Stack<bool> _insideProjectionScope;
+		private readonly Stack<bool> _insideInMemoryCodeScope;
 		private static readonly MethodInfo _getValueMethod = typeof(QueryExpressionBuilder).GetMethod("GetRowValue", BindingFlags.NonPublic | BindingFlags.Static);
 		#endregion
 
@@ -35,9 +37,14 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			_entityParameters = new Dictionary<ParameterExpression, EntityReference>();
 			_groupParameters = new Dictionary<ParameterExpression, GroupReference>();
 			_fieldParameters = new Dictionary<ParameterExpression, IEntityFieldCore>();
+			_insideProjectionScope = new Stack<bool>();
+			_insideProjectionScope.Push(false);
+			_insideInMemoryCodeScope = new Stack<bool>();
+			_insideInMemoryCodeScope.Push(false);
 		}
 
-		/// <summary>Builds the query of the tree: the tree is a select on top (the base wraps a non-set result in one) or a set.</summary>
+		/// <summary>Builds the query of the tree: the tree is a select on top (the base wraps any tree but a bare entity set in one) or an entity set.
+		/// Any other expression is an element inside the query, handed to the handlers of its nodes.</summary>
 		public override Expression HandleExpression(Expression expressionToHandle)
 		{
 			var asSelect = expressionToHandle as SelectExpression;
@@ -45,7 +52,12 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			{
 				return this.HandleSelectExpression(asSelect);
 			}
-			return this.BuildQuery(expressionToHandle);
+			if(expressionToHandle is EntityExpression)
+			{
+				return this.BuildQuery(expressionToHandle);
+			}
+			// an element inside the query (e.g. arithmetic over fields): the handlers of its nodes.
+			return base.HandleExpression(expressionToHandle);
 		}
 
 		/// <summary>Builds the query of the select specified: of its projection, or of its source if it has no projection.</summary>
@@ -80,6 +92,89 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			isNowQueryExpression = coerced is QueryExpression;
 			return coerced;
 		}
+
+		#region Handled node helpers
+		/// <summary>Makes the handled expression specified a filter: a filter stays as it is, a boolean field or expression is compared with true.</summary>
+		/// <param name="toCoerce">The handled expression.</param>
+		/// <returns>the filter, or null if the expression can't be a filter</returns>
+		private FilterExpression CoerceToFilterExpression(Expression toCoerce)
+		{
+			toCoerce = toCoerce.RemoveConvertExpressionWrappers();
+			if(!toCoerce.Type.IsOfType(typeof(bool)))
+			{
+				return null;
+			}
+			switch(toCoerce.NodeType)
+			{
+				case (ExpressionType)EldeRiaProExpressionType.Filter:
+					return (FilterExpression)toCoerce;
+				case (ExpressionType)EldeRiaProExpressionType.EntityField:
+					var asField = (EntityFieldExpression)toCoerce;
+					return new FilterExpression(this.FrameworkElementCreator.CreateFieldCompareValuePredicate(asField.FieldObject, ComparisonOperator.Equal, true),
+												asField.RelationsToUse);
+				case (ExpressionType)EldeRiaProExpressionType.EldeRiaProExpression:
+					var asExpression = (EldeRiaProExpressionExpression)toCoerce;
+					var expressionField = this.FrameworkElementCreator.CreateExpressionField(asExpression.ExpressionObject, typeof(bool));
+					return new FilterExpression(this.FrameworkElementCreator.CreateFieldCompareValuePredicate(expressionField, ComparisonOperator.Equal, true),
+												asExpression.RelationsToUse);
+				default:
+					return null;
+			}
+		}
+
+		/// <summary>Makes a derived table of the query specified: its projection (the fields of its entities if it has none), filter, relations, sorter,
+		/// group by and limit, under the alias specified.</summary>
+		/// <param name="toWrap">The query.</param>
+		/// <param name="alias">The alias of the derived table.</param>
+		/// <returns>the derived table</returns>
+		private DerivedTableDefinition CreateDerivedTable(QueryExpression toWrap, string alias)
+		{
+			toWrap.InsertProjectionIfEmpty(toWrap.Alias, this.FrameworkElementCreator);
+			var fields = LinqUtils.GetAllFieldsFromProjection(toWrap.Projection, this.GeneratedCodeElementCreator);
+			return new DerivedTableDefinition(fields.ToArray(), null, alias, toWrap.FilterToUse, toWrap.RelationsToUse, toWrap.SorterToUse, toWrap.GroupByToUse,
+											  toWrap.RowsToTake, toWrap.AllowDuplicates);
+		}
+
+		/// <summary>Makes a derived table of the query specified which selects the value of the expression specified (e.g. the argument of an aggregate,
+		/// a.Price * a.Quantity) under a new name, under the alias of the aggregate specified.</summary>
+		/// <param name="toSelect">The expression to select.</param>
+		/// <param name="aggregate">The aggregate over the derived table.</param>
+		/// <param name="source">The query the expression is evaluated in.</param>
+		/// <param name="referencedDerivedTableField">the field of the derived table which holds the value.</param>
+		/// <returns>the derived table</returns>
+		private DerivedTableDefinition CreateDerivedTableForScalar(EldeRiaProExpressionExpression toSelect, AggregateExpression aggregate, QueryExpression source,
+																   out IEntityFieldCore referencedDerivedTableField)
+		{
+			referencedDerivedTableField = this.FrameworkElementCreator.CreateExpressionField(toSelect.ExpressionObject, toSelect.Type);
+			referencedDerivedTableField.Alias = this.FrameworkElementCreator.CreateNewArtificialFieldName();
+			var relations = new RelationCollection();
+			relations.AddRange((ICollection)source.RelationsToUse);
+			relations.AddRange((ICollection)toSelect.RelationsToUse);
+			return new DerivedTableDefinition(new[] { referencedDerivedTableField }, null, aggregate.Alias.AliasString, source.FilterToUse, relations, null,
+											  source.GroupByToUse, source.RowsToTake, source.AllowDuplicates);
+		}
+
+		/// <summary>Gets the field to apply an aggregate without argument on (e.g. Sum() over a query projecting one value): the value the query
+		/// specified projects, read from a derived table of the query under the alias of the aggregate, whose relation is added to the relations
+		/// specified.</summary>
+		/// <param name="aggregate">The aggregate.</param>
+		/// <param name="source">The query.</param>
+		/// <param name="relationsToFill">The relations of the aggregate's query.</param>
+		/// <returns>the field</returns>
+		private IEntityFieldCore HandleAggregateFunctionNoArgumentTargetingQuery(AggregateExpression aggregate, QueryExpression source, IRelationCollection relationsToFill)
+		{
+			var asValueList = source.Projection as ValueListProjectionDefinition;
+			if((asValueList == null) || (asValueList.QueryElements.Count != 1))
+			{
+				throw new ORMQueryConstructionException(string.Format("The aggregate {0} without argument needs a set of single values.", aggregate.Function));
+			}
+			var projected = asValueList.QueryElements[0];
+			var derivedTable = this.CreateDerivedTable(source, aggregate.Alias.AliasString);
+			relationsToFill.Add(this.GeneratedCodeElementCreator.CreateDynamicRelation(derivedTable));
+			return this.FrameworkElementCreator.CreateDerivedTableReferencingField(string.IsNullOrEmpty(projected.Alias) ? projected.Name : projected.Alias,
+																					 aggregate.Alias, aggregate.Type);
+		}
+		#endregion
 
 		#region Set translation
 		/// <summary>Translates the set expression specified into the state of a query.</summary>
@@ -590,6 +685,12 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				var asProperty = asMember.Member as PropertyInfo;
 				return (asProperty == null) ? null : this.CreateFunctionCallField(asProperty.GetGetMethod(), asMember.Expression, new Expression[0], toConvert.Type, state);
 			}
+			// arithmetic inside a projection is computed by the projection's lambda from the values of its fields, elsewhere by the database.
+			var asBinary = toConvert as BinaryExpression;
+			if((asBinary != null) && !_insideProjectionScope.Peek() && IsValueOperator(asBinary))
+			{
+				return this.TryToExpressionField(asBinary, state);
+			}
 			var asCall = toConvert as MethodCallExpression;
 			if((asCall != null) && (asCall.Method.DeclaringType == typeof(Enumerable)) && (asCall.Arguments.Count > 0))
 			{
@@ -605,6 +706,65 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				return this.CreateFunctionCallField(asCall.Method, asCall.Object, asCall.Arguments, toConvert.Type, state);
 			}
 			return null;
+		}
+
+		/// <summary>Checks whether the binary expression specified makes a value the database can compute: arithmetic or bit operators on numbers, or ??.
+		/// Strings are left out: + on strings is a concatenation, not the addition the expression object of the runtime stands for.</summary>
+		private static bool IsValueOperator(BinaryExpression toCheck)
+		{
+			if(toCheck.NodeType == ExpressionType.Coalesce)
+			{
+				return true;
+			}
+			return IsArithmeticOrBitOperator(toCheck) && (toCheck.Left.Type != typeof(string)) && (toCheck.Right.Type != typeof(string));
+		}
+
+		/// <summary>Converts the arithmetic, bit or ?? expression specified into an expression field: its operands are made into field nodes (constants
+		/// stay), then the binary expression handlers make the expression object of it.</summary>
+		/// <returns>the field, or null if an operand can't be converted</returns>
+		private IEntityFieldCore TryToExpressionField(BinaryExpression toConvert, SetState state)
+		{
+			var withFieldNodes = this.ReplaceOperandsWithFieldNodes(toConvert, state);
+			if(withFieldNodes == null)
+			{
+				return null;
+			}
+			var handled = this.HandleExpression(withFieldNodes).RemoveConvertExpressionWrappers();
+			switch(handled.NodeType)
+			{
+				case (ExpressionType)EldeRiaProExpressionType.EntityField:
+					return ((EntityFieldExpression)handled).FieldObject;
+				case (ExpressionType)EldeRiaProExpressionType.EldeRiaProExpression:
+					var expressionObject = ((EldeRiaProExpressionExpression)handled).ExpressionObject;
+					return (expressionObject == null) ? null : this.FrameworkElementCreator.CreateExpressionField(expressionObject, toConvert.Type);
+				default:
+					return null;
+			}
+		}
+
+		/// <summary>Rebuilds the operand specified with its fields as field nodes: constants stay, nested value operators are rebuilt, anything else
+		/// has to be a field.</summary>
+		/// <returns>the rebuilt operand, or null if a part can't be converted</returns>
+		private Expression ReplaceOperandsWithFieldNodes(Expression operand, SetState state)
+		{
+			if(operand.RemoveConvertExpressionWrappers().NodeType == ExpressionType.Constant)
+			{
+				return operand;
+			}
+			var asBinary = operand as BinaryExpression;
+			if((asBinary != null) && IsValueOperator(asBinary))
+			{
+				var left = this.ReplaceOperandsWithFieldNodes(asBinary.Left, state);
+				var right = this.ReplaceOperandsWithFieldNodes(asBinary.Right, state);
+				if((left == null) || (right == null))
+				{
+					return null;
+				}
+				return (asBinary.NodeType == ExpressionType.Coalesce) ? Expression.Coalesce(left, right, asBinary.Conversion)
+																	  : Expression.MakeBinary(asBinary.NodeType, left, right, asBinary.IsLiftedToNull, asBinary.Method);
+			}
+			var field = this.TryToField(operand, state);
+			return (field == null) ? null : new EntityFieldExpression(field, operand.Type, new SetAlias(field.ObjectAlias));
 		}
 
 		/// <summary>Creates the field of a method (or property getter) the function mappings map to a database function: the function called with the
@@ -956,6 +1116,20 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		/// <summary>Creates the projection of the query: entities when the elements are entities, otherwise values of fields made into the elements
 		/// by a compiled lambda, with a nested query for each collection of related entities in them.</summary>
 		private void CreateProjection(SetState state)
+		{
+			_insideProjectionScope.Push(true);
+			try
+			{
+				this.CreateProjectionOfProjector(state);
+			}
+			finally
+			{
+				_insideProjectionScope.Pop();
+			}
+		}
+
+		/// <summary>Creates the projection of the query from the projector of its elements.</summary>
+		private void CreateProjectionOfProjector(SetState state)
 		{
 			if(_groupParameters.ContainsKey(state.Projector as ParameterExpression ?? Expression.Parameter(typeof(object))))
 			{

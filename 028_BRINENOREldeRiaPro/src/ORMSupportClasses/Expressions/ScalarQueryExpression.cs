@@ -6,8 +6,8 @@ using System.Xml;
 namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 {
 	/// <summary>
-	/// A scalar sub query used as an expression: (SELECT field FROM ... WHERE ... GROUP BY ... ORDER BY ...), of which the first row's value is
-	/// the value of the expression. The sub query is created by the db specific creator set.
+	/// A scalar sub query used as an expression: (SELECT field FROM ... WHERE ... GROUP BY ... ORDER BY ...), of which the value of the one row
+	/// is the value of the expression. The sub query is created by the db specific creator set.
 	/// </summary>
 	[Serializable]
 	public class ScalarQueryExpression : IScalarQueryExpression
@@ -28,9 +28,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <param name="relationsToUse">The relations of the sub query. Can be null.</param>
 		/// <param name="sorterToUse">The sorter of the sub query. Can be null.</param>
 		/// <param name="groupByClause">The group by clause of the sub query. Can be null.</param>
+		/// <param name="forceRowLimit">if set to <c>true</c> the sub query returns one row at most (TOP 1 / LIMIT 1); an aggregate over a set needs no limit.</param>
 		public ScalarQueryExpression(IEntityFieldCore selectField, IPredicateExpression filterToUse, IRelationCollection relationsToUse, ISortExpression sorterToUse,
-									 IGroupByCollection groupByClause)
+									 IGroupByCollection groupByClause, bool forceRowLimit)
 		{
+			this.ForceRowLimit = forceRowLimit;
 			if(selectField == null)
 			{
 				throw new ArgumentNullException("selectField");
@@ -69,7 +71,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				RelationsToUse = this.RelationsToUse,
 				SorterToUse = this.SorterToUse,
 				GroupByToUse = this.GroupByClause,
-				RowsToTake = 1,
+				RowsToTake = this.ForceRowLimit ? 1 : 0,
 				AllowDuplicates = true
 			};
 			return "(" + QueryApiHelper.SubQueryToQueryText(subQueryParameters, _creator, _parameters) + ")";
@@ -99,6 +101,8 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		public ISortExpression SorterToUse { get; private set; }
 		/// <summary>Gets the group by clause of the sub query.</summary>
 		public IGroupByCollection GroupByClause { get; private set; }
+		/// <summary>Gets whether the sub query returns one row at most.</summary>
+		public bool ForceRowLimit { get; private set; }
 
 		/// <summary>Gets the filter of the sub query.</summary>
 		IPredicate IScalarQueryExpression.FilterToUse

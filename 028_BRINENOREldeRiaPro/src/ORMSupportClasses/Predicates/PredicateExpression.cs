@@ -24,6 +24,16 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			_elements = new List<IPredicateExpressionElement>();
 			this.SetInstanceType(PredicateType.PredicateExpression);
 		}
+
+
+		/// <summary>
+		/// CTor, for an expression holding the predicate specified
+		/// </summary>
+		/// <param name="predicateToAdd">The predicate to add.</param>
+		public PredicateExpression(IPredicate predicateToAdd) : this()
+		{
+			this.Add(predicateToAdd);
+		}
 		#endregion
 
 		#region Class Methods
