@@ -3,6 +3,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
 
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 {

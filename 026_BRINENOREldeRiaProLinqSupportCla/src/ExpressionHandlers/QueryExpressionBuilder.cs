@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Linq;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
+using Expression = System.Linq.Expressions.Expression;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses;
-using BRINENOR.EldeRia.Pro.LinqSupportClasses.MethodExecutors;
-using BRINENOR.EldeRia.Pro.LinqSupportClasses.ElderiaProQueryClasses;
 
 namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 {
@@ -193,7 +192,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					// usable as a parameter. Other queries fall through to the switch as they are.
 					if(queryExpression.IsScalarQuery())
 					{
-						handledParameter = LinqUtils.ConvertQueryExpressionToScalarInsideLLBLExpression(handledParameter);
+						handledParameter = LinqUtils.ConvertQueryExpressionToScalarInsideEldeRiaProExpression(handledParameter);
 					}
 				}
 				// below switch for supported parameter types. If there's also a predicate as a parameter (like AddMonth(date, count > 0 ? 1 : 5)) the predicate
@@ -258,7 +257,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			// create the EldeRia Pro Expression object. 
 			Expression returnExpression = 
 				this.HandleEldeRiaProExpressionExpression(
-					LinqUtils.CreateDbFunctionCallAsLLBLExpression(expressionToHandle, relationsToAdd, parameters));
+					LinqUtils.CreateDbFunctionCallAsEldeRiaProExpression(expressionToHandle, relationsToAdd, parameters));
 			TraceScopeEnd("QueryExpressionBuilder::HandleDbFunctionCallExpression");
 
 			return returnExpression; 
@@ -402,7 +401,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 						setExpression.InsertProjectionIfEmpty(setExpression.Alias, this.FrameworkElementCreator);
 						IPredicate containsFilter; 
 						IEntityFieldCore fieldFromSourceToUseAsOperand;
-						if(setExpression.Projection.TypeOfProjection == ProjectionDefinitionType.EntityProjectionDefinition)
+						if(setExpression.Projection.TypeOfProjection == ProjectionType.EntityProjection)
 						{
 							// The entity type is taken from the first value. This is safe only
 							// because this branch is reached when Values.Count > 0.
@@ -497,7 +496,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					// field. Its filter, relations, sorting and grouping are kept.
 					ScalarQueryExpression scalarQueryExpression = new ScalarQueryExpression(LinqUtils.GrabFirstUsuableFieldInProjection(queryExpression.Projection, this.GeneratedCodeElementCreator),
 																	queryExpression.FilterToUse, queryExpression.RelationsToUse, queryExpression.SorterToUse, queryExpression.GroupByToUse, 
-																	(queryExpression.MaxNumberOfElementsToReturn>0));
+																	(queryExpression.RowsToTake>0));
 					filterToReturn.AddPredicate(this.FrameworkElementCreator.CreateFieldLikePredicate(
 									this.FrameworkElementCreator.CreateExpressionField(scalarQueryExpression, typeof(string)), searchString)
 									, PredicateExpressionOperator.And);
@@ -540,7 +539,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			if((source.NodeType.GetEldeRiaProExpressionType() == EldeRiaProExpressionType.Entity) || 
 				((source.NodeType.GetEldeRiaProExpressionType()== EldeRiaProExpressionType.Query) &&
 				 (projectionInSource != null) && 
-				 (projectionInSource.TypeOfProjection == ProjectionDefinitionType.EntityProjectionDefinition)))
+				 (projectionInSource.TypeOfProjection == ProjectionType.EntityProjection)))
 			{
 				// the set is an entity or a query over an entity. Use the PK fields to build the expression. 
 				SetAlias alias = sourceAsQuery.Alias;
@@ -622,7 +621,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			// Value projections go through the IN based path.
 			if((handledSource.NodeType.GetEldeRiaProExpressionType() == EldeRiaProExpressionType.Entity) ||
 				((sourceAsQuery!=null) && (projectionOfSource!=null) && 
-					(projectionOfSource.TypeOfProjection == ProjectionDefinitionType.EntityProjectionDefinition)))
+					(projectionOfSource.TypeOfProjection == ProjectionType.EntityProjection)))
 			{
 				// we have a set with an entity as the projection so we produce a NOT EXISTS / EXISTS filter
 				toReturn = CreateContainsExistFilterForContainsWithEntityOnSet(handledSource, handledOperand,correlationRelation);

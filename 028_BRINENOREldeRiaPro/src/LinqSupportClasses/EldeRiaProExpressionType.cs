@@ -98,6 +98,18 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 	}
 
 
+	/// <summary>The kinds of string search a LIKE stands for.</summary>
+	public enum LikeOperation
+	{
+		/// <summary>string.StartsWith: pattern 'value%'.</summary>
+		StartsWith,
+		/// <summary>string.EndsWith: pattern '%value'.</summary>
+		EndsWith,
+		/// <summary>string.Contains: pattern '%value%'.</summary>
+		Contains
+	}
+
+
 	/// <summary>The stages of the handling of an expression tree, in order.</summary>
 	public enum HandlerState
 	{

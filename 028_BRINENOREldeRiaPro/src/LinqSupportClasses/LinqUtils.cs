@@ -90,6 +90,124 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			return new EntityProjectionDefinition(toExecute.ElementType, toExecute.Alias);
 		}
 
+		/// <summary>Gets the projection of the query specified, or a projection of its entities under the alias specified if it has none.</summary>
+		/// <param name="toExecute">The query.</param>
+		/// <param name="creator">The query object factory.</param>
+		/// <param name="alias">The alias of the set of entities.</param>
+		/// <returns>the projection</returns>
+		public static ProjectionDefinition CreateProjectionForQueryIfNoProjectionAvailable(QueryExpression toExecute, ITemplateGroupSpecificCreator creator, SetAlias alias)
+		{
+			if(toExecute.Projection != null)
+			{
+				return toExecute.Projection;
+			}
+			return new EntityProjectionDefinition(toExecute.ElementType, alias);
+		}
+
+		/// <summary>Gets the type of the entities the query specified returns.</summary>
+		/// <param name="toExamine">The query.</param>
+		/// <returns>the type of the entities of its entity projection, else the type of its elements</returns>
+		public static Type DetermineEntityTypeFromSetExpression(QueryExpression toExamine)
+		{
+			var asEntityProjection = toExamine.Projection as EntityProjectionDefinition;
+			return (asEntityProjection != null) ? asEntityProjection.TypeOfEntity : toExamine.ElementType;
+		}
+
+		/// <summary>Makes a projection which reads the values the query specified projects from a derived table of that query with the alias specified.</summary>
+		/// <param name="source">The query.</param>
+		/// <param name="derivedTableAlias">The alias of the derived table.</param>
+		/// <param name="creator">The query object factory.</param>
+		/// <returns>the projection</returns>
+		public static ValueListProjectionDefinition ProduceValueListProjectionToTargetQuery(QueryExpression source, SetAlias derivedTableAlias, ITemplateGroupSpecificCreator creator)
+		{
+			var sourceProjection = source.Projection as ValueListProjectionDefinition;
+			var toReturn = new ValueListProjectionDefinition(source.ElementType, (sourceProjection != null) && sourceProjection.IsSingleValueList);
+			if(sourceProjection == null)
+			{
+				return toReturn;
+			}
+			foreach(var field in sourceProjection.QueryElements)
+			{
+				toReturn.AddFieldToProjection(creator.CreateDerivedTableReferencingField(string.IsNullOrEmpty(field.Alias) ? field.Name : field.Alias, derivedTableAlias, field.DataType));
+			}
+			return toReturn;
+		}
+
+		/// <summary>Makes the filter which correlates a set with its outer set over the relation specified: each field of the relation's start entity
+		/// equals the matching field of its end entity, each read under the alias of its side.</summary>
+		/// <param name="correlationRelation">The relation, can be null (no correlation: an empty filter).</param>
+		/// <param name="creator">The query object factory.</param>
+		/// <param name="trackedMappings">The mappings shared by the passes.</param>
+		/// <returns>the filter</returns>
+		public static IPredicateExpression CreatePredicateExpressionFromCorrelationRelation(IEntityRelation correlationRelation, ITemplateGroupSpecificCreator creator,
+																						   MappingTracker trackedMappings)
+		{
+			var toReturn = new PredicateExpression();
+			if(correlationRelation == null)
+			{
+				return toReturn;
+			}
+			for(int i = 0; i < correlationRelation.AmountFields; i++)
+			{
+				var pkField = correlationRelation.GetPKEntityFieldCore(i).Clone();
+				pkField.ObjectAlias = correlationRelation.AliasStartEntity ?? string.Empty;
+				var fkField = correlationRelation.GetFKEntityFieldCore(i).Clone();
+				fkField.ObjectAlias = correlationRelation.AliasEndEntity ?? string.Empty;
+				toReturn.AddWithAnd(creator.CreateFieldCompareExpressionPredicate(pkField, ComparisonOperator.Equal, new ORMSupportClasses.Expression(fkField)));
+			}
+			return toReturn;
+		}
+
+		/// <summary>Makes a scalar query of the query specified (its first usable field), wrapped in an expression node.</summary>
+		/// <param name="toConvert">The query.</param>
+		/// <returns>the expression node</returns>
+		public static Expression ConvertQueryExpressionToScalarInsideEldeRiaProExpression(Expression toConvert)
+		{
+			var asQuery = (QueryExpression)toConvert;
+			var field = GrabFirstUsuableFieldInProjection(asQuery.Projection, null);
+			if(field == null)
+			{
+				throw new ORMQueryConstructionException("The query has no field to select as a scalar value.");
+			}
+			var toReturn = new EldeRiaProExpressionExpression(toConvert.Type,
+								new ScalarQueryExpression(field, asQuery.FilterToUse, asQuery.RelationsToUse, asQuery.SorterToUse, asQuery.GroupByToUse, asQuery.RowsToTake > 0));
+			toReturn.AddQueryHints(asQuery.QueryHints);
+			return toReturn;
+		}
+
+		/// <summary>Makes a boolean expression object a parameter value of a database function call: CASE WHEN expression THEN 1 ELSE 0 END, as
+		/// databases have no boolean values to pass.</summary>
+		/// <param name="toCoerce">The boolean expression object.</param>
+		/// <param name="creator">The query object factory.</param>
+		/// <param name="functionMappings">The function mappings.</param>
+		/// <returns>the parameter value</returns>
+		public static object CoerceBooleanExpressionToDbFunctionCallParameter(IExpression toCoerce, ITemplateGroupSpecificCreator creator, FunctionMappingsContainer functionMappings)
+		{
+			return new DbFunctionCall("CASE WHEN {0} THEN 1 ELSE 0 END", new object[] { toCoerce });
+		}
+
+		/// <summary>Makes the expression node of the database function call specified with the parameter values specified.</summary>
+		/// <param name="functionCall">The function call node.</param>
+		/// <param name="relationsToAdd">The relations the parameters need.</param>
+		/// <param name="parameters">The parameter values.</param>
+		/// <returns>the expression node</returns>
+		public static EldeRiaProExpressionExpression CreateDbFunctionCallAsEldeRiaProExpression(DbFunctionCallExpression functionCall, IRelationCollection relationsToAdd, object[] parameters)
+		{
+			var toReturn = new EldeRiaProExpressionExpression(functionCall.Type, new DbFunctionCall(functionCall.MappingToUse.Pattern, parameters));
+			toReturn.AddRelations(relationsToAdd);
+			return toReturn;
+		}
+
+		/// <summary>Makes a predicate which is always true or always false: 1 compared with 1 or 0, with the values as parameters.</summary>
+		/// <param name="value">The value of the predicate.</param>
+		/// <param name="creator">The query object factory.</param>
+		/// <returns>the predicate</returns>
+		public static IPredicate CreateConstantBoolPredicate(bool value, ITemplateGroupSpecificCreator creator)
+		{
+			var one = creator.CreateExpressionField(new DbFunctionCall("{0}", new object[] { 1 }), typeof(int));
+			return creator.CreateFieldCompareValuePredicate(one, ComparisonOperator.Equal, value ? 1 : 0);
+		}
+
 		/// <summary>Determines the distinct correlation values of the parent rows specified: per distinct value (one correlation field) the value, per
 		/// distinct combination (more fields) the list of values.</summary>
 		/// <param name="parentRows">The parent rows.</param>

@@ -21,6 +21,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		private readonly Dictionary<SetAlias, TypedViewExpression> _typedViewExpressionsPerAlias;
 		private readonly Dictionary<SetAlias, GroupJoinExpression> _groupJoinsPerAlias;
 		private readonly Dictionary<SetAlias, GroupByExpression> _groupByExpressionsPerAlias;
+		private readonly Dictionary<SetAlias, QueryExpression> _queriesPerGroupByAlias;
+		private readonly HashSet<QueryExpression> _groupByQueries;
 		#endregion
 
 		/// <summary>CTor</summary>
@@ -33,6 +35,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			_typedViewExpressionsPerAlias = new Dictionary<SetAlias, TypedViewExpression>();
 			_groupJoinsPerAlias = new Dictionary<SetAlias, GroupJoinExpression>();
 			_groupByExpressionsPerAlias = new Dictionary<SetAlias, GroupByExpression>();
+			_queriesPerGroupByAlias = new Dictionary<SetAlias, QueryExpression>();
+			_groupByQueries = new HashSet<QueryExpression>();
 			_typedViewTypes = new HashSet<Type>();
 			_plainSqlTypes = new HashSet<Type>();
 			this.FromToAliasesForDefaultIfEmptysFound = new Dictionary<SetAlias, SetAlias>();
@@ -134,6 +138,37 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			GroupByExpression toReturn;
 			_groupByExpressionsPerAlias.TryGetValue(alias, out toReturn);
 			return toReturn;
+		}
+
+		/// <summary>Registers the query a group by became under the alias of the group by.</summary>
+		/// <param name="toAdd">The query.</param>
+		/// <param name="groupByAlias">The alias of the group by.</param>
+		public void AddQueryForGroupByAlias(QueryExpression toAdd, SetAlias groupByAlias)
+		{
+			_queriesPerGroupByAlias[groupByAlias] = toAdd;
+		}
+
+		/// <summary>Registers the query specified as a query made of a group by, so it can be recognized as such.</summary>
+		/// <param name="toAdd">The query.</param>
+		public void AddQueryExpressionInstanceForGroupByAlias(QueryExpression toAdd)
+		{
+			_groupByQueries.Add(toAdd);
+		}
+
+		/// <summary>Finds the alias with the alias string of the alias specified which is reachable from the current scopes.</summary>
+		/// <param name="toFind">The alias.</param>
+		/// <returns>the reachable alias, or the alias specified if no scope holds one with its string</returns>
+		public SetAlias FindReachableAlias(SetAlias toFind)
+		{
+			return this.FindAliasForAliasString(toFind.AliasString) ?? toFind;
+		}
+
+		/// <summary>Finds the alias with the alias string specified which is reachable from the current scopes.</summary>
+		/// <param name="aliasString">The alias string.</param>
+		/// <returns>the reachable alias, or a new alias with the string specified if no scope holds one with it</returns>
+		public SetAlias FindReachableAlias(string aliasString)
+		{
+			return this.FindAliasForAliasString(aliasString) ?? new SetAlias(aliasString);
 		}
 
 		/// <summary>Puts the group join specified in the place of the group join with the same alias in the stores which hold group joins.</summary>

@@ -15,6 +15,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		public EntityExpression(Type entityType) : base(typeof(System.Linq.IQueryable<>).MakeGenericType(entityType), (ExpressionType)EldeRiaProExpressionType.Entity)
 		{
 			this.EntityType = entityType;
+			this.RelationsToUse = new RelationCollection();
 		}
 
 		/// <summary>Gets the type of the entities.</summary>
@@ -23,6 +24,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		public IEntityRelation CorrelationRelation { get; set; }
 		/// <summary>Gets / sets the call of the table valued function the entities are fetched from, if any.</summary>
 		internal TableValuedFunctionCall WrappedTvfCall { get; set; }
+		/// <summary>Gets the relations needed to reach this set.</summary>
+		public IRelationCollection RelationsToUse { get; private set; }
 
 		/// <summary>Returns the text of this node.</summary>
 		public override string ToString()

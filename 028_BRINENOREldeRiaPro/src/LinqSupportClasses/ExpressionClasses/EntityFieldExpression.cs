@@ -29,6 +29,17 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 			this.RelationsToUse = new RelationCollection();
 		}
 
+		/// <summary>Gets the field, with the alias of the set it's read from as object alias (if that set has an alias).</summary>
+		/// <returns>the field</returns>
+		public IEntityFieldCore GetFieldObjectWithProperObjectAlias()
+		{
+			if((this.AliasOfContainingSet != null) && !this.AliasOfContainingSet.IsEmpty)
+			{
+				this.FieldObject.ObjectAlias = this.AliasOfContainingSet.AliasString;
+			}
+			return this.FieldObject;
+		}
+
 		/// <summary>Called when the visitor visits this element: a field holds no set to go on with.</summary>
 		/// <param name="handler">Scope handler to call the handler method in, to handle this element</param>
 		public override void Handle(ScopeHandlerBase handler)
@@ -45,7 +56,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		/// <summary>Gets the field.</summary>
 		public IEntityFieldCore FieldObject { get; private set; }
 		/// <summary>Gets the alias of the set the field is read from.</summary>
-		public SetAlias AliasOfContainingSet { get; private set; }
+		public SetAlias AliasOfContainingSet { get; set; }
 		/// <summary>Gets the relations needed to reach the set the field is read from.</summary>
 		public IRelationCollection RelationsToUse { get; private set; }
 		#endregion

@@ -10,6 +10,11 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 	/// </summary>
 	public class FilterExpression : CommonExpression, IRelationPropagator
 	{
+		/// <summary>CTor, for an empty filter to add predicates to</summary>
+		public FilterExpression() : this(new PredicateExpression(), null)
+		{
+		}
+
 		/// <summary>CTor</summary>
 		/// <param name="predicateElement">The predicate.</param>
 		/// <param name="relationCollectionElement">The relations the predicate needs, can be null.</param>
@@ -18,6 +23,37 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		{
 			this.PredicateElement = predicateElement;
 			this.RelationCollectionElement = relationCollectionElement ?? new RelationCollection();
+		}
+
+		/// <summary>Adds the predicate specified to the predicate of this filter with the operator specified.</summary>
+		/// <param name="toAdd">The predicate.</param>
+		/// <param name="operatorToUse">The operator to join it with.</param>
+		public void AddPredicate(IPredicate toAdd, PredicateExpressionOperator operatorToUse)
+		{
+			var asExpression = this.PredicateElement as IPredicateExpression;
+			if(asExpression == null)
+			{
+				asExpression = new PredicateExpression(this.PredicateElement);
+				this.PredicateElement = asExpression;
+			}
+			if(operatorToUse == PredicateExpressionOperator.Or)
+			{
+				asExpression.AddWithOr(toAdd);
+			}
+			else
+			{
+				asExpression.AddWithAnd(toAdd);
+			}
+		}
+
+		/// <summary>Adds the relations specified to the relations the filter needs.</summary>
+		/// <param name="toAdd">The relations, can be null.</param>
+		public void AddRelations(IRelationCollection toAdd)
+		{
+			if(toAdd != null)
+			{
+				this.RelationCollectionElement.AddRange((System.Collections.ICollection)toAdd);
+			}
 		}
 
 		/// <summary>Called when the visitor visits this element: a filter holds no set to go on with.</summary>
@@ -34,7 +70,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 
 		#region Class Property Declarations
 		/// <summary>Gets the predicate.</summary>
-		public IPredicate PredicateElement { get; private set; }
+		public IPredicate PredicateElement { get; set; }
 		/// <summary>Gets the relations the predicate needs.</summary>
 		public IRelationCollection RelationCollectionElement { get; private set; }
 		/// <summary>Gets the relations the predicate needs.</summary>

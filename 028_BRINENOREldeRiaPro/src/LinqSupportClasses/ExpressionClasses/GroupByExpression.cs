@@ -34,6 +34,14 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		#region Class Property Declarations
 		/// <summary>Gets / sets the projection of the key of the groups.</summary>
 		public ProjectionExpression Key { get; set; }
+		/// <summary>Gets / sets the lambda of the key of the groups.</summary>
+		public LambdaExpression GroupByListLambda { get; set; }
+		/// <summary>Gets / sets the projection of the elements of the result (the groups' key and aggregates), if any.</summary>
+		public ProjectionExpression ResultProjection { get; set; }
+		/// <summary>Gets / sets the derived table the set is folded into when the key is a constant.</summary>
+		public ORMSupportClasses.DerivedTableDefinition FoldedDerivedTableForConstantGroupBy { get; set; }
+		/// <summary>Gets / sets whether the key of the groups is a constant.</summary>
+		public bool IsGroupingOnConstant { get; set; }
 		#endregion
 	}
 }

@@ -28,6 +28,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		public ProjectionDefinition ProjectionToUse { get; set; }
 		/// <summary>Gets / sets the body of the projection lambda as handled by the query expression builder.</summary>
 		public Expression HandledProjectionLambdaBody { get; set; }
+		/// <summary>Gets / sets the relations the handled projection needs.</summary>
+		public ORMSupportClasses.IRelationCollection RelationsToUse { get; set; }
 
 		/// <summary>Returns the text of this node.</summary>
 		public override string ToString()

@@ -63,6 +63,18 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 			this.RelationsToUse.Add(toAdd);
 		}
 
+		/// <summary>Adds the predicate of the filter specified to the filter of this query (with AND), and the relations it needs.</summary>
+		/// <param name="toMerge">The filter, can be null.</param>
+		public void MergeFilterExpression(FilterExpression toMerge)
+		{
+			if(toMerge == null)
+			{
+				return;
+			}
+			this.AddPredicateToFilter(toMerge.PredicateElement);
+			this.MergeRelationCollection(toMerge.RelationCollectionElement, true);
+		}
+
 		/// <summary>Merges the relations specified into the relations of this query.</summary>
 		/// <param name="toMerge">The relations to merge, can be null.</param>
 		/// <param name="skipDuplicates">if set to <c>true</c> a relation already present (the same join between the same aliases) isn't added again.</param>

@@ -62,6 +62,19 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					return this.HandleDbFunctionCallExpression((DbFunctionCallExpression)expressionToHandle);
 				case EldeRiaProExpressionType.GroupByKeyReference:
 					return this.HandleGroupByKeyReferenceExpression((GroupByKeyReferenceExpression)expressionToHandle);
+				case EldeRiaProExpressionType.GroupBy:
+					return this.HandleGroupByExpression((GroupByExpression)expressionToHandle);
+				case EldeRiaProExpressionType.InClause:
+					return this.HandleInClauseExpression((InClauseExpression)expressionToHandle);
+				case EldeRiaProExpressionType.Like:
+					return this.HandleLikeExpression((LikeExpression)expressionToHandle);
+				case EldeRiaProExpressionType.Except:
+				case EldeRiaProExpressionType.Intersect:
+					return this.HandleExceptIntersectExpression((ExceptIntersectExpression)expressionToHandle);
+				case EldeRiaProExpressionType.Contains:
+					return this.HandleContainsExpression((ContainsExpression)expressionToHandle);
+				case EldeRiaProExpressionType.EntityField:
+					return this.HandleEntityFieldExpression((EntityFieldExpression)expressionToHandle);
 				default:
 					return expressionToHandle;
 			}
@@ -149,6 +162,61 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		{
 			expressionToHandle.Arguments = this.VisitExpressionList(expressionToHandle.Arguments);
 			return expressionToHandle;
+		}
+
+		/// <summary>Handles a group by: its source set.</summary>
+		protected virtual Expression HandleGroupByExpression(GroupByExpression expressionToHandle)
+		{
+			expressionToHandle.Source = this.HandleSource(expressionToHandle.Source);
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles an IN clause over a list of values: its operand.</summary>
+		protected virtual Expression HandleInClauseExpression(InClauseExpression expressionToHandle)
+		{
+			var operand = this.HandleExpression(expressionToHandle.Operand);
+			return operand == expressionToHandle.Operand ? expressionToHandle : new InClauseExpression(operand, expressionToHandle.Values);
+		}
+
+		/// <summary>Handles a LIKE: the string searched in and the string searched for.</summary>
+		protected virtual Expression HandleLikeExpression(LikeExpression expressionToHandle)
+		{
+			var source = this.HandleExpression(expressionToHandle.Source);
+			var operand = this.HandleExpression(expressionToHandle.Operand);
+			if((source == expressionToHandle.Source) && (operand == expressionToHandle.Operand))
+			{
+				return expressionToHandle;
+			}
+			return new LikeExpression(source, operand, expressionToHandle.OperationToPerform);
+		}
+
+		/// <summary>Handles an Except / Intersect: its source set and its operand.</summary>
+		protected virtual Expression HandleExceptIntersectExpression(ExceptIntersectExpression expressionToHandle)
+		{
+			expressionToHandle.Source = this.HandleSource(expressionToHandle.Source);
+			expressionToHandle.Operand = this.HandleExpression(expressionToHandle.Operand);
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles a Contains on a set: its source set and its operand.</summary>
+		protected virtual Expression HandleContainsExpression(ContainsExpression expressionToHandle)
+		{
+			expressionToHandle.Source = this.HandleSource(expressionToHandle.Source);
+			expressionToHandle.Operand = this.HandleExpression(expressionToHandle.Operand);
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles a field node: it holds no .NET nodes.</summary>
+		protected virtual Expression HandleEntityFieldExpression(EntityFieldExpression expressionToHandle)
+		{
+			return expressionToHandle;
+		}
+
+		/// <summary>Handles a projection: the lambda of the projection.</summary>
+		protected virtual Expression HandleProjectionExpression(ProjectionExpression expressionToHandle)
+		{
+			var lambda = (LambdaExpression)this.HandleExpression(expressionToHandle.ProjectionLambda);
+			return lambda == expressionToHandle.ProjectionLambda ? expressionToHandle : new ProjectionExpression(expressionToHandle.Type, lambda);
 		}
 
 		/// <summary>Handles a reference to the key of a group: it holds no .NET nodes.</summary>

@@ -122,6 +122,192 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			}
 		}
 
+		/// <summary>Handles a projection: its lambda's body is handled by the handlers of its nodes, and the fields it's made of become the projection
+		/// to use, with the relations they need.</summary>
+		protected override Expression HandleProjectionExpression(ProjectionExpression expressionToHandle)
+		{
+			_insideProjectionScope.Push(true);
+			try
+			{
+				var handledBody = this.HandleExpression(expressionToHandle.ProjectionLambda.Body);
+				expressionToHandle.HandledProjectionLambdaBody = handledBody;
+				var projectionList = LinqUtils.CoerceLinqExpressionToProjectionListExpression(handledBody, this.GeneratedCodeElementCreator, this.FrameworkElementCreator,
+																							 this.TrackedMappings, this.FunctionMappings);
+				var projection = new ValueListProjectionDefinition(expressionToHandle.Type, projectionList.ListElements.Count == 1);
+				projection.AddProjectionListToProjection(projectionList, this.FrameworkElementCreator, this.GeneratedCodeElementCreator, this.TrackedMappings);
+				expressionToHandle.ProjectionToUse = projection;
+				var relations = new RelationCollection();
+				foreach(var propagator in new LeafCollector().Collect(handledBody))
+				{
+					relations.AddRange((ICollection)propagator.RelationsToUse);
+				}
+				expressionToHandle.RelationsToUse = relations;
+				return expressionToHandle;
+			}
+			finally
+			{
+				_insideProjectionScope.Pop();
+			}
+		}
+
+		/// <summary>Makes the predicate which checks whether the first field of the projection specified (under the alias specified) is one of the
+		/// values specified: a value which is an object with a property of the field's name gives that property's value.</summary>
+		private IPredicate ProducePredicateForInClauseBasedOnProjection(ProjectionDefinition projection, SetAlias alias, IList values, out IEntityFieldCore fieldOfProjection)
+		{
+			fieldOfProjection = LinqUtils.GrabFirstUsuableFieldInProjection(projection, this.GeneratedCodeElementCreator);
+			if(fieldOfProjection == null)
+			{
+				throw new ORMQueryConstructionException("The projection has no field to compare with the values of the list.");
+			}
+			if(!alias.IsEmpty)
+			{
+				fieldOfProjection.ObjectAlias = alias.AliasString;
+			}
+			string memberName = string.IsNullOrEmpty(fieldOfProjection.Alias) ? fieldOfProjection.Name : fieldOfProjection.Alias;
+			var valuesToCompare = new ArrayList();
+			foreach(var value in values)
+			{
+				var property = (value == null) ? null : value.GetType().GetProperty(memberName);
+				valuesToCompare.Add(((property == null) || (value.GetType() == fieldOfProjection.DataType)) ? value : property.GetValue(value, null));
+			}
+			return this.FrameworkElementCreator.CreateFieldCompareRangePredicate(fieldOfProjection, valuesToCompare);
+		}
+
+		/// <summary>Makes the predicate which checks whether an entity of the type specified (under the alias specified) is one of the entities specified,
+		/// by their primary key values: an IN on a single field key, else one compare per key field for each entity, ORed.</summary>
+		private IPredicate ProduceFilterForEntityInListOfEntitiesBasedOnPkFields(Type entityType, IList entities, SetAlias alias)
+		{
+			var pkFields = LinqUtils.GetFactoryInstanceForEntityType(entityType, this.GeneratedCodeElementCreator).CreateFields().PrimaryKeyFields.Cast<IEntityFieldCore>().ToList();
+			if(pkFields.Count == 0)
+			{
+				throw new ORMQueryConstructionException(string.Format("The entity {0} has no primary key to compare entities with.", entityType.Name));
+			}
+			foreach(var pkField in pkFields)
+			{
+				pkField.ObjectAlias = alias.AliasString;
+			}
+			if(pkFields.Count == 1)
+			{
+				var pkValues = new ArrayList();
+				foreach(IEntityCore entity in entities)
+				{
+					pkValues.Add(entity.Fields[pkFields[0].Name].CurrentValue);
+				}
+				return this.FrameworkElementCreator.CreateFieldCompareRangePredicate(pkFields[0], pkValues);
+			}
+			var toReturn = new PredicateExpression();
+			foreach(IEntityCore entity in entities)
+			{
+				var perEntity = new PredicateExpression();
+				foreach(var pkField in pkFields)
+				{
+					perEntity.AddWithAnd(this.FrameworkElementCreator.CreateFieldCompareValuePredicate(pkField, ComparisonOperator.Equal, entity.Fields[pkField.Name].CurrentValue));
+				}
+				toReturn.AddWithOr(perEntity);
+			}
+			return toReturn;
+		}
+
+		/// <summary>Gets the query of the handled set specified: a query stays, an entity set becomes a query over its entities under its alias.</summary>
+		private QueryExpression ConvertExpressionToQueryExpression(SetExpression toConvert)
+		{
+			var asQuery = toConvert as QueryExpression;
+			if(asQuery != null)
+			{
+				return asQuery;
+			}
+			var asEntity = toConvert as EntityExpression;
+			if(asEntity == null)
+			{
+				throw new ORMQueryConstructionException(string.Format("The set '{0}' can't be made a query.", LinqUtils.SafeExpressionToString(toConvert)));
+			}
+			return new QueryExpression(asEntity.Type) { Alias = asEntity.Alias };
+		}
+
+		/// <summary>Makes the predicate which checks whether an entity of the set (of the type specified, under the alias specified) is the handled operand
+		/// specified: an entity, or a list of entities.</summary>
+		private IPredicate CreateSetFilterForCorrelatedSetWithEntities(Expression handledOperand, IEntityRelation correlationRelation, SetAlias alias, Type entityType)
+		{
+			var asConstant = handledOperand as ConstantExpression;
+			if((asConstant == null) || (asConstant.Value == null))
+			{
+				throw new ORMQueryConstructionException("Only an entity or a list of entities of the query's scope can be compared with the entities of a set.");
+			}
+			var asList = asConstant.Value as IList;
+			var entities = asList ?? new ArrayList { asConstant.Value };
+			var toReturn = new PredicateExpression(this.ProduceFilterForEntityInListOfEntitiesBasedOnPkFields(entityType, entities, alias));
+			if(correlationRelation != null)
+			{
+				toReturn.AddWithAnd(LinqUtils.CreatePredicateExpressionFromCorrelationRelation(correlationRelation, this.FrameworkElementCreator, this.TrackedMappings));
+			}
+			return toReturn;
+		}
+
+		/// <summary>Makes the predicate which checks whether the value the query specified projects (read from the set with the alias specified) is the
+		/// handled operand specified: a value, a list of values, a field or an expression.</summary>
+		private IPredicateExpression CreateSetFilterForCorrelatedSetWithValues(Expression handledOperand, SetAlias alias, QueryExpression source)
+		{
+			var projection = LinqUtils.ProduceValueListProjectionToTargetQuery(source, alias, this.FrameworkElementCreator);
+			if(projection.QueryElements.Count == 0)
+			{
+				throw new ORMQueryConstructionException("The set has no value to compare with.");
+			}
+			var field = projection.QueryElements[0];
+			IPredicate predicate;
+			switch(handledOperand.NodeType)
+			{
+				case ExpressionType.Constant:
+					var value = ((ConstantExpression)handledOperand).Value;
+					var asList = value as IList;
+					predicate = (asList != null) ? this.FrameworkElementCreator.CreateFieldCompareRangePredicate(field, asList)
+												 : ((value == null) ? this.FrameworkElementCreator.CreateFieldCompareNullPredicate(field)
+																	: this.FrameworkElementCreator.CreateFieldCompareValuePredicate(field, ComparisonOperator.Equal, value));
+					break;
+				case (ExpressionType)EldeRiaProExpressionType.EntityField:
+					predicate = this.FrameworkElementCreator.CreateFieldCompareExpressionPredicate(field, ComparisonOperator.Equal,
+										new ORMSupportClasses.Expression(((EntityFieldExpression)handledOperand).GetFieldObjectWithProperObjectAlias()));
+					break;
+				case (ExpressionType)EldeRiaProExpressionType.EldeRiaProExpression:
+					predicate = this.FrameworkElementCreator.CreateFieldCompareExpressionPredicate(field, ComparisonOperator.Equal,
+										((EldeRiaProExpressionExpression)handledOperand).ExpressionObject);
+					break;
+				default:
+					throw new ORMQueryConstructionException(string.Format("The value '{0}' can't be compared with the values of a set.", LinqUtils.SafeExpressionToString(handledOperand)));
+			}
+			return new PredicateExpression(predicate);
+		}
+
+		/// <summary>Finds the relation which correlates the set specified (or, if specified, the set it's built on, and so on) with an outer set.</summary>
+		private IEntityRelation FindCorrelationRelationInExpression(SetExpression toSearch, bool searchSources)
+		{
+			for(var current = toSearch; current != null; current = searchSources ? current.Source : null)
+			{
+				var asEntity = current as EntityExpression;
+				if((asEntity != null) && (asEntity.CorrelationRelation != null))
+				{
+					return asEntity.CorrelationRelation;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Makes the filter which checks whether the handled operand (an entity) is in the handled set of entities specified: an EXISTS on the set,
+		/// filtered on the operand's primary key and correlated over the relation specified.</summary>
+		private FilterExpression CreateContainsExistFilterForContainsWithEntityOnSet(SetExpression handledSource, Expression handledOperand, IEntityRelation correlationRelationOfSource)
+		{
+			var sourceAsQuery = this.ConvertExpressionToQueryExpression(handledSource);
+			var entityType = LinqUtils.DetermineEntityTypeFromSetExpression(sourceAsQuery);
+			var setFilter = new PredicateExpression(this.CreateSetFilterForCorrelatedSetWithEntities(handledOperand, correlationRelationOfSource, sourceAsQuery.Alias, entityType));
+			if(sourceAsQuery.FilterToUse.Count > 0)
+			{
+				setFilter.AddWithAnd(sourceAsQuery.FilterToUse);
+			}
+			var pkField = LinqUtils.GetFactoryInstanceForEntityType(entityType, this.GeneratedCodeElementCreator).CreateFields().PrimaryKeyFields.Cast<IEntityFieldCore>().First();
+			pkField.ObjectAlias = sourceAsQuery.Alias.AliasString;
+			return new FilterExpression(this.FrameworkElementCreator.CreateFieldCompareSetPredicate(null, pkField, SetOperator.Exist, setFilter, sourceAsQuery.RelationsToUse,
+																									 null, null, 0, sourceAsQuery.Alias.AliasString, false), null);
+		}
+
 		/// <summary>Makes a derived table of the query specified: its projection (the fields of its entities if it has none), filter, relations, sorter,
 		/// group by and limit, under the alias specified.</summary>
 		/// <param name="toWrap">The query.</param>
@@ -763,8 +949,22 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				return (asBinary.NodeType == ExpressionType.Coalesce) ? Expression.Coalesce(left, right, asBinary.Conversion)
 																	  : Expression.MakeBinary(asBinary.NodeType, left, right, asBinary.IsLiftedToNull, asBinary.Method);
 			}
-			var field = this.TryToField(operand, state);
-			return (field == null) ? null : new EntityFieldExpression(field, operand.Type, new SetAlias(field.ObjectAlias));
+			return this.TryToFieldNode(operand, state);
+		}
+
+		/// <summary>Converts the expression specified into a field node of the query, or returns null if it can't be converted.</summary>
+		private EntityFieldExpression TryToFieldNode(Expression toConvert, SetState state)
+		{
+			var field = this.TryToField(toConvert, state);
+			return (field == null) ? null : new EntityFieldExpression(field, toConvert.Type, new SetAlias(field.ObjectAlias));
+		}
+
+		/// <summary>Converts the expression specified into a field node of the query.</summary>
+		/// <exception cref="ORMQueryConstructionException">if the expression can't be converted</exception>
+		private EntityFieldExpression ToFieldNode(Expression toConvert, SetState state)
+		{
+			var field = this.ToField(toConvert, state);
+			return new EntityFieldExpression(field, toConvert.Type, new SetAlias(field.ObjectAlias));
 		}
 
 		/// <summary>Creates the field of a method (or property getter) the function mappings map to a database function: the function called with the
@@ -781,32 +981,20 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			{
 				return null;
 			}
-			var parameters = new List<object>();
-			if(instance != null)
-			{
-				var instanceField = this.TryToField(instance, state);
-				if(instanceField == null)
-				{
-					return null;
-				}
-				parameters.Add(instanceField);
-			}
-			foreach(var argument in arguments)
+			var argumentNodes = new List<Expression>();
+			foreach(var argument in (instance == null) ? arguments : new[] { instance }.Concat(arguments))
 			{
 				var asConstant = argument.RemoveConvertExpressionWrappers() as ConstantExpression;
-				if(asConstant != null)
-				{
-					parameters.Add(asConstant.Value);
-					continue;
-				}
-				var argumentField = this.TryToField(argument, state);
-				if(argumentField == null)
+				var argumentNode = (asConstant != null) ? asConstant : (Expression)this.TryToFieldNode(argument, state);
+				if(argumentNode == null)
 				{
 					return null;
 				}
-				parameters.Add(argumentField);
+				argumentNodes.Add(argumentNode);
 			}
-			return this.FrameworkElementCreator.CreateExpressionField(new DbFunctionCall(mapping.Pattern, parameters.ToArray()), resultType);
+			var handled = (EldeRiaProExpressionExpression)this.HandleDbFunctionCallExpression(new DbFunctionCallExpression(resultType, mapping,
+																							 new System.Collections.ObjectModel.ReadOnlyCollection<Expression>(argumentNodes)));
+			return this.FrameworkElementCreator.CreateExpressionField(handled.ExpressionObject, resultType);
 		}
 
 		/// <summary>Creates the field of an aggregate (Count, Sum...) over the elements of a group.</summary>
@@ -980,10 +1168,9 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			if((call.Method.DeclaringType == typeof(string)) && (call.Object != null) && (call.Arguments.Count == 1) &&
 			   ((call.Method.Name == "StartsWith") || (call.Method.Name == "EndsWith") || (call.Method.Name == "Contains")))
 			{
-				var field = this.ToField(call.Object, state);
-				string value = (string)GetConstantValue(call.Arguments[0]);
-				string pattern = (call.Method.Name == "StartsWith" ? string.Empty : "%") + value + (call.Method.Name == "EndsWith" ? string.Empty : "%");
-				return this.FrameworkElementCreator.CreateFieldLikePredicate(field, pattern);
+				var like = new LikeExpression(this.ToFieldNode(call.Object, state), Expression.Constant(GetConstantValue(call.Arguments[0]), typeof(string)),
+											  (LikeOperation)Enum.Parse(typeof(LikeOperation), call.Method.Name));
+				return ((FilterExpression)this.HandleLikeExpression(like)).PredicateElement;
 			}
 			if((call.Method.DeclaringType == typeof(Enumerable)) && ((call.Method.Name == "Any") || (call.Method.Name == "All")) && (this.FindNavigatorCollection(call.Arguments[0]) != null))
 			{
@@ -1006,18 +1193,13 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				var values = GetConstantValue(list) as IEnumerable;
 				if(values != null)
 				{
-					var field = this.ToField(element, state);
+					var fieldNode = this.ToFieldNode(element, state);
 					var valueList = new ArrayList();
 					foreach(var value in values)
 					{
-						valueList.Add(ConvertValue(value, field.DataType));
+						valueList.Add(ConvertValue(value, fieldNode.FieldObject.DataType));
 					}
-					if(valueList.Count == 0)
-					{
-						// IN () is no SQL: an empty list matches no row.
-						return this.FrameworkElementCreator.CreateFieldCompareExpressionPredicate(field, ComparisonOperator.NotEqual, new ORMSupportClasses.Expression(field));
-					}
-					return this.FrameworkElementCreator.CreateFieldCompareRangePredicate(field, valueList);
+					return ((FilterExpression)this.HandleInClauseExpression(new InClauseExpression(fieldNode, valueList))).PredicateElement;
 				}
 			}
 			return null;
@@ -1341,6 +1523,28 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		#endregion
 
 		#region Nested classes
+		/// <summary>Collects the nodes of a handled tree which carry relations.</summary>
+		private sealed class LeafCollector : GenericExpressionVisitor
+		{
+			private readonly List<IRelationPropagator> _propagators = new List<IRelationPropagator>();
+
+			internal List<IRelationPropagator> Collect(Expression toSearch)
+			{
+				this.VisitExpression(toSearch);
+				return _propagators;
+			}
+
+			protected override Expression VisitUnknownExpression(Expression expressionToHandle)
+			{
+				var asPropagator = expressionToHandle as IRelationPropagator;
+				if(asPropagator != null)
+				{
+					_propagators.Add(asPropagator);
+				}
+				return expressionToHandle;
+			}
+		}
+
 		/// <summary>The state of a set while its query is built.</summary>
 		private class SetState
 		{

@@ -55,6 +55,19 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
+		/// Adds the fields specified, in order.
+		/// </summary>
+		/// <param name="fieldsToAdd">The fields to add.</param>
+		public void AddRange(IEnumerable<IEntityFieldCore> fieldsToAdd)
+		{
+			foreach(var field in fieldsToAdd)
+			{
+				this.Add(field);
+			}
+		}
+
+
+		/// <summary>
 		/// Creates the SQL of the fields to group on, separated by commas. A field with an expression is emitted as the expression; aggregate
 		/// functions aren't applied.
 		/// </summary>
