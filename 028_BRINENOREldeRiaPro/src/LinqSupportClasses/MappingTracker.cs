@@ -100,15 +100,16 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			return toReturn;
 		}
 
-		/// <summary>Checks that each derived table has the alias of the set it replaces (a derived table's alias is fixed when it's made).</summary>
-		/// <exception cref="ORMQueryConstructionException">when a derived table has another alias</exception>
+		/// <summary>Gives each derived table the alias of the set it replaces, if the set got another alias after the derived table was made: the
+		/// derived table and the elements in it which use its old alias are renamed.</summary>
 		public void FixDerivedTableAliases()
 		{
+			var aliasUpdater = new AliasUpdater();
 			foreach(var pair in _derivedTablesPerAlias)
 			{
 				if(pair.Value.Alias != pair.Key.AliasString)
 				{
-					throw new ORMQueryConstructionException(string.Format("The derived table '{0}' replaces the set '{1}' but has another alias.", pair.Value.Alias, pair.Key.AliasString));
+					aliasUpdater.UpdateAlias(new SetAlias(pair.Value.Alias), pair.Key, pair.Value);
 				}
 			}
 		}

@@ -14,7 +14,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		#region Class Member Declarations
 		private readonly IEntityFieldCore[] _fields;
 		private readonly IFieldPersistenceInfo[] _fieldPersistenceInfos;
-		private readonly string _alias;
+		private string _alias;
 		private readonly IPredicate _filter;
 		private readonly IRelationCollection _relations;
 		private readonly ISortExpression _sorter;
@@ -127,11 +127,12 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 		#region Class Property Declarations
 		/// <summary>
-		/// Gets the alias of the derived table.
+		/// Gets / sets the alias of the derived table (renamed when the set it replaces gets another alias).
 		/// </summary>
 		public string Alias
 		{
 			get { return _alias; }
+			set { _alias = value; }
 		}
 
 		/// <summary>
