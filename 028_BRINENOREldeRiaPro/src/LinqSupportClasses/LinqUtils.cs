@@ -142,7 +142,22 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		public static IPredicateExpression CreatePredicateExpressionFromCorrelationRelation(IEntityRelation correlationRelation, ITemplateGroupSpecificCreator creator,
 																						   MappingTracker trackedMappings)
 		{
+			List<IEntityFieldCore> pkFields;
+			return CreatePredicateExpressionFromCorrelationRelation(correlationRelation, creator, trackedMappings, out pkFields);
+		}
+
+		/// <summary>Makes the filter which correlates a set with its outer set over the relation specified (see the overload), and gives the primary key
+		/// fields the filter compares.</summary>
+		/// <param name="correlationRelation">The relation, can be null (no correlation: an empty filter).</param>
+		/// <param name="creator">The query object factory.</param>
+		/// <param name="trackedMappings">The mappings shared by the passes.</param>
+		/// <param name="pkFields">the primary key fields of the relation, under the alias of the start entity.</param>
+		/// <returns>the filter</returns>
+		public static IPredicateExpression CreatePredicateExpressionFromCorrelationRelation(IEntityRelation correlationRelation, ITemplateGroupSpecificCreator creator,
+																						   MappingTracker trackedMappings, out List<IEntityFieldCore> pkFields)
+		{
 			var toReturn = new PredicateExpression();
+			pkFields = new List<IEntityFieldCore>();
 			if(correlationRelation == null)
 			{
 				return toReturn;
@@ -150,6 +165,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			for(int i = 0; i < correlationRelation.AmountFields; i++)
 			{
 				var pkField = correlationRelation.GetPKEntityFieldCore(i).Clone();
+				pkFields.Add(pkField);
 				pkField.ObjectAlias = correlationRelation.AliasStartEntity ?? string.Empty;
 				var fkField = correlationRelation.GetFKEntityFieldCore(i).Clone();
 				fkField.ObjectAlias = correlationRelation.AliasEndEntity ?? string.Empty;
@@ -350,6 +366,42 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 				}
 			}
 			return toReturn;
+		}
+
+		/// <summary>Gets the first field of the projection specified.</summary>
+		/// <param name="projection">The projection.</param>
+		/// <param name="creator">The element creator of the generated code.</param>
+		/// <returns>the field, or null if the projection has none</returns>
+		public static IEntityFieldCore GetFirstFieldInProjection(ProjectionDefinition projection, IElementCreatorCore creator)
+		{
+			return GetAllFieldsFromProjection(projection, creator).FirstOrDefault();
+		}
+
+		/// <summary>Gets a field of the entity type specified which can stand for its rows in a select list: the first primary key field, else the first field.</summary>
+		/// <param name="entityType">The entity type.</param>
+		/// <param name="creator">The element creator of the generated code.</param>
+		/// <returns>the field</returns>
+		public static IEntityFieldCore ObtainValidFieldFromEntity(Type entityType, IElementCreatorCore creator)
+		{
+			var fields = GetFactoryInstanceForEntityType(entityType, creator).CreateFields();
+			return (fields.PrimaryKeyFields.Count > 0) ? (IEntityFieldCore)fields.PrimaryKeyFields[0] : fields[0];
+		}
+
+		/// <summary>Makes a derived table of the query specified: its projection (the fields of its entities if it has none), filter, relations, sorter,
+		/// group by and limit, under the alias specified.</summary>
+		/// <param name="toWrap">The query.</param>
+		/// <param name="alias">The alias of the derived table.</param>
+		/// <param name="generatedCodeElementCreator">The element creator of the generated code.</param>
+		/// <param name="trackedMappings">The mappings shared by the passes.</param>
+		/// <param name="frameworkElementCreator">The query object factory.</param>
+		/// <returns>the derived table</returns>
+		public static DerivedTableDefinition CreateDerivedTable(QueryExpression toWrap, string alias, IElementCreatorCore generatedCodeElementCreator, MappingTracker trackedMappings,
+																ITemplateGroupSpecificCreator frameworkElementCreator)
+		{
+			toWrap.InsertProjectionIfEmpty(toWrap.Alias, frameworkElementCreator);
+			var fields = GetAllFieldsFromProjection(toWrap.Projection, generatedCodeElementCreator);
+			return new DerivedTableDefinition(fields.ToArray(), null, alias, toWrap.FilterToUse, toWrap.RelationsToUse, toWrap.SorterToUse, toWrap.GroupByToUse,
+											  toWrap.RowsToTake, toWrap.AllowDuplicates);
 		}
 
 		/// <summary>Gets a clone of the first field of the projection specified which has no aggregate function applied, to apply an aggregate on

@@ -30,6 +30,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		public Expression HandledProjectionLambdaBody { get; set; }
 		/// <summary>Gets / sets the relations the handled projection needs.</summary>
 		public ORMSupportClasses.IRelationCollection RelationsToUse { get; set; }
+		/// <summary>Gets / sets whether the projection is left out when the join result it projects is merged into a query (only its relations count).</summary>
+		public bool IgnoreWhenMergingInJoinResultScenarios { get; set; }
 
 		/// <summary>Returns the text of this node.</summary>
 		public override string ToString()

@@ -26,6 +26,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 			this.SorterToUse = new SortExpression();
 			this.GroupByToUse = new GroupByCollection();
 			this.AllowDuplicates = true;
+			this.PkFieldsOfLastCorrelationRelationMerged = new List<IEntityFieldCore>();
 			this.ElementType = GetElementType(resultType);
 		}
 
@@ -80,6 +81,25 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		/// <param name="skipDuplicates">if set to <c>true</c> a relation already present (the same join between the same aliases) isn't added again.</param>
 		public void MergeRelationCollection(IRelationCollection toMerge, bool skipDuplicates)
 		{
+			this.MergeRelationCollection(toMerge, skipDuplicates, false);
+		}
+
+		/// <summary>Merges the relations specified into the relations of this query.</summary>
+		/// <param name="toMerge">The relations to merge, can be null.</param>
+		/// <param name="skipDuplicates">if set to <c>true</c> a relation already present (the same join between the same aliases) isn't added again.</param>
+		/// <param name="insertBeforeOwnRelations">if set to <c>true</c> the relations go before the relations of this query, in their order (the sets
+		/// they join are the sets this query's own relations start from).</param>
+		public void MergeRelationCollection(IRelationCollection toMerge, bool skipDuplicates, bool insertBeforeOwnRelations)
+		{
+			if(insertBeforeOwnRelations && (toMerge != null))
+			{
+				var own = new RelationCollection();
+				own.AddRange((System.Collections.ICollection)this.RelationsToUse);
+				this.RelationsToUse.Clear();
+				this.MergeRelationCollection(toMerge, skipDuplicates, false);
+				this.MergeRelationCollection(own, skipDuplicates, false);
+				return;
+			}
 			if(toMerge == null)
 			{
 				return;
@@ -258,6 +278,39 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		public bool OverwriteIfPresent { get; set; }
 		/// <summary>Gets / sets whether a limit includes the rows tied with the last row.</summary>
 		public bool WithTies { get; set; }
+		/// <summary>Gets / sets the maximum number of rows (older name of RowsToTake).</summary>
+		public int MaxNumberOfElementsToReturn
+		{
+			get { return this.RowsToTake; }
+			set { this.RowsToTake = value; }
+		}
+		/// <summary>Gets / sets the number of rows to skip (older name of RowsToSkip).</summary>
+		public int NumberOfRowsToSkip
+		{
+			get { return this.RowsToSkip; }
+			set { this.RowsToSkip = value; }
+		}
+		/// <summary>Gets / sets the size of the page of rows fetched: the rows to take.</summary>
+		public int PageSize
+		{
+			get { return this.RowsToTake; }
+			set { this.RowsToTake = value; }
+		}
+		/// <summary>Gets / sets the number (1 based) of the page of rows fetched: 0 if the rows skipped aren't a whole number of pages. Setting it
+		/// skips the pages before it.</summary>
+		public int PageNumber
+		{
+			get { return ((this.RowsToTake > 0) && ((this.RowsToSkip % this.RowsToTake) == 0)) ? (this.RowsToSkip / this.RowsToTake) + 1 : 0; }
+			set { this.RowsToSkip = (value > 0) ? (value - 1) * this.RowsToTake : 0; }
+		}
+		/// <summary>Gets / sets whether this query reads from a derived table of a query that couldn't be merged into it.</summary>
+		public bool TargetIsDerivedTable { get; set; }
+		/// <summary>Gets / sets the query that couldn't be merged into this query and is read as a derived table.</summary>
+		public QueryExpression NonMergableQuerySource { get; set; }
+		/// <summary>Gets / sets the last set with a projection merged into this query.</summary>
+		public SetExpression LastMergedSourceWithProjection { get; set; }
+		/// <summary>Gets the primary key fields of the correlation relations merged into this query.</summary>
+		public List<IEntityFieldCore> PkFieldsOfLastCorrelationRelationMerged { get; private set; }
 		#endregion
 	}
 }

@@ -14,6 +14,13 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		{
 		}
 
+		/// <summary>CTor for a select of another node type</summary>
+		/// <param name="setType">The type of the set.</param>
+		/// <param name="typeOfExpression">The node type.</param>
+		protected SelectExpression(Type setType, ExpressionType typeOfExpression) : base(setType, typeOfExpression)
+		{
+		}
+
 		/// <summary>Gets / sets the projection.</summary>
 		public ProjectionExpression Projection { get; set; }
 

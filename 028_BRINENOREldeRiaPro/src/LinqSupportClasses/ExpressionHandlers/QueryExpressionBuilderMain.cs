@@ -85,6 +85,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			isNowQueryExpression = asQuery != null;
 			if(asQuery != null)
 			{
+				// merge the queries it's built on (if any) into it.
+				new QueryExpressionHierarchyFlattener(this.FrameworkElementCreator, this.GeneratedCodeElementCreator, this.TrackedMappings).FlattenHierarchy(asQuery);
 				return asQuery;
 			}
 			// there's no query built up: coerce the tree into one.
@@ -315,10 +317,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		/// <returns>the derived table</returns>
 		private DerivedTableDefinition CreateDerivedTable(QueryExpression toWrap, string alias)
 		{
-			toWrap.InsertProjectionIfEmpty(toWrap.Alias, this.FrameworkElementCreator);
-			var fields = LinqUtils.GetAllFieldsFromProjection(toWrap.Projection, this.GeneratedCodeElementCreator);
-			return new DerivedTableDefinition(fields.ToArray(), null, alias, toWrap.FilterToUse, toWrap.RelationsToUse, toWrap.SorterToUse, toWrap.GroupByToUse,
-											  toWrap.RowsToTake, toWrap.AllowDuplicates);
+			return LinqUtils.CreateDerivedTable(toWrap, alias, this.GeneratedCodeElementCreator, this.TrackedMappings, this.FrameworkElementCreator);
 		}
 
 		/// <summary>Makes a derived table of the query specified which selects the value of the expression specified (e.g. the argument of an aggregate,

@@ -38,6 +38,13 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="relationsToAdd">The relations to add.</param>
 		void AddRange(ICollection relationsToAdd);
+
+		/// <summary>
+		/// Inserts the relation specified at the index specified.
+		/// </summary>
+		/// <param name="relationToInsert">The relation to insert.</param>
+		/// <param name="index">The index.</param>
+		void Insert(IRelation relationToInsert, int index);
 		/// <summary>
 		/// Removes all relations.
 		/// </summary>

@@ -60,6 +60,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
+		/// Inserts the relation specified at the index specified.
+		/// </summary>
+		/// <param name="relationToInsert">The relation to insert.</param>
+		/// <param name="index">The index.</param>
+		public void Insert(IRelation relationToInsert, int index)
+		{
+			ArgumentVerifier.CantBeNull(relationToInsert, "relationToInsert");
+			_relations.Insert(index, relationToInsert);
+		}
+
+
+		/// <summary>
 		/// Adds the relation specified with the alias specified for its end entity. The alias of the start entity stays as it is.
 		/// </summary>
 		/// <param name="relationToAdd">The relation to add.</param>

@@ -15,6 +15,13 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <param name="clauseToAdd">The clause to add.</param>
 		/// <returns>the index of the clause</returns>
 		int Add(ISortClause clauseToAdd);
+
+		/// <summary>
+		/// Inserts the sort clause specified at the index specified.
+		/// </summary>
+		/// <param name="index">The index.</param>
+		/// <param name="clauseToInsert">The sort clause to insert.</param>
+		void Insert(int index, ISortClause clauseToInsert);
 		/// <summary>
 		/// Creates the SQL of the sort clauses (without the ORDER BY keywords), using the DatabaseSpecificCreator set.
 		/// </summary>

@@ -54,6 +54,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
+		/// Inserts the sort clause specified at the index specified.
+		/// </summary>
+		/// <param name="index">The index.</param>
+		/// <param name="clauseToInsert">The sort clause to insert.</param>
+		public void Insert(int index, ISortClause clauseToInsert)
+		{
+			ArgumentVerifier.CantBeNull(clauseToInsert, "clauseToInsert");
+			_clauses.Insert(index, clauseToInsert);
+		}
+
+
+		/// <summary>
 		/// Creates the SQL of the sort clauses, separated by commas. A field with an expression or aggregate function is emitted with it, or as
 		/// the field's alias if the clause says so.
 		/// </summary>
