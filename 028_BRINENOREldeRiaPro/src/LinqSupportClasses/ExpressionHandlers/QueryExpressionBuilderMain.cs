@@ -26,6 +26,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		private readonly Dictionary<ParameterExpression, IEntityFieldCore> _fieldParameters;
 		private readonly Stack<bool> _insideProjectionScope;
 		private readonly Stack<bool> _insideInMemoryCodeScope;
+		private readonly Stack<KeyValuePair<LambdaExpression, SetState>> _filtersInProgress;
 		private static readonly MethodInfo _getValueMethod = typeof(QueryExpressionBuilder).GetMethod("GetRowValue", BindingFlags.NonPublic | BindingFlags.Static);
 		#endregion
 
@@ -41,6 +42,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			_insideProjectionScope.Push(false);
 			_insideInMemoryCodeScope = new Stack<bool>();
 			_insideInMemoryCodeScope.Push(false);
+			_filtersInProgress = new Stack<KeyValuePair<LambdaExpression, SetState>>();
 		}
 
 		/// <summary>Builds the query of the tree: the tree is a select on top (the base wraps any tree but a bare entity set in one) or an entity set.
@@ -56,6 +58,12 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			{
 				return this.BuildQuery(expressionToHandle);
 			}
+			if((_filtersInProgress.Count > 0) && (expressionToHandle == _filtersInProgress.Peek().Key))
+			{
+				// the filter lambda of a Where: the predicate of its body over the elements of the set filtered.
+				var state = _filtersInProgress.Peek().Value;
+				return new FilterExpression(this.ToPredicate(this.Bind(_filtersInProgress.Peek().Key, state.Projector), state), null);
+			}
 			// an element inside the query (e.g. arithmetic over fields): the handlers of its nodes.
 			return base.HandleExpression(expressionToHandle);
 		}
@@ -63,6 +71,12 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		/// <summary>Builds the query of the select specified: of its projection, or of its source if it has no projection.</summary>
 		protected internal override Expression HandleSelectExpression(SelectExpression expressionToHandle)
 		{
+			var translatedSource = expressionToHandle.Source as TranslatedSetExpression;
+			if((translatedSource != null) && (expressionToHandle.Projection == null))
+			{
+				// the set built so far, e.g. the source of a Where.
+				return translatedSource.State.Query;
+			}
 			return this.BuildQuery(expressionToHandle.Projection != null ? expressionToHandle.Projection.ProjectionLambda.Body : expressionToHandle.Source);
 		}
 
@@ -727,10 +741,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			{
 				throw new ORMQueryConstructionException("A filter after Take or Skip can't be converted into a query: specify it before them.");
 			}
-			var predicate = this.ToPredicate(this.Bind(filter, state.Projector), state);
 			if(state.Query.GroupByToUse.Count > 0)
 			{
 				// a filter on groups: the having clause.
+				var predicate = this.ToPredicate(this.Bind(filter, state.Projector), state);
 				if(state.Query.GroupByToUse.HavingClause == null)
 				{
 					state.Query.GroupByToUse.HavingClause = new PredicateExpression();
@@ -738,7 +752,16 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				state.Query.GroupByToUse.HavingClause.AddWithAnd(predicate);
 				return;
 			}
-			state.Query.AddPredicateToFilter(predicate);
+			// a filter on the elements of the set: the Where handler, over the query of the set built so far.
+			_filtersInProgress.Push(new KeyValuePair<LambdaExpression, SetState>(filter, state));
+			try
+			{
+				this.HandleWhereExpression(new WhereExpression(state.Query.Type) { Source = new TranslatedSetExpression(state), FilterLambda = filter });
+			}
+			finally
+			{
+				_filtersInProgress.Pop();
+			}
 		}
 		#endregion
 
@@ -1542,6 +1565,19 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				}
 				return expressionToHandle;
 			}
+		}
+
+		/// <summary>A set whose query is (being) built, as the source of a set node the handlers of the nodes build on.</summary>
+		private class TranslatedSetExpression : SetExpression
+		{
+			internal TranslatedSetExpression(SetState state) : base(state.Query.Type)
+			{
+				this.State = state;
+				this.Alias = state.Query.Alias;
+			}
+
+			/// <summary>The state of the set.</summary>
+			internal SetState State { get; private set; }
 		}
 
 		/// <summary>The state of a set while its query is built.</summary>
