@@ -163,8 +163,10 @@ namespace SqlServerOnSqlite
 				{
 					continue;
 				}
-				SqliteParameter sqliteParameter = new SqliteParameter(parameter.ParameterName, parameter.DbType);
-				sqliteParameter.Value = parameter.Value ?? DBNull.Value;
+				// Mono.Data.Sqlite binds a decimal as text, which SQLite orders after every number in a compare with a computed value: bound as a real.
+				bool bindAsReal = (parameter.DbType == DbType.Decimal) && (parameter.Value != null) && (parameter.Value != DBNull.Value);
+				SqliteParameter sqliteParameter = new SqliteParameter(parameter.ParameterName, bindAsReal ? DbType.Double : parameter.DbType);
+				sqliteParameter.Value = bindAsReal ? Convert.ToDouble(parameter.Value, CultureInfo.InvariantCulture) : (parameter.Value ?? DBNull.Value);
 				toReturn.Parameters.Add(sqliteParameter);
 			}
 			return toReturn;

@@ -132,12 +132,13 @@ namespace Runtime.Tests
 		[Fact]
 		public void ArithmeticAndCoalesce_InAFilter_BecomeExpressionsOfTheQuery()
 		{
-			var ids = _metaData.Orders.Where(o => o.ShipVia * 2 > 4).OrderBy(o => o.OrderId).Select(o => o.OrderId).ToList();
+			var ids = _metaData.Orders.Where(o => o.ShipVia * 2 > 4 && o.Freight * 2 > 80m).OrderBy(o => o.OrderId).Select(o => o.OrderId).ToList();
 			int withoutRegion = _metaData.Orders.Count(o => (o.ShipRegion ?? "none") == "none");
 
-			Assert.Equal(new[] { 4, 7 }, ids);
+			Assert.Equal(new[] { 4 }, ids);
 			Assert.Equal(7, withoutRegion);
-			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId] FROM [Orders] WHERE (([Orders].[ShipVia] * @p1) > @p2) ORDER BY [Orders].[OrderID] ASC",
+			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId] FROM [Orders] WHERE ((([Orders].[ShipVia] * @p1) > @p2 AND ([Orders].[Freight] * @p3) > @p4)) " +
+						 "ORDER BY [Orders].[OrderID] ASC",
 						 QueryText(_queries.Executed[0]));
 			Assert.Equal("SELECT TOP(1) COUNT(*) AS [LPAV_1] FROM [Orders] WHERE (COALESCE([Orders].[ShipRegion], @p1) = @p2)", QueryText(_queries.Executed[1]));
 		}
