@@ -144,6 +144,18 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void ExceptAndIntersect_WithAListOfEntities_FilterOnTheirPrimaryKeys()
+		{
+			var ofHanse = _metaData.Orders.Where(o => o.CustomerId == "HANSE").ToList();
+
+			Assert.Equal(new[] { 1, 3, 5, 6 }, _metaData.Orders.Except(ofHanse).OrderBy(o => o.OrderId).Select(o => o.OrderId).ToArray());
+			Assert.Equal(3, _metaData.Orders.Intersect(ofHanse).Count());
+			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId] FROM [Orders] WHERE (NOT ([Orders].[OrderID] IN (@p1, @p2, @p3))) ORDER BY [Orders].[OrderID] ASC",
+						 QueryText(_queries.Executed[1]));
+			Assert.Throws<ORMQueryConstructionException>(() => _metaData.Orders.Except(_metaData.Orders.Where(o => o.ShipVia == 1)).ToList());
+		}
+
+		[Fact]
 		public void Single_WithMoreThanOneRow_Throws()
 		{
 			Assert.Throws<NotSupportedException>(() => _metaData.Orders.Single(o => o.CustomerId == "HANSE"));

@@ -58,6 +58,12 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			{
 				return this.BuildQuery(expressionToHandle);
 			}
+			var asTranslated = expressionToHandle as TranslatedSetExpression;
+			if(asTranslated != null)
+			{
+				// the set built so far, e.g. the source of an Except.
+				return asTranslated.State.Query;
+			}
 			if((_filtersInProgress.Count > 0) && (expressionToHandle == _filtersInProgress.Peek().Key))
 			{
 				// the filter lambda of a Where: the predicate of its body over the elements of the set filtered.
@@ -507,6 +513,20 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					{
 						var state = this.TranslateSet(arguments[0]);
 						state.Query.AllowDuplicates = false;
+						return state;
+					}
+				case "Except":
+				case "Intersect":
+					{
+						// the Except / Intersect handler, over the entities of the set built so far.
+						var state = this.TranslateSet(arguments[0]);
+						var entity = this.ResolveEntity(state.Projector, state);
+						if((entity == null) || (entity.Alias != state.Query.Alias.AliasString) || (state.Query.RowsToTake > 0) || (state.Query.RowsToSkip > 0) ||
+						   (state.Query.GroupByToUse.Count > 0))
+						{
+							throw new ORMQueryConstructionException(string.Format("{0} can only be converted into a query on the entities of a set, before Take, Skip or GroupBy.", asCall.Method.Name));
+						}
+						this.HandleExceptIntersectExpression(new ExceptIntersectExpression(new TranslatedSetExpression(state), arguments[1], asCall.Method.Name == "Except"));
 						return state;
 					}
 				case "First":
