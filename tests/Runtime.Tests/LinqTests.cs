@@ -156,6 +156,18 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void ContainsOnASet_BecomesAnExistsOverItAsADerivedTable()
+		{
+			var german = _metaData.Customers.Where(c => c.Country == "Germany").Select(c => c.CustomerId);
+			var ids = _metaData.Orders.Where(o => german.Contains(o.CustomerId)).OrderBy(o => o.OrderId).Select(o => o.OrderId).ToList();
+
+			Assert.Equal(new[] { 2, 4, 5, 7 }, ids);
+			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId] FROM [Orders] WHERE (EXISTS (SELECT [LPA_L2].[CustomerId] AS [CustomerId] FROM (SELECT " +
+						 "[Customers].[CustomerID] AS [CustomerId] FROM [Customers] WHERE ([Customers].[Country] = @p1)) [LPA_L2] WHERE ([LPA_L2].[CustomerId] = " +
+						 "[Orders].[CustomerID]))) ORDER BY [Orders].[OrderID] ASC", QueryText(_queries.Single()));
+		}
+
+		[Fact]
 		public void Single_WithMoreThanOneRow_Throws()
 		{
 			Assert.Throws<NotSupportedException>(() => _metaData.Orders.Single(o => o.CustomerId == "HANSE"));

@@ -92,8 +92,9 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 														 IRelationCollection setRelations, ISortExpression setSorter, IGroupByCollection setGroupBy, long maxNumberOfItemsToReturn,
 														 string objectAlias, bool negate)
 		{
-			return new FieldCompareSetPredicate(fieldToCompare, null, setField, null, operatorToUse, setFilter, setRelations, objectAlias, maxNumberOfItemsToReturn,
-												setSorter, negate, setGroupBy);
+			// without a field to compare, the predicate is whether the set has a row: EXISTS.
+			return new FieldCompareSetPredicate(fieldToCompare, null, setField, null, (fieldToCompare == null) ? SetOperator.Exist : operatorToUse, setFilter, setRelations,
+												objectAlias, maxNumberOfItemsToReturn, setSorter, negate, setGroupBy);
 		}
 	}
 }

@@ -116,6 +116,18 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				{
 					return _owner.VisitConstantExpression((ConstantExpression)expressionToHandle);
 				}
+				var asMember = expressionToHandle as MemberExpression;
+				if((asMember != null) && typeof(IQueryable).IsAssignableFrom(asMember.Type) &&
+				   ((asMember.Expression == null) || (asMember.Expression.NodeType == ExpressionType.Constant) || _independent.Contains(asMember.Expression)))
+				{
+					// a query held in a variable or member: its tree, pre-processed, in its place.
+					var query = Expression.Lambda(asMember).Compile().DynamicInvoke() as IQueryable;
+					if(query != null)
+					{
+						return (query.Expression is ConstantExpression) ? _owner.VisitConstantExpression(Expression.Constant(query, asMember.Type))
+																		: _owner.HandleExpression(query.Expression);
+					}
+				}
 				if(_independent.Contains(expressionToHandle))
 				{
 					object value = Expression.Lambda(expressionToHandle).Compile().DynamicInvoke();

@@ -936,6 +936,17 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			return null;
 		}
 
+		/// <summary>Creates the predicate of Contains on a set (a query of the tree): the Contains handler over the set, built with its projection
+		/// under a new alias, and the element as a field.</summary>
+		private IPredicate CreateSetContainsPredicate(Expression set, Expression element, SetState state)
+		{
+			var setState = this.TranslateSet(set);
+			this.CreateProjection(setState);
+			setState.Query.Alias = this.TrackedMappings.CreateNewAlias();
+			var contains = new ContainsExpression(new TranslatedSetExpression(setState), this.ToFieldNode(element, state));
+			return ((FilterExpression)this.HandleContainsExpression(contains)).PredicateElement;
+		}
+
 		/// <summary>Checks whether the binary expression specified makes a value the database can compute: arithmetic or bit operators on numbers, or ??.
 		/// Strings are left out: + on strings is a concatenation, not the addition the expression object of the runtime stands for.</summary>
 		private static bool IsValueOperator(BinaryExpression toCheck)
@@ -1231,6 +1242,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				{
 					list = call.Arguments[0];
 					element = call.Arguments[1];
+				}
+				if((list.RemoveConvertExpressionWrappers().NodeType != ExpressionType.Constant) && typeof(IQueryable).IsAssignableFrom(list.Type))
+				{
+					return this.CreateSetContainsPredicate(list, element, state);
 				}
 				var values = GetConstantValue(list) as IEnumerable;
 				if(values != null)
@@ -1594,6 +1609,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			{
 				this.State = state;
 				this.Alias = state.Query.Alias;
+				this.ContainedAliases = new AliasContainer(state.Query.Alias);
 			}
 
 			/// <summary>The state of the set.</summary>

@@ -10,7 +10,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	/// (aliases, aggregate function, expression).
 	/// </summary>
 	[Serializable]
-	public abstract class EntityFieldCore : IEntityFieldCore, IEntityFieldCoreInternal
+	public abstract class EntityFieldCore : IEntityFieldCore, IEntityFieldCoreInternal, IFieldInfo
 	{
 		#region Class Member Declarations
 		/// <summary>
