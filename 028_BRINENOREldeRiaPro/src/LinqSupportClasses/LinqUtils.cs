@@ -180,10 +180,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		public static Expression ConvertQueryExpressionToScalarInsideEldeRiaProExpression(Expression toConvert)
 		{
 			var asQuery = (QueryExpression)toConvert;
-			var field = GrabFirstUsuableFieldInProjection(asQuery.Projection, null);
+			var field = (asQuery.Projection is ValueListProjectionDefinition) ? GrabFirstUsuableFieldInProjection(asQuery.Projection, null) : null;
 			if(field == null)
 			{
-				throw new ORMQueryConstructionException("The query has no field to select as a scalar value.");
+				throw new ORMQueryConstructionException("The query selects no value to use as a scalar value.");
 			}
 			var toReturn = new EldeRiaProExpressionExpression(toConvert.Type,
 								new ScalarQueryExpression(field, asQuery.FilterToUse, asQuery.RelationsToUse, asQuery.SorterToUse, asQuery.GroupByToUse, asQuery.RowsToTake > 0));
