@@ -70,15 +70,6 @@ namespace BRINENOR.Tools.Algorithmia.Commands
 		}
 
 
-		/// <summary>
-		/// Removes all child commands, so a redo records them again.
-		/// </summary>
-		internal void ClearChildCommands()
-		{
-			this._childCommands.Clear();
-		}
-
-
 		#region Class Property Declarations
 		/// <summary>
 		/// Gets the description of this command.

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace BRINENOR.Tools.Algorithmia.Commands
 {
 	/// <summary>
-	/// Singleton which runs commands and keeps the undo and redo queues. Commands run inside a running command become its children; commands run
+	/// Singleton which runs commands and keeps the undo queue. Commands run inside a running command become its children; commands run
 	/// inside a non-undoable period are run but not recorded. The queues, the non-undoable period and RaiseEvents are kept per thread, so work on
 	/// one thread never undoes or mutes the work of another.
 	/// </summary>
@@ -60,7 +60,7 @@ namespace BRINENOR.Tools.Algorithmia.Commands
 
 		/// <summary>
 		/// Runs the command specified. If a command is running, the command becomes a child of it, otherwise it is placed on the undo queue once
-		/// it has run, and the redo queue is cleared. In a non-undoable period the command is only run.
+		/// it has run. In a non-undoable period the command is only run.
 		/// </summary>
 		/// <param name="toRun">The command to run.</param>
 		public void EnqueueAndRunCommand(CommandBase toRun)
@@ -83,12 +83,11 @@ namespace BRINENOR.Tools.Algorithmia.Commands
 			}
 			Run(toRun);
 			state.UndoQueue.Push(toRun);
-			state.RedoQueue.Clear();
 		}
 
 
 		/// <summary>
-		/// Undoes the last command on the undo queue, if any, and moves it to the redo queue.
+		/// Undoes the last command on the undo queue, if any.
 		/// </summary>
 		public void UndoLastCommand()
 		{
@@ -108,24 +107,6 @@ namespace BRINENOR.Tools.Algorithmia.Commands
 			{
 				this.EndNonUndoablePeriod();
 			}
-			state.RedoQueue.Push(toUndo);
-		}
-
-
-		/// <summary>
-		/// Runs again the last undone command, if any, and moves it back to the undo queue.
-		/// </summary>
-		public void RedoLastCommand()
-		{
-			var state = GetState();
-			if(state.RedoQueue.Count <= 0)
-			{
-				return;
-			}
-			var toRedo = state.RedoQueue.Pop();
-			toRedo.ClearChildCommands();
-			Run(toRedo);
-			state.UndoQueue.Push(toRedo);
 		}
 
 
@@ -182,7 +163,6 @@ namespace BRINENOR.Tools.Algorithmia.Commands
 			#region Class Member Declarations
 			internal readonly Stack<CommandBase> RunningCommands = new Stack<CommandBase>();
 			internal readonly Stack<CommandBase> UndoQueue = new Stack<CommandBase>();
-			internal readonly Stack<CommandBase> RedoQueue = new Stack<CommandBase>();
 			internal int NonUndoablePeriodCounter;
 			internal bool RaiseEvents = true;
 			#endregion

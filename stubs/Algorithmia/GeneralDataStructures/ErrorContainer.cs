@@ -7,29 +7,12 @@ namespace BRINENOR.Tools.Algorithmia.GeneralDataStructures
 	/// </summary>
 	public class ErrorContainer
 	{
-		#region Class Member Declarations
-		private readonly string _defaultError;
-		#endregion
-
-
 		/// <summary>
 		/// Initializes a new instance of the <see cref="ErrorContainer"/> class.
 		/// </summary>
 		/// <param name="defaultError">The error text to report for the object as a whole.</param>
 		public ErrorContainer(string defaultError)
 		{
-			this._defaultError = defaultError ?? string.Empty;
 		}
-
-
-		#region Class Property Declarations
-		/// <summary>
-		/// Gets the error text to report for the object as a whole.
-		/// </summary>
-		public string DefaultError
-		{
-			get { return this._defaultError; }
-		}
-		#endregion
 	}
 }

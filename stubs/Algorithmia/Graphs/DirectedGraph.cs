@@ -91,16 +91,6 @@ namespace BRINENOR.Tools.Algorithmia.Graphs
 
 
 		/// <summary>
-		/// Gets the edges which end at the vertex specified.
-		/// </summary>
-		public IEnumerable<TEdge> GetEdgesToEndVertex(TVertex endVertex)
-		{
-			var comparer = EqualityComparer<TVertex>.Default;
-			return this._edges.Where(e => comparer.Equals(e.EndVertex, endVertex));
-		}
-
-
-		/// <summary>
 		/// Gets the edges which start or end at the vertex specified.
 		/// </summary>
 		public IEnumerable<TEdge> GetEdgesOfVertex(TVertex vertex)
@@ -189,14 +179,6 @@ namespace BRINENOR.Tools.Algorithmia.Graphs
 		public IEnumerable<TEdge> Edges
 		{
 			get { return this._edges; }
-		}
-
-		/// <summary>
-		/// Gets the number of vertices.
-		/// </summary>
-		public int VertexCount
-		{
-			get { return this._vertices.Count; }
 		}
 		#endregion
 	}
