@@ -23,7 +23,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting
 			this.Source = source ?? string.Empty;
 			this.IsError = isError;
 			this.MessageCode = messageCode ?? string.Empty;
-			this.IsCorrectable = isCorrectable;
 			this.MessageText = (formatArguments == null) || (formatArguments.Length == 0) ? messageFormat : string.Format(messageFormat, formatArguments);
 			this.Corrections = new List<MessageCorrection>();
 		}
@@ -112,11 +111,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting
 		/// Gets the code of the message; may be empty.
 		/// </summary>
 		public string MessageCode { get; private set; }
-
-		/// <summary>
-		/// Gets a value indicating whether the message's corrections correct the issue.
-		/// </summary>
-		public bool IsCorrectable { get; private set; }
 
 		/// <summary>
 		/// Gets the text of the message.

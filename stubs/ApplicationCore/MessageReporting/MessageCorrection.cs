@@ -23,8 +23,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting
 		{
 			this.Description = description;
 			this.CorrectionID = correctionID;
-			this.ActionType = actionType;
-			this.Impact = impact;
 			this.NavigationAction = navigationAction;
 			this.ProjectChangingFunc = projectChangingFunc;
 		}
@@ -55,16 +53,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting
 		/// Gets the number of the correction in its message.
 		/// </summary>
 		public int CorrectionID { get; private set; }
-
-		/// <summary>
-		/// Gets the kind of correction.
-		/// </summary>
-		public CorrectionActionType ActionType { get; private set; }
-
-		/// <summary>
-		/// Gets how much the correction changes the project.
-		/// </summary>
-		public CorrectionExceptionImpact Impact { get; private set; }
 
 		/// <summary>
 		/// Gets the action which doesn't change the project, e.g. navigates to the place to correct; null if none.

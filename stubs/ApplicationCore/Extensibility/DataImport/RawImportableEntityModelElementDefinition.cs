@@ -4,7 +4,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility.DataImport
 {
 	/// <summary>
 	/// A raw element of the entity model (entity, value type, typed list, typed view, stored procedure or table valued function
-	/// call), in a group. A subtype also carries its supertype's name and group.
+	/// call), in a group.
 	/// </summary>
 	public class RawImportableEntityModelElementDefinition : RawImportableElementDefinition
 	{
@@ -33,8 +33,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility.DataImport
 		{
 			this.GroupName = groupName ?? string.Empty;
 			this.DestinationGroupName = this.GroupName;
-			this.SuperTypeName = superTypeName ?? string.Empty;
-			this.SuperTypeGroupName = superTypeGroupName ?? string.Empty;
 		}
 
 
@@ -43,16 +41,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility.DataImport
 		/// Gets the group of the element in its source.
 		/// </summary>
 		public string GroupName { get; private set; }
-
-		/// <summary>
-		/// Gets the name of the element's supertype (empty if none).
-		/// </summary>
-		public string SuperTypeName { get; private set; }
-
-		/// <summary>
-		/// Gets the group of the element's supertype (empty if none).
-		/// </summary>
-		public string SuperTypeGroupName { get; private set; }
 
 		/// <summary>
 		/// Gets or sets the group to place the element in in the destination project.
