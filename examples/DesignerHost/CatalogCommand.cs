@@ -44,28 +44,13 @@ namespace DesignerHost
 		{
 			var connectionData = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			var options = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-			string driverName = null;
-			foreach(var argument in arguments)
+			var positional = SplitArguments(arguments, connectionData, options);
+			if(positional.Count > 1)
 			{
-				var separatorIndex = argument.IndexOf('=');
-				if(argument.StartsWith("--", StringComparison.Ordinal))
-				{
-					options[separatorIndex > 0 ? argument.Substring(2, separatorIndex - 2) : argument.Substring(2)] = separatorIndex > 0 ? argument.Substring(separatorIndex + 1) : string.Empty;
-				}
-				else if(separatorIndex > 0)
-				{
-					connectionData[argument.Substring(0, separatorIndex)] = argument.Substring(separatorIndex + 1);
-				}
-				else if(driverName == null)
-				{
-					driverName = argument;
-				}
-				else
-				{
-					this._error.WriteLine("Error: unexpected argument '{0}'.", argument);
-					return 1;
-				}
+				this._error.WriteLine("Error: unexpected argument '{0}'.", positional[1]);
+				return 1;
 			}
+			var driverName = positional.FirstOrDefault();
 			try
 			{
 				var driver = DriverLocator.CreateDriver(driverName);
@@ -78,6 +63,36 @@ namespace DesignerHost
 				this.ReportError(ex);
 				return 1;
 			}
+		}
+
+
+		/// <summary>
+		/// Splits the arguments specified into NAME=VALUE pairs, --option[=VALUE] options (by name without '--') and the other arguments.
+		/// </summary>
+		/// <param name="arguments">The arguments following the command name.</param>
+		/// <param name="values">Receives per name the value of each NAME=VALUE pair.</param>
+		/// <param name="options">Receives per option name the value, empty if none was given.</param>
+		/// <returns>the other arguments, in their order</returns>
+		public static List<string> SplitArguments(IList<string> arguments, IDictionary<string, string> values, IDictionary<string, string> options)
+		{
+			var toReturn = new List<string>();
+			foreach(var argument in arguments)
+			{
+				var separatorIndex = argument.IndexOf('=');
+				if(argument.StartsWith("--", StringComparison.Ordinal))
+				{
+					options[separatorIndex > 0 ? argument.Substring(2, separatorIndex - 2) : argument.Substring(2)] = separatorIndex > 0 ? argument.Substring(separatorIndex + 1) : string.Empty;
+				}
+				else if(separatorIndex > 0)
+				{
+					values[argument.Substring(0, separatorIndex)] = argument.Substring(separatorIndex + 1);
+				}
+				else
+				{
+					toReturn.Add(argument);
+				}
+			}
+			return toReturn;
 		}
 
 

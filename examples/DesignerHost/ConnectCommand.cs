@@ -46,23 +46,7 @@ namespace DesignerHost
 		{
 			var values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			var options = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-			string driverName = null;
-			foreach(var argument in arguments)
-			{
-				var separatorIndex = argument.IndexOf('=');
-				if(argument.StartsWith("--", StringComparison.Ordinal))
-				{
-					options[separatorIndex > 0 ? argument.Substring(2, separatorIndex - 2) : argument.Substring(2)] = separatorIndex > 0 ? argument.Substring(separatorIndex + 1) : string.Empty;
-				}
-				else if(separatorIndex > 0)
-				{
-					values[argument.Substring(0, separatorIndex)] = argument.Substring(separatorIndex + 1);
-				}
-				else
-				{
-					driverName = driverName ?? argument;
-				}
-			}
+			var driverName = CatalogCommand.SplitArguments(arguments, values, options).FirstOrDefault();
 			var catalogCommand = new CatalogCommand(this._output, this._error);
 			try
 			{
