@@ -24,7 +24,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.SqlServer
 		/// <summary>Hardcoded driver copyright</summary>
 		private const string driverCopyright = "(c)2002-2025 Example Vendor, all rights reserved.";
 		/// <summary>Hardcoded driver id</summary>
-		private const string driverID = "2D18D138-1DD2-467E-86CC-4838616E8C6B";
+		private const string driverID = "2D18D138-1DD2-467E-86CC-4838250611AE";
 
 		// per DB type: the name in the database, the provider (SqlDbType) name and the .NET type.
 		private static readonly Dictionary<SqlDbTypes, Tuple<string, string, Type>> _typeTable = new Dictionary<SqlDbTypes, Tuple<string, string, Type>>()
