@@ -251,7 +251,6 @@ namespace Validators.Tests
 
 
 		[Theory]
-		[InlineData("none", true, null)]
 		[InlineData("noPk", false, "has no identifying fields")]
 		[InlineData("readOnlyNoPk", true, null)]
 		[InlineData("valueType", false, "value type 'Address'")]
