@@ -4,8 +4,8 @@ using System.Linq;
 namespace DesignerHost
 {
 	/// <summary>
-	/// Does the designer's part for the hosted code, and no more. Commands:
-	///   catalog DRIVER [NAME=VALUE ...] [--catalog=NAME] [--schemas=NAME,...] [--xml=FILE]
+	/// Does the designer's part for the hosted code, and no more. Commands: catalog, connect, generate, validate, import and plugin (the
+	/// usage text printed below says what each takes).
 	/// </summary>
 	public static class Program
 	{
