@@ -7,7 +7,6 @@ using BRINENOR.EldeRia.Pro.ApplicationCore.Exceptions;
 using BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility;
 using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting;
 using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using BRINENOR.EldeRia.Pro.DBDrivers.PostgreSql;
 using Xunit;
 
 // the core state and the message manager are singletons: tests mustn't run in parallel.
@@ -39,8 +38,8 @@ namespace Validators.Tests
 		<Database DriverID='$DRIVER'>
 			<Catalog Name='Cat'><Schemas><Schema Name='dbo'>
 				<Tables>
-					<Table Name='Customer'><Fields><Field Name='Id' Ordinal='1' IsPrimaryKey='true' DbType='0' /><Field Name='Name' Ordinal='2' DbType='1' Length='50' /></Fields></Table>
-					<Table Name='Order'><Fields><Field Name='Id' Ordinal='1' IsPrimaryKey='true' DbType='0' /><Field Name='CustomerId' Ordinal='2' DbType='0' /></Fields></Table><!--tables-->
+					<Table Name='Customer'><Fields><Field Name='Id' Ordinal='1' IsPrimaryKey='true' DbType='$INT' /><Field Name='Name' Ordinal='2' DbType='$VARCHAR' Length='50' /></Fields></Table>
+					<Table Name='Order'><Fields><Field Name='Id' Ordinal='1' IsPrimaryKey='true' DbType='$INT' /><Field Name='CustomerId' Ordinal='2' DbType='$INT' /></Fields></Table><!--tables-->
 				</Tables><!--schema-->
 			</Schema></Schemas></Catalog>
 			<Mappings>
@@ -53,9 +52,8 @@ namespace Validators.Tests
 
 		static ValidatorTests()
 		{
-			CoreStateSingleton.GetInstance().RegisterDriver(new TestDriver(SqlServerID, "SqlServer"));
-			CoreStateSingleton.GetInstance().RegisterDriver(new TestDriver(AccessID, "Access"));
-			CoreStateSingleton.GetInstance().RegisterDriver(new PostgreSqlDBDriver());
+			// the drivers next to the tests (SQL Server, Access, PostgreSQL), as the designer loads them.
+			CoreStateSingleton.GetInstance().Initialize(AppDomain.CurrentDomain.BaseDirectory, null, null, null);
 		}
 
 
@@ -72,7 +70,15 @@ namespace Validators.Tests
 				var marker = markersAndTexts[i];
 				xml = marker.StartsWith("$") ? xml.Replace(marker, markersAndTexts[i + 1]) : xml.Replace("<!--" + marker + "-->", markersAndTexts[i + 1] + "<!--" + marker + "-->");
 			}
-			return xml.Replace("$CUSTOMER", string.Empty).Replace("$ORDERID", "int");
+			return xml.Replace("$CUSTOMER", string.Empty).Replace("$ORDERID", "int").Replace("$INT", IntType(driverID)).Replace("$VARCHAR", driverID == AccessID ? "11" : "22");
+		}
+
+		/// <summary>
+		/// The DB type number of the 32-bit integer type of the driver specified (SqlDbTypes.Int, AccessDbTypes.LongInteger, PostgreSQL's int4).
+		/// </summary>
+		private static string IntType(string driverID)
+		{
+			return driverID == SqlServerID ? "8" : driverID == AccessID ? "6" : "9";
 		}
 
 		/// <summary>
@@ -81,7 +87,7 @@ namespace Validators.Tests
 		private static string SecondDatabase(string driverID)
 		{
 			return "<Database DriverID='" + driverID + "'><Catalog Name='Other'><Schemas><Schema Name='dbo'><Tables><Table Name='Customer'><Fields>" +
-				   "<Field Name='Id' Ordinal='1' IsPrimaryKey='true' DbType='" + (driverID == PostgreSqlID ? "9" : "0") + "' /></Fields></Table></Tables></Schema></Schemas></Catalog>" +
+				   "<Field Name='Id' Ordinal='1' IsPrimaryKey='true' DbType='" + IntType(driverID) + "' /></Fields></Table></Tables></Schema></Schemas></Catalog>" +
 				   "<Mappings><Mapping Element='Entity' Name='Customer' Schema='dbo' Target='Customer'><FieldMapping Field='Id' Target='Id' /></Mapping></Mappings></Database>";
 		}
 
@@ -227,8 +233,8 @@ namespace Validators.Tests
 		{
 			var validator = new BRINENOR.Frameworks.Validation.EldeRiaPro.FrameworkValidator();
 			var project = Load(Build(SqlServerID,
-									 "schema", "<StoredProcedures><StoredProcedure Name='GetOrders' NumberOfResultsets='1'><Parameters><Parameter Name='customerId' Direction='1' Ordinal='1' DbType='0' /></Parameters>" +
-											   "<Resultsets><Resultset Name='Resultset1'><Fields><Field Name='OrderId' Ordinal='0' DbType='0' /></Fields></Resultset></Resultsets></StoredProcedure></StoredProcedures>",
+									 "schema", "<StoredProcedures><StoredProcedure Name='GetOrders' NumberOfResultsets='1'><Parameters><Parameter Name='customerId' Direction='1' Ordinal='1' DbType='$INT' /></Parameters>" +
+											   "<Resultsets><Resultset Name='Resultset1'><Fields><Field Name='OrderId' Ordinal='0' DbType='$INT' /></Fields></Resultset></Resultsets></StoredProcedure></StoredProcedures>",
 									 "elements", "<TypedViews><TypedView Name='OrderIds'><Field Name='OrderId' Type='int' /></TypedView></TypedViews>",
 									 "mappings", "<Mapping Element='TypedView' Name='OrderIds' Schema='dbo' Target='GetOrders' TargetType='StoredProcedureResultset' Resultset='Resultset1'>" +
 												 "<FieldMapping Field='OrderId' Target='OrderId' /></Mapping>"));
