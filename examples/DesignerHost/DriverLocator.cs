@@ -1,21 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
+using BRINENOR.EldeRia.Pro.ApplicationCore;
 using BRINENOR.EldeRia.Pro.DBDriverCore;
 
 namespace DesignerHost
 {
 	/// <summary>
-	/// Finds the database drivers among the driver assemblies the host references (copied next to it by the build), the way the designer
-	/// finds its driver plug-ins: every non-abstract DBDriverBase subclass in a BRINENOR.EldeRia.Pro.DBDrivers.*.dll file is a driver,
-	/// named after its class without the "DBDriver" suffix, e.g. "PostgreSql".
+	/// Finds the database drivers among the driver assemblies the host references (copied next to it by the build) through the core
+	/// state, as the designer finds its driver plug-ins; a driver is named after its class without the "DBDriver" suffix, e.g. "PostgreSql".
 	/// </summary>
 	public static class DriverLocator
 	{
 		#region Class Member Declarations
-		private const string DriverAssemblyFilePattern = "BRINENOR.EldeRia.Pro.DBDrivers.*.dll";
 		private const string DriverClassSuffix = "DBDriver";
 		#endregion
 
@@ -26,17 +23,12 @@ namespace DesignerHost
 		/// <returns>per short driver name (case insensitive) the driver class</returns>
 		public static Dictionary<string, Type> FindDriverTypes()
 		{
+			var coreState = CoreStateSingleton.GetInstance();
+			coreState.Initialize(AppDomain.CurrentDomain.BaseDirectory, null, null, null);
 			var toReturn = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
-			var folder = AppDomain.CurrentDomain.BaseDirectory;
-			foreach(var file in Directory.GetFiles(folder, DriverAssemblyFilePattern).OrderBy(f => f, StringComparer.Ordinal))
+			foreach(var driver in coreState.DriverInstances)
 			{
-				foreach(var type in GetLoadableTypes(Assembly.LoadFrom(file)))
-				{
-					if(type.IsClass && !type.IsAbstract && typeof(DBDriverBase).IsAssignableFrom(type) && (type.GetConstructor(Type.EmptyTypes) != null))
-					{
-						toReturn[GetShortName(type)] = type;
-					}
-				}
+				toReturn[GetShortName(driver.GetType())] = driver.GetType();
 			}
 			return toReturn;
 		}
@@ -70,23 +62,6 @@ namespace DesignerHost
 			var name = driverType.Name;
 			return name.EndsWith(DriverClassSuffix, StringComparison.OrdinalIgnoreCase) && (name.Length > DriverClassSuffix.Length)
 						? name.Substring(0, name.Length - DriverClassSuffix.Length) : name;
-		}
-
-
-		/// <summary>
-		/// Gets the types of the assembly specified which can be loaded: a driver assembly whose provider isn't present still offers its
-		/// other types.
-		/// </summary>
-		private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
-		{
-			try
-			{
-				return assembly.GetTypes();
-			}
-			catch(ReflectionTypeLoadException ex)
-			{
-				return ex.Types.Where(t => t != null);
-			}
 		}
 	}
 }

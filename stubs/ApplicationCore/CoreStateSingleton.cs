@@ -128,5 +128,16 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 				return ex.Types.Where(t => t != null);
 			}
 		}
+
+
+		#region Class Property Declarations
+		/// <summary>
+		/// Gets the driver instances found by Initialize.
+		/// </summary>
+		public IEnumerable<DBDriverBase> DriverInstances
+		{
+			get { return this._driverInstances.Values; }
+		}
+		#endregion
 	}
 }
