@@ -1274,15 +1274,6 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 
 
 		/// <summary>
-		/// Gets the connection string key which holds the catalog to connect to. Empty if the database has no catalogs to switch between.
-		/// </summary>
-		protected string CatalogNameConnectionStringKey
-		{
-			get { return _catalogNameConnectionStringKey; }
-		}
-
-
-		/// <summary>
 		/// Gets the version string of the database server. Read from the database (by opening a connection) on first use after
 		/// construction or Reset.
 		/// </summary>
