@@ -150,13 +150,17 @@ namespace NorthwindExample
 
 		private static void UnitOfWorkScope()
 		{
-			Step("Unit of work: a DataScope with the orders of BERGS commits a changed order, a new order and a removed order (with its lines) in one transaction");
+			Step("Unit of work: a DataScope with the orders of BERGS commits a changed order, a new order with two lines and a removed order (with its lines) in one transaction");
 			CustomerOrdersScope scope = new CustomerOrdersScope();
 			scope.FetchData("BERGS");
 			Console.WriteLine("  fetched orders: {0}; lines of order 1: {1}", scope.Orders.Count, LinesOfOrder(1));
 			scope.Orders[1].ShipCity = "Malmö";
 			scope.Orders.Remove(scope.Orders[0]);
-			scope.Orders.Add(new OrdersEntity { CustomerId = "BERGS", ShipCity = "Uppsala", OrderDate = new DateTime(2024, 4, 2) });
+			OrdersEntity newOrder = new OrdersEntity { CustomerId = "BERGS", ShipCity = "Uppsala", OrderDate = new DateTime(2024, 4, 2) };
+			newOrder.OrderDetails.Add(new OrderDetailsEntity { Products = new ProductsEntity(3), UnitPrice = 7.25m, Quantity = 4 });
+			OrderDetailsEntity secondLine = new OrderDetailsEntity { ProductId = 6, UnitPrice = 18.4m, Quantity = 2 };
+			secondLine.Orders = newOrder;
+			scope.Orders.Add(newOrder);
 			bool committed = scope.CommitChanges(new Transaction(IsolationLevel.ReadCommitted, "OrdersOfBergs"));
 			OrdersCollection orders = new OrdersCollection();
 			orders.GetMulti(new FieldCompareValuePredicate(OrdersFields.CustomerId, ComparisonOperator.Equal, "BERGS"));
@@ -166,6 +170,14 @@ namespace NorthwindExample
 				shipCities += string.Format("{0}{1} {2}", (shipCities.Length > 0) ? ", " : string.Empty, order.OrderId, order.ShipCity);
 			}
 			Console.WriteLine("  committed: {0}; orders of BERGS now: {1}; lines of order 1: {2}", committed, shipCities, LinesOfOrder(1));
+			OrderDetailsCollection lines = new OrderDetailsCollection();
+			lines.GetMulti(new FieldCompareValuePredicate(OrderDetailsFields.OrderId, ComparisonOperator.Equal, newOrder.OrderId));
+			string savedLines = string.Empty;
+			foreach(OrderDetailsEntity line in lines)
+			{
+				savedLines += string.Format("{0}order {1}: {2} x product {3}", (savedLines.Length > 0) ? ", " : string.Empty, line.OrderId, line.Quantity, line.ProductId);
+			}
+			Console.WriteLine("  new order {0} got its lines with its new id: {1}", newOrder.OrderId, savedLines);
 		}
 
 

@@ -233,6 +233,32 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void DataScope_CommitsANewOrderBeforeItsLinesWhichGetItsNewId_OrRollsAllBack()
+		{
+			var scope = new CustomerOrdersScope();
+			scope.FetchData("HANSE");
+			var order = new OrdersEntity { CustomerId = "HANSE", ShipCity = "Kiel" };
+			order.OrderDetails.Add(new OrderDetailsEntity { Products = new ProductsEntity(1), Quantity = 3 });
+			var second = new OrderDetailsEntity { ProductId = 2, Quantity = 5 };
+			second.Orders = order;
+			scope.Orders.Add(order);
+
+			Assert.True(scope.CommitChanges(new Transaction(IsolationLevel.ReadCommitted, "NewOrder")));
+			Assert.Equal(8, order.OrderId);
+			Assert.Equal(8, second.OrderId);
+			Assert.Equal(2L, TestDatabase.Execute("SELECT COUNT(*) FROM [Order Details] WHERE OrderID = 8"));
+			Assert.Equal(8L, TestDatabase.Execute("SELECT SUM(Quantity) FROM [Order Details] WHERE OrderID = 8"));
+
+			// a line of an unknown product fails after the order was inserted: nothing of the new order stays.
+			var failing = new OrdersEntity { CustomerId = "HANSE", ShipCity = "Bremen" };
+			failing.OrderDetails.Add(new OrderDetailsEntity { ProductId = 99, Quantity = 1 });
+			scope.Orders.Add(failing);
+			Assert.Throws<ORMQueryExecutionException>(() => scope.CommitChanges(new Transaction(IsolationLevel.ReadCommitted, "Failing")));
+			Assert.Equal(0L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders WHERE ShipCity = 'Bremen'"));
+			Assert.Equal(0L, TestDatabase.Execute("SELECT COUNT(*) FROM [Order Details] WHERE ProductID = 99"));
+		}
+
+		[Fact]
 		public void ObjectGraphUtils_QueuesAnEntityAfterTheEntitiesItDependsOn_AndReportsTypesInACycle()
 		{
 			var order = new GraphOrder();

@@ -26,6 +26,7 @@ namespace Northwind.EntityClasses
 			public CategoriesEntityStaticMetaData()
 			{
 				SetEntityCoreInfo("CategoriesEntity", InheritanceHierarchyType.None, false, (int)EntityType.CategoriesEntity, typeof(CategoriesEntity), typeof(CategoriesEntityFactory), false);
+				AddNavigatorMetaData<CategoriesEntity, ProductsCollection>("Products", a => a._products, (a, b) => a._products = b, a => a.Products, () => new CategoriesRelations().ProductsEntityUsingCategoryId, typeof(ProductsEntity), (int)EntityType.ProductsEntity);
 			}
 		}
 
@@ -105,12 +106,95 @@ namespace Northwind.EntityClasses
 					if(!_alreadyFetchedProducts)
 					{
 						_products = new ProductsCollection();
+						_products.SetContainingEntityInfo(this, "Categories");
 						_alreadyFetchedProducts = true;
 					}
 					_products.Add((ProductsEntity)entity);
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
+		/// <summary>Sets the related entity specified as the related entity of the navigator specified: called by the related entity's navigator
+		/// and by the collection of a 1:n navigator when an entity is added to it.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		protected override void SetRelatedEntity(IEntityCore relatedEntity, string fieldName)
+		{
+			switch(fieldName)
+			{
+				case "Products":
+					if(!this.Products.Contains((ProductsEntity)relatedEntity))
+					{
+						this.Products.Add((ProductsEntity)relatedEntity);
+					}
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Unsets the related entity specified from the navigator specified.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		/// <param name="signalRelatedEntityManyToOne">if set to <c>true</c> the FK fields are reset as well.</param>
+		protected override void UnsetRelatedEntity(IEntityCore relatedEntity, string fieldName, bool signalRelatedEntityManyToOne)
+		{
+			switch(fieldName)
+			{
+				case "Products":
+					this.PerformRelatedEntityRemoval(_products, relatedEntity, signalRelatedEntityManyToOne);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Gets the related entities this entity depends on through a 1:1 relation.</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
+		{
+			return GetDependingRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the related entities of the m:1 navigators set (the entities this entity's FK fields refer to).</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return GetDependentRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the collections of the 1:n navigators read or filled so far.</summary>
+		/// <returns>the collections</returns>
+		protected override IEnumerable<IEntityCollectionCore> GetMemberEntityCollectionCoreInstances()
+		{
+			List<IEntityCollectionCore> toReturn = new List<IEntityCollectionCore>();
+			if(_products != null)
+			{
+				toReturn.Add(_products);
+			}
+			return toReturn;
+		}
+
+		/// <summary>Sets the 'already fetched' flag of the navigator specified; with resetFetchedData the related data is dropped as well.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="newValue">The new value of the flag.</param>
+		/// <param name="resetFetchedData">if set to <c>true</c> the related data is dropped.</param>
+		protected override void SetAlreadyFetchedValueForNavigator(string navigator, bool newValue, bool resetFetchedData = false)
+		{
+			switch(navigator)
+			{
+				case "Products":
+					_alreadyFetchedProducts = newValue;
+					if(resetFetchedData)
+					{
+						_products = null;
+					}
+					break;
+				default:
+					base.SetAlreadyFetchedValueForNavigator(navigator, newValue, resetFetchedData);
 					break;
 			}
 		}
@@ -179,6 +263,7 @@ namespace Northwind.EntityClasses
 				{
 					_alreadyFetchedProducts = true;
 					_products = new ProductsCollection();
+					_products.SetContainingEntityInfo(this, "Categories");
 					if(!this.IsNew)
 					{
 						_products.Transaction = this.Transaction;

@@ -27,6 +27,8 @@ namespace Northwind.EntityClasses
 			public CustomerCustomerDemoEntityStaticMetaData()
 			{
 				SetEntityCoreInfo("CustomerCustomerDemoEntity", InheritanceHierarchyType.None, false, (int)EntityType.CustomerCustomerDemoEntity, typeof(CustomerCustomerDemoEntity), typeof(CustomerCustomerDemoEntityFactory), false);
+				AddNavigatorMetaData<CustomerCustomerDemoEntity, CustomersEntity>("Customers", "CustomerCustomerDemo", (a, b) => a._customers = b, a => a._customers, (a, b) => a.Customers = b, new CustomerCustomerDemoRelations().CustomersEntityUsingCustomerId, () => new CustomerCustomerDemoRelations().CustomersEntityUsingCustomerId, null, new int[] { (int)CustomerCustomerDemoFieldIndex.CustomerId }, null, false, (int)EntityType.CustomersEntity);
+				AddNavigatorMetaData<CustomerCustomerDemoEntity, CustomerDemographicsEntity>("CustomerDemographics", "CustomerCustomerDemo", (a, b) => a._customerDemographics = b, a => a._customerDemographics, (a, b) => a.CustomerDemographics = b, new CustomerCustomerDemoRelations().CustomerDemographicsEntityUsingCustomerTypeId, () => new CustomerCustomerDemoRelations().CustomerDemographicsEntityUsingCustomerTypeId, null, new int[] { (int)CustomerCustomerDemoFieldIndex.CustomerTypeId }, null, false, (int)EntityType.CustomerDemographicsEntity);
 			}
 		}
 
@@ -120,6 +122,86 @@ namespace Northwind.EntityClasses
 			}
 		}
 
+		/// <summary>Sets the related entity specified as the related entity of the navigator specified: called by the related entity's navigator
+		/// and by the collection of a 1:n navigator when an entity is added to it.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		protected override void SetRelatedEntity(IEntityCore relatedEntity, string fieldName)
+		{
+			switch(fieldName)
+			{
+				case "Customers":
+					SetupSync("Customers", (CustomersEntity)relatedEntity);
+					break;
+				case "CustomerDemographics":
+					SetupSync("CustomerDemographics", (CustomerDemographicsEntity)relatedEntity);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Unsets the related entity specified from the navigator specified.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		/// <param name="signalRelatedEntityManyToOne">if set to <c>true</c> the FK fields are reset as well.</param>
+		protected override void UnsetRelatedEntity(IEntityCore relatedEntity, string fieldName, bool signalRelatedEntityManyToOne)
+		{
+			switch(fieldName)
+			{
+				case "Customers":
+					DesetupSync("Customers", false, signalRelatedEntityManyToOne);
+					break;
+				case "CustomerDemographics":
+					DesetupSync("CustomerDemographics", false, signalRelatedEntityManyToOne);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Gets the related entities this entity depends on through a 1:1 relation.</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
+		{
+			return GetDependingRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the related entities of the m:1 navigators set (the entities this entity's FK fields refer to).</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return GetDependentRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Sets the 'already fetched' flag of the navigator specified; with resetFetchedData the related data is dropped as well.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="newValue">The new value of the flag.</param>
+		/// <param name="resetFetchedData">if set to <c>true</c> the related data is dropped.</param>
+		protected override void SetAlreadyFetchedValueForNavigator(string navigator, bool newValue, bool resetFetchedData = false)
+		{
+			switch(navigator)
+			{
+				case "Customers":
+					_alreadyFetchedCustomers = newValue;
+					if(resetFetchedData)
+					{
+						_customers = null;
+					}
+					break;
+				case "CustomerDemographics":
+					_alreadyFetchedCustomerDemographics = newValue;
+					if(resetFetchedData)
+					{
+						_customerDemographics = null;
+					}
+					break;
+				default:
+					base.SetAlreadyFetchedValueForNavigator(navigator, newValue, resetFetchedData);
+					break;
+			}
+		}
+
 		#region Class Property Declarations
 		/// <summary>Gets the relations of this entity with its related entities, one per navigator (MappedFieldName is the navigator).</summary>
 		/// <returns>the relations</returns>
@@ -154,7 +236,7 @@ namespace Northwind.EntityClasses
 			set { SetValue((int)CustomerCustomerDemoFieldIndex.CustomerTypeId, value, true); }
 		}
 
-		/// <summary>Gets the CustomersEntity this entity refers to over CustomerId (m:1, navigator 'Customers'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the CustomersEntity this entity refers to over CustomerId (m:1, navigator 'Customers'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when CustomerId is null or no such row exists.</summary>
 		public virtual CustomersEntity Customers
 		{
@@ -172,9 +254,10 @@ namespace Northwind.EntityClasses
 				}
 				return _customers;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "Customers"); }
 		}
 
-		/// <summary>Gets the CustomerDemographicsEntity this entity refers to over CustomerTypeId (m:1, navigator 'CustomerDemographics'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the CustomerDemographicsEntity this entity refers to over CustomerTypeId (m:1, navigator 'CustomerDemographics'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when CustomerTypeId is null or no such row exists.</summary>
 		public virtual CustomerDemographicsEntity CustomerDemographics
 		{
@@ -192,6 +275,7 @@ namespace Northwind.EntityClasses
 				}
 				return _customerDemographics;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "CustomerDemographics"); }
 		}
 		#endregion
 	}

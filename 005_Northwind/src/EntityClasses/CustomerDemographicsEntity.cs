@@ -26,6 +26,7 @@ namespace Northwind.EntityClasses
 			public CustomerDemographicsEntityStaticMetaData()
 			{
 				SetEntityCoreInfo("CustomerDemographicsEntity", InheritanceHierarchyType.None, false, (int)EntityType.CustomerDemographicsEntity, typeof(CustomerDemographicsEntity), typeof(CustomerDemographicsEntityFactory), false);
+				AddNavigatorMetaData<CustomerDemographicsEntity, CustomerCustomerDemoCollection>("CustomerCustomerDemo", a => a._customerCustomerDemo, (a, b) => a._customerCustomerDemo = b, a => a.CustomerCustomerDemo, () => new CustomerDemographicsRelations().CustomerCustomerDemoEntityUsingCustomerTypeId, typeof(CustomerCustomerDemoEntity), (int)EntityType.CustomerCustomerDemoEntity);
 			}
 		}
 
@@ -105,12 +106,95 @@ namespace Northwind.EntityClasses
 					if(!_alreadyFetchedCustomerCustomerDemo)
 					{
 						_customerCustomerDemo = new CustomerCustomerDemoCollection();
+						_customerCustomerDemo.SetContainingEntityInfo(this, "CustomerDemographics");
 						_alreadyFetchedCustomerCustomerDemo = true;
 					}
 					_customerCustomerDemo.Add((CustomerCustomerDemoEntity)entity);
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
+		/// <summary>Sets the related entity specified as the related entity of the navigator specified: called by the related entity's navigator
+		/// and by the collection of a 1:n navigator when an entity is added to it.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		protected override void SetRelatedEntity(IEntityCore relatedEntity, string fieldName)
+		{
+			switch(fieldName)
+			{
+				case "CustomerCustomerDemo":
+					if(!this.CustomerCustomerDemo.Contains((CustomerCustomerDemoEntity)relatedEntity))
+					{
+						this.CustomerCustomerDemo.Add((CustomerCustomerDemoEntity)relatedEntity);
+					}
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Unsets the related entity specified from the navigator specified.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		/// <param name="signalRelatedEntityManyToOne">if set to <c>true</c> the FK fields are reset as well.</param>
+		protected override void UnsetRelatedEntity(IEntityCore relatedEntity, string fieldName, bool signalRelatedEntityManyToOne)
+		{
+			switch(fieldName)
+			{
+				case "CustomerCustomerDemo":
+					this.PerformRelatedEntityRemoval(_customerCustomerDemo, relatedEntity, signalRelatedEntityManyToOne);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Gets the related entities this entity depends on through a 1:1 relation.</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
+		{
+			return GetDependingRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the related entities of the m:1 navigators set (the entities this entity's FK fields refer to).</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return GetDependentRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the collections of the 1:n navigators read or filled so far.</summary>
+		/// <returns>the collections</returns>
+		protected override IEnumerable<IEntityCollectionCore> GetMemberEntityCollectionCoreInstances()
+		{
+			List<IEntityCollectionCore> toReturn = new List<IEntityCollectionCore>();
+			if(_customerCustomerDemo != null)
+			{
+				toReturn.Add(_customerCustomerDemo);
+			}
+			return toReturn;
+		}
+
+		/// <summary>Sets the 'already fetched' flag of the navigator specified; with resetFetchedData the related data is dropped as well.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="newValue">The new value of the flag.</param>
+		/// <param name="resetFetchedData">if set to <c>true</c> the related data is dropped.</param>
+		protected override void SetAlreadyFetchedValueForNavigator(string navigator, bool newValue, bool resetFetchedData = false)
+		{
+			switch(navigator)
+			{
+				case "CustomerCustomerDemo":
+					_alreadyFetchedCustomerCustomerDemo = newValue;
+					if(resetFetchedData)
+					{
+						_customerCustomerDemo = null;
+					}
+					break;
+				default:
+					base.SetAlreadyFetchedValueForNavigator(navigator, newValue, resetFetchedData);
 					break;
 			}
 		}
@@ -159,6 +243,7 @@ namespace Northwind.EntityClasses
 				{
 					_alreadyFetchedCustomerCustomerDemo = true;
 					_customerCustomerDemo = new CustomerCustomerDemoCollection();
+					_customerCustomerDemo.SetContainingEntityInfo(this, "CustomerDemographics");
 					if(!this.IsNew)
 					{
 						_customerCustomerDemo.Transaction = this.Transaction;

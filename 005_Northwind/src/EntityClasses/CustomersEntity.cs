@@ -28,6 +28,8 @@ namespace Northwind.EntityClasses
 			public CustomersEntityStaticMetaData()
 			{
 				SetEntityCoreInfo("CustomersEntity", InheritanceHierarchyType.None, false, (int)EntityType.CustomersEntity, typeof(CustomersEntity), typeof(CustomersEntityFactory), false);
+				AddNavigatorMetaData<CustomersEntity, CustomerCustomerDemoCollection>("CustomerCustomerDemo", a => a._customerCustomerDemo, (a, b) => a._customerCustomerDemo = b, a => a.CustomerCustomerDemo, () => new CustomersRelations().CustomerCustomerDemoEntityUsingCustomerId, typeof(CustomerCustomerDemoEntity), (int)EntityType.CustomerCustomerDemoEntity);
+				AddNavigatorMetaData<CustomersEntity, OrdersCollection>("Orders", a => a._orders, (a, b) => a._orders = b, a => a.Orders, () => new CustomersRelations().OrdersEntityUsingCustomerId, typeof(OrdersEntity), (int)EntityType.OrdersEntity);
 			}
 		}
 
@@ -107,6 +109,7 @@ namespace Northwind.EntityClasses
 					if(!_alreadyFetchedCustomerCustomerDemo)
 					{
 						_customerCustomerDemo = new CustomerCustomerDemoCollection();
+						_customerCustomerDemo.SetContainingEntityInfo(this, "Customers");
 						_alreadyFetchedCustomerCustomerDemo = true;
 					}
 					_customerCustomerDemo.Add((CustomerCustomerDemoEntity)entity);
@@ -115,12 +118,115 @@ namespace Northwind.EntityClasses
 					if(!_alreadyFetchedOrders)
 					{
 						_orders = new OrdersCollection();
+						_orders.SetContainingEntityInfo(this, "Customers");
 						_alreadyFetchedOrders = true;
 					}
 					_orders.Add((OrdersEntity)entity);
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
+		/// <summary>Sets the related entity specified as the related entity of the navigator specified: called by the related entity's navigator
+		/// and by the collection of a 1:n navigator when an entity is added to it.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		protected override void SetRelatedEntity(IEntityCore relatedEntity, string fieldName)
+		{
+			switch(fieldName)
+			{
+				case "CustomerCustomerDemo":
+					if(!this.CustomerCustomerDemo.Contains((CustomerCustomerDemoEntity)relatedEntity))
+					{
+						this.CustomerCustomerDemo.Add((CustomerCustomerDemoEntity)relatedEntity);
+					}
+					break;
+				case "Orders":
+					if(!this.Orders.Contains((OrdersEntity)relatedEntity))
+					{
+						this.Orders.Add((OrdersEntity)relatedEntity);
+					}
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Unsets the related entity specified from the navigator specified.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		/// <param name="signalRelatedEntityManyToOne">if set to <c>true</c> the FK fields are reset as well.</param>
+		protected override void UnsetRelatedEntity(IEntityCore relatedEntity, string fieldName, bool signalRelatedEntityManyToOne)
+		{
+			switch(fieldName)
+			{
+				case "CustomerCustomerDemo":
+					this.PerformRelatedEntityRemoval(_customerCustomerDemo, relatedEntity, signalRelatedEntityManyToOne);
+					break;
+				case "Orders":
+					this.PerformRelatedEntityRemoval(_orders, relatedEntity, signalRelatedEntityManyToOne);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Gets the related entities this entity depends on through a 1:1 relation.</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
+		{
+			return GetDependingRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the related entities of the m:1 navigators set (the entities this entity's FK fields refer to).</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return GetDependentRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the collections of the 1:n navigators read or filled so far.</summary>
+		/// <returns>the collections</returns>
+		protected override IEnumerable<IEntityCollectionCore> GetMemberEntityCollectionCoreInstances()
+		{
+			List<IEntityCollectionCore> toReturn = new List<IEntityCollectionCore>();
+			if(_customerCustomerDemo != null)
+			{
+				toReturn.Add(_customerCustomerDemo);
+			}
+			if(_orders != null)
+			{
+				toReturn.Add(_orders);
+			}
+			return toReturn;
+		}
+
+		/// <summary>Sets the 'already fetched' flag of the navigator specified; with resetFetchedData the related data is dropped as well.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="newValue">The new value of the flag.</param>
+		/// <param name="resetFetchedData">if set to <c>true</c> the related data is dropped.</param>
+		protected override void SetAlreadyFetchedValueForNavigator(string navigator, bool newValue, bool resetFetchedData = false)
+		{
+			switch(navigator)
+			{
+				case "CustomerCustomerDemo":
+					_alreadyFetchedCustomerCustomerDemo = newValue;
+					if(resetFetchedData)
+					{
+						_customerCustomerDemo = null;
+					}
+					break;
+				case "Orders":
+					_alreadyFetchedOrders = newValue;
+					if(resetFetchedData)
+					{
+						_orders = null;
+					}
+					break;
+				default:
+					base.SetAlreadyFetchedValueForNavigator(navigator, newValue, resetFetchedData);
 					break;
 			}
 		}
@@ -269,6 +375,7 @@ namespace Northwind.EntityClasses
 				{
 					_alreadyFetchedCustomerCustomerDemo = true;
 					_customerCustomerDemo = new CustomerCustomerDemoCollection();
+					_customerCustomerDemo.SetContainingEntityInfo(this, "Customers");
 					if(!this.IsNew)
 					{
 						_customerCustomerDemo.Transaction = this.Transaction;
@@ -289,6 +396,7 @@ namespace Northwind.EntityClasses
 				{
 					_alreadyFetchedOrders = true;
 					_orders = new OrdersCollection();
+					_orders.SetContainingEntityInfo(this, "Customers");
 					if(!this.IsNew)
 					{
 						_orders.Transaction = this.Transaction;

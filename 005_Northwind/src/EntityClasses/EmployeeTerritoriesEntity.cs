@@ -27,6 +27,8 @@ namespace Northwind.EntityClasses
 			public EmployeeTerritoriesEntityStaticMetaData()
 			{
 				SetEntityCoreInfo("EmployeeTerritoriesEntity", InheritanceHierarchyType.None, false, (int)EntityType.EmployeeTerritoriesEntity, typeof(EmployeeTerritoriesEntity), typeof(EmployeeTerritoriesEntityFactory), false);
+				AddNavigatorMetaData<EmployeeTerritoriesEntity, EmployeesEntity>("Employees", "EmployeeTerritories", (a, b) => a._employees = b, a => a._employees, (a, b) => a.Employees = b, new EmployeeTerritoriesRelations().EmployeesEntityUsingEmployeeId, () => new EmployeeTerritoriesRelations().EmployeesEntityUsingEmployeeId, null, new int[] { (int)EmployeeTerritoriesFieldIndex.EmployeeId }, null, false, (int)EntityType.EmployeesEntity);
+				AddNavigatorMetaData<EmployeeTerritoriesEntity, TerritoriesEntity>("Territories", "EmployeeTerritories", (a, b) => a._territories = b, a => a._territories, (a, b) => a.Territories = b, new EmployeeTerritoriesRelations().TerritoriesEntityUsingTerritoryId, () => new EmployeeTerritoriesRelations().TerritoriesEntityUsingTerritoryId, null, new int[] { (int)EmployeeTerritoriesFieldIndex.TerritoryId }, null, false, (int)EntityType.TerritoriesEntity);
 			}
 		}
 
@@ -120,6 +122,86 @@ namespace Northwind.EntityClasses
 			}
 		}
 
+		/// <summary>Sets the related entity specified as the related entity of the navigator specified: called by the related entity's navigator
+		/// and by the collection of a 1:n navigator when an entity is added to it.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		protected override void SetRelatedEntity(IEntityCore relatedEntity, string fieldName)
+		{
+			switch(fieldName)
+			{
+				case "Employees":
+					SetupSync("Employees", (EmployeesEntity)relatedEntity);
+					break;
+				case "Territories":
+					SetupSync("Territories", (TerritoriesEntity)relatedEntity);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Unsets the related entity specified from the navigator specified.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		/// <param name="signalRelatedEntityManyToOne">if set to <c>true</c> the FK fields are reset as well.</param>
+		protected override void UnsetRelatedEntity(IEntityCore relatedEntity, string fieldName, bool signalRelatedEntityManyToOne)
+		{
+			switch(fieldName)
+			{
+				case "Employees":
+					DesetupSync("Employees", false, signalRelatedEntityManyToOne);
+					break;
+				case "Territories":
+					DesetupSync("Territories", false, signalRelatedEntityManyToOne);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Gets the related entities this entity depends on through a 1:1 relation.</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
+		{
+			return GetDependingRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the related entities of the m:1 navigators set (the entities this entity's FK fields refer to).</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return GetDependentRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Sets the 'already fetched' flag of the navigator specified; with resetFetchedData the related data is dropped as well.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="newValue">The new value of the flag.</param>
+		/// <param name="resetFetchedData">if set to <c>true</c> the related data is dropped.</param>
+		protected override void SetAlreadyFetchedValueForNavigator(string navigator, bool newValue, bool resetFetchedData = false)
+		{
+			switch(navigator)
+			{
+				case "Employees":
+					_alreadyFetchedEmployees = newValue;
+					if(resetFetchedData)
+					{
+						_employees = null;
+					}
+					break;
+				case "Territories":
+					_alreadyFetchedTerritories = newValue;
+					if(resetFetchedData)
+					{
+						_territories = null;
+					}
+					break;
+				default:
+					base.SetAlreadyFetchedValueForNavigator(navigator, newValue, resetFetchedData);
+					break;
+			}
+		}
+
 		#region Class Property Declarations
 		/// <summary>Gets the relations of this entity with its related entities, one per navigator (MappedFieldName is the navigator).</summary>
 		/// <returns>the relations</returns>
@@ -154,7 +236,7 @@ namespace Northwind.EntityClasses
 			set { SetValue((int)EmployeeTerritoriesFieldIndex.TerritoryId, value, true); }
 		}
 
-		/// <summary>Gets the EmployeesEntity this entity refers to over EmployeeId (m:1, navigator 'Employees'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the EmployeesEntity this entity refers to over EmployeeId (m:1, navigator 'Employees'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when EmployeeId is null or no such row exists.</summary>
 		public virtual EmployeesEntity Employees
 		{
@@ -172,9 +254,10 @@ namespace Northwind.EntityClasses
 				}
 				return _employees;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "Employees"); }
 		}
 
-		/// <summary>Gets the TerritoriesEntity this entity refers to over TerritoryId (m:1, navigator 'Territories'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the TerritoriesEntity this entity refers to over TerritoryId (m:1, navigator 'Territories'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when TerritoryId is null or no such row exists.</summary>
 		public virtual TerritoriesEntity Territories
 		{
@@ -192,6 +275,7 @@ namespace Northwind.EntityClasses
 				}
 				return _territories;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "Territories"); }
 		}
 		#endregion
 	}

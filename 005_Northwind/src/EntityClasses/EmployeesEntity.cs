@@ -32,6 +32,10 @@ namespace Northwind.EntityClasses
 			public EmployeesEntityStaticMetaData()
 			{
 				SetEntityCoreInfo("EmployeesEntity", InheritanceHierarchyType.None, false, (int)EntityType.EmployeesEntity, typeof(EmployeesEntity), typeof(EmployeesEntityFactory), false);
+				AddNavigatorMetaData<EmployeesEntity, EmployeesEntity>("ReportsToEmployee", "Employees", (a, b) => a._reportsToEmployee = b, a => a._reportsToEmployee, (a, b) => a.ReportsToEmployee = b, new EmployeesRelations().EmployeesEntityUsingEmployeeIdReportsTo, () => new EmployeesRelations().EmployeesEntityUsingEmployeeIdReportsTo, null, new int[] { (int)EmployeesFieldIndex.ReportsTo }, null, false, (int)EntityType.EmployeesEntity);
+				AddNavigatorMetaData<EmployeesEntity, OrdersCollection>("Orders", a => a._orders, (a, b) => a._orders = b, a => a.Orders, () => new EmployeesRelations().OrdersEntityUsingEmployeeId, typeof(OrdersEntity), (int)EntityType.OrdersEntity);
+				AddNavigatorMetaData<EmployeesEntity, EmployeeTerritoriesCollection>("EmployeeTerritories", a => a._employeeTerritories, (a, b) => a._employeeTerritories = b, a => a.EmployeeTerritories, () => new EmployeesRelations().EmployeeTerritoriesEntityUsingEmployeeId, typeof(EmployeeTerritoriesEntity), (int)EntityType.EmployeeTerritoriesEntity);
+				AddNavigatorMetaData<EmployeesEntity, EmployeesCollection>("Employees", a => a._employees, (a, b) => a._employees = b, a => a.Employees, () => new EmployeesRelations().EmployeesEntityUsingReportsTo, typeof(EmployeesEntity), (int)EntityType.EmployeesEntity);
 			}
 		}
 
@@ -111,6 +115,7 @@ namespace Northwind.EntityClasses
 					if(!_alreadyFetchedOrders)
 					{
 						_orders = new OrdersCollection();
+						_orders.SetContainingEntityInfo(this, "Employees");
 						_alreadyFetchedOrders = true;
 					}
 					_orders.Add((OrdersEntity)entity);
@@ -119,6 +124,7 @@ namespace Northwind.EntityClasses
 					if(!_alreadyFetchedEmployeeTerritories)
 					{
 						_employeeTerritories = new EmployeeTerritoriesCollection();
+						_employeeTerritories.SetContainingEntityInfo(this, "Employees");
 						_alreadyFetchedEmployeeTerritories = true;
 					}
 					_employeeTerritories.Add((EmployeeTerritoriesEntity)entity);
@@ -127,6 +133,7 @@ namespace Northwind.EntityClasses
 					if(!_alreadyFetchedEmployees)
 					{
 						_employees = new EmployeesCollection();
+						_employees.SetContainingEntityInfo(this, "ReportsToEmployee");
 						_alreadyFetchedEmployees = true;
 					}
 					_employees.Add((EmployeesEntity)entity);
@@ -137,6 +144,141 @@ namespace Northwind.EntityClasses
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
+		/// <summary>Sets the related entity specified as the related entity of the navigator specified: called by the related entity's navigator
+		/// and by the collection of a 1:n navigator when an entity is added to it.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		protected override void SetRelatedEntity(IEntityCore relatedEntity, string fieldName)
+		{
+			switch(fieldName)
+			{
+				case "ReportsToEmployee":
+					SetupSync("ReportsToEmployee", (EmployeesEntity)relatedEntity);
+					break;
+				case "Orders":
+					if(!this.Orders.Contains((OrdersEntity)relatedEntity))
+					{
+						this.Orders.Add((OrdersEntity)relatedEntity);
+					}
+					break;
+				case "EmployeeTerritories":
+					if(!this.EmployeeTerritories.Contains((EmployeeTerritoriesEntity)relatedEntity))
+					{
+						this.EmployeeTerritories.Add((EmployeeTerritoriesEntity)relatedEntity);
+					}
+					break;
+				case "Employees":
+					if(!this.Employees.Contains((EmployeesEntity)relatedEntity))
+					{
+						this.Employees.Add((EmployeesEntity)relatedEntity);
+					}
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Unsets the related entity specified from the navigator specified.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		/// <param name="signalRelatedEntityManyToOne">if set to <c>true</c> the FK fields are reset as well.</param>
+		protected override void UnsetRelatedEntity(IEntityCore relatedEntity, string fieldName, bool signalRelatedEntityManyToOne)
+		{
+			switch(fieldName)
+			{
+				case "ReportsToEmployee":
+					DesetupSync("ReportsToEmployee", false, signalRelatedEntityManyToOne);
+					break;
+				case "Orders":
+					this.PerformRelatedEntityRemoval(_orders, relatedEntity, signalRelatedEntityManyToOne);
+					break;
+				case "EmployeeTerritories":
+					this.PerformRelatedEntityRemoval(_employeeTerritories, relatedEntity, signalRelatedEntityManyToOne);
+					break;
+				case "Employees":
+					this.PerformRelatedEntityRemoval(_employees, relatedEntity, signalRelatedEntityManyToOne);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Gets the related entities this entity depends on through a 1:1 relation.</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
+		{
+			return GetDependingRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the related entities of the m:1 navigators set (the entities this entity's FK fields refer to).</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return GetDependentRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the collections of the 1:n navigators read or filled so far.</summary>
+		/// <returns>the collections</returns>
+		protected override IEnumerable<IEntityCollectionCore> GetMemberEntityCollectionCoreInstances()
+		{
+			List<IEntityCollectionCore> toReturn = new List<IEntityCollectionCore>();
+			if(_orders != null)
+			{
+				toReturn.Add(_orders);
+			}
+			if(_employeeTerritories != null)
+			{
+				toReturn.Add(_employeeTerritories);
+			}
+			if(_employees != null)
+			{
+				toReturn.Add(_employees);
+			}
+			return toReturn;
+		}
+
+		/// <summary>Sets the 'already fetched' flag of the navigator specified; with resetFetchedData the related data is dropped as well.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="newValue">The new value of the flag.</param>
+		/// <param name="resetFetchedData">if set to <c>true</c> the related data is dropped.</param>
+		protected override void SetAlreadyFetchedValueForNavigator(string navigator, bool newValue, bool resetFetchedData = false)
+		{
+			switch(navigator)
+			{
+				case "ReportsToEmployee":
+					_alreadyFetchedReportsToEmployee = newValue;
+					if(resetFetchedData)
+					{
+						_reportsToEmployee = null;
+					}
+					break;
+				case "Orders":
+					_alreadyFetchedOrders = newValue;
+					if(resetFetchedData)
+					{
+						_orders = null;
+					}
+					break;
+				case "EmployeeTerritories":
+					_alreadyFetchedEmployeeTerritories = newValue;
+					if(resetFetchedData)
+					{
+						_employeeTerritories = null;
+					}
+					break;
+				case "Employees":
+					_alreadyFetchedEmployees = newValue;
+					if(resetFetchedData)
+					{
+						_employees = null;
+					}
+					break;
+				default:
+					base.SetAlreadyFetchedValueForNavigator(navigator, newValue, resetFetchedData);
 					break;
 			}
 		}
@@ -345,6 +487,7 @@ namespace Northwind.EntityClasses
 				{
 					_alreadyFetchedOrders = true;
 					_orders = new OrdersCollection();
+					_orders.SetContainingEntityInfo(this, "Employees");
 					if(!this.IsNew)
 					{
 						_orders.Transaction = this.Transaction;
@@ -365,6 +508,7 @@ namespace Northwind.EntityClasses
 				{
 					_alreadyFetchedEmployeeTerritories = true;
 					_employeeTerritories = new EmployeeTerritoriesCollection();
+					_employeeTerritories.SetContainingEntityInfo(this, "Employees");
 					if(!this.IsNew)
 					{
 						_employeeTerritories.Transaction = this.Transaction;
@@ -385,6 +529,7 @@ namespace Northwind.EntityClasses
 				{
 					_alreadyFetchedEmployees = true;
 					_employees = new EmployeesCollection();
+					_employees.SetContainingEntityInfo(this, "ReportsToEmployee");
 					if(!this.IsNew)
 					{
 						_employees.Transaction = this.Transaction;
@@ -395,7 +540,7 @@ namespace Northwind.EntityClasses
 			}
 		}
 
-		/// <summary>Gets the EmployeesEntity this entity refers to over ReportsTo (m:1, navigator 'ReportsToEmployee'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the EmployeesEntity this entity refers to over ReportsTo (m:1, navigator 'ReportsToEmployee'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when ReportsTo is null or no such row exists.</summary>
 		public virtual EmployeesEntity ReportsToEmployee
 		{
@@ -413,6 +558,7 @@ namespace Northwind.EntityClasses
 				}
 				return _reportsToEmployee;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "ReportsToEmployee"); }
 		}
 		#endregion
 	}

@@ -27,6 +27,8 @@ namespace Northwind.EntityClasses
 			public OrderDetailsEntityStaticMetaData()
 			{
 				SetEntityCoreInfo("OrderDetailsEntity", InheritanceHierarchyType.None, false, (int)EntityType.OrderDetailsEntity, typeof(OrderDetailsEntity), typeof(OrderDetailsEntityFactory), false);
+				AddNavigatorMetaData<OrderDetailsEntity, OrdersEntity>("Orders", "OrderDetails", (a, b) => a._orders = b, a => a._orders, (a, b) => a.Orders = b, new OrderDetailsRelations().OrdersEntityUsingOrderId, () => new OrderDetailsRelations().OrdersEntityUsingOrderId, null, new int[] { (int)OrderDetailsFieldIndex.OrderId }, null, false, (int)EntityType.OrdersEntity);
+				AddNavigatorMetaData<OrderDetailsEntity, ProductsEntity>("Products", "OrderDetails", (a, b) => a._products = b, a => a._products, (a, b) => a.Products = b, new OrderDetailsRelations().ProductsEntityUsingProductId, () => new OrderDetailsRelations().ProductsEntityUsingProductId, null, new int[] { (int)OrderDetailsFieldIndex.ProductId }, null, false, (int)EntityType.ProductsEntity);
 			}
 		}
 
@@ -120,6 +122,86 @@ namespace Northwind.EntityClasses
 			}
 		}
 
+		/// <summary>Sets the related entity specified as the related entity of the navigator specified: called by the related entity's navigator
+		/// and by the collection of a 1:n navigator when an entity is added to it.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		protected override void SetRelatedEntity(IEntityCore relatedEntity, string fieldName)
+		{
+			switch(fieldName)
+			{
+				case "Orders":
+					SetupSync("Orders", (OrdersEntity)relatedEntity);
+					break;
+				case "Products":
+					SetupSync("Products", (ProductsEntity)relatedEntity);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Unsets the related entity specified from the navigator specified.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		/// <param name="signalRelatedEntityManyToOne">if set to <c>true</c> the FK fields are reset as well.</param>
+		protected override void UnsetRelatedEntity(IEntityCore relatedEntity, string fieldName, bool signalRelatedEntityManyToOne)
+		{
+			switch(fieldName)
+			{
+				case "Orders":
+					DesetupSync("Orders", false, signalRelatedEntityManyToOne);
+					break;
+				case "Products":
+					DesetupSync("Products", false, signalRelatedEntityManyToOne);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Gets the related entities this entity depends on through a 1:1 relation.</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
+		{
+			return GetDependingRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the related entities of the m:1 navigators set (the entities this entity's FK fields refer to).</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return GetDependentRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Sets the 'already fetched' flag of the navigator specified; with resetFetchedData the related data is dropped as well.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="newValue">The new value of the flag.</param>
+		/// <param name="resetFetchedData">if set to <c>true</c> the related data is dropped.</param>
+		protected override void SetAlreadyFetchedValueForNavigator(string navigator, bool newValue, bool resetFetchedData = false)
+		{
+			switch(navigator)
+			{
+				case "Orders":
+					_alreadyFetchedOrders = newValue;
+					if(resetFetchedData)
+					{
+						_orders = null;
+					}
+					break;
+				case "Products":
+					_alreadyFetchedProducts = newValue;
+					if(resetFetchedData)
+					{
+						_products = null;
+					}
+					break;
+				default:
+					base.SetAlreadyFetchedValueForNavigator(navigator, newValue, resetFetchedData);
+					break;
+			}
+		}
+
 		#region Class Property Declarations
 		/// <summary>Gets the relations of this entity with its related entities, one per navigator (MappedFieldName is the navigator).</summary>
 		/// <returns>the relations</returns>
@@ -184,7 +266,7 @@ namespace Northwind.EntityClasses
 			set { SetValue((int)OrderDetailsFieldIndex.Discount, value, true); }
 		}
 
-		/// <summary>Gets the OrdersEntity this entity refers to over OrderId (m:1, navigator 'Orders'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the OrdersEntity this entity refers to over OrderId (m:1, navigator 'Orders'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when OrderId is null or no such row exists.</summary>
 		public virtual OrdersEntity Orders
 		{
@@ -202,9 +284,10 @@ namespace Northwind.EntityClasses
 				}
 				return _orders;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "Orders"); }
 		}
 
-		/// <summary>Gets the ProductsEntity this entity refers to over ProductId (m:1, navigator 'Products'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the ProductsEntity this entity refers to over ProductId (m:1, navigator 'Products'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when ProductId is null or no such row exists.</summary>
 		public virtual ProductsEntity Products
 		{
@@ -222,6 +305,7 @@ namespace Northwind.EntityClasses
 				}
 				return _products;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "Products"); }
 		}
 		#endregion
 	}

@@ -32,6 +32,10 @@ namespace Northwind.EntityClasses
 			public OrdersEntityStaticMetaData()
 			{
 				SetEntityCoreInfo("OrdersEntity", InheritanceHierarchyType.None, false, (int)EntityType.OrdersEntity, typeof(OrdersEntity), typeof(OrdersEntityFactory), false);
+				AddNavigatorMetaData<OrdersEntity, CustomersEntity>("Customers", "Orders", (a, b) => a._customers = b, a => a._customers, (a, b) => a.Customers = b, new OrdersRelations().CustomersEntityUsingCustomerId, () => new OrdersRelations().CustomersEntityUsingCustomerId, null, new int[] { (int)OrdersFieldIndex.CustomerId }, null, false, (int)EntityType.CustomersEntity);
+				AddNavigatorMetaData<OrdersEntity, EmployeesEntity>("Employees", "Orders", (a, b) => a._employees = b, a => a._employees, (a, b) => a.Employees = b, new OrdersRelations().EmployeesEntityUsingEmployeeId, () => new OrdersRelations().EmployeesEntityUsingEmployeeId, null, new int[] { (int)OrdersFieldIndex.EmployeeId }, null, false, (int)EntityType.EmployeesEntity);
+				AddNavigatorMetaData<OrdersEntity, ShippersEntity>("Shippers", "Orders", (a, b) => a._shippers = b, a => a._shippers, (a, b) => a.Shippers = b, new OrdersRelations().ShippersEntityUsingShipVia, () => new OrdersRelations().ShippersEntityUsingShipVia, null, new int[] { (int)OrdersFieldIndex.ShipVia }, null, false, (int)EntityType.ShippersEntity);
+				AddNavigatorMetaData<OrdersEntity, OrderDetailsCollection>("OrderDetails", a => a._orderDetails, (a, b) => a._orderDetails = b, a => a.OrderDetails, () => new OrdersRelations().OrderDetailsEntityUsingOrderId, typeof(OrderDetailsEntity), (int)EntityType.OrderDetailsEntity);
 			}
 		}
 
@@ -119,6 +123,7 @@ namespace Northwind.EntityClasses
 					if(!_alreadyFetchedOrderDetails)
 					{
 						_orderDetails = new OrderDetailsCollection();
+						_orderDetails.SetContainingEntityInfo(this, "Orders");
 						_alreadyFetchedOrderDetails = true;
 					}
 					_orderDetails.Add((OrderDetailsEntity)entity);
@@ -129,6 +134,127 @@ namespace Northwind.EntityClasses
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
+		/// <summary>Sets the related entity specified as the related entity of the navigator specified: called by the related entity's navigator
+		/// and by the collection of a 1:n navigator when an entity is added to it.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		protected override void SetRelatedEntity(IEntityCore relatedEntity, string fieldName)
+		{
+			switch(fieldName)
+			{
+				case "Customers":
+					SetupSync("Customers", (CustomersEntity)relatedEntity);
+					break;
+				case "Employees":
+					SetupSync("Employees", (EmployeesEntity)relatedEntity);
+					break;
+				case "Shippers":
+					SetupSync("Shippers", (ShippersEntity)relatedEntity);
+					break;
+				case "OrderDetails":
+					if(!this.OrderDetails.Contains((OrderDetailsEntity)relatedEntity))
+					{
+						this.OrderDetails.Add((OrderDetailsEntity)relatedEntity);
+					}
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Unsets the related entity specified from the navigator specified.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		/// <param name="signalRelatedEntityManyToOne">if set to <c>true</c> the FK fields are reset as well.</param>
+		protected override void UnsetRelatedEntity(IEntityCore relatedEntity, string fieldName, bool signalRelatedEntityManyToOne)
+		{
+			switch(fieldName)
+			{
+				case "Customers":
+					DesetupSync("Customers", false, signalRelatedEntityManyToOne);
+					break;
+				case "Employees":
+					DesetupSync("Employees", false, signalRelatedEntityManyToOne);
+					break;
+				case "Shippers":
+					DesetupSync("Shippers", false, signalRelatedEntityManyToOne);
+					break;
+				case "OrderDetails":
+					this.PerformRelatedEntityRemoval(_orderDetails, relatedEntity, signalRelatedEntityManyToOne);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Gets the related entities this entity depends on through a 1:1 relation.</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
+		{
+			return GetDependingRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the related entities of the m:1 navigators set (the entities this entity's FK fields refer to).</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return GetDependentRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the collections of the 1:n navigators read or filled so far.</summary>
+		/// <returns>the collections</returns>
+		protected override IEnumerable<IEntityCollectionCore> GetMemberEntityCollectionCoreInstances()
+		{
+			List<IEntityCollectionCore> toReturn = new List<IEntityCollectionCore>();
+			if(_orderDetails != null)
+			{
+				toReturn.Add(_orderDetails);
+			}
+			return toReturn;
+		}
+
+		/// <summary>Sets the 'already fetched' flag of the navigator specified; with resetFetchedData the related data is dropped as well.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="newValue">The new value of the flag.</param>
+		/// <param name="resetFetchedData">if set to <c>true</c> the related data is dropped.</param>
+		protected override void SetAlreadyFetchedValueForNavigator(string navigator, bool newValue, bool resetFetchedData = false)
+		{
+			switch(navigator)
+			{
+				case "Customers":
+					_alreadyFetchedCustomers = newValue;
+					if(resetFetchedData)
+					{
+						_customers = null;
+					}
+					break;
+				case "Employees":
+					_alreadyFetchedEmployees = newValue;
+					if(resetFetchedData)
+					{
+						_employees = null;
+					}
+					break;
+				case "Shippers":
+					_alreadyFetchedShippers = newValue;
+					if(resetFetchedData)
+					{
+						_shippers = null;
+					}
+					break;
+				case "OrderDetails":
+					_alreadyFetchedOrderDetails = newValue;
+					if(resetFetchedData)
+					{
+						_orderDetails = null;
+					}
+					break;
+				default:
+					base.SetAlreadyFetchedValueForNavigator(navigator, newValue, resetFetchedData);
 					break;
 			}
 		}
@@ -287,7 +413,7 @@ namespace Northwind.EntityClasses
 			set { SetValue((int)OrdersFieldIndex.ShipCountry, value, true); }
 		}
 
-		/// <summary>Gets the CustomersEntity this entity refers to over CustomerId (m:1, navigator 'Customers'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the CustomersEntity this entity refers to over CustomerId (m:1, navigator 'Customers'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when CustomerId is null or no such row exists.</summary>
 		public virtual CustomersEntity Customers
 		{
@@ -305,9 +431,10 @@ namespace Northwind.EntityClasses
 				}
 				return _customers;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "Customers"); }
 		}
 
-		/// <summary>Gets the EmployeesEntity this entity refers to over EmployeeId (m:1, navigator 'Employees'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the EmployeesEntity this entity refers to over EmployeeId (m:1, navigator 'Employees'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when EmployeeId is null or no such row exists.</summary>
 		public virtual EmployeesEntity Employees
 		{
@@ -325,6 +452,7 @@ namespace Northwind.EntityClasses
 				}
 				return _employees;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "Employees"); }
 		}
 
 		/// <summary>Gets the OrderDetailsEntity objects which refer to this entity over OrderDetails.OrderId (1:n, navigator 'OrderDetails'), fetched on first read in the
@@ -337,6 +465,7 @@ namespace Northwind.EntityClasses
 				{
 					_alreadyFetchedOrderDetails = true;
 					_orderDetails = new OrderDetailsCollection();
+					_orderDetails.SetContainingEntityInfo(this, "Orders");
 					if(!this.IsNew)
 					{
 						_orderDetails.Transaction = this.Transaction;
@@ -347,7 +476,7 @@ namespace Northwind.EntityClasses
 			}
 		}
 
-		/// <summary>Gets the ShippersEntity this entity refers to over ShipVia (m:1, navigator 'Shippers'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the ShippersEntity this entity refers to over ShipVia (m:1, navigator 'Shippers'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when ShipVia is null or no such row exists.</summary>
 		public virtual ShippersEntity Shippers
 		{
@@ -365,6 +494,7 @@ namespace Northwind.EntityClasses
 				}
 				return _shippers;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "Shippers"); }
 		}
 		#endregion
 	}

@@ -30,6 +30,9 @@ namespace Northwind.EntityClasses
 			public ProductsEntityStaticMetaData()
 			{
 				SetEntityCoreInfo("ProductsEntity", InheritanceHierarchyType.None, false, (int)EntityType.ProductsEntity, typeof(ProductsEntity), typeof(ProductsEntityFactory), false);
+				AddNavigatorMetaData<ProductsEntity, CategoriesEntity>("Categories", "Products", (a, b) => a._categories = b, a => a._categories, (a, b) => a.Categories = b, new ProductsRelations().CategoriesEntityUsingCategoryId, () => new ProductsRelations().CategoriesEntityUsingCategoryId, null, new int[] { (int)ProductsFieldIndex.CategoryId }, null, false, (int)EntityType.CategoriesEntity);
+				AddNavigatorMetaData<ProductsEntity, SuppliersEntity>("Suppliers", "Products", (a, b) => a._suppliers = b, a => a._suppliers, (a, b) => a.Suppliers = b, new ProductsRelations().SuppliersEntityUsingSupplierId, () => new ProductsRelations().SuppliersEntityUsingSupplierId, null, new int[] { (int)ProductsFieldIndex.SupplierId }, null, false, (int)EntityType.SuppliersEntity);
+				AddNavigatorMetaData<ProductsEntity, OrderDetailsCollection>("OrderDetails", a => a._orderDetails, (a, b) => a._orderDetails = b, a => a.OrderDetails, () => new ProductsRelations().OrderDetailsEntityUsingProductId, typeof(OrderDetailsEntity), (int)EntityType.OrderDetailsEntity);
 			}
 		}
 
@@ -113,6 +116,7 @@ namespace Northwind.EntityClasses
 					if(!_alreadyFetchedOrderDetails)
 					{
 						_orderDetails = new OrderDetailsCollection();
+						_orderDetails.SetContainingEntityInfo(this, "Products");
 						_alreadyFetchedOrderDetails = true;
 					}
 					_orderDetails.Add((OrderDetailsEntity)entity);
@@ -123,6 +127,114 @@ namespace Northwind.EntityClasses
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
+		/// <summary>Sets the related entity specified as the related entity of the navigator specified: called by the related entity's navigator
+		/// and by the collection of a 1:n navigator when an entity is added to it.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		protected override void SetRelatedEntity(IEntityCore relatedEntity, string fieldName)
+		{
+			switch(fieldName)
+			{
+				case "Categories":
+					SetupSync("Categories", (CategoriesEntity)relatedEntity);
+					break;
+				case "Suppliers":
+					SetupSync("Suppliers", (SuppliersEntity)relatedEntity);
+					break;
+				case "OrderDetails":
+					if(!this.OrderDetails.Contains((OrderDetailsEntity)relatedEntity))
+					{
+						this.OrderDetails.Add((OrderDetailsEntity)relatedEntity);
+					}
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Unsets the related entity specified from the navigator specified.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		/// <param name="signalRelatedEntityManyToOne">if set to <c>true</c> the FK fields are reset as well.</param>
+		protected override void UnsetRelatedEntity(IEntityCore relatedEntity, string fieldName, bool signalRelatedEntityManyToOne)
+		{
+			switch(fieldName)
+			{
+				case "Categories":
+					DesetupSync("Categories", false, signalRelatedEntityManyToOne);
+					break;
+				case "Suppliers":
+					DesetupSync("Suppliers", false, signalRelatedEntityManyToOne);
+					break;
+				case "OrderDetails":
+					this.PerformRelatedEntityRemoval(_orderDetails, relatedEntity, signalRelatedEntityManyToOne);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Gets the related entities this entity depends on through a 1:1 relation.</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
+		{
+			return GetDependingRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the related entities of the m:1 navigators set (the entities this entity's FK fields refer to).</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return GetDependentRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the collections of the 1:n navigators read or filled so far.</summary>
+		/// <returns>the collections</returns>
+		protected override IEnumerable<IEntityCollectionCore> GetMemberEntityCollectionCoreInstances()
+		{
+			List<IEntityCollectionCore> toReturn = new List<IEntityCollectionCore>();
+			if(_orderDetails != null)
+			{
+				toReturn.Add(_orderDetails);
+			}
+			return toReturn;
+		}
+
+		/// <summary>Sets the 'already fetched' flag of the navigator specified; with resetFetchedData the related data is dropped as well.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="newValue">The new value of the flag.</param>
+		/// <param name="resetFetchedData">if set to <c>true</c> the related data is dropped.</param>
+		protected override void SetAlreadyFetchedValueForNavigator(string navigator, bool newValue, bool resetFetchedData = false)
+		{
+			switch(navigator)
+			{
+				case "Categories":
+					_alreadyFetchedCategories = newValue;
+					if(resetFetchedData)
+					{
+						_categories = null;
+					}
+					break;
+				case "Suppliers":
+					_alreadyFetchedSuppliers = newValue;
+					if(resetFetchedData)
+					{
+						_suppliers = null;
+					}
+					break;
+				case "OrderDetails":
+					_alreadyFetchedOrderDetails = newValue;
+					if(resetFetchedData)
+					{
+						_orderDetails = null;
+					}
+					break;
+				default:
+					base.SetAlreadyFetchedValueForNavigator(navigator, newValue, resetFetchedData);
 					break;
 			}
 		}
@@ -241,7 +353,7 @@ namespace Northwind.EntityClasses
 			set { SetValue((int)ProductsFieldIndex.Discontinued, value, true); }
 		}
 
-		/// <summary>Gets the CategoriesEntity this entity refers to over CategoryId (m:1, navigator 'Categories'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the CategoriesEntity this entity refers to over CategoryId (m:1, navigator 'Categories'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when CategoryId is null or no such row exists.</summary>
 		public virtual CategoriesEntity Categories
 		{
@@ -259,6 +371,7 @@ namespace Northwind.EntityClasses
 				}
 				return _categories;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "Categories"); }
 		}
 
 		/// <summary>Gets the OrderDetailsEntity objects which refer to this entity over OrderDetails.ProductId (1:n, navigator 'OrderDetails'), fetched on first read in the
@@ -271,6 +384,7 @@ namespace Northwind.EntityClasses
 				{
 					_alreadyFetchedOrderDetails = true;
 					_orderDetails = new OrderDetailsCollection();
+					_orderDetails.SetContainingEntityInfo(this, "Products");
 					if(!this.IsNew)
 					{
 						_orderDetails.Transaction = this.Transaction;
@@ -281,7 +395,7 @@ namespace Northwind.EntityClasses
 			}
 		}
 
-		/// <summary>Gets the SuppliersEntity this entity refers to over SupplierId (m:1, navigator 'Suppliers'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the SuppliersEntity this entity refers to over SupplierId (m:1, navigator 'Suppliers'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when SupplierId is null or no such row exists.</summary>
 		public virtual SuppliersEntity Suppliers
 		{
@@ -299,6 +413,7 @@ namespace Northwind.EntityClasses
 				}
 				return _suppliers;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "Suppliers"); }
 		}
 		#endregion
 	}

@@ -28,6 +28,8 @@ namespace Northwind.EntityClasses
 			public TerritoriesEntityStaticMetaData()
 			{
 				SetEntityCoreInfo("TerritoriesEntity", InheritanceHierarchyType.None, false, (int)EntityType.TerritoriesEntity, typeof(TerritoriesEntity), typeof(TerritoriesEntityFactory), false);
+				AddNavigatorMetaData<TerritoriesEntity, RegionEntity>("Region", "Territories", (a, b) => a._region = b, a => a._region, (a, b) => a.Region = b, new TerritoriesRelations().RegionEntityUsingRegionId, () => new TerritoriesRelations().RegionEntityUsingRegionId, null, new int[] { (int)TerritoriesFieldIndex.RegionId }, null, false, (int)EntityType.RegionEntity);
+				AddNavigatorMetaData<TerritoriesEntity, EmployeeTerritoriesCollection>("EmployeeTerritories", a => a._employeeTerritories, (a, b) => a._employeeTerritories = b, a => a.EmployeeTerritories, () => new TerritoriesRelations().EmployeeTerritoriesEntityUsingTerritoryId, typeof(EmployeeTerritoriesEntity), (int)EntityType.EmployeeTerritoriesEntity);
 			}
 		}
 
@@ -107,6 +109,7 @@ namespace Northwind.EntityClasses
 					if(!_alreadyFetchedEmployeeTerritories)
 					{
 						_employeeTerritories = new EmployeeTerritoriesCollection();
+						_employeeTerritories.SetContainingEntityInfo(this, "Territories");
 						_alreadyFetchedEmployeeTerritories = true;
 					}
 					_employeeTerritories.Add((EmployeeTerritoriesEntity)entity);
@@ -117,6 +120,101 @@ namespace Northwind.EntityClasses
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);
+					break;
+			}
+		}
+
+		/// <summary>Sets the related entity specified as the related entity of the navigator specified: called by the related entity's navigator
+		/// and by the collection of a 1:n navigator when an entity is added to it.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		protected override void SetRelatedEntity(IEntityCore relatedEntity, string fieldName)
+		{
+			switch(fieldName)
+			{
+				case "Region":
+					SetupSync("Region", (RegionEntity)relatedEntity);
+					break;
+				case "EmployeeTerritories":
+					if(!this.EmployeeTerritories.Contains((EmployeeTerritoriesEntity)relatedEntity))
+					{
+						this.EmployeeTerritories.Add((EmployeeTerritoriesEntity)relatedEntity);
+					}
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Unsets the related entity specified from the navigator specified.</summary>
+		/// <param name="relatedEntity">The related entity.</param>
+		/// <param name="fieldName">The navigator.</param>
+		/// <param name="signalRelatedEntityManyToOne">if set to <c>true</c> the FK fields are reset as well.</param>
+		protected override void UnsetRelatedEntity(IEntityCore relatedEntity, string fieldName, bool signalRelatedEntityManyToOne)
+		{
+			switch(fieldName)
+			{
+				case "Region":
+					DesetupSync("Region", false, signalRelatedEntityManyToOne);
+					break;
+				case "EmployeeTerritories":
+					this.PerformRelatedEntityRemoval(_employeeTerritories, relatedEntity, signalRelatedEntityManyToOne);
+					break;
+				default:
+					break;
+			}
+		}
+
+		/// <summary>Gets the related entities this entity depends on through a 1:1 relation.</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
+		{
+			return GetDependingRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the related entities of the m:1 navigators set (the entities this entity's FK fields refer to).</summary>
+		/// <returns>the entities</returns>
+		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
+		{
+			return GetDependentRelatedEntities<IEntityCore>();
+		}
+
+		/// <summary>Gets the collections of the 1:n navigators read or filled so far.</summary>
+		/// <returns>the collections</returns>
+		protected override IEnumerable<IEntityCollectionCore> GetMemberEntityCollectionCoreInstances()
+		{
+			List<IEntityCollectionCore> toReturn = new List<IEntityCollectionCore>();
+			if(_employeeTerritories != null)
+			{
+				toReturn.Add(_employeeTerritories);
+			}
+			return toReturn;
+		}
+
+		/// <summary>Sets the 'already fetched' flag of the navigator specified; with resetFetchedData the related data is dropped as well.</summary>
+		/// <param name="navigator">The navigator.</param>
+		/// <param name="newValue">The new value of the flag.</param>
+		/// <param name="resetFetchedData">if set to <c>true</c> the related data is dropped.</param>
+		protected override void SetAlreadyFetchedValueForNavigator(string navigator, bool newValue, bool resetFetchedData = false)
+		{
+			switch(navigator)
+			{
+				case "Region":
+					_alreadyFetchedRegion = newValue;
+					if(resetFetchedData)
+					{
+						_region = null;
+					}
+					break;
+				case "EmployeeTerritories":
+					_alreadyFetchedEmployeeTerritories = newValue;
+					if(resetFetchedData)
+					{
+						_employeeTerritories = null;
+					}
+					break;
+				default:
+					base.SetAlreadyFetchedValueForNavigator(navigator, newValue, resetFetchedData);
 					break;
 			}
 		}
@@ -175,6 +273,7 @@ namespace Northwind.EntityClasses
 				{
 					_alreadyFetchedEmployeeTerritories = true;
 					_employeeTerritories = new EmployeeTerritoriesCollection();
+					_employeeTerritories.SetContainingEntityInfo(this, "Territories");
 					if(!this.IsNew)
 					{
 						_employeeTerritories.Transaction = this.Transaction;
@@ -185,7 +284,7 @@ namespace Northwind.EntityClasses
 			}
 		}
 
-		/// <summary>Gets the RegionEntity this entity refers to over RegionId (m:1, navigator 'Region'), fetched on first read in the transaction of
+		/// <summary>Gets / sets the RegionEntity this entity refers to over RegionId (m:1, navigator 'Region'; set: the FK field follows it), fetched on first read in the transaction of
 		/// this entity, unless a prefetch path set it; null when RegionId is null or no such row exists.</summary>
 		public virtual RegionEntity Region
 		{
@@ -203,6 +302,7 @@ namespace Northwind.EntityClasses
 				}
 				return _region;
 			}
+			set { SetSingleRelatedEntityNavigator(value, "Region"); }
 		}
 		#endregion
 	}

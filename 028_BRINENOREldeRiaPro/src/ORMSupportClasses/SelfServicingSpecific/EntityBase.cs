@@ -119,7 +119,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			this.Fields.AcceptChanges();
 			this.Fields.State = EntityCore<IEntityFields>.MarkSavedEntitiesAsFetched ? EntityState.Fetched : EntityState.OutOfSync;
 			CallValidateEntityAfterSave();
-			OnEntityAfterSave(this, EventArgs.Empty);
+			((IEntityCore)this).FlagAsSaved();
 			return true;
 		}
 
@@ -292,6 +292,29 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				_parentCollection.Remove(this);
 				_parentCollection = null;
+			}
+		}
+
+
+		/// <summary>
+		/// Sets the related entity of the m:1 navigator specified (the setter of a generated navigator property): links it and syncs the FK
+		/// fields with it (also once it gets its identity on save), and adds this entity to the related entity's navigator back to this
+		/// entity, if any. Null unlinks the related entity and resets the FK fields.
+		/// </summary>
+		/// <param name="relatedEntity">The related entity. Can be null.</param>
+		/// <param name="navigator">The navigator.</param>
+		protected void SetSingleRelatedEntityNavigator(IEntityCore relatedEntity, string navigator)
+		{
+			if(relatedEntity == null)
+			{
+				DesetupSync(navigator, true, true);
+				return;
+			}
+			SetupSync(navigator, relatedEntity);
+			string navigatorInRelatedEntity = GetEntityStaticMetaData().GetSingleInstanceMetaDataForNavigator(navigator).NavigatorNameInRelatedEntity;
+			if(!string.IsNullOrEmpty(navigatorInRelatedEntity))
+			{
+				relatedEntity.SetRelatedEntity(this, navigatorInRelatedEntity);
 			}
 		}
 

@@ -28,6 +28,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		private ITransaction _transaction;
 		[NonSerialized]
 		private Context _activeContext;
+		[NonSerialized]
+		private IEntityCore _containingEntity;
+		[NonSerialized]
+		private string _containingEntityNavigator;
 		#endregion
 
 		#region Class Constructors
@@ -244,6 +248,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				item.ActiveContext = _activeContext;
 			}
+			LinkToContainingEntity(item);
 		}
 
 
@@ -309,6 +314,32 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			ArgumentVerifier.CantBeNull(item, "item");
 			_contents.Insert(index, item);
 			item.ParentCollection = this;
+			LinkToContainingEntity(item);
+		}
+
+
+		/// <summary>
+		/// Makes this collection the 1:n navigator of the entity specified: an entity added to it gets that entity set as its related entity
+		/// of the navigator specified (so its FK fields follow that entity).
+		/// </summary>
+		/// <param name="containingEntity">The entity whose navigator this collection is.</param>
+		/// <param name="navigatorInRelatedEntity">The m:1 navigator of the added entities which refers to the containing entity.</param>
+		public void SetContainingEntityInfo(IEntityCore containingEntity, string navigatorInRelatedEntity)
+		{
+			_containingEntity = containingEntity;
+			_containingEntityNavigator = navigatorInRelatedEntity;
+		}
+
+
+		/// <summary>
+		/// Sets the containing entity, if any, as the related entity of the entity specified.
+		/// </summary>
+		private void LinkToContainingEntity(TEntity item)
+		{
+			if(_containingEntity != null)
+			{
+				((IEntityCore)item).SetRelatedEntity(_containingEntity, _containingEntityNavigator);
+			}
 		}
 
 
@@ -418,9 +449,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 		void IEntityCollectionCoreInternal.PerformRelatedEntityRemoval(IEntityCore toRemove, bool signalRelatedEntityManyToOne)
 		{
-			if(toRemove is TEntity)
+			TEntity item = toRemove as TEntity;
+			if((item != null) && _contents.Remove(item) && (item.ParentCollection == this))
 			{
-				Remove((TEntity)toRemove);
+				item.ParentCollection = null;
 			}
 		}
 
