@@ -163,8 +163,10 @@ namespace SqlServerOnSqlite
 				{
 					continue;
 				}
-				SqliteParameter sqliteParameter = new SqliteParameter(parameter.ParameterName, parameter.DbType);
-				sqliteParameter.Value = parameter.Value ?? DBNull.Value;
+				// SQLite gets a decimal as text, which compares above every number an expression or aggregate gives: it gets it as a double.
+				bool isDecimal = parameter.Value is decimal;
+				SqliteParameter sqliteParameter = new SqliteParameter(parameter.ParameterName, isDecimal ? DbType.Double : parameter.DbType);
+				sqliteParameter.Value = isDecimal ? Convert.ToDouble(parameter.Value, CultureInfo.InvariantCulture) : (parameter.Value ?? DBNull.Value);
 				toReturn.Parameters.Add(sqliteParameter);
 			}
 			return toReturn;

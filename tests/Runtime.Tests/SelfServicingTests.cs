@@ -125,16 +125,24 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
-		public void GetScalar_AggregateWithFilterAndGroupBy()
+		public void GetScalar_AggregateWithFilterGroupByAndHaving()
 		{
 			var orders = new OrdersCollection();
+			IEntityField freightSum = EntityFieldFactory.Create(OrdersFieldIndex.Freight);
+			freightSum.AggregateFunctionToApply = AggregateFunction.Sum;
+			var byCustomer = new GroupByCollection(OrdersFields.CustomerId);
+			byCustomer.HavingClause = new PredicateExpression();
+			byCustomer.HavingClause.Add(new FieldCompareValuePredicate(freightSum, ComparisonOperator.GreaterThan, 100m));
 
 			object total = orders.GetScalar(OrdersFieldIndex.Freight, AggregateFunction.Sum);
 			object perCustomer = orders.GetScalar(OrdersFieldIndex.OrderId, null, AggregateFunction.Count,
 												  new FieldCompareValuePredicate(OrdersFields.CustomerId, ComparisonOperator.Equal, "HANSE"), new GroupByCollection(OrdersFields.CustomerId));
+			// a decimal value is compared as a number with the sum (only HANSE's 128.30 is above it).
+			object aboveHundred = orders.GetScalar(OrdersFieldIndex.Freight, null, AggregateFunction.Sum, null, byCustomer);
 
 			Assert.Equal(186.85m, Convert.ToDecimal(total));
 			Assert.Equal(3, Convert.ToInt32(perCustomer));
+			Assert.Equal(128.30m, Convert.ToDecimal(aboveHundred));
 		}
 
 		[Fact]
