@@ -67,6 +67,20 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void Auditor_AskingForATransaction_GetsItsSaveAndDeleteRunInOne()
+		{
+			var auditor = new RecordingAuditor { RequiresTransaction = true };
+			var order = new OrdersEntity { AuditorToUse = auditor, CustomerId = "HANSE", ShipCity = "Kiel" };
+			order.Save();
+			order.ShipCity = "Lübeck";
+			order.Save();
+			order.Delete();
+
+			Assert.Equal(new[] { "insert 8 in transaction", "load 8", "update 8 in transaction", "delete 8 in transaction" }, auditor.Entries);
+			Assert.Null(order.Transaction);
+		}
+
+		[Fact]
 		public void Authorizer_DeniedSaveChangesNothing_DeniedLoadFollowsTheHint()
 		{
 			var order = new OrdersEntity(1) { AuthorizerToUse = new ReadOnlyOrders(FetchNewAuthorizationFailureResultHint.ThrowAway) };
@@ -365,10 +379,12 @@ namespace Runtime.Tests
 
 		private void Record(string action, IEntityCore entity)
 		{
-			this.Entries.Add(action + " " + ((OrdersEntity)entity).OrderId);
+			this.Entries.Add(action + " " + ((OrdersEntity)entity).OrderId + (((OrdersEntity)entity).Transaction != null ? " in transaction" : string.Empty));
 		}
 
-		public bool RequiresTransactionForAuditEntities(SingleStatementQueryAction actionToStart) { return false; }
+		internal bool RequiresTransaction { get; set; }
+
+		public bool RequiresTransactionForAuditEntities(SingleStatementQueryAction actionToStart) { return this.RequiresTransaction; }
 		public void AuditEntityFieldGet(IEntityCore entity, int fieldIndex) { }
 		public void AuditEntityFieldSet(IEntityCore entity, int fieldIndex, object originalValue) { }
 		public void AuditDereferenceOfRelatedEntity(IEntityCore entity, IEntityCore relatedEntity, string mappedFieldName) { }

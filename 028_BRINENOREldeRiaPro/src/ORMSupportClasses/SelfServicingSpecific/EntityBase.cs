@@ -77,6 +77,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				return true;
 			}
 			bool isNew = this.IsNew;
+			if(RequiresOwnTransaction(isNew ? SingleStatementQueryAction.NewEntityInsert : SingleStatementQueryAction.ExistingEntityUpdate))
+			{
+				return RunInOwnTransaction(() => Save(updateRestriction));
+			}
 			if(isNew ? !CallOnCanSaveNewEntity() : !CallOnCanSaveExistingEntity())
 			{
 				return false;
@@ -147,6 +151,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				throw new ORMGeneralOperationException("A new entity isn't in the database and can't be deleted.");
 			}
+			if(RequiresOwnTransaction(SingleStatementQueryAction.SingleEntityDelete))
+			{
+				return RunInOwnTransaction(() => Delete(deleteRestriction));
+			}
 			if(!CallOnCanDeleteEntity())
 			{
 				return false;
@@ -169,6 +177,43 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				this.Fields.State = EntityState.Deleted;
 			}
 			return succeeded;
+		}
+
+
+		/// <summary>
+		/// Tells whether the action specified needs a transaction of its own: the entity isn't in a transaction and its auditor asks for one
+		/// for this action (so that what the auditor does in its audit call runs in the same transaction).
+		/// </summary>
+		/// <param name="actionToStart">The action.</param>
+		/// <returns>true if the action has to run in a transaction of its own</returns>
+		private bool RequiresOwnTransaction(SingleStatementQueryAction actionToStart)
+		{
+			return (this.Transaction == null) && CallOnRequiresTransactionForAuditEntities(actionToStart);
+		}
+
+
+		/// <summary>
+		/// Runs the action specified in a new transaction of the generated layer (made by the collection of the entity's type), which is
+		/// committed after the action and rolled back when the action throws.
+		/// </summary>
+		/// <param name="action">The action.</param>
+		/// <returns>the result of the action</returns>
+		private bool RunInOwnTransaction(Func<bool> action)
+		{
+			ITransaction transaction = ((IEntityCollectionCoreInternal)CreateEntityFactory().CreateEntityCollection())
+												.CreateTransaction(System.Data.IsolationLevel.ReadCommitted, "AuditedAction");
+			try
+			{
+				transaction.Add(this);
+				bool succeeded = action();
+				transaction.Commit();
+				return succeeded;
+			}
+			catch
+			{
+				transaction.Rollback();
+				throw;
+			}
 		}
 
 

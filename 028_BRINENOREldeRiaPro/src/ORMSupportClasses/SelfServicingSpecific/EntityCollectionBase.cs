@@ -456,6 +456,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			}
 		}
 
+		ITransaction IEntityCollectionCoreInternal.CreateTransaction(IsolationLevel levelOfIsolation, string name)
+		{
+			return CreateTransaction(levelOfIsolation, name);
+		}
+
 		void ITransactionalElement.TransactionCommit()
 		{
 		}
