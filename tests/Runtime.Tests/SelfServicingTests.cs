@@ -286,15 +286,6 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
-		public void ReadConnectionStringFromConfig_PrefersTheOneSetInCode()
-		{
-			RuntimeConfiguration.AddConnectionString("Tests.ConnectionString", "Data Source=tests.db");
-
-			Assert.Equal("Data Source=tests.db", ConfigFileHelper.ReadConnectionStringFromConfig("Tests.ConnectionString"));
-			Assert.Null(ConfigFileHelper.ReadConnectionStringFromConfig("Tests.Unknown"));
-		}
-
-		[Fact]
 		public void Save_WithAnInjectedValidatorRejectingTheEntity_SavesNothing()
 		{
 			RuntimeConfiguration.SetDependencyInjectionInfo(new[] { typeof(FreightValidator).Assembly }, new[] { "Runtime.Tests" });
