@@ -141,19 +141,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
-		/// Gets the aspects of the navigator specified of the entity type specified: its own, or the default ones.
-		/// </summary>
-		/// <param name="entityType">The entity type.</param>
-		/// <param name="navigatorName">The navigator.</param>
-		/// <returns>the aspects</returns>
-		public NavigatorAspectType GetNavigatorAspects(Type entityType, string navigatorName)
-		{
-			NavigatorAspectType toReturn;
-			return _navigatorAspects.TryGetValue(entityType.FullName + "." + navigatorName, out toReturn) ? toReturn : _defaultNavigatorAspects;
-		}
-
-
-		/// <summary>
 		/// Creates the unit of work of a commit: the tracked entities (also those in tracked collections) which are new or changed are saved,
 		/// the entities marked for deletion and those removed from tracked collections are deleted, each after the deletes the scope's
 		/// OnEntityDelete adds for it.
