@@ -15,9 +15,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	public abstract partial class DaoBase : IDao
 	{
 		#region Class Member Declarations
-		private readonly IInheritanceInfoProvider _inheritanceInfoProvider;
 		private readonly DynamicQueryEngineBase _dqe;
-		private readonly InheritanceHierarchyType _typeOfInheritance;
 		private readonly string _entityName;
 		private IEntityFactory _entityFactoryToUse;
 		#endregion
@@ -26,18 +24,16 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <summary>
 		/// CTor
 		/// </summary>
-		/// <param name="inheritanceInfoProviderToUse">The inheritance info provider of the generated layer.</param>
+		/// <param name="inheritanceInfoProviderToUse">The inheritance info provider of the generated layer (the generated DAOs pass it; nothing reads it).</param>
 		/// <param name="dqeToUse">The query engine to create the queries with.</param>
-		/// <param name="typeOfInheritance">The type of the inheritance hierarchy of the entity type.</param>
+		/// <param name="typeOfInheritance">The type of the inheritance hierarchy of the entity type (the generated DAOs pass it; nothing reads it).</param>
 		/// <param name="entityName">The name of the entity type, e.g. OrdersEntity.</param>
 		/// <param name="entityFactory">The factory of the entity type.</param>
 		protected DaoBase(IInheritanceInfoProvider inheritanceInfoProviderToUse, DynamicQueryEngineBase dqeToUse, InheritanceHierarchyType typeOfInheritance,
 						  string entityName, IEntityFactory entityFactory)
 		{
 			ArgumentVerifier.CantBeNull(dqeToUse, "dqeToUse");
-			_inheritanceInfoProvider = inheritanceInfoProviderToUse;
 			_dqe = dqeToUse;
-			_typeOfInheritance = typeOfInheritance;
 			_entityName = entityName ?? string.Empty;
 			_entityFactoryToUse = entityFactory;
 		}
@@ -751,30 +747,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		{
 			get { return _entityFactoryToUse; }
 			set { _entityFactoryToUse = value; }
-		}
-
-		/// <summary>
-		/// Gets the name of the entity type of this DAO.
-		/// </summary>
-		protected string EntityName
-		{
-			get { return _entityName; }
-		}
-
-		/// <summary>
-		/// Gets the type of the inheritance hierarchy of the entity type.
-		/// </summary>
-		protected InheritanceHierarchyType TypeOfInheritance
-		{
-			get { return _typeOfInheritance; }
-		}
-
-		/// <summary>
-		/// Gets the inheritance info provider of the generated layer.
-		/// </summary>
-		protected IInheritanceInfoProvider InheritanceInfoProviderToUse
-		{
-			get { return _inheritanceInfoProvider; }
 		}
 		#endregion
 	}
