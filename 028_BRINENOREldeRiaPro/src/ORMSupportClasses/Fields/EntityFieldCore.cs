@@ -593,14 +593,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		{
 			get { return _linkedSubTypeFields; }
 		}
-
-		/// <summary>
-		/// Gets a value indicating whether this field is the discriminator field of its hierarchy.
-		/// </summary>
-		public bool IsDiscriminatorColumn
-		{
-			get { return _isDiscriminatorColumn; }
-		}
 		#endregion
 	}
 }

@@ -209,14 +209,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		}
 
 		/// <summary>
-		/// Gets the persistence info of the field selected in the sub query.
-		/// </summary>
-		public IFieldPersistenceInfo SetFieldPersistenceInfo
-		{
-			get { return _setFieldPersistenceInfo; }
-		}
-
-		/// <summary>
 		/// Gets or sets the set operator.
 		/// </summary>
 		public SetOperator OperatorToUse
