@@ -335,23 +335,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <returns>the number of deleted rows</returns>
 		public int DeleteMulti(ITransaction containingTransaction, IPredicate deleteFilter)
 		{
-			return DeleteMulti(containingTransaction, deleteFilter, null);
-		}
-
-
-		/// <summary>
-		/// Deletes the rows of the entity type matching the filter specified, without loading them.
-		/// </summary>
-		/// <param name="containingTransaction">The transaction to run in. Can be null.</param>
-		/// <param name="deleteFilter">The filter. Can be null or empty (all rows).</param>
-		/// <param name="relations">The relations the filter uses. Can be null.</param>
-		/// <returns>the number of deleted rows</returns>
-		public int DeleteMulti(ITransaction containingTransaction, IPredicate deleteFilter, IRelationCollection relations)
-		{
 			IEntityFields fields = this.EntityFactoryToUse.CreateFields();
 			return ExecuteOnConnection(containingTransaction, connection =>
 			{
-				IActionQuery query = _dqe.CreateDeleteDQ(GetPersistenceInfos(fields), deleteFilter, relations, connection);
+				IActionQuery query = _dqe.CreateDeleteDQ(GetPersistenceInfos(fields), deleteFilter, null, connection);
 				PrepareQuery(query, containingTransaction);
 				return query.Execute();
 			});
@@ -367,25 +354,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <returns>the number of updated rows</returns>
 		public int UpdateMulti(IEntity entityWithNewValues, ITransaction containingTransaction, IPredicate updateFilter)
 		{
-			return UpdateMulti(entityWithNewValues, containingTransaction, updateFilter, null);
-		}
-
-
-		/// <summary>
-		/// Sets the changed fields of the entity specified in the rows of the entity type matching the filter specified, without loading them.
-		/// </summary>
-		/// <param name="entityWithNewValues">The entity with the new values; only its changed fields are set.</param>
-		/// <param name="containingTransaction">The transaction to run in. Can be null.</param>
-		/// <param name="updateFilter">The filter. Can be null or empty (all rows).</param>
-		/// <param name="relations">The relations the filter uses. Can be null.</param>
-		/// <returns>the number of updated rows</returns>
-		public int UpdateMulti(IEntity entityWithNewValues, ITransaction containingTransaction, IPredicate updateFilter, IRelationCollection relations)
-		{
 			ArgumentVerifier.CantBeNull(entityWithNewValues, "entityWithNewValues");
 			IEntityFields fields = entityWithNewValues.Fields;
 			return ExecuteOnConnection(containingTransaction, connection =>
 			{
-				IActionQuery query = _dqe.CreateUpdateDQ(fields.GetAsEntityFieldCoreArray(), GetPersistenceInfos(fields), updateFilter, relations, connection);
+				IActionQuery query = _dqe.CreateUpdateDQ(fields.GetAsEntityFieldCoreArray(), GetPersistenceInfos(fields), updateFilter, null, connection);
 				if(query == null)
 				{
 					return 0;
