@@ -21,13 +21,5 @@ namespace Northwind.HelperClasses
 		{
 			return DbUtils.CreateConnection();
 		}
-
-		/// <summary>Creates a new connection through DbUtils with the connection string specified.</summary>
-		/// <param name="connectionString">The connection string to use</param>
-		/// <returns>a new, closed connection</returns>
-		protected override DbConnection CreateConnection(string connectionString)
-		{
-			return DbUtils.CreateConnection(connectionString);
-		}
 	}
 }

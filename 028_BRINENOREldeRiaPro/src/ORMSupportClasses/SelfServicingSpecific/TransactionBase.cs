@@ -15,7 +15,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		private readonly List<ITransactionalElement> _participants = new List<ITransactionalElement>();
 		private readonly IsolationLevel _isolationLevel;
 		private readonly string _name;
-		private readonly string _connectionString;
 		private DbConnection _connection;
 		private DbTransaction _physicalTransaction;
 		private bool _isDisposed;
@@ -31,16 +30,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		{
 			_isolationLevel = isolationLevelToUse;
 			_name = name ?? string.Empty;
-		}
-
-
-		/// <summary>
-		/// CTor, for a ReadCommitted transaction on a connection created with the connection string specified.
-		/// </summary>
-		/// <param name="connectionString">The connection string.</param>
-		protected TransactionBase(string connectionString) : this(IsolationLevel.ReadCommitted, string.Empty)
-		{
-			_connectionString = connectionString;
 		}
 		#endregion
 
@@ -168,14 +157,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
-		/// Creates a connection with the connection string specified.
-		/// </summary>
-		/// <param name="connectionString">The connection string.</param>
-		/// <returns>a new, closed connection</returns>
-		protected abstract DbConnection CreateConnection(string connectionString);
-
-
-		/// <summary>
 		/// Creates the physical transaction on the open connection: BeginTransaction with the isolation level of this transaction.
 		/// </summary>
 		/// <returns>the physical transaction</returns>
@@ -199,7 +180,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				return;
 			}
-			_connection = string.IsNullOrEmpty(_connectionString) ? CreateConnection() : CreateConnection(_connectionString);
+			_connection = CreateConnection();
 			if(_connection.State != ConnectionState.Open)
 			{
 				_connection.Open();
@@ -231,14 +212,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				StartIfRequired();
 				return _physicalTransaction;
 			}
-		}
-
-		/// <summary>
-		/// Gets the connection string the connection is created with, or null if the derived class chooses it.
-		/// </summary>
-		protected string ConnectionString
-		{
-			get { return _connectionString; }
 		}
 
 		/// <summary>
