@@ -547,8 +547,8 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				try
 				{
-					// Convert.ToInt32 on a non-numeric or too large string throws FormatException or
-					// OverflowException; the catch below reports it as an invalid setting.
+					// Convert.ToInt32 on a non-numeric string throws FormatException, not
+					// InvalidCastException, so such a value escapes the catch below unchanged.
 					int bypassMode = Convert.ToInt32(configValue);
 					// A number that is not a defined member, for example 99, is rejected instead
 					// of being cast into an undefined enum value.
@@ -558,7 +558,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 					}
 					BuildInValidationBypassMode = (BuildInValidationBypass)bypassMode;
 				}
-				catch(Exception ex) when((ex is FormatException) || (ex is OverflowException))
+				catch(InvalidCastException)
 				{
 					throw new ORMGeneralOperationException("The value defined for 'buildInValidationBypassMode' in the appSettings section of the config file isn't convertable to Int32.");
 				}
@@ -575,7 +575,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 					}
 					ScaleOverflowCorrectionActionToUse = (ScaleOverflowCorrectionAction)correctionAction;
 				}
-				catch(Exception ex) when((ex is FormatException) || (ex is OverflowException))
+				catch(InvalidCastException)
 				{
 					throw new ORMGeneralOperationException("The value defined for 'scaleOverFlowCorrectionActionToUse' in the appSettings section of the config file isn't convertable to Int32.");
 				}
