@@ -163,10 +163,10 @@ namespace SqlServerOnSqlite
 				{
 					continue;
 				}
-				// Mono.Data.Sqlite binds a decimal as text, which SQLite orders after every number in a compare with a computed value: bound as a real.
-				bool bindAsReal = (parameter.DbType == DbType.Decimal) && (parameter.Value != null) && (parameter.Value != DBNull.Value);
-				SqliteParameter sqliteParameter = new SqliteParameter(parameter.ParameterName, bindAsReal ? DbType.Double : parameter.DbType);
-				sqliteParameter.Value = bindAsReal ? Convert.ToDouble(parameter.Value, CultureInfo.InvariantCulture) : (parameter.Value ?? DBNull.Value);
+				// SQLite gets a decimal as text, which compares above every number an expression or aggregate gives: it gets it as a double.
+				bool isDecimal = parameter.Value is decimal;
+				SqliteParameter sqliteParameter = new SqliteParameter(parameter.ParameterName, isDecimal ? DbType.Double : parameter.DbType);
+				sqliteParameter.Value = isDecimal ? Convert.ToDouble(parameter.Value, CultureInfo.InvariantCulture) : (parameter.Value ?? DBNull.Value);
 				toReturn.Parameters.Add(sqliteParameter);
 			}
 			return toReturn;

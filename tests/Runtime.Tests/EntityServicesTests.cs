@@ -67,6 +67,20 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void Auditor_AskingForATransaction_GetsItsSaveAndDeleteRunInOne()
+		{
+			var auditor = new RecordingAuditor { RequiresTransaction = true };
+			var order = new OrdersEntity { AuditorToUse = auditor, CustomerId = "HANSE", ShipCity = "Kiel" };
+			order.Save();
+			order.ShipCity = "Lübeck";
+			order.Save();
+			order.Delete();
+
+			Assert.Equal(new[] { "insert 8 in transaction", "load 8", "update 8 in transaction", "delete 8 in transaction" }, auditor.Entries);
+			Assert.Null(order.Transaction);
+		}
+
+		[Fact]
 		public void Authorizer_DeniedSaveChangesNothing_DeniedLoadFollowsTheHint()
 		{
 			var order = new OrdersEntity(1) { AuthorizerToUse = new ReadOnlyOrders(FetchNewAuthorizationFailureResultHint.ThrowAway) };
@@ -233,6 +247,32 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void DataScope_CommitsANewOrderBeforeItsLinesWhichGetItsNewId_OrRollsAllBack()
+		{
+			var scope = new CustomerOrdersScope();
+			scope.FetchData("HANSE");
+			var order = new OrdersEntity { CustomerId = "HANSE", ShipCity = "Kiel" };
+			order.OrderDetails.Add(new OrderDetailsEntity { Products = new ProductsEntity(1), Quantity = 3 });
+			var second = new OrderDetailsEntity { ProductId = 2, Quantity = 5 };
+			second.Orders = order;
+			scope.Orders.Add(order);
+
+			Assert.True(scope.CommitChanges(new Transaction(IsolationLevel.ReadCommitted, "NewOrder")));
+			Assert.Equal(8, order.OrderId);
+			Assert.Equal(8, second.OrderId);
+			Assert.Equal(2L, TestDatabase.Execute("SELECT COUNT(*) FROM [Order Details] WHERE OrderID = 8"));
+			Assert.Equal(8L, TestDatabase.Execute("SELECT SUM(Quantity) FROM [Order Details] WHERE OrderID = 8"));
+
+			// a line of an unknown product fails after the order was inserted: nothing of the new order stays.
+			var failing = new OrdersEntity { CustomerId = "HANSE", ShipCity = "Bremen" };
+			failing.OrderDetails.Add(new OrderDetailsEntity { ProductId = 99, Quantity = 1 });
+			scope.Orders.Add(failing);
+			Assert.Throws<ORMQueryExecutionException>(() => scope.CommitChanges(new Transaction(IsolationLevel.ReadCommitted, "Failing")));
+			Assert.Equal(0L, TestDatabase.Execute("SELECT COUNT(*) FROM Orders WHERE ShipCity = 'Bremen'"));
+			Assert.Equal(0L, TestDatabase.Execute("SELECT COUNT(*) FROM [Order Details] WHERE ProductID = 99"));
+		}
+
+		[Fact]
 		public void ObjectGraphUtils_QueuesAnEntityAfterTheEntitiesItDependsOn_AndReportsTypesInACycle()
 		{
 			var order = new GraphOrder();
@@ -339,10 +379,12 @@ namespace Runtime.Tests
 
 		private void Record(string action, IEntityCore entity)
 		{
-			this.Entries.Add(action + " " + ((OrdersEntity)entity).OrderId);
+			this.Entries.Add(action + " " + ((OrdersEntity)entity).OrderId + (((OrdersEntity)entity).Transaction != null ? " in transaction" : string.Empty));
 		}
 
-		public bool RequiresTransactionForAuditEntities(SingleStatementQueryAction actionToStart) { return false; }
+		internal bool RequiresTransaction { get; set; }
+
+		public bool RequiresTransactionForAuditEntities(SingleStatementQueryAction actionToStart) { return this.RequiresTransaction; }
 		public void AuditEntityFieldGet(IEntityCore entity, int fieldIndex) { }
 		public void AuditEntityFieldSet(IEntityCore entity, int fieldIndex, object originalValue) { }
 		public void AuditDereferenceOfRelatedEntity(IEntityCore entity, IEntityCore relatedEntity, string mappedFieldName) { }

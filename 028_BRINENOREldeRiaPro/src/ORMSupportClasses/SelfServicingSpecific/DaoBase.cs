@@ -15,9 +15,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	public abstract partial class DaoBase : IDao
 	{
 		#region Class Member Declarations
-		private readonly IInheritanceInfoProvider _inheritanceInfoProvider;
 		private readonly DynamicQueryEngineBase _dqe;
-		private readonly InheritanceHierarchyType _typeOfInheritance;
 		private readonly string _entityName;
 		private IEntityFactory _entityFactoryToUse;
 		#endregion
@@ -26,18 +24,16 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <summary>
 		/// CTor
 		/// </summary>
-		/// <param name="inheritanceInfoProviderToUse">The inheritance info provider of the generated layer.</param>
+		/// <param name="inheritanceInfoProviderToUse">The inheritance info provider of the generated layer (the generated DAOs pass it; nothing reads it).</param>
 		/// <param name="dqeToUse">The query engine to create the queries with.</param>
-		/// <param name="typeOfInheritance">The type of the inheritance hierarchy of the entity type.</param>
+		/// <param name="typeOfInheritance">The type of the inheritance hierarchy of the entity type (the generated DAOs pass it; nothing reads it).</param>
 		/// <param name="entityName">The name of the entity type, e.g. OrdersEntity.</param>
 		/// <param name="entityFactory">The factory of the entity type.</param>
 		protected DaoBase(IInheritanceInfoProvider inheritanceInfoProviderToUse, DynamicQueryEngineBase dqeToUse, InheritanceHierarchyType typeOfInheritance,
 						  string entityName, IEntityFactory entityFactory)
 		{
 			ArgumentVerifier.CantBeNull(dqeToUse, "dqeToUse");
-			_inheritanceInfoProvider = inheritanceInfoProviderToUse;
 			_dqe = dqeToUse;
-			_typeOfInheritance = typeOfInheritance;
 			_entityName = entityName ?? string.Empty;
 			_entityFactoryToUse = entityFactory;
 		}
@@ -339,23 +335,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <returns>the number of deleted rows</returns>
 		public int DeleteMulti(ITransaction containingTransaction, IPredicate deleteFilter)
 		{
-			return DeleteMulti(containingTransaction, deleteFilter, null);
-		}
-
-
-		/// <summary>
-		/// Deletes the rows of the entity type matching the filter specified, without loading them.
-		/// </summary>
-		/// <param name="containingTransaction">The transaction to run in. Can be null.</param>
-		/// <param name="deleteFilter">The filter. Can be null or empty (all rows).</param>
-		/// <param name="relations">The relations the filter uses. Can be null.</param>
-		/// <returns>the number of deleted rows</returns>
-		public int DeleteMulti(ITransaction containingTransaction, IPredicate deleteFilter, IRelationCollection relations)
-		{
 			IEntityFields fields = this.EntityFactoryToUse.CreateFields();
 			return ExecuteOnConnection(containingTransaction, connection =>
 			{
-				IActionQuery query = _dqe.CreateDeleteDQ(GetPersistenceInfos(fields), deleteFilter, relations, connection);
+				IActionQuery query = _dqe.CreateDeleteDQ(GetPersistenceInfos(fields), deleteFilter, null, connection);
 				PrepareQuery(query, containingTransaction);
 				return query.Execute();
 			});
@@ -371,25 +354,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <returns>the number of updated rows</returns>
 		public int UpdateMulti(IEntity entityWithNewValues, ITransaction containingTransaction, IPredicate updateFilter)
 		{
-			return UpdateMulti(entityWithNewValues, containingTransaction, updateFilter, null);
-		}
-
-
-		/// <summary>
-		/// Sets the changed fields of the entity specified in the rows of the entity type matching the filter specified, without loading them.
-		/// </summary>
-		/// <param name="entityWithNewValues">The entity with the new values; only its changed fields are set.</param>
-		/// <param name="containingTransaction">The transaction to run in. Can be null.</param>
-		/// <param name="updateFilter">The filter. Can be null or empty (all rows).</param>
-		/// <param name="relations">The relations the filter uses. Can be null.</param>
-		/// <returns>the number of updated rows</returns>
-		public int UpdateMulti(IEntity entityWithNewValues, ITransaction containingTransaction, IPredicate updateFilter, IRelationCollection relations)
-		{
 			ArgumentVerifier.CantBeNull(entityWithNewValues, "entityWithNewValues");
 			IEntityFields fields = entityWithNewValues.Fields;
 			return ExecuteOnConnection(containingTransaction, connection =>
 			{
-				IActionQuery query = _dqe.CreateUpdateDQ(fields.GetAsEntityFieldCoreArray(), GetPersistenceInfos(fields), updateFilter, relations, connection);
+				IActionQuery query = _dqe.CreateUpdateDQ(fields.GetAsEntityFieldCoreArray(), GetPersistenceInfos(fields), updateFilter, null, connection);
 				if(query == null)
 				{
 					return 0;
@@ -751,30 +720,6 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		{
 			get { return _entityFactoryToUse; }
 			set { _entityFactoryToUse = value; }
-		}
-
-		/// <summary>
-		/// Gets the name of the entity type of this DAO.
-		/// </summary>
-		protected string EntityName
-		{
-			get { return _entityName; }
-		}
-
-		/// <summary>
-		/// Gets the type of the inheritance hierarchy of the entity type.
-		/// </summary>
-		protected InheritanceHierarchyType TypeOfInheritance
-		{
-			get { return _typeOfInheritance; }
-		}
-
-		/// <summary>
-		/// Gets the inheritance info provider of the generated layer.
-		/// </summary>
-		protected IInheritanceInfoProvider InheritanceInfoProviderToUse
-		{
-			get { return _inheritanceInfoProvider; }
 		}
 		#endregion
 	}

@@ -77,6 +77,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				return true;
 			}
 			bool isNew = this.IsNew;
+			if(RequiresOwnTransaction(isNew ? SingleStatementQueryAction.NewEntityInsert : SingleStatementQueryAction.ExistingEntityUpdate))
+			{
+				return RunInOwnTransaction(() => Save(updateRestriction));
+			}
 			if(isNew ? !CallOnCanSaveNewEntity() : !CallOnCanSaveExistingEntity())
 			{
 				return false;
@@ -119,7 +123,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			this.Fields.AcceptChanges();
 			this.Fields.State = EntityCore<IEntityFields>.MarkSavedEntitiesAsFetched ? EntityState.Fetched : EntityState.OutOfSync;
 			CallValidateEntityAfterSave();
-			OnEntityAfterSave(this, EventArgs.Empty);
+			((IEntityCore)this).FlagAsSaved();
 			return true;
 		}
 
@@ -147,6 +151,10 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				throw new ORMGeneralOperationException("A new entity isn't in the database and can't be deleted.");
 			}
+			if(RequiresOwnTransaction(SingleStatementQueryAction.SingleEntityDelete))
+			{
+				return RunInOwnTransaction(() => Delete(deleteRestriction));
+			}
 			if(!CallOnCanDeleteEntity())
 			{
 				return false;
@@ -169,6 +177,43 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				this.Fields.State = EntityState.Deleted;
 			}
 			return succeeded;
+		}
+
+
+		/// <summary>
+		/// Tells whether the action specified needs a transaction of its own: the entity isn't in a transaction and its auditor asks for one
+		/// for this action (so that what the auditor does in its audit call runs in the same transaction).
+		/// </summary>
+		/// <param name="actionToStart">The action.</param>
+		/// <returns>true if the action has to run in a transaction of its own</returns>
+		private bool RequiresOwnTransaction(SingleStatementQueryAction actionToStart)
+		{
+			return (this.Transaction == null) && CallOnRequiresTransactionForAuditEntities(actionToStart);
+		}
+
+
+		/// <summary>
+		/// Runs the action specified in a new transaction of the generated layer (made by the collection of the entity's type), which is
+		/// committed after the action and rolled back when the action throws.
+		/// </summary>
+		/// <param name="action">The action.</param>
+		/// <returns>the result of the action</returns>
+		private bool RunInOwnTransaction(Func<bool> action)
+		{
+			ITransaction transaction = ((IEntityCollectionCoreInternal)CreateEntityFactory().CreateEntityCollection())
+												.CreateTransaction(System.Data.IsolationLevel.ReadCommitted, "AuditedAction");
+			try
+			{
+				transaction.Add(this);
+				bool succeeded = action();
+				transaction.Commit();
+				return succeeded;
+			}
+			catch
+			{
+				transaction.Rollback();
+				throw;
+			}
 		}
 
 
@@ -292,6 +337,29 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				_parentCollection.Remove(this);
 				_parentCollection = null;
+			}
+		}
+
+
+		/// <summary>
+		/// Sets the related entity of the m:1 navigator specified (the setter of a generated navigator property): links it and syncs the FK
+		/// fields with it (also once it gets its identity on save), and adds this entity to the related entity's navigator back to this
+		/// entity, if any. Null unlinks the related entity and resets the FK fields.
+		/// </summary>
+		/// <param name="relatedEntity">The related entity. Can be null.</param>
+		/// <param name="navigator">The navigator.</param>
+		protected void SetSingleRelatedEntityNavigator(IEntityCore relatedEntity, string navigator)
+		{
+			if(relatedEntity == null)
+			{
+				DesetupSync(navigator, true, true);
+				return;
+			}
+			SetupSync(navigator, relatedEntity);
+			string navigatorInRelatedEntity = GetEntityStaticMetaData().GetSingleInstanceMetaDataForNavigator(navigator).NavigatorNameInRelatedEntity;
+			if(!string.IsNullOrEmpty(navigatorInRelatedEntity))
+			{
+				relatedEntity.SetRelatedEntity(this, navigatorInRelatedEntity);
 			}
 		}
 
