@@ -130,6 +130,44 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void ArithmeticAndCoalesce_InAFilter_BecomeExpressionsOfTheQuery()
+		{
+			var ids = _metaData.Orders.Where(o => o.ShipVia * 2 > 4 && o.Freight * 2 > 80m).OrderBy(o => o.OrderId).Select(o => o.OrderId).ToList();
+			int withoutRegion = _metaData.Orders.Count(o => (o.ShipRegion ?? "none") == "none");
+
+			Assert.Equal(new[] { 4 }, ids);
+			Assert.Equal(7, withoutRegion);
+			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId] FROM [Orders] WHERE ((([Orders].[ShipVia] * @p1) > @p2 AND ([Orders].[Freight] * @p3) > @p4)) " +
+						 "ORDER BY [Orders].[OrderID] ASC",
+						 QueryText(_queries.Executed[0]));
+			Assert.Equal("SELECT TOP(1) COUNT(*) AS [LPAV_1] FROM [Orders] WHERE (COALESCE([Orders].[ShipRegion], @p1) = @p2)", QueryText(_queries.Executed[1]));
+		}
+
+		[Fact]
+		public void ExceptAndIntersect_WithAListOfEntities_FilterOnTheirPrimaryKeys()
+		{
+			var ofHanse = _metaData.Orders.Where(o => o.CustomerId == "HANSE").ToList();
+
+			Assert.Equal(new[] { 1, 3, 5, 6 }, _metaData.Orders.Except(ofHanse).OrderBy(o => o.OrderId).Select(o => o.OrderId).ToArray());
+			Assert.Equal(3, _metaData.Orders.Intersect(ofHanse).Count());
+			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId] FROM [Orders] WHERE (NOT ([Orders].[OrderID] IN (@p1, @p2, @p3))) ORDER BY [Orders].[OrderID] ASC",
+						 QueryText(_queries.Executed[1]));
+			Assert.Throws<ORMQueryConstructionException>(() => _metaData.Orders.Except(_metaData.Orders.Where(o => o.ShipVia == 1)).ToList());
+		}
+
+		[Fact]
+		public void ContainsOnASet_BecomesAnExistsOverItAsADerivedTable()
+		{
+			var german = _metaData.Customers.Where(c => c.Country == "Germany").Select(c => c.CustomerId);
+			var ids = _metaData.Orders.Where(o => german.Contains(o.CustomerId)).OrderBy(o => o.OrderId).Select(o => o.OrderId).ToList();
+
+			Assert.Equal(new[] { 2, 4, 5, 7 }, ids);
+			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId] FROM [Orders] WHERE (EXISTS (SELECT [LPA_L2].[CustomerId] AS [CustomerId] FROM (SELECT " +
+						 "[Customers].[CustomerID] AS [CustomerId] FROM [Customers] WHERE ([Customers].[Country] = @p1)) [LPA_L2] WHERE ([LPA_L2].[CustomerId] = " +
+						 "[Orders].[CustomerID]))) ORDER BY [Orders].[OrderID] ASC", QueryText(_queries.Single()));
+		}
+
+		[Fact]
 		public void Single_WithMoreThanOneRow_Throws()
 		{
 			Assert.Throws<NotSupportedException>(() => _metaData.Orders.Single(o => o.CustomerId == "HANSE"));

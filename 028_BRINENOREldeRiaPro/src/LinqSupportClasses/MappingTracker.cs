@@ -18,6 +18,11 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		private readonly Dictionary<SetAlias, DerivedTableDefinition> _derivedTablesPerAlias;
 		private readonly HashSet<Type> _typedViewTypes;
 		private readonly HashSet<Type> _plainSqlTypes;
+		private readonly Dictionary<SetAlias, TypedViewExpression> _typedViewExpressionsPerAlias;
+		private readonly Dictionary<SetAlias, GroupJoinExpression> _groupJoinsPerAlias;
+		private readonly Dictionary<SetAlias, GroupByExpression> _groupByExpressionsPerAlias;
+		private readonly Dictionary<SetAlias, QueryExpression> _queriesPerGroupByAlias;
+		private readonly HashSet<QueryExpression> _groupByQueries;
 		#endregion
 
 		/// <summary>CTor</summary>
@@ -27,6 +32,11 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			_selfServicing = selfServicing;
 			_aliasContainers = new Stack<AliasContainer>();
 			_derivedTablesPerAlias = new Dictionary<SetAlias, DerivedTableDefinition>();
+			_typedViewExpressionsPerAlias = new Dictionary<SetAlias, TypedViewExpression>();
+			_groupJoinsPerAlias = new Dictionary<SetAlias, GroupJoinExpression>();
+			_groupByExpressionsPerAlias = new Dictionary<SetAlias, GroupByExpression>();
+			_queriesPerGroupByAlias = new Dictionary<SetAlias, QueryExpression>();
+			_groupByQueries = new HashSet<QueryExpression>();
 			_typedViewTypes = new HashSet<Type>();
 			_plainSqlTypes = new HashSet<Type>();
 			this.FromToAliasesForDefaultIfEmptysFound = new Dictionary<SetAlias, SetAlias>();
@@ -90,16 +100,85 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			return toReturn;
 		}
 
-		/// <summary>Checks that each derived table has the alias of the set it replaces (a derived table's alias is fixed when it's made).</summary>
-		/// <exception cref="ORMQueryConstructionException">when a derived table has another alias</exception>
+		/// <summary>Gives each derived table the alias of the set it replaces, if the set got another alias after the derived table was made: the
+		/// derived table and the elements in it which use its old alias are renamed.</summary>
 		public void FixDerivedTableAliases()
 		{
+			var aliasUpdater = new AliasUpdater();
 			foreach(var pair in _derivedTablesPerAlias)
 			{
 				if(pair.Value.Alias != pair.Key.AliasString)
 				{
-					throw new ORMQueryConstructionException(string.Format("The derived table '{0}' replaces the set '{1}' but has another alias.", pair.Value.Alias, pair.Key.AliasString));
+					aliasUpdater.UpdateAlias(new SetAlias(pair.Value.Alias), pair.Key, pair.Value);
 				}
+			}
+		}
+
+		/// <summary>Registers the typed view set specified under the alias specified, its type as a typed view type of the tree.</summary>
+		/// <param name="toAdd">The typed view set.</param>
+		/// <param name="alias">The alias of the set.</param>
+		public void AddTypedViewExpressionForAlias(TypedViewExpression toAdd, SetAlias alias)
+		{
+			_typedViewExpressionsPerAlias[alias] = toAdd;
+			_typedViewTypes.Add(toAdd.TypedViewType);
+		}
+
+		/// <summary>Registers the group by specified under the alias specified.</summary>
+		/// <param name="toAdd">The group by.</param>
+		/// <param name="alias">The alias of the group by.</param>
+		public void AddGroupByExpressionForAlias(GroupByExpression toAdd, SetAlias alias)
+		{
+			_groupByExpressionsPerAlias[alias] = toAdd;
+		}
+
+		/// <summary>Finds the group by registered under the alias specified.</summary>
+		/// <param name="alias">The alias.</param>
+		/// <returns>the group by or null if none is registered under the alias</returns>
+		public GroupByExpression FindGroupByExpression(SetAlias alias)
+		{
+			GroupByExpression toReturn;
+			_groupByExpressionsPerAlias.TryGetValue(alias, out toReturn);
+			return toReturn;
+		}
+
+		/// <summary>Registers the query a group by became under the alias of the group by.</summary>
+		/// <param name="toAdd">The query.</param>
+		/// <param name="groupByAlias">The alias of the group by.</param>
+		public void AddQueryForGroupByAlias(QueryExpression toAdd, SetAlias groupByAlias)
+		{
+			_queriesPerGroupByAlias[groupByAlias] = toAdd;
+		}
+
+		/// <summary>Registers the query specified as a query made of a group by, so it can be recognized as such.</summary>
+		/// <param name="toAdd">The query.</param>
+		public void AddQueryExpressionInstanceForGroupByAlias(QueryExpression toAdd)
+		{
+			_groupByQueries.Add(toAdd);
+		}
+
+		/// <summary>Finds the alias with the alias string of the alias specified which is reachable from the current scopes.</summary>
+		/// <param name="toFind">The alias.</param>
+		/// <returns>the reachable alias, or the alias specified if no scope holds one with its string</returns>
+		public SetAlias FindReachableAlias(SetAlias toFind)
+		{
+			return this.FindAliasForAliasString(toFind.AliasString) ?? toFind;
+		}
+
+		/// <summary>Finds the alias with the alias string specified which is reachable from the current scopes.</summary>
+		/// <param name="aliasString">The alias string.</param>
+		/// <returns>the reachable alias, or a new alias with the string specified if no scope holds one with it</returns>
+		public SetAlias FindReachableAlias(string aliasString)
+		{
+			return this.FindAliasForAliasString(aliasString) ?? new SetAlias(aliasString);
+		}
+
+		/// <summary>Puts the group join specified in the place of the group join with the same alias in the stores which hold group joins.</summary>
+		/// <param name="toUpdateWith">The new instance of the group join.</param>
+		public void UpdateGroupJoinInstanceInStores(GroupJoinExpression toUpdateWith)
+		{
+			if(_groupJoinsPerAlias.ContainsKey(toUpdateWith.Alias))
+			{
+				_groupJoinsPerAlias[toUpdateWith.Alias] = toUpdateWith;
 			}
 		}
 

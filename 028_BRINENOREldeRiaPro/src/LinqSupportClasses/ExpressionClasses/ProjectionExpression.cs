@@ -26,6 +26,12 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		public LambdaExpression ProjectionLambda { get; private set; }
 		/// <summary>Gets / sets the projection definition made of the lambda.</summary>
 		public ProjectionDefinition ProjectionToUse { get; set; }
+		/// <summary>Gets / sets the body of the projection lambda as handled by the query expression builder.</summary>
+		public Expression HandledProjectionLambdaBody { get; set; }
+		/// <summary>Gets / sets the relations the handled projection needs.</summary>
+		public ORMSupportClasses.IRelationCollection RelationsToUse { get; set; }
+		/// <summary>Gets / sets whether the projection is left out when the join result it projects is merged into a query (only its relations count).</summary>
+		public bool IgnoreWhenMergingInJoinResultScenarios { get; set; }
 
 		/// <summary>Returns the text of this node.</summary>
 		public override string ToString()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Expressions;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 using Expression = System.Linq.Expressions.Expression;
@@ -10,7 +11,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 	/// A query in the runtime's terms, which the query expression builder makes of a LINQ expression tree: filter, relations, sorter, group by,
 	/// limits and the projection, executed by the provider.
 	/// </summary>
-	public class QueryExpression : SetExpression
+	public class QueryExpression : HintableElementExpression
 	{
 		#region Class Member Declarations
 		private Type _resultType;
@@ -25,6 +26,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 			this.SorterToUse = new SortExpression();
 			this.GroupByToUse = new GroupByCollection();
 			this.AllowDuplicates = true;
+			this.PkFieldsOfLastCorrelationRelationMerged = new List<IEntityFieldCore>();
 			this.ElementType = GetElementType(resultType);
 		}
 
@@ -60,6 +62,73 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 				}
 			}
 			this.RelationsToUse.Add(toAdd);
+		}
+
+		/// <summary>Adds the predicate of the filter specified to the filter of this query (with AND), and the relations it needs.</summary>
+		/// <param name="toMerge">The filter, can be null.</param>
+		public void MergeFilterExpression(FilterExpression toMerge)
+		{
+			if(toMerge == null)
+			{
+				return;
+			}
+			this.AddPredicateToFilter(toMerge.PredicateElement);
+			this.MergeRelationCollection(toMerge.RelationCollectionElement, true);
+		}
+
+		/// <summary>Merges the relations specified into the relations of this query.</summary>
+		/// <param name="toMerge">The relations to merge, can be null.</param>
+		/// <param name="skipDuplicates">if set to <c>true</c> a relation already present (the same join between the same aliases) isn't added again.</param>
+		public void MergeRelationCollection(IRelationCollection toMerge, bool skipDuplicates)
+		{
+			this.MergeRelationCollection(toMerge, skipDuplicates, false);
+		}
+
+		/// <summary>Merges the relations specified into the relations of this query.</summary>
+		/// <param name="toMerge">The relations to merge, can be null.</param>
+		/// <param name="skipDuplicates">if set to <c>true</c> a relation already present (the same join between the same aliases) isn't added again.</param>
+		/// <param name="insertBeforeOwnRelations">if set to <c>true</c> the relations go before the relations of this query, in their order (the sets
+		/// they join are the sets this query's own relations start from).</param>
+		public void MergeRelationCollection(IRelationCollection toMerge, bool skipDuplicates, bool insertBeforeOwnRelations)
+		{
+			if(insertBeforeOwnRelations && (toMerge != null))
+			{
+				var own = new RelationCollection();
+				own.AddRange((System.Collections.ICollection)this.RelationsToUse);
+				this.RelationsToUse.Clear();
+				this.MergeRelationCollection(toMerge, skipDuplicates, false);
+				this.MergeRelationCollection(own, skipDuplicates, false);
+				return;
+			}
+			if(toMerge == null)
+			{
+				return;
+			}
+			foreach(IRelation relation in toMerge)
+			{
+				var asEntityRelation = relation as IEntityRelation;
+				if(skipDuplicates && (asEntityRelation != null))
+				{
+					this.AddRelation(asEntityRelation);
+					continue;
+				}
+				if(skipDuplicates && this.RelationsToUse.Cast<IRelation>().Contains(relation))
+				{
+					continue;
+				}
+				this.RelationsToUse.Add(relation);
+			}
+		}
+
+		/// <summary>Gives this query a projection of the entities it reads, under the alias specified, if it has no projection.</summary>
+		/// <param name="alias">The alias of the set of entities.</param>
+		/// <param name="creator">The query object factory.</param>
+		public void InsertProjectionIfEmpty(SetAlias alias, ITemplateGroupSpecificCreator creator)
+		{
+			if(this.Projection == null)
+			{
+				this.Projection = new EntityProjectionDefinition(this.ElementType, alias);
+			}
 		}
 
 		/// <summary>Adds the type filters of entities in an inheritance hierarchy to the filter. Northwind-style layers without hierarchies need none;
@@ -209,13 +278,39 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		public bool OverwriteIfPresent { get; set; }
 		/// <summary>Gets / sets whether a limit includes the rows tied with the last row.</summary>
 		public bool WithTies { get; set; }
-		/// <summary>Gets / sets the queries unioned with this one.</summary>
-		public UnionList<SetExpression> UnionedQueries { get; set; }
-		/// <summary>Gets whether queries are unioned with this one.</summary>
-		public bool UnionedQueriesSpecified
+		/// <summary>Gets / sets the maximum number of rows (older name of RowsToTake).</summary>
+		public int MaxNumberOfElementsToReturn
 		{
-			get { return (this.UnionedQueries != null) && (this.UnionedQueries.Count > 0); }
+			get { return this.RowsToTake; }
+			set { this.RowsToTake = value; }
 		}
+		/// <summary>Gets / sets the number of rows to skip (older name of RowsToSkip).</summary>
+		public int NumberOfRowsToSkip
+		{
+			get { return this.RowsToSkip; }
+			set { this.RowsToSkip = value; }
+		}
+		/// <summary>Gets / sets the size of the page of rows fetched: the rows to take.</summary>
+		public int PageSize
+		{
+			get { return this.RowsToTake; }
+			set { this.RowsToTake = value; }
+		}
+		/// <summary>Gets / sets the number (1 based) of the page of rows fetched: 0 if the rows skipped aren't a whole number of pages. Setting it
+		/// skips the pages before it.</summary>
+		public int PageNumber
+		{
+			get { return ((this.RowsToTake > 0) && ((this.RowsToSkip % this.RowsToTake) == 0)) ? (this.RowsToSkip / this.RowsToTake) + 1 : 0; }
+			set { this.RowsToSkip = (value > 0) ? (value - 1) * this.RowsToTake : 0; }
+		}
+		/// <summary>Gets / sets whether this query reads from a derived table of a query that couldn't be merged into it.</summary>
+		public bool TargetIsDerivedTable { get; set; }
+		/// <summary>Gets / sets the query that couldn't be merged into this query and is read as a derived table.</summary>
+		public QueryExpression NonMergableQuerySource { get; set; }
+		/// <summary>Gets / sets the last set with a projection merged into this query.</summary>
+		public SetExpression LastMergedSourceWithProjection { get; set; }
+		/// <summary>Gets the primary key fields of the correlation relations merged into this query.</summary>
+		public List<IEntityFieldCore> PkFieldsOfLastCorrelationRelationMerged { get; private set; }
 		#endregion
 	}
 }

@@ -24,6 +24,9 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		private readonly Dictionary<ParameterExpression, EntityReference> _entityParameters;
 		private readonly Dictionary<ParameterExpression, GroupReference> _groupParameters;
 		private readonly Dictionary<ParameterExpression, IEntityFieldCore> _fieldParameters;
+		private readonly Stack<bool> _insideProjectionScope;
+		private readonly Stack<bool> _insideInMemoryCodeScope;
+		private readonly Stack<KeyValuePair<LambdaExpression, SetState>> _filtersInProgress;
 		private static readonly MethodInfo _getValueMethod = typeof(QueryExpressionBuilder).GetMethod("GetRowValue", BindingFlags.NonPublic | BindingFlags.Static);
 		#endregion
 
@@ -35,17 +38,57 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			_entityParameters = new Dictionary<ParameterExpression, EntityReference>();
 			_groupParameters = new Dictionary<ParameterExpression, GroupReference>();
 			_fieldParameters = new Dictionary<ParameterExpression, IEntityFieldCore>();
+			_insideProjectionScope = new Stack<bool>();
+			_insideProjectionScope.Push(false);
+			_insideInMemoryCodeScope = new Stack<bool>();
+			_insideInMemoryCodeScope.Push(false);
+			_filtersInProgress = new Stack<KeyValuePair<LambdaExpression, SetState>>();
 		}
 
-		/// <summary>Builds the query of the tree: the tree is a select on top (the base wraps a non-set result in one) or a set.</summary>
+		/// <summary>Builds the query of the tree: the tree is a select on top (the base wraps any tree but a bare entity set in one) or an entity set.
+		/// Any other expression is an element inside the query, handed to the handlers of its nodes.</summary>
 		public override Expression HandleExpression(Expression expressionToHandle)
 		{
 			var asSelect = expressionToHandle as SelectExpression;
-			Expression toTranslate = expressionToHandle;
-			if((asSelect != null) && (asSelect.Projection != null))
+			if(asSelect != null)
 			{
-				toTranslate = asSelect.Projection.ProjectionLambda.Body;
+				return this.HandleSelectExpression(asSelect);
 			}
+			if(expressionToHandle is EntityExpression)
+			{
+				return this.BuildQuery(expressionToHandle);
+			}
+			var asTranslated = expressionToHandle as TranslatedSetExpression;
+			if(asTranslated != null)
+			{
+				// the set built so far, e.g. the source of an Except.
+				return asTranslated.State.Query;
+			}
+			if((_filtersInProgress.Count > 0) && (expressionToHandle == _filtersInProgress.Peek().Key))
+			{
+				// the filter lambda of a Where: the predicate of its body over the elements of the set filtered.
+				var state = _filtersInProgress.Peek().Value;
+				return new FilterExpression(this.ToPredicate(this.Bind(_filtersInProgress.Peek().Key, state.Projector), state), null);
+			}
+			// an element inside the query (e.g. arithmetic over fields): the handlers of its nodes.
+			return base.HandleExpression(expressionToHandle);
+		}
+
+		/// <summary>Builds the query of the select specified: of its projection, or of its source if it has no projection.</summary>
+		protected internal override Expression HandleSelectExpression(SelectExpression expressionToHandle)
+		{
+			var translatedSource = expressionToHandle.Source as TranslatedSetExpression;
+			if((translatedSource != null) && (expressionToHandle.Projection == null))
+			{
+				// the set built so far, e.g. the source of a Where.
+				return translatedSource.State.Query;
+			}
+			return this.BuildQuery(expressionToHandle.Projection != null ? expressionToHandle.Projection.ProjectionLambda.Body : expressionToHandle.Source);
+		}
+
+		/// <summary>Builds the query of the set specified.</summary>
+		private QueryExpression BuildQuery(Expression toTranslate)
+		{
 			var state = this.TranslateSet(toTranslate);
 			state.Query.ResultType = toTranslate.Type;
 			this.CreateProjection(state);
@@ -62,10 +105,281 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			isNowQueryExpression = asQuery != null;
 			if(asQuery != null)
 			{
+				// merge the queries it's built on (if any) into it.
+				new QueryExpressionHierarchyFlattener(this.FrameworkElementCreator, this.GeneratedCodeElementCreator, this.TrackedMappings).FlattenHierarchy(asQuery);
 				return asQuery;
 			}
-			return toReduce;
+			// there's no query built up: coerce the tree into one.
+			var coerced = new QueryExpressionCoercer(this.GeneratedCodeElementCreator, this.FrameworkElementCreator, this.TrackedMappings, this.FunctionMappings).HandleExpression(toReduce);
+			isNowQueryExpression = coerced is QueryExpression;
+			return coerced;
 		}
+
+		#region Handled node helpers
+		/// <summary>Makes the handled expression specified a filter: a filter stays as it is, a boolean field or expression is compared with true.</summary>
+		/// <param name="toCoerce">The handled expression.</param>
+		/// <returns>the filter, or null if the expression can't be a filter</returns>
+		private FilterExpression CoerceToFilterExpression(Expression toCoerce)
+		{
+			toCoerce = toCoerce.RemoveConvertExpressionWrappers();
+			if(!toCoerce.Type.IsOfType(typeof(bool)))
+			{
+				return null;
+			}
+			switch(toCoerce.NodeType)
+			{
+				case (ExpressionType)EldeRiaProExpressionType.Filter:
+					return (FilterExpression)toCoerce;
+				case (ExpressionType)EldeRiaProExpressionType.EntityField:
+					var asField = (EntityFieldExpression)toCoerce;
+					return new FilterExpression(this.FrameworkElementCreator.CreateFieldCompareValuePredicate(asField.FieldObject, ComparisonOperator.Equal, true),
+												asField.RelationsToUse);
+				case (ExpressionType)EldeRiaProExpressionType.EldeRiaProExpression:
+					var asExpression = (EldeRiaProExpressionExpression)toCoerce;
+					var expressionField = this.FrameworkElementCreator.CreateExpressionField(asExpression.ExpressionObject, typeof(bool));
+					return new FilterExpression(this.FrameworkElementCreator.CreateFieldCompareValuePredicate(expressionField, ComparisonOperator.Equal, true),
+												asExpression.RelationsToUse);
+				default:
+					return null;
+			}
+		}
+
+		/// <summary>Handles a projection: its lambda's body is handled by the handlers of its nodes, and the fields it's made of become the projection
+		/// to use, with the relations they need.</summary>
+		protected override Expression HandleProjectionExpression(ProjectionExpression expressionToHandle)
+		{
+			_insideProjectionScope.Push(true);
+			try
+			{
+				var handledBody = this.HandleExpression(expressionToHandle.ProjectionLambda.Body);
+				expressionToHandle.HandledProjectionLambdaBody = handledBody;
+				var projectionList = LinqUtils.CoerceLinqExpressionToProjectionListExpression(handledBody, this.GeneratedCodeElementCreator, this.FrameworkElementCreator,
+																							 this.TrackedMappings, this.FunctionMappings);
+				var projection = new ValueListProjectionDefinition(expressionToHandle.Type, projectionList.ListElements.Count == 1);
+				projection.AddProjectionListToProjection(projectionList, this.FrameworkElementCreator, this.GeneratedCodeElementCreator, this.TrackedMappings);
+				expressionToHandle.ProjectionToUse = projection;
+				var relations = new RelationCollection();
+				foreach(var propagator in new LeafCollector().Collect(handledBody))
+				{
+					relations.AddRange((ICollection)propagator.RelationsToUse);
+				}
+				expressionToHandle.RelationsToUse = relations;
+				return expressionToHandle;
+			}
+			finally
+			{
+				_insideProjectionScope.Pop();
+			}
+		}
+
+		/// <summary>Makes the predicate which checks whether the first field of the projection specified (under the alias specified) is one of the
+		/// values specified: a value which is an object with a property of the field's name gives that property's value.</summary>
+		private IPredicate ProducePredicateForInClauseBasedOnProjection(ProjectionDefinition projection, SetAlias alias, IList values, out IEntityFieldCore fieldOfProjection)
+		{
+			fieldOfProjection = LinqUtils.GrabFirstUsuableFieldInProjection(projection, this.GeneratedCodeElementCreator);
+			if(fieldOfProjection == null)
+			{
+				throw new ORMQueryConstructionException("The projection has no field to compare with the values of the list.");
+			}
+			if(!alias.IsEmpty)
+			{
+				fieldOfProjection.ObjectAlias = alias.AliasString;
+			}
+			string memberName = string.IsNullOrEmpty(fieldOfProjection.Alias) ? fieldOfProjection.Name : fieldOfProjection.Alias;
+			var valuesToCompare = new ArrayList();
+			foreach(var value in values)
+			{
+				var property = (value == null) ? null : value.GetType().GetProperty(memberName);
+				valuesToCompare.Add(((property == null) || (value.GetType() == fieldOfProjection.DataType)) ? value : property.GetValue(value, null));
+			}
+			return this.FrameworkElementCreator.CreateFieldCompareRangePredicate(fieldOfProjection, valuesToCompare);
+		}
+
+		/// <summary>Makes the predicate which checks whether an entity of the type specified (under the alias specified) is one of the entities specified,
+		/// by their primary key values: an IN on a single field key, else one compare per key field for each entity, ORed.</summary>
+		private IPredicate ProduceFilterForEntityInListOfEntitiesBasedOnPkFields(Type entityType, IList entities, SetAlias alias)
+		{
+			var pkFields = LinqUtils.GetFactoryInstanceForEntityType(entityType, this.GeneratedCodeElementCreator).CreateFields().PrimaryKeyFields.Cast<IEntityFieldCore>().ToList();
+			if(pkFields.Count == 0)
+			{
+				throw new ORMQueryConstructionException(string.Format("The entity {0} has no primary key to compare entities with.", entityType.Name));
+			}
+			foreach(var pkField in pkFields)
+			{
+				pkField.ObjectAlias = alias.AliasString;
+			}
+			if(pkFields.Count == 1)
+			{
+				var pkValues = new ArrayList();
+				foreach(IEntityCore entity in entities)
+				{
+					pkValues.Add(entity.Fields[pkFields[0].Name].CurrentValue);
+				}
+				return this.FrameworkElementCreator.CreateFieldCompareRangePredicate(pkFields[0], pkValues);
+			}
+			var toReturn = new PredicateExpression();
+			foreach(IEntityCore entity in entities)
+			{
+				var perEntity = new PredicateExpression();
+				foreach(var pkField in pkFields)
+				{
+					perEntity.AddWithAnd(this.FrameworkElementCreator.CreateFieldCompareValuePredicate(pkField, ComparisonOperator.Equal, entity.Fields[pkField.Name].CurrentValue));
+				}
+				toReturn.AddWithOr(perEntity);
+			}
+			return toReturn;
+		}
+
+		/// <summary>Gets the query of the handled set specified: a query stays, an entity set becomes a query over its entities under its alias.</summary>
+		private QueryExpression ConvertExpressionToQueryExpression(SetExpression toConvert)
+		{
+			var asQuery = toConvert as QueryExpression;
+			if(asQuery != null)
+			{
+				return asQuery;
+			}
+			var asEntity = toConvert as EntityExpression;
+			if(asEntity == null)
+			{
+				throw new ORMQueryConstructionException(string.Format("The set '{0}' can't be made a query.", LinqUtils.SafeExpressionToString(toConvert)));
+			}
+			return new QueryExpression(asEntity.Type) { Alias = asEntity.Alias };
+		}
+
+		/// <summary>Makes the predicate which checks whether an entity of the set (of the type specified, under the alias specified) is the handled operand
+		/// specified: an entity, or a list of entities.</summary>
+		private IPredicate CreateSetFilterForCorrelatedSetWithEntities(Expression handledOperand, IEntityRelation correlationRelation, SetAlias alias, Type entityType)
+		{
+			var asConstant = handledOperand as ConstantExpression;
+			if((asConstant == null) || (asConstant.Value == null))
+			{
+				throw new ORMQueryConstructionException("Only an entity or a list of entities of the query's scope can be compared with the entities of a set.");
+			}
+			var asList = asConstant.Value as IList;
+			var entities = asList ?? new ArrayList { asConstant.Value };
+			var toReturn = new PredicateExpression(this.ProduceFilterForEntityInListOfEntitiesBasedOnPkFields(entityType, entities, alias));
+			if(correlationRelation != null)
+			{
+				toReturn.AddWithAnd(LinqUtils.CreatePredicateExpressionFromCorrelationRelation(correlationRelation, this.FrameworkElementCreator, this.TrackedMappings));
+			}
+			return toReturn;
+		}
+
+		/// <summary>Makes the predicate which checks whether the value the query specified projects (read from the set with the alias specified) is the
+		/// handled operand specified: a value, a list of values, a field or an expression.</summary>
+		private IPredicateExpression CreateSetFilterForCorrelatedSetWithValues(Expression handledOperand, SetAlias alias, QueryExpression source)
+		{
+			var projection = LinqUtils.ProduceValueListProjectionToTargetQuery(source, alias, this.FrameworkElementCreator);
+			if(projection.QueryElements.Count == 0)
+			{
+				throw new ORMQueryConstructionException("The set has no value to compare with.");
+			}
+			var field = projection.QueryElements[0];
+			IPredicate predicate;
+			switch(handledOperand.NodeType)
+			{
+				case ExpressionType.Constant:
+					var value = ((ConstantExpression)handledOperand).Value;
+					var asList = value as IList;
+					predicate = (asList != null) ? this.FrameworkElementCreator.CreateFieldCompareRangePredicate(field, asList)
+												 : ((value == null) ? this.FrameworkElementCreator.CreateFieldCompareNullPredicate(field)
+																	: this.FrameworkElementCreator.CreateFieldCompareValuePredicate(field, ComparisonOperator.Equal, value));
+					break;
+				case (ExpressionType)EldeRiaProExpressionType.EntityField:
+					predicate = this.FrameworkElementCreator.CreateFieldCompareExpressionPredicate(field, ComparisonOperator.Equal,
+										new ORMSupportClasses.Expression(((EntityFieldExpression)handledOperand).GetFieldObjectWithProperObjectAlias()));
+					break;
+				case (ExpressionType)EldeRiaProExpressionType.EldeRiaProExpression:
+					predicate = this.FrameworkElementCreator.CreateFieldCompareExpressionPredicate(field, ComparisonOperator.Equal,
+										((EldeRiaProExpressionExpression)handledOperand).ExpressionObject);
+					break;
+				default:
+					throw new ORMQueryConstructionException(string.Format("The value '{0}' can't be compared with the values of a set.", LinqUtils.SafeExpressionToString(handledOperand)));
+			}
+			return new PredicateExpression(predicate);
+		}
+
+		/// <summary>Finds the relation which correlates the set specified (or, if specified, the set it's built on, and so on) with an outer set.</summary>
+		private IEntityRelation FindCorrelationRelationInExpression(SetExpression toSearch, bool searchSources)
+		{
+			for(var current = toSearch; current != null; current = searchSources ? current.Source : null)
+			{
+				var asEntity = current as EntityExpression;
+				if((asEntity != null) && (asEntity.CorrelationRelation != null))
+				{
+					return asEntity.CorrelationRelation;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Makes the filter which checks whether the handled operand (an entity) is in the handled set of entities specified: an EXISTS on the set,
+		/// filtered on the operand's primary key and correlated over the relation specified.</summary>
+		private FilterExpression CreateContainsExistFilterForContainsWithEntityOnSet(SetExpression handledSource, Expression handledOperand, IEntityRelation correlationRelationOfSource)
+		{
+			var sourceAsQuery = this.ConvertExpressionToQueryExpression(handledSource);
+			var entityType = LinqUtils.DetermineEntityTypeFromSetExpression(sourceAsQuery);
+			var setFilter = new PredicateExpression(this.CreateSetFilterForCorrelatedSetWithEntities(handledOperand, correlationRelationOfSource, sourceAsQuery.Alias, entityType));
+			if(sourceAsQuery.FilterToUse.Count > 0)
+			{
+				setFilter.AddWithAnd(sourceAsQuery.FilterToUse);
+			}
+			var pkField = LinqUtils.GetFactoryInstanceForEntityType(entityType, this.GeneratedCodeElementCreator).CreateFields().PrimaryKeyFields.Cast<IEntityFieldCore>().First();
+			pkField.ObjectAlias = sourceAsQuery.Alias.AliasString;
+			return new FilterExpression(this.FrameworkElementCreator.CreateFieldCompareSetPredicate(null, pkField, SetOperator.Exist, setFilter, sourceAsQuery.RelationsToUse,
+																									 null, null, 0, sourceAsQuery.Alias.AliasString, false), null);
+		}
+
+		/// <summary>Makes a derived table of the query specified: its projection (the fields of its entities if it has none), filter, relations, sorter,
+		/// group by and limit, under the alias specified.</summary>
+		/// <param name="toWrap">The query.</param>
+		/// <param name="alias">The alias of the derived table.</param>
+		/// <returns>the derived table</returns>
+		private DerivedTableDefinition CreateDerivedTable(QueryExpression toWrap, string alias)
+		{
+			return LinqUtils.CreateDerivedTable(toWrap, alias, this.GeneratedCodeElementCreator, this.TrackedMappings, this.FrameworkElementCreator);
+		}
+
+		/// <summary>Makes a derived table of the query specified which selects the value of the expression specified (e.g. the argument of an aggregate,
+		/// a.Price * a.Quantity) under a new name, under the alias of the aggregate specified.</summary>
+		/// <param name="toSelect">The expression to select.</param>
+		/// <param name="aggregate">The aggregate over the derived table.</param>
+		/// <param name="source">The query the expression is evaluated in.</param>
+		/// <param name="referencedDerivedTableField">the field of the derived table which holds the value.</param>
+		/// <returns>the derived table</returns>
+		private DerivedTableDefinition CreateDerivedTableForScalar(EldeRiaProExpressionExpression toSelect, AggregateExpression aggregate, QueryExpression source,
+																   out IEntityFieldCore referencedDerivedTableField)
+		{
+			referencedDerivedTableField = this.FrameworkElementCreator.CreateExpressionField(toSelect.ExpressionObject, toSelect.Type);
+			referencedDerivedTableField.Alias = this.FrameworkElementCreator.CreateNewArtificialFieldName();
+			var relations = new RelationCollection();
+			relations.AddRange((ICollection)source.RelationsToUse);
+			relations.AddRange((ICollection)toSelect.RelationsToUse);
+			return new DerivedTableDefinition(new[] { referencedDerivedTableField }, null, aggregate.Alias.AliasString, source.FilterToUse, relations, null,
+											  source.GroupByToUse, source.RowsToTake, source.AllowDuplicates);
+		}
+
+		/// <summary>Gets the field to apply an aggregate without argument on (e.g. Sum() over a query projecting one value): the value the query
+		/// specified projects, read from a derived table of the query under the alias of the aggregate, whose relation is added to the relations
+		/// specified.</summary>
+		/// <param name="aggregate">The aggregate.</param>
+		/// <param name="source">The query.</param>
+		/// <param name="relationsToFill">The relations of the aggregate's query.</param>
+		/// <returns>the field</returns>
+		private IEntityFieldCore HandleAggregateFunctionNoArgumentTargetingQuery(AggregateExpression aggregate, QueryExpression source, IRelationCollection relationsToFill)
+		{
+			var asValueList = source.Projection as ValueListProjectionDefinition;
+			if((asValueList == null) || (asValueList.QueryElements.Count != 1))
+			{
+				throw new ORMQueryConstructionException(string.Format("The aggregate {0} without argument needs a set of single values.", aggregate.Function));
+			}
+			var projected = asValueList.QueryElements[0];
+			var derivedTable = this.CreateDerivedTable(source, aggregate.Alias.AliasString);
+			relationsToFill.Add(this.GeneratedCodeElementCreator.CreateDynamicRelation(derivedTable));
+			return this.FrameworkElementCreator.CreateDerivedTableReferencingField(string.IsNullOrEmpty(projected.Alias) ? projected.Name : projected.Alias,
+																					 aggregate.Alias, aggregate.Type);
+		}
+		#endregion
 
 		#region Set translation
 		/// <summary>Translates the set expression specified into the state of a query.</summary>
@@ -199,6 +513,20 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					{
 						var state = this.TranslateSet(arguments[0]);
 						state.Query.AllowDuplicates = false;
+						return state;
+					}
+				case "Except":
+				case "Intersect":
+					{
+						// the Except / Intersect handler, over the entities of the set built so far.
+						var state = this.TranslateSet(arguments[0]);
+						var entity = this.ResolveEntity(state.Projector, state);
+						if((entity == null) || (entity.Alias != state.Query.Alias.AliasString) || (state.Query.RowsToTake > 0) || (state.Query.RowsToSkip > 0) ||
+						   (state.Query.GroupByToUse.Count > 0))
+						{
+							throw new ORMQueryConstructionException(string.Format("{0} can only be converted into a query on the entities of a set, before Take, Skip or GroupBy.", asCall.Method.Name));
+						}
+						this.HandleExceptIntersectExpression(new ExceptIntersectExpression(new TranslatedSetExpression(state), arguments[1], asCall.Method.Name == "Except"));
 						return state;
 					}
 				case "First":
@@ -433,10 +761,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			{
 				throw new ORMQueryConstructionException("A filter after Take or Skip can't be converted into a query: specify it before them.");
 			}
-			var predicate = this.ToPredicate(this.Bind(filter, state.Projector), state);
 			if(state.Query.GroupByToUse.Count > 0)
 			{
 				// a filter on groups: the having clause.
+				var predicate = this.ToPredicate(this.Bind(filter, state.Projector), state);
 				if(state.Query.GroupByToUse.HavingClause == null)
 				{
 					state.Query.GroupByToUse.HavingClause = new PredicateExpression();
@@ -444,7 +772,16 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				state.Query.GroupByToUse.HavingClause.AddWithAnd(predicate);
 				return;
 			}
-			state.Query.AddPredicateToFilter(predicate);
+			// a filter on the elements of the set: the Where handler, over the query of the set built so far.
+			_filtersInProgress.Push(new KeyValuePair<LambdaExpression, SetState>(filter, state));
+			try
+			{
+				this.HandleWhereExpression(new WhereExpression(state.Query.Type) { Source = new TranslatedSetExpression(state), FilterLambda = filter });
+			}
+			finally
+			{
+				_filtersInProgress.Pop();
+			}
 		}
 		#endregion
 
@@ -576,6 +913,12 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				var asProperty = asMember.Member as PropertyInfo;
 				return (asProperty == null) ? null : this.CreateFunctionCallField(asProperty.GetGetMethod(), asMember.Expression, new Expression[0], toConvert.Type, state);
 			}
+			// arithmetic inside a projection is computed by the projection's lambda from the values of its fields, elsewhere by the database.
+			var asBinary = toConvert as BinaryExpression;
+			if((asBinary != null) && !_insideProjectionScope.Peek() && IsValueOperator(asBinary))
+			{
+				return this.TryToExpressionField(asBinary, state);
+			}
 			var asCall = toConvert as MethodCallExpression;
 			if((asCall != null) && (asCall.Method.DeclaringType == typeof(Enumerable)) && (asCall.Arguments.Count > 0))
 			{
@@ -593,6 +936,90 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			return null;
 		}
 
+		/// <summary>Creates the predicate of Contains on a set (a query of the tree): the Contains handler over the set, built with its projection
+		/// under a new alias, and the element as a field.</summary>
+		private IPredicate CreateSetContainsPredicate(Expression set, Expression element, SetState state)
+		{
+			var setState = this.TranslateSet(set);
+			this.CreateProjection(setState);
+			setState.Query.Alias = this.TrackedMappings.CreateNewAlias();
+			var contains = new ContainsExpression(new TranslatedSetExpression(setState), this.ToFieldNode(element, state));
+			return ((FilterExpression)this.HandleContainsExpression(contains)).PredicateElement;
+		}
+
+		/// <summary>Checks whether the binary expression specified makes a value the database can compute: arithmetic or bit operators on numbers, or ??.
+		/// Strings are left out: + on strings is a concatenation, not the addition the expression object of the runtime stands for.</summary>
+		private static bool IsValueOperator(BinaryExpression toCheck)
+		{
+			if(toCheck.NodeType == ExpressionType.Coalesce)
+			{
+				return true;
+			}
+			return IsArithmeticOrBitOperator(toCheck) && (toCheck.Left.Type != typeof(string)) && (toCheck.Right.Type != typeof(string));
+		}
+
+		/// <summary>Converts the arithmetic, bit or ?? expression specified into an expression field: its operands are made into field nodes (constants
+		/// stay), then the binary expression handlers make the expression object of it.</summary>
+		/// <returns>the field, or null if an operand can't be converted</returns>
+		private IEntityFieldCore TryToExpressionField(BinaryExpression toConvert, SetState state)
+		{
+			var withFieldNodes = this.ReplaceOperandsWithFieldNodes(toConvert, state);
+			if(withFieldNodes == null)
+			{
+				return null;
+			}
+			var handled = this.HandleExpression(withFieldNodes).RemoveConvertExpressionWrappers();
+			switch(handled.NodeType)
+			{
+				case (ExpressionType)EldeRiaProExpressionType.EntityField:
+					return ((EntityFieldExpression)handled).FieldObject;
+				case (ExpressionType)EldeRiaProExpressionType.EldeRiaProExpression:
+					var expressionObject = ((EldeRiaProExpressionExpression)handled).ExpressionObject;
+					return (expressionObject == null) ? null : this.FrameworkElementCreator.CreateExpressionField(expressionObject, toConvert.Type);
+				default:
+					return null;
+			}
+		}
+
+		/// <summary>Rebuilds the operand specified with its fields as field nodes: constants stay, nested value operators are rebuilt, anything else
+		/// has to be a field.</summary>
+		/// <returns>the rebuilt operand, or null if a part can't be converted</returns>
+		private Expression ReplaceOperandsWithFieldNodes(Expression operand, SetState state)
+		{
+			if(operand.RemoveConvertExpressionWrappers().NodeType == ExpressionType.Constant)
+			{
+				return operand;
+			}
+			var asBinary = operand as BinaryExpression;
+			if((asBinary != null) && IsValueOperator(asBinary))
+			{
+				var left = this.ReplaceOperandsWithFieldNodes(asBinary.Left, state);
+				var right = this.ReplaceOperandsWithFieldNodes(asBinary.Right, state);
+				if((left == null) || (right == null))
+				{
+					return null;
+				}
+				return (asBinary.NodeType == ExpressionType.Coalesce) ? Expression.Coalesce(left, right, asBinary.Conversion)
+																	  : Expression.MakeBinary(asBinary.NodeType, left, right, asBinary.IsLiftedToNull, asBinary.Method);
+			}
+			return this.TryToFieldNode(operand, state);
+		}
+
+		/// <summary>Converts the expression specified into a field node of the query, or returns null if it can't be converted.</summary>
+		private EntityFieldExpression TryToFieldNode(Expression toConvert, SetState state)
+		{
+			var field = this.TryToField(toConvert, state);
+			return (field == null) ? null : new EntityFieldExpression(field, toConvert.Type, new SetAlias(field.ObjectAlias));
+		}
+
+		/// <summary>Converts the expression specified into a field node of the query.</summary>
+		/// <exception cref="ORMQueryConstructionException">if the expression can't be converted</exception>
+		private EntityFieldExpression ToFieldNode(Expression toConvert, SetState state)
+		{
+			var field = this.ToField(toConvert, state);
+			return new EntityFieldExpression(field, toConvert.Type, new SetAlias(field.ObjectAlias));
+		}
+
 		/// <summary>Creates the field of a method (or property getter) the function mappings map to a database function: the function called with the
 		/// field of the instance (if any) and the fields or values of the arguments.</summary>
 		/// <returns>the field, or null if the method has no mapping or an operand can't be converted</returns>
@@ -607,32 +1034,20 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			{
 				return null;
 			}
-			var parameters = new List<object>();
-			if(instance != null)
-			{
-				var instanceField = this.TryToField(instance, state);
-				if(instanceField == null)
-				{
-					return null;
-				}
-				parameters.Add(instanceField);
-			}
-			foreach(var argument in arguments)
+			var argumentNodes = new List<Expression>();
+			foreach(var argument in (instance == null) ? arguments : new[] { instance }.Concat(arguments))
 			{
 				var asConstant = argument.RemoveConvertExpressionWrappers() as ConstantExpression;
-				if(asConstant != null)
-				{
-					parameters.Add(asConstant.Value);
-					continue;
-				}
-				var argumentField = this.TryToField(argument, state);
-				if(argumentField == null)
+				var argumentNode = (asConstant != null) ? asConstant : (Expression)this.TryToFieldNode(argument, state);
+				if(argumentNode == null)
 				{
 					return null;
 				}
-				parameters.Add(argumentField);
+				argumentNodes.Add(argumentNode);
 			}
-			return this.FrameworkElementCreator.CreateExpressionField(new DbFunctionCall(mapping.Pattern, parameters.ToArray()), resultType);
+			var handled = (EldeRiaProExpressionExpression)this.HandleDbFunctionCallExpression(new DbFunctionCallExpression(resultType, mapping,
+																							 new System.Collections.ObjectModel.ReadOnlyCollection<Expression>(argumentNodes)));
+			return this.FrameworkElementCreator.CreateExpressionField(handled.ExpressionObject, resultType);
 		}
 
 		/// <summary>Creates the field of an aggregate (Count, Sum...) over the elements of a group.</summary>
@@ -806,10 +1221,9 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			if((call.Method.DeclaringType == typeof(string)) && (call.Object != null) && (call.Arguments.Count == 1) &&
 			   ((call.Method.Name == "StartsWith") || (call.Method.Name == "EndsWith") || (call.Method.Name == "Contains")))
 			{
-				var field = this.ToField(call.Object, state);
-				string value = (string)GetConstantValue(call.Arguments[0]);
-				string pattern = (call.Method.Name == "StartsWith" ? string.Empty : "%") + value + (call.Method.Name == "EndsWith" ? string.Empty : "%");
-				return this.FrameworkElementCreator.CreateFieldLikePredicate(field, pattern);
+				var like = new LikeExpression(this.ToFieldNode(call.Object, state), Expression.Constant(GetConstantValue(call.Arguments[0]), typeof(string)),
+											  (LikeOperation)Enum.Parse(typeof(LikeOperation), call.Method.Name));
+				return ((FilterExpression)this.HandleLikeExpression(like)).PredicateElement;
 			}
 			if((call.Method.DeclaringType == typeof(Enumerable)) && ((call.Method.Name == "Any") || (call.Method.Name == "All")) && (this.FindNavigatorCollection(call.Arguments[0]) != null))
 			{
@@ -829,21 +1243,20 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					list = call.Arguments[0];
 					element = call.Arguments[1];
 				}
+				if((list.RemoveConvertExpressionWrappers().NodeType != ExpressionType.Constant) && typeof(IQueryable).IsAssignableFrom(list.Type))
+				{
+					return this.CreateSetContainsPredicate(list, element, state);
+				}
 				var values = GetConstantValue(list) as IEnumerable;
 				if(values != null)
 				{
-					var field = this.ToField(element, state);
+					var fieldNode = this.ToFieldNode(element, state);
 					var valueList = new ArrayList();
 					foreach(var value in values)
 					{
-						valueList.Add(ConvertValue(value, field.DataType));
+						valueList.Add(ConvertValue(value, fieldNode.FieldObject.DataType));
 					}
-					if(valueList.Count == 0)
-					{
-						// IN () is no SQL: an empty list matches no row.
-						return this.FrameworkElementCreator.CreateFieldCompareExpressionPredicate(field, ComparisonOperator.NotEqual, new ORMSupportClasses.Expression(field));
-					}
-					return this.FrameworkElementCreator.CreateFieldCompareRangePredicate(field, valueList);
+					return ((FilterExpression)this.HandleInClauseExpression(new InClauseExpression(fieldNode, valueList))).PredicateElement;
 				}
 			}
 			return null;
@@ -942,6 +1355,20 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		/// <summary>Creates the projection of the query: entities when the elements are entities, otherwise values of fields made into the elements
 		/// by a compiled lambda, with a nested query for each collection of related entities in them.</summary>
 		private void CreateProjection(SetState state)
+		{
+			_insideProjectionScope.Push(true);
+			try
+			{
+				this.CreateProjectionOfProjector(state);
+			}
+			finally
+			{
+				_insideProjectionScope.Pop();
+			}
+		}
+
+		/// <summary>Creates the projection of the query from the projector of its elements.</summary>
+		private void CreateProjectionOfProjector(SetState state)
 		{
 			if(_groupParameters.ContainsKey(state.Projector as ParameterExpression ?? Expression.Parameter(typeof(object))))
 			{
@@ -1153,6 +1580,42 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		#endregion
 
 		#region Nested classes
+		/// <summary>Collects the nodes of a handled tree which carry relations.</summary>
+		private sealed class LeafCollector : GenericExpressionVisitor
+		{
+			private readonly List<IRelationPropagator> _propagators = new List<IRelationPropagator>();
+
+			internal List<IRelationPropagator> Collect(Expression toSearch)
+			{
+				this.VisitExpression(toSearch);
+				return _propagators;
+			}
+
+			protected override Expression VisitUnknownExpression(Expression expressionToHandle)
+			{
+				var asPropagator = expressionToHandle as IRelationPropagator;
+				if(asPropagator != null)
+				{
+					_propagators.Add(asPropagator);
+				}
+				return expressionToHandle;
+			}
+		}
+
+		/// <summary>A set whose query is (being) built, as the source of a set node the handlers of the nodes build on.</summary>
+		private class TranslatedSetExpression : SetExpression
+		{
+			internal TranslatedSetExpression(SetState state) : base(state.Query.Type)
+			{
+				this.State = state;
+				this.Alias = state.Query.Alias;
+				this.ContainedAliases = new AliasContainer(state.Query.Alias);
+			}
+
+			/// <summary>The state of the set.</summary>
+			internal SetState State { get; private set; }
+		}
+
 		/// <summary>The state of a set while its query is built.</summary>
 		private class SetState
 		{
