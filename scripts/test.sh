@@ -20,4 +20,6 @@ trap 'pg_test_stop; fb_test_stop' EXIT
 pg_test_start
 fb_test_start
 dotnet build BackEnd.sln -nologo -v q
-xvfb-run -a dotnet test BackEnd.sln --no-build -nologo
+# -noreset: the X server would otherwise reset whenever its last client leaves, and a test process of another
+# project connecting during that reset fails to open the display.
+xvfb-run -a -s "-screen 0 1280x1024x24 -noreset" dotnet test BackEnd.sln --no-build -nologo
