@@ -274,9 +274,9 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 		/// <returns>the key</returns>
 		public static string CreateKeyForExpression(LambdaExpression toCreateKeyFor)
 		{
-			var keyCreator = new ExpressionKeyCreator();
-			keyCreator.VisitExpression(toCreateKeyFor);
-			return keyCreator.HasClosure ? Guid.NewGuid().ToString() : keyCreator.Key.ToString();
+			// an empty key means the tree holds a captured local: no key, so one which is never found again
+			string key = new SimpleExpressionTreeKeyCreator(null).CreateKeyFromExpression(toCreateKeyFor);
+			return (key.Length == 0) ? Guid.NewGuid().ToString() : key;
 		}
 
 		/// <summary>Gets the entity made of the values of a row the pre-projection data specified points at.</summary>
@@ -539,73 +539,6 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			AddToProjectionList(toReturn, string.Empty, toCoerce, frameworkElementCreator);
 			return toReturn;
 		}
-
-		#region Nested classes
-		/// <summary>Makes the key of an expression tree: the node types, the types, the members and methods, and the constant values, in tree order.
-		/// A constant of a reference type other than string or Type is a closure: such a tree gets no reusable key.</summary>
-		private class ExpressionKeyCreator : GenericExpressionVisitor
-		{
-			internal ExpressionKeyCreator()
-			{
-				this.Key = new System.Text.StringBuilder();
-			}
-
-			public override Expression VisitExpression(Expression expressionToHandle)
-			{
-				if(expressionToHandle == null)
-				{
-					this.Key.Append("<null>|");
-					return null;
-				}
-				this.Key.Append((int)expressionToHandle.NodeType).Append(':').Append(expressionToHandle.Type.AssemblyQualifiedName).Append('|');
-				return base.VisitExpression(expressionToHandle);
-			}
-
-			protected override Expression VisitConstantExpression(ConstantExpression expressionToHandle)
-			{
-				var value = expressionToHandle.Value;
-				if((value != null) && (Type.GetTypeCode(value.GetType()) == TypeCode.Object) && !(value is Type))
-				{
-					this.HasClosure = true;
-				}
-				this.Key.Append('V').Append(value == null ? "<null>" : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture)).Append('|');
-				return expressionToHandle;
-			}
-
-			protected override Expression VisitParameterExpression(ParameterExpression expressionToHandle)
-			{
-				this.Key.Append('P').Append(expressionToHandle.Name).Append('|');
-				return expressionToHandle;
-			}
-
-			protected override Expression HandleMemberExpression(MemberExpression expressionToHandle)
-			{
-				this.Key.Append('M').Append(expressionToHandle.Member.DeclaringType.AssemblyQualifiedName).Append('.').Append(expressionToHandle.Member.Name).Append('|');
-				return base.HandleMemberExpression(expressionToHandle);
-			}
-
-			protected override Expression VisitMethodCallExpression(MethodCallExpression expressionToHandle)
-			{
-				this.Key.Append('C').Append(expressionToHandle.Method.DeclaringType.AssemblyQualifiedName).Append('.').Append(expressionToHandle.Method).Append('|');
-				return base.VisitMethodCallExpression(expressionToHandle);
-			}
-
-			protected override Expression VisitNewExpression(NewExpression expressionToHandle)
-			{
-				this.Key.Append('N').Append(expressionToHandle.Constructor == null ? "<struct>" : expressionToHandle.Constructor.ToString()).Append('|');
-				return base.VisitNewExpression(expressionToHandle);
-			}
-
-			protected override MemberBinding VisitMemberBinding(MemberBinding bindingToHandle)
-			{
-				this.Key.Append('B').Append(bindingToHandle.Member.Name).Append('|');
-				return base.VisitMemberBinding(bindingToHandle);
-			}
-
-			internal System.Text.StringBuilder Key { get; private set; }
-			internal bool HasClosure { get; private set; }
-		}
-		#endregion
 
 		/// <summary>Checks whether the join specified is a complete query, i.e. its result has to be projected.</summary>
 		public static bool CheckifJoinIsFullQuery(JoinExpression toCheck)

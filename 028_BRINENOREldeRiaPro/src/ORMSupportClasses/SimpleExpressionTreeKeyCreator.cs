@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
+using LinqExpression = System.Linq.Expressions.Expression;
 using System.Reflection;
 using System.Text;
 using BRINENOR.EldeRia.Pro.LinqSupportClasses;
@@ -41,7 +42,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="expressionToHandle">Expression to create a key for</param>
 		/// <returns>The key</returns>
-		internal string CreateKeyFromExpression(Expression expressionToHandle)
+		internal string CreateKeyFromExpression(LinqExpression expressionToHandle)
 		{
 			_keyTemp = StringBuilderCache.Acquire(512);
 			this.VisitExpression(expressionToHandle);
@@ -64,7 +65,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="expressionToHandle">Expression to visit</param>
 		/// <returns>expressionToHandle unchanged</returns>
-		public override Expression VisitExpression(Expression expressionToHandle)
+		public override LinqExpression VisitExpression(LinqExpression expressionToHandle)
 		{
 			// Once a closure is seen the result is empty anyway, so the rest of the tree is
 			// skipped. The flag is never cleared, so every later call on this instance also
@@ -109,7 +110,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="toAppendTo">StringBuilder to append results to</param>
 		/// <param name="expression">Expression to append fragment for</param>
-		internal static void AppendExpressionFragment(StringBuilder toAppendTo, Expression expression)
+		internal static void AppendExpressionFragment(StringBuilder toAppendTo, LinqExpression expression)
 		{
 			if(expression == null)
 			{
@@ -195,7 +196,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			if(asEntityField == null)
 			{
 				object usedValue = expression.Value;
-				Expression asExpression = expression.Value as Expression;
+				LinqExpression asExpression = expression.Value as LinqExpression;
 				// An expression held as a constant value is hashed after its convert wrappers are
 				// removed, not as the wrapper node.
 				if(asExpression != null)
@@ -353,14 +354,14 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 		#endregion
 		
-		#region Expression visiting methods
+		#region LinqExpression visiting methods
 
 		/// <summary>
 		/// Visits the Unary Expression expressionToHandle and returns it.
 		/// </summary>
 		/// <param name="expressionToHandle">Expression to visit</param>
 		/// <returns>expressionToHandle unchanged</returns>
-		protected override Expression VisitUnaryExpression(UnaryExpression expressionToHandle)
+		protected override LinqExpression VisitUnaryExpression(UnaryExpression expressionToHandle)
 		{
 			AppendUnaryExpressionFragment(this.KeyTemp, expressionToHandle);
 			return base.VisitUnaryExpression(expressionToHandle);
@@ -372,7 +373,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="expressionToHandle">Expression to visit</param>
 		/// <returns>expressionToHandle unchanged</returns>
-		protected override Expression VisitBinaryExpression(BinaryExpression expressionToHandle)
+		protected override LinqExpression VisitBinaryExpression(BinaryExpression expressionToHandle)
 		{
 			AppendBinaryExpressionFragment(this.KeyTemp, expressionToHandle);
 			return base.VisitBinaryExpression(expressionToHandle);
@@ -384,7 +385,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="expressionToHandle">Expression to visit</param>
 		/// <returns>expressionToHandle unchanged</returns>
-		protected override Expression VisitTypeBinaryExpression(TypeBinaryExpression expressionToHandle)
+		protected override LinqExpression VisitTypeBinaryExpression(TypeBinaryExpression expressionToHandle)
 		{
 			AppendTypeBinaryExpressionFragment(this.KeyTemp, expressionToHandle);
 			return base.VisitTypeBinaryExpression(expressionToHandle);
@@ -396,7 +397,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="expressionToHandle">Expression to visit</param>
 		/// <returns>expressionToHandle unchanged</returns>
-		protected override Expression VisitConstantExpression(ConstantExpression expressionToHandle)
+		protected override LinqExpression VisitConstantExpression(ConstantExpression expressionToHandle)
 		{
 			AppendConstantExpressionFragment(this.KeyTemp, expressionToHandle);
 			return base.VisitConstantExpression(expressionToHandle);
@@ -408,7 +409,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="expressionToHandle">Expression to visit</param>
 		/// <returns>expressionToHandle unchanged</returns>
-		protected override Expression VisitParameterExpression(ParameterExpression expressionToHandle)
+		protected override LinqExpression VisitParameterExpression(ParameterExpression expressionToHandle)
 		{
 			AppendParameterExpressionFragment(this.KeyTemp, expressionToHandle);
 			return base.VisitParameterExpression(expressionToHandle);
@@ -420,7 +421,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="expressionToHandle">Expression to visit</param>
 		/// <returns>expressionToHandle unchanged</returns>
-		protected override Expression HandleMemberExpression(MemberExpression expressionToHandle)
+		protected override LinqExpression HandleMemberExpression(MemberExpression expressionToHandle)
 		{
 			AppendMemberExpressionFragment(this.KeyTemp, expressionToHandle);
 			FieldInfo asField = expressionToHandle.Member as FieldInfo;
@@ -440,7 +441,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="expressionToHandle">Expression to visit</param>
 		/// <returns>expressionToHandle unchanged</returns>
-		protected override Expression VisitMethodCallExpression(MethodCallExpression expressionToHandle)
+		protected override LinqExpression VisitMethodCallExpression(MethodCallExpression expressionToHandle)
 		{
 			AppendMethodCallExpressionFragment(this.KeyTemp, expressionToHandle);
 			// Any call with a target object other than the one given to the constructor counts as
@@ -456,7 +457,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="expressionToHandle">Expression to visit</param>
 		/// <returns>expressionToHandle unchanged</returns>
-		protected override Expression VisitLambdaExpression(LambdaExpression expressionToHandle)
+		protected override LinqExpression VisitLambdaExpression(LambdaExpression expressionToHandle)
 		{
 			AppendLambdaExpressionFragment(this.KeyTemp, expressionToHandle);
 			// Visiting the parameters before base puts their names in the key right after the "PC"
@@ -474,7 +475,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <param name="expressionToHandle">Expression to visit</param>
 		/// <returns>expressionToHandle unchanged</returns>
-		protected override Expression VisitNewExpression(NewExpression expressionToHandle)
+		protected override LinqExpression VisitNewExpression(NewExpression expressionToHandle)
 		{
 			AppendNewExpressionFragment(this.KeyTemp, expressionToHandle);
 			// Members is null when the constructor has no member mapping, and then nothing is

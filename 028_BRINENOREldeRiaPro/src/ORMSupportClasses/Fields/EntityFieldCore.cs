@@ -330,6 +330,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
+		/// Gets the hash code of this field as the key of an expression tree which holds it as a constant: equal for fields which
+		/// are the same field of the same element with the same alias, object alias, aggregate and expression.
+		/// </summary>
+		/// <returns>the hash code</returns>
+		public int GetHashCodeForExpressionKey()
+		{
+			return string.Join("|", this.ToString(), this.Alias, this.ObjectAlias, this.AggregateFunctionToApply.ToString(),
+							   (this.ExpressionToApply == null) ? string.Empty : this.ExpressionToApply.ToString()).GetHashCode();
+		}
+
+
+		/// <summary>
 		/// Returns the name of the field with its containing object, e.g. Customers.CustomerId.
 		/// </summary>
 		/// <returns>text of this field</returns>

@@ -170,5 +170,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Gets the subtype fields linked with this (supertype) field.
 		/// </summary>
 		List<IEntityFieldCore> LinkedSubTypeFields { get; }
+		/// <summary>
+		/// Gets the hash code of this field as the key of an expression tree which holds it as a constant: equal for fields which
+		/// are the same field of the same element with the same alias, object alias, aggregate and expression.
+		/// </summary>
+		/// <returns>the hash code</returns>
+		int GetHashCodeForExpressionKey();
 	}
 }
