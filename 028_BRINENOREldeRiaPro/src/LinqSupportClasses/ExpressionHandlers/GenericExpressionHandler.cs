@@ -60,6 +60,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					return this.HandleEldeRiaProExpressionExpression((EldeRiaProExpressionExpression)expressionToHandle);
 				case EldeRiaProExpressionType.DbFunctionCall:
 					return this.HandleDbFunctionCallExpression((DbFunctionCallExpression)expressionToHandle);
+				case EldeRiaProExpressionType.Projection:
+					return this.HandleProjectionExpression((ProjectionExpression)expressionToHandle);
 				case EldeRiaProExpressionType.GroupByKeyReference:
 					return this.HandleGroupByKeyReferenceExpression((GroupByKeyReferenceExpression)expressionToHandle);
 				case EldeRiaProExpressionType.GroupBy:

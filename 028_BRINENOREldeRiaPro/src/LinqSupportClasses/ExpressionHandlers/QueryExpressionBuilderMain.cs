@@ -624,9 +624,16 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				}
 			}
 			// each part of the key (the key, or each member of a key object) has to be a field: grouping on less would give a group per row of it.
-			foreach(var keyPart in GetKeyParts(key))
+			// The GroupBy handler makes the fields of the key the group by of the query of the set, and registers the group under the set's alias.
+			var groupBy = new GroupByExpression(asCall.Type, new TranslatedSetExpression(state), null) { Alias = state.Query.Alias,
+																										  GroupByListLambda = Expression.Lambda(this.ToKeyNode(key, state)) };
+			this.TrackedMappings.AddGroupByExpressionForAlias(groupBy, groupBy.Alias);
+			this.HandleGroupByExpression(groupBy);
+			// a key of one field is read through a reference to the group's key (the group key handler makes the field of it); the members of a
+			// key object are the field nodes they were made with.
+			if(groupBy.Key.HandledProjectionLambdaBody is EntityFieldExpression)
 			{
-				state.Query.GroupByToUse.Add(this.ToField(keyPart, state));
+				key = new GroupByKeyReferenceExpression(key.Type, groupBy.Alias);
 			}
 			var group = Expression.Parameter(typeof(IGrouping<,>).MakeGenericType(key.Type, element.Type), "g" + _groupParameters.Count);
 			_groupParameters.Add(group, new GroupReference(key, element));
@@ -724,6 +731,21 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				return asCall.Arguments.ToList();
 			}
 			return new List<Expression> { key };
+		}
+
+		/// <summary>Rebuilds the key of a group by with each of its parts (see GetKeyParts) as a field node.</summary>
+		/// <exception cref="ORMQueryConstructionException">if a part can't be converted into a field</exception>
+		private Expression ToKeyNode(Expression key, SetState state)
+		{
+			var parts = GetKeyParts(key);
+			if((parts.Count == 1) && (parts[0] == key))
+			{
+				return this.ToFieldNode(key, state);
+			}
+			var partNodes = parts.Select(p => (Expression)this.ToFieldNode(p, state));
+			var asNew = key as NewExpression;
+			return (asNew != null) ? (asNew.Members == null ? Expression.New(asNew.Constructor, partNodes) : Expression.New(asNew.Constructor, partNodes, asNew.Members))
+								   : Expression.Call(((MethodCallExpression)key).Method, partNodes);
 		}
 
 		/// <summary>Creates the state of the set of all entities of the type specified.</summary>
@@ -892,6 +914,11 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		private IEntityFieldCore TryToField(Expression toConvert, SetState state)
 		{
 			toConvert = toConvert.RemoveConvertExpressionWrappers();
+			var asKeyReference = toConvert as GroupByKeyReferenceExpression;
+			if(asKeyReference != null)
+			{
+				return ((EntityFieldExpression)this.HandleGroupByKeyReferenceExpression(asKeyReference)).FieldObject;
+			}
 			var asFieldParameter = toConvert as ParameterExpression;
 			IEntityFieldCore precomputed;
 			if((asFieldParameter != null) && _fieldParameters.TryGetValue(asFieldParameter, out precomputed))
