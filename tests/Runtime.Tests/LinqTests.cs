@@ -190,6 +190,15 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void AggregateOverALimitedOrGroupedSet_AggregatesItAsADerivedTable()
+		{
+			Assert.Equal(95.2m, _metaData.Orders.OrderByDescending(o => o.Freight).Take(2).Sum(o => o.Freight));
+			Assert.Equal(128.3m, _metaData.Orders.GroupBy(o => o.CustomerId).Select(g => g.Sum(o => o.Freight)).Max());
+			Assert.Equal("SELECT TOP(1) MAX([LPA_L2].[LPAV_1]) AS [LPAV_] FROM (SELECT SUM([Orders].[Freight]) AS [LPAV_1] FROM [Orders] " +
+						 "GROUP BY [Orders].[CustomerID]) [LPA_L2]", QueryText(_queries.Executed[1]));
+		}
+
+		[Fact]
 		public void NestedCollection_ContainsOnAList_FetchesTheChildrenOfTheParentsInASecondQuery()
 		{
 			var ids = new List<string> { "BERGS", "CAFEM", "HANSE" };

@@ -556,6 +556,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				case "Average":
 					{
 						var state = this.TranslateSet(arguments[0]);
+						if(((state.Query.RowsToTake > 0) || (state.Query.GroupByToUse.Count > 0) || !state.Query.AllowDuplicates) && (state.Query.RowsToSkip <= 0))
+						{
+							return this.TranslateAggregateOverQuery(asCall, arguments, state);
+						}
 						var group = this.CreateWholeSetGroup(state);
 						var call = (arguments.Count > 1) ? Expression.Call(typeof(Enumerable), asCall.Method.Name, new[] { group.Type.GetGenericArguments()[1] }, group, StripQuote(arguments[1])) :
 														   Expression.Call(typeof(Enumerable), asCall.Method.Name, Type.EmptyTypes, group);
@@ -574,6 +578,46 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				default:
 					throw new ORMQueryConstructionException(string.Format("The method '{0}' can't be converted into a query.", asCall.Method.Name));
 			}
+		}
+
+		/// <summary>Translates Sum, Min, Max or Average over a limited, grouped or distinct set: the aggregate handler makes a scalar query of the
+		/// aggregate over the query of the set as a derived table, and the coercer the query which selects its value.</summary>
+		private SetState TranslateAggregateOverQuery(MethodCallExpression asCall, IList<Expression> arguments, SetState state)
+		{
+			AggregateFunction function;
+			switch(asCall.Method.Name)
+			{
+				case "Sum":
+					function = AggregateFunction.Sum;
+					break;
+				case "Min":
+					function = AggregateFunction.Min;
+					break;
+				case "Max":
+					function = AggregateFunction.Max;
+					break;
+				default:
+					function = AggregateFunction.Avg;
+					break;
+			}
+			Expression argument = null;
+			if(arguments.Count > 1)
+			{
+				argument = this.ToFieldNode(this.Bind(GetLambda(arguments[1]), state.Projector), state);
+			}
+			else
+			{
+				// the value the set projects is aggregated.
+				this.CreateProjection(state);
+			}
+			var aggregate = new AggregateExpression(function, asCall.Type, new TranslatedSetExpression(state), argument) { Alias = this.TrackedMappings.CreateNewAlias() };
+			var scalarQuery = this.HandleAggregateExpressionReferencingNormalSet(aggregate, state.Query, state.Query, argument);
+			var query = (QueryExpression)new QueryExpressionCoercer(this.GeneratedCodeElementCreator, this.FrameworkElementCreator, this.TrackedMappings,
+																	 this.FunctionMappings).HandleExpression(scalarQuery);
+			var field = LinqUtils.GetAllFieldsFromProjection(query.Projection, this.GeneratedCodeElementCreator)[0];
+			var fieldParameter = Expression.Parameter(asCall.Type, field.Alias);
+			_fieldParameters.Add(fieldParameter, field);
+			return new SetState(query, fieldParameter);
 		}
 
 		/// <summary>Translates Count, LongCount, Any and All: a count of the (filtered) rows, compared for Any and All.</summary>
