@@ -600,18 +600,21 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 					function = AggregateFunction.Avg;
 					break;
 			}
-			Expression argument = null;
-			if(arguments.Count > 1)
+			// the set projects the value to aggregate (computed by the database), which the aggregate reads from the set as a derived table.
+			var value = (arguments.Count > 1) ? this.Bind(GetLambda(arguments[1]), state.Projector) : state.Projector;
+			var valueField = this.ToField(value, state);
+			if(string.IsNullOrEmpty(((IFieldInfo)valueField).ContainingObjectName))
 			{
-				argument = this.ToFieldNode(this.Bind(GetLambda(arguments[1]), state.Projector), state);
+				// a value computed from fields (e.g. arithmetic) isn't bound to a table: the derived table would have nothing to select it from.
+				throw new ORMQueryConstructionException(string.Format("The value '{0}' can't be aggregated over a set after Take, GroupBy or Distinct: only a field can.",
+																	  LinqUtils.SafeExpressionToString(value)));
 			}
-			else
-			{
-				// the value the set projects is aggregated.
-				this.CreateProjection(state);
-			}
-			var aggregate = new AggregateExpression(function, asCall.Type, new TranslatedSetExpression(state), argument) { Alias = this.TrackedMappings.CreateNewAlias() };
-			var scalarQuery = this.HandleAggregateExpressionReferencingNormalSet(aggregate, state.Query, state.Query, argument);
+			var valueParameter = Expression.Parameter(value.Type, valueField.Alias);
+			_fieldParameters.Add(valueParameter, valueField);
+			state.Projector = valueParameter;
+			this.CreateProjection(state);
+			var aggregate = new AggregateExpression(function, asCall.Type, new TranslatedSetExpression(state), null) { Alias = this.TrackedMappings.CreateNewAlias() };
+			var scalarQuery = this.HandleAggregateExpressionReferencingNormalSet(aggregate, state.Query, state.Query, null);
 			var query = (QueryExpression)new QueryExpressionCoercer(this.GeneratedCodeElementCreator, this.FrameworkElementCreator, this.TrackedMappings,
 																	 this.FunctionMappings).HandleExpression(scalarQuery);
 			var field = LinqUtils.GetAllFieldsFromProjection(query.Projection, this.GeneratedCodeElementCreator)[0];
