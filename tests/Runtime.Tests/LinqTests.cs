@@ -270,6 +270,7 @@ namespace Runtime.Tests
 
 			Assert.Contains("GetHashCode()", ex.Message);
 			Assert.Throws<ORMQueryConstructionException>(() => _metaData.Orders.Take(3).Count());
+			Assert.Throws<ORMQueryConstructionException>(() => _metaData.Orders.Take(3).GroupBy(o => o.CustomerId).Select(g => g.Count()).ToList());
 			Assert.Empty(_queries.Executed);
 		}
 

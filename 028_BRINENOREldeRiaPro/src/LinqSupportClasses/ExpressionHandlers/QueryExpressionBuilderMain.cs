@@ -655,6 +655,11 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		private SetState TranslateGroupBy(MethodCallExpression asCall, IList<Expression> arguments)
 		{
 			var state = this.TranslateSet(arguments[0]);
+			if((state.Query.RowsToTake > 0) || (state.Query.RowsToSkip > 0) || (state.Query.GroupByToUse.Count > 0))
+			{
+				// the limit would apply to the groups, not to the elements grouped.
+				throw new ORMQueryConstructionException("A group by of a limited or grouped set can't be converted into a query.");
+			}
 			var key = this.Bind(GetLambda(arguments[1]), state.Projector);
 			var element = state.Projector;
 			LambdaExpression resultSelector = null;
