@@ -153,6 +153,9 @@ namespace Runtime.Tests
 			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId] FROM [Orders] WHERE (NOT ([Orders].[OrderID] IN (@p1, @p2, @p3))) ORDER BY [Orders].[OrderID] ASC",
 						 QueryText(_queries.Executed[1]));
 			Assert.Throws<ORMQueryConstructionException>(() => _metaData.Orders.Except(_metaData.Orders.Where(o => o.ShipVia == 1)).ToList());
+			Assert.Equal(new[] { "BERGS", "RHEIN" }, _metaData.Orders.Select(o => o.CustomerId).Except(new[] { "HANSE", "CAFEM" }).OrderBy(k => k).ToArray());
+			Assert.Equal("SELECT DISTINCT [LPA_L2].[CustomerId] AS [CustomerId] FROM (SELECT [Orders].[CustomerID] AS [CustomerId] FROM [Orders]) [LPA_L2] " +
+						 "WHERE (NOT ([LPA_L2].[CustomerId] IN (@p1, @p2))) ORDER BY [LPA_L2].[CustomerId] ASC", QueryText(_queries.Executed[3]));
 		}
 
 		[Fact]

@@ -521,6 +521,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 						// the Except / Intersect handler, over the entities of the set built so far.
 						var state = this.TranslateSet(arguments[0]);
 						var entity = this.ResolveEntity(state.Projector, state);
+						if((entity == null) && (state.Query.RowsToSkip <= 0) && this.TryToFieldWithoutSideEffects(state.Projector, state))
+						{
+							return this.TranslateExceptIntersectOnValues(asCall, arguments, state);
+						}
 						if((entity == null) || (entity.Alias != state.Query.Alias.AliasString) || (state.Query.RowsToTake > 0) || (state.Query.RowsToSkip > 0) ||
 						   (state.Query.GroupByToUse.Count > 0))
 						{
@@ -619,6 +623,21 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 																	 this.FunctionMappings).HandleExpression(scalarQuery);
 			var field = LinqUtils.GetAllFieldsFromProjection(query.Projection, this.GeneratedCodeElementCreator)[0];
 			var fieldParameter = Expression.Parameter(asCall.Type, field.Alias);
+			_fieldParameters.Add(fieldParameter, field);
+			return new SetState(query, fieldParameter);
+		}
+
+		/// <summary>Translates Except or Intersect on a set of single values: the Except / Intersect handler makes the set a derived table, filtered on
+		/// its value being (not) one of the values specified; each value comes once.</summary>
+		private SetState TranslateExceptIntersectOnValues(MethodCallExpression asCall, IList<Expression> arguments, SetState state)
+		{
+			this.CreateProjection(state);
+			state.Query.Alias = this.TrackedMappings.CreateNewAlias();
+			var query = (QueryExpression)this.HandleExceptIntersectExpression(new ExceptIntersectExpression(new TranslatedSetExpression(state), arguments[1],
+																											  asCall.Method.Name == "Except"));
+			query.AllowDuplicates = false;
+			var field = LinqUtils.GetAllFieldsFromProjection(query.Projection, this.GeneratedCodeElementCreator)[0];
+			var fieldParameter = Expression.Parameter(state.Projector.Type, string.IsNullOrEmpty(field.Alias) ? field.Name : field.Alias);
 			_fieldParameters.Add(fieldParameter, field);
 			return new SetState(query, fieldParameter);
 		}
