@@ -24,6 +24,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		private readonly Dictionary<ParameterExpression, EntityReference> _entityParameters;
 		private readonly Dictionary<ParameterExpression, GroupReference> _groupParameters;
 		private readonly Dictionary<ParameterExpression, IEntityFieldCore> _fieldParameters;
+		private readonly Dictionary<GroupByKeyReferenceExpression, GroupByExpression> _groupByPerKeyReference;
 		private readonly Stack<bool> _insideProjectionScope;
 		private readonly Stack<bool> _insideInMemoryCodeScope;
 		private readonly Stack<KeyValuePair<LambdaExpression, SetState>> _filtersInProgress;
@@ -38,6 +39,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			_entityParameters = new Dictionary<ParameterExpression, EntityReference>();
 			_groupParameters = new Dictionary<ParameterExpression, GroupReference>();
 			_fieldParameters = new Dictionary<ParameterExpression, IEntityFieldCore>();
+			_groupByPerKeyReference = new Dictionary<GroupByKeyReferenceExpression, GroupByExpression>();
 			_insideProjectionScope = new Stack<bool>();
 			_insideProjectionScope.Push(false);
 			_insideInMemoryCodeScope = new Stack<bool>();
@@ -704,7 +706,9 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			// key object are the field nodes they were made with.
 			if(groupBy.Key.HandledProjectionLambdaBody is EntityFieldExpression)
 			{
-				key = new GroupByKeyReferenceExpression(key.Type, groupBy.Alias);
+				var keyReference = new GroupByKeyReferenceExpression(key.Type, groupBy.Alias);
+				_groupByPerKeyReference.Add(keyReference, groupBy);
+				key = keyReference;
 			}
 			var group = Expression.Parameter(typeof(IGrouping<,>).MakeGenericType(key.Type, element.Type), "g" + _groupParameters.Count);
 			_groupParameters.Add(group, new GroupReference(key, element));
@@ -988,6 +992,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			var asKeyReference = toConvert as GroupByKeyReferenceExpression;
 			if(asKeyReference != null)
 			{
+				// the sets of one tree share the empty alias: the group of this key is registered under it again before its key is read.
+				this.TrackedMappings.AddGroupByExpressionForAlias(_groupByPerKeyReference[asKeyReference], asKeyReference.GroupByAlias);
 				return ((EntityFieldExpression)this.HandleGroupByKeyReferenceExpression(asKeyReference)).FieldObject;
 			}
 			var asFieldParameter = toConvert as ParameterExpression;
