@@ -153,6 +153,9 @@ namespace Runtime.Tests
 			Assert.Equal("SELECT [Orders].[OrderID] AS [OrderId] FROM [Orders] WHERE (NOT ([Orders].[OrderID] IN (@p1, @p2, @p3))) ORDER BY [Orders].[OrderID] ASC",
 						 QueryText(_queries.Executed[1]));
 			Assert.Throws<ORMQueryConstructionException>(() => _metaData.Orders.Except(_metaData.Orders.Where(o => o.ShipVia == 1)).ToList());
+			Assert.Equal(new[] { "BERGS", "RHEIN" }, _metaData.Orders.Select(o => o.CustomerId).Except(new[] { "HANSE", "CAFEM" }).OrderBy(k => k).ToArray());
+			Assert.Equal("SELECT DISTINCT [LPA_L2].[CustomerId] AS [CustomerId] FROM (SELECT [Orders].[CustomerID] AS [CustomerId] FROM [Orders]) [LPA_L2] " +
+						 "WHERE (NOT ([LPA_L2].[CustomerId] IN (@p1, @p2))) ORDER BY [LPA_L2].[CustomerId] ASC", QueryText(_queries.Executed[3]));
 		}
 
 		[Fact]
@@ -187,6 +190,15 @@ namespace Runtime.Tests
 			Assert.Equal(new[] { "BERGS", "HANSE" }, _metaData.Orders.GroupBy(o => o.CustomerId).Where(g => g.Count() > 1).Select(g => g.Key).OrderBy(k => k).ToArray());
 			Assert.Equal("SELECT [Orders].[CustomerID] AS [CustomerId] FROM [Orders] GROUP BY [Orders].[CustomerID] HAVING (COUNT(*) > @p1) ORDER BY [Orders].[CustomerID] ASC",
 						 QueryText(_queries.Executed[1]));
+		}
+
+		[Fact]
+		public void AggregateOverALimitedOrGroupedSet_AggregatesItAsADerivedTable()
+		{
+			Assert.Equal(95.2m, _metaData.Orders.OrderByDescending(o => o.Freight).Take(2).Sum(o => o.Freight));
+			Assert.Equal(128.3m, _metaData.Orders.GroupBy(o => o.CustomerId).Select(g => g.Sum(o => o.Freight)).Max());
+			Assert.Equal("SELECT TOP(1) MAX([LPA_L2].[LPAV_1]) AS [LPAV_] FROM (SELECT SUM([Orders].[Freight]) AS [LPAV_1] FROM [Orders] " +
+						 "GROUP BY [Orders].[CustomerID]) [LPA_L2]", QueryText(_queries.Executed[1]));
 		}
 
 		[Fact]
@@ -261,6 +273,7 @@ namespace Runtime.Tests
 
 			Assert.Contains("GetHashCode()", ex.Message);
 			Assert.Throws<ORMQueryConstructionException>(() => _metaData.Orders.Take(3).Count());
+			Assert.Throws<ORMQueryConstructionException>(() => _metaData.Orders.Take(3).GroupBy(o => o.CustomerId).Select(g => g.Count()).ToList());
 			Assert.Empty(_queries.Executed);
 		}
 

@@ -24,6 +24,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		private readonly Dictionary<ParameterExpression, EntityReference> _entityParameters;
 		private readonly Dictionary<ParameterExpression, GroupReference> _groupParameters;
 		private readonly Dictionary<ParameterExpression, IEntityFieldCore> _fieldParameters;
+		private readonly Dictionary<GroupByKeyReferenceExpression, GroupByExpression> _groupByPerKeyReference;
 		private readonly Stack<bool> _insideProjectionScope;
 		private readonly Stack<bool> _insideInMemoryCodeScope;
 		private readonly Stack<KeyValuePair<LambdaExpression, SetState>> _filtersInProgress;
@@ -38,6 +39,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			_entityParameters = new Dictionary<ParameterExpression, EntityReference>();
 			_groupParameters = new Dictionary<ParameterExpression, GroupReference>();
 			_fieldParameters = new Dictionary<ParameterExpression, IEntityFieldCore>();
+			_groupByPerKeyReference = new Dictionary<GroupByKeyReferenceExpression, GroupByExpression>();
 			_insideProjectionScope = new Stack<bool>();
 			_insideProjectionScope.Push(false);
 			_insideInMemoryCodeScope = new Stack<bool>();
@@ -521,6 +523,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 						// the Except / Intersect handler, over the entities of the set built so far.
 						var state = this.TranslateSet(arguments[0]);
 						var entity = this.ResolveEntity(state.Projector, state);
+						if((entity == null) && (state.Query.RowsToSkip <= 0) && this.TryToFieldWithoutSideEffects(state.Projector, state))
+						{
+							return this.TranslateExceptIntersectOnValues(asCall, arguments, state);
+						}
 						if((entity == null) || (entity.Alias != state.Query.Alias.AliasString) || (state.Query.RowsToTake > 0) || (state.Query.RowsToSkip > 0) ||
 						   (state.Query.GroupByToUse.Count > 0))
 						{
@@ -556,6 +562,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				case "Average":
 					{
 						var state = this.TranslateSet(arguments[0]);
+						if(((state.Query.RowsToTake > 0) || (state.Query.GroupByToUse.Count > 0) || !state.Query.AllowDuplicates) && (state.Query.RowsToSkip <= 0))
+						{
+							return this.TranslateAggregateOverQuery(asCall, arguments, state);
+						}
 						var group = this.CreateWholeSetGroup(state);
 						var call = (arguments.Count > 1) ? Expression.Call(typeof(Enumerable), asCall.Method.Name, new[] { group.Type.GetGenericArguments()[1] }, group, StripQuote(arguments[1])) :
 														   Expression.Call(typeof(Enumerable), asCall.Method.Name, Type.EmptyTypes, group);
@@ -574,6 +584,64 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				default:
 					throw new ORMQueryConstructionException(string.Format("The method '{0}' can't be converted into a query.", asCall.Method.Name));
 			}
+		}
+
+		/// <summary>Translates Sum, Min, Max or Average over a limited, grouped or distinct set: the aggregate handler makes a scalar query of the
+		/// aggregate over the query of the set as a derived table, and the coercer the query which selects its value.</summary>
+		private SetState TranslateAggregateOverQuery(MethodCallExpression asCall, IList<Expression> arguments, SetState state)
+		{
+			AggregateFunction function;
+			switch(asCall.Method.Name)
+			{
+				case "Sum":
+					function = AggregateFunction.Sum;
+					break;
+				case "Min":
+					function = AggregateFunction.Min;
+					break;
+				case "Max":
+					function = AggregateFunction.Max;
+					break;
+				default:
+					function = AggregateFunction.Avg;
+					break;
+			}
+			// the set projects the value to aggregate (computed by the database), which the aggregate reads from the set as a derived table.
+			var value = (arguments.Count > 1) ? this.Bind(GetLambda(arguments[1]), state.Projector) : state.Projector;
+			var valueField = this.ToField(value, state);
+			if(string.IsNullOrEmpty(((IFieldInfo)valueField).ContainingObjectName))
+			{
+				// a value computed from fields (e.g. arithmetic) isn't bound to a table: the derived table would have nothing to select it from.
+				throw new ORMQueryConstructionException(string.Format("The value '{0}' can't be aggregated over a set after Take, GroupBy or Distinct: only a field can.",
+																	  LinqUtils.SafeExpressionToString(value)));
+			}
+			var valueParameter = Expression.Parameter(value.Type, valueField.Alias);
+			_fieldParameters.Add(valueParameter, valueField);
+			state.Projector = valueParameter;
+			this.CreateProjection(state);
+			var aggregate = new AggregateExpression(function, asCall.Type, new TranslatedSetExpression(state), null) { Alias = this.TrackedMappings.CreateNewAlias() };
+			var scalarQuery = this.HandleAggregateExpressionReferencingNormalSet(aggregate, state.Query, state.Query, null);
+			var query = (QueryExpression)new QueryExpressionCoercer(this.GeneratedCodeElementCreator, this.FrameworkElementCreator, this.TrackedMappings,
+																	 this.FunctionMappings).HandleExpression(scalarQuery);
+			var field = LinqUtils.GetAllFieldsFromProjection(query.Projection, this.GeneratedCodeElementCreator)[0];
+			var fieldParameter = Expression.Parameter(asCall.Type, field.Alias);
+			_fieldParameters.Add(fieldParameter, field);
+			return new SetState(query, fieldParameter);
+		}
+
+		/// <summary>Translates Except or Intersect on a set of single values: the Except / Intersect handler makes the set a derived table, filtered on
+		/// its value being (not) one of the values specified; each value comes once.</summary>
+		private SetState TranslateExceptIntersectOnValues(MethodCallExpression asCall, IList<Expression> arguments, SetState state)
+		{
+			this.CreateProjection(state);
+			state.Query.Alias = this.TrackedMappings.CreateNewAlias();
+			var query = (QueryExpression)this.HandleExceptIntersectExpression(new ExceptIntersectExpression(new TranslatedSetExpression(state), arguments[1],
+																											  asCall.Method.Name == "Except"));
+			query.AllowDuplicates = false;
+			var field = LinqUtils.GetAllFieldsFromProjection(query.Projection, this.GeneratedCodeElementCreator)[0];
+			var fieldParameter = Expression.Parameter(state.Projector.Type, string.IsNullOrEmpty(field.Alias) ? field.Name : field.Alias);
+			_fieldParameters.Add(fieldParameter, field);
+			return new SetState(query, fieldParameter);
 		}
 
 		/// <summary>Translates Count, LongCount, Any and All: a count of the (filtered) rows, compared for Any and All.</summary>
@@ -608,6 +676,11 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		private SetState TranslateGroupBy(MethodCallExpression asCall, IList<Expression> arguments)
 		{
 			var state = this.TranslateSet(arguments[0]);
+			if((state.Query.RowsToTake > 0) || (state.Query.RowsToSkip > 0) || (state.Query.GroupByToUse.Count > 0))
+			{
+				// the limit would apply to the groups, not to the elements grouped.
+				throw new ORMQueryConstructionException("A group by of a limited or grouped set can't be converted into a query.");
+			}
 			var key = this.Bind(GetLambda(arguments[1]), state.Projector);
 			var element = state.Projector;
 			LambdaExpression resultSelector = null;
@@ -624,9 +697,18 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				}
 			}
 			// each part of the key (the key, or each member of a key object) has to be a field: grouping on less would give a group per row of it.
-			foreach(var keyPart in GetKeyParts(key))
+			// The GroupBy handler makes the fields of the key the group by of the query of the set, and registers the group under the set's alias.
+			var groupBy = new GroupByExpression(asCall.Type, new TranslatedSetExpression(state), null) { Alias = state.Query.Alias,
+																										  GroupByListLambda = Expression.Lambda(this.ToKeyNode(key, state)) };
+			this.TrackedMappings.AddGroupByExpressionForAlias(groupBy, groupBy.Alias);
+			this.HandleGroupByExpression(groupBy);
+			// a key of one field is read through a reference to the group's key (the group key handler makes the field of it); the members of a
+			// key object are the field nodes they were made with.
+			if(groupBy.Key.HandledProjectionLambdaBody is EntityFieldExpression)
 			{
-				state.Query.GroupByToUse.Add(this.ToField(keyPart, state));
+				var keyReference = new GroupByKeyReferenceExpression(key.Type, groupBy.Alias);
+				_groupByPerKeyReference.Add(keyReference, groupBy);
+				key = keyReference;
 			}
 			var group = Expression.Parameter(typeof(IGrouping<,>).MakeGenericType(key.Type, element.Type), "g" + _groupParameters.Count);
 			_groupParameters.Add(group, new GroupReference(key, element));
@@ -724,6 +806,21 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				return asCall.Arguments.ToList();
 			}
 			return new List<Expression> { key };
+		}
+
+		/// <summary>Rebuilds the key of a group by with each of its parts (see GetKeyParts) as a field node.</summary>
+		/// <exception cref="ORMQueryConstructionException">if a part can't be converted into a field</exception>
+		private Expression ToKeyNode(Expression key, SetState state)
+		{
+			var parts = GetKeyParts(key);
+			if((parts.Count == 1) && (parts[0] == key))
+			{
+				return this.ToFieldNode(key, state);
+			}
+			var partNodes = parts.Select(p => (Expression)this.ToFieldNode(p, state));
+			var asNew = key as NewExpression;
+			return (asNew != null) ? (asNew.Members == null ? Expression.New(asNew.Constructor, partNodes) : Expression.New(asNew.Constructor, partNodes, asNew.Members))
+								   : Expression.Call(((MethodCallExpression)key).Method, partNodes);
 		}
 
 		/// <summary>Creates the state of the set of all entities of the type specified.</summary>
@@ -892,6 +989,13 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 		private IEntityFieldCore TryToField(Expression toConvert, SetState state)
 		{
 			toConvert = toConvert.RemoveConvertExpressionWrappers();
+			var asKeyReference = toConvert as GroupByKeyReferenceExpression;
+			if(asKeyReference != null)
+			{
+				// the sets of one tree share the empty alias: the group of this key is registered under it again before its key is read.
+				this.TrackedMappings.AddGroupByExpressionForAlias(_groupByPerKeyReference[asKeyReference], asKeyReference.GroupByAlias);
+				return ((EntityFieldExpression)this.HandleGroupByKeyReferenceExpression(asKeyReference)).FieldObject;
+			}
 			var asFieldParameter = toConvert as ParameterExpression;
 			IEntityFieldCore precomputed;
 			if((asFieldParameter != null) && _fieldParameters.TryGetValue(asFieldParameter, out precomputed))
