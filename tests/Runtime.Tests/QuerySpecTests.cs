@@ -185,5 +185,31 @@ namespace Runtime.Tests
 			Assert.Equal(new[] { "BERGS:2", "CAFEM:1", "HANSE:3", "RHEIN:1" }, rows.Select(r => r.CustomerId + ":" + r.NumberOfOrders).ToArray());
 			Assert.Equal(new object[] { 1, "Sweden" }, rawRows.Single());
 		}
+
+		/// <summary>A row of a plain SQL query.</summary>
+		public sealed class OrderOfCustomer
+		{
+			public int OrderId { get; set; }
+			public string CustomerId { get; set; }
+		}
+
+		[Fact]
+		public async Task FromSql_WithParameters_FetchesTypedRowsOfThePlainSqlQuery()
+		{
+			var query = new QueryFactory().FromSql<OrderOfCustomer>("SELECT OrderID AS OrderId, CustomerID AS CustomerId FROM Orders WHERE Freight > {0} AND CustomerID = {1}",
+																	 new { MinimumFreight = 20m, Customer = "HANSE" }, null);
+
+			var rows = await DAOFactory.CreateTypedListDAO().FetchQueryAsync(query);
+
+			Assert.Equal(new[] { "2:HANSE", "4:HANSE", "7:HANSE" }, rows.Select(r => r.OrderId + ":" + r.CustomerId).OrderBy(r => r).ToArray());
+		}
+
+		[Fact]
+		public async Task DynamicQuery_ProjectingNoTable_TakesItsFromClauseFromTheFilter()
+		{
+			var query = new QueryFactory().Create().Select(Functions.CountRow()).Where(ProductsFields.UnitsInStock.Equal(0));
+
+			Assert.Equal(1, await DAOFactory.CreateTypedListDAO().GetScalarAsync<int>(query));
+		}
 	}
 }

@@ -50,11 +50,10 @@ namespace Northwind.FactoryClasses
 
 		/// <summary>Creates a new dynamic relation instance for a plain SQL query as the source of a query.</summary>
 		/// <param name="leftOperand">The plain SQL query.</param>
-		/// <returns>does not return</returns>
-		/// <exception cref="ORMQueryConstructionException">always: the SQL engine emits derived tables and entities in a FROM clause, no plain SQL</exception>
+		/// <returns>ready to use dynamic relation</returns>
 		public IDynamicRelation CreateDynamicRelation(PlainSQLQuerySpecification leftOperand)
 		{
-			throw new ORMQueryConstructionException("A plain SQL query can't be the source of a query: the SQL engine emits only entities and derived tables in a FROM clause.");
+			return new DynamicRelation(new DerivedTableDefinition(leftOperand));
 		}
 	}
 }

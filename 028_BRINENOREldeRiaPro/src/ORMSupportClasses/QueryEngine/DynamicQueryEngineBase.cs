@@ -628,8 +628,8 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 		/// <summary>
 		/// Appends the FROM clause: the relations if specified, otherwise the object of the first persistence info with the alias of the first field
-		/// (and the table hints of the creator if emitQueryHints is set). Without any object (e.g. a select of expressions only) no FROM clause is
-		/// appended.
+		/// or, if no projected field names an object, the object of the first field of the filter which names one, with that field's alias (and the
+		/// table hints of the creator if emitQueryHints is set). Without any object (e.g. a select of expressions only) no FROM clause is appended.
 		/// </summary>
 		/// <param name="parameters">The parameters.</param>
 		/// <param name="queryToFill">The query fragments.</param>
@@ -647,12 +647,19 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				return;
 			}
 			IFieldPersistenceInfo persistenceInfoOfEntity = fieldsPersistenceInfo == null ? null : fieldsPersistenceInfo.FirstOrDefault(p => (p != null) && !string.IsNullOrEmpty(p.SourceObjectName));
+			IEntityFieldCore fieldOfEntity = FirstNonNull(selectList);
 			if(persistenceInfoOfEntity == null)
 			{
-				return;
+				// no projected field names an object (e.g. only COUNT(*)): the object is the one a field of the filter names.
+				fieldOfEntity = FindFieldOfObject(parameters.FilterToUse);
+				persistenceInfoOfEntity = fieldOfEntity as IFieldPersistenceInfo;
+				if(persistenceInfoOfEntity == null)
+				{
+					return;
+				}
 			}
 			queryToFill.AddFragments("FROM", this.Creator.CreateObjectName(persistenceInfoOfEntity));
-			string targetAlias = DetermineTargetAlias(FirstNonNull(selectList), parameters.RelationsToUse);
+			string targetAlias = DetermineTargetAlias(fieldOfEntity, parameters.RelationsToUse);
 			if(targetAlias.Length > 0)
 			{
 				if(_emitAsKeywordForObjectAliases)
@@ -905,6 +912,26 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		private static IEntityFieldCore FirstNonNull(IEntityFieldCore[] fields)
 		{
 			return fields == null ? null : fields.FirstOrDefault(f => f != null);
+		}
+
+
+		/// <summary>
+		/// Finds the first field of the filter specified (or of its nested predicates) which names an object.
+		/// </summary>
+		/// <param name="filter">The filter. Can be null.</param>
+		/// <returns>the field, or null if there's none</returns>
+		private static IEntityFieldCore FindFieldOfObject(IPredicate filter)
+		{
+			foreach(object element in (filter == null) ? new List<object>() : filter.GetFrameworkElementsInPredicate())
+			{
+				IEntityFieldCore toReturn = (element is IPredicate) ? FindFieldOfObject((IPredicate)element) : element as IEntityFieldCore;
+				IFieldPersistenceInfo persistenceInfo = toReturn as IFieldPersistenceInfo;
+				if((persistenceInfo != null) && !string.IsNullOrEmpty(persistenceInfo.SourceObjectName))
+				{
+					return toReturn;
+				}
+			}
+			return null;
 		}
 
 

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.Common;
+using System.Reflection;
+using BRINENOR.EldeRia.Pro.QuerySpec;
 
 namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 {
@@ -21,6 +24,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		private readonly IGroupByCollection _groupBy;
 		private readonly int _maxNumberOfItemsToReturn;
 		private readonly bool _allowDuplicates;
+		private readonly PlainSQLQuerySpecification _plainSqlQuery;
 		[NonSerialized]
 		private IDbSpecificCreator _creator;
 		[NonSerialized]
@@ -79,11 +83,26 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			_maxNumberOfItemsToReturn = maxNumberOfItemsToReturn;
 			_allowDuplicates = allowDuplicates;
 		}
+
+
+		/// <summary>
+		/// CTor for a derived table over a plain SQL query (QueryFactoryCore.FromSql): the query is emitted as given, each placeholder {n} in it
+		/// replaced by the parameter of the value of the n-th property of the query's parameter values.
+		/// </summary>
+		/// <param name="plainSqlQuery">The plain SQL query, with the alias of the derived table.</param>
+		public DerivedTableDefinition(PlainSQLQuerySpecification plainSqlQuery)
+		{
+			_plainSqlQuery = plainSqlQuery;
+			_alias = plainSqlQuery.Alias;
+			_fields = new IEntityFieldCore[0];
+			_fieldPersistenceInfos = new IFieldPersistenceInfo[0];
+			_allowDuplicates = true;
+		}
 		#endregion
 
 		#region Class Methods
 		/// <summary>
-		/// Creates the SQL of the derived table: the sub query between brackets, followed by the alias.
+		/// Creates the SQL of the derived table: the sub query (or the plain SQL query) between brackets, followed by the alias.
 		/// </summary>
 		/// <returns>the SQL text</returns>
 		/// <exception cref="InvalidOperationException">if no DatabaseSpecificCreator is set</exception>
@@ -91,6 +110,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		{
 			QueryApiHelper.CheckCreator(_creator);
 			this.Parameters.Clear();
+			if(_plainSqlQuery != null)
+			{
+				object values = _plainSqlQuery.ParameterValues;
+				List<object> parameterNames = new List<object>();
+				foreach(PropertyInfo property in (values == null) ? new PropertyInfo[0] : values.GetType().GetProperties())
+				{
+					DbParameter parameter = _creator.CreateParameter(ParameterDirection.Input, property.GetValue(values));
+					_parameters.Add(parameter);
+					parameterNames.Add(parameter.ParameterName);
+				}
+				return "(" + string.Format(_plainSqlQuery.SqlQuery, parameterNames.ToArray()) + ") " + _creator.CreateValidAlias(_alias);
+			}
 			QueryParameters subQueryParameters = new QueryParameters(_fields, _fieldPersistenceInfos)
 			{
 				FilterToUse = _filter,
