@@ -113,11 +113,26 @@ namespace Runtime.Tests
 			Assert.Null(_metaData.Customers.FirstOrDefault(c => c.Country == "Spain"));
 			Assert.Equal(4, _metaData.Orders.CountColumn(o => o.CustomerId, true));
 			Assert.Equal(new[] { 3, 4 }, _metaData.Orders.OrderBy(o => o.OrderId).TakePage(2, 2).Select(o => o.OrderId).ToArray());
+			Assert.Equal(new DateTime(2024, 1, 8), _metaData.Orders.Min(o => o.OrderDate));
+			Assert.Equal("Salted Butter", _metaData.Products.Max(p => p.ProductName));
 
 			Assert.Equal("SELECT TOP(1) COUNT(*) AS [LPAV_1] FROM [Orders] WHERE ([Orders].[CustomerID] = @p1)", QueryText(_queries.Executed[1]));
 			Assert.Equal("SELECT TOP(1) COUNT(*) AS [LPAV_1] FROM [Orders] WHERE (NOT ([Orders].[Freight] > @p1))", QueryText(_queries.Executed[3]));
 			Assert.Equal("SELECT TOP(1) MAX([Orders].[Freight]) AS [LPAV_1] FROM [Orders]", QueryText(_queries.Executed[4]));
 			Assert.Equal("SELECT TOP(1) COUNT(DISTINCT [Orders].[CustomerID]) AS [LPAV_1] FROM [Orders]", QueryText(_queries.Executed[7]));
+		}
+
+		[Fact]
+		public void SelfReferencingNavigator_ReadsTheRelatedEntityThroughAnAliasOfItsOwn()
+		{
+			var rows = _metaData.Employees.Where(e => e.ReportsToEmployee.FirstName == "Helen").OrderBy(e => e.EmployeeId)
+								   .Select(e => new { e.LastName, Manager = e.ReportsToEmployee.LastName }).ToList();
+
+			Assert.Equal(new[] { "Okafor:Marsh", "Brandt:Marsh" }, rows.Select(r => r.LastName + ":" + r.Manager).ToArray());
+			Assert.Equal("Marsh", _metaData.Employees.Where(e => e.EmployeeId == 3).Select(e => e.ReportsToEmployee).Single().LastName);
+			Assert.Equal("SELECT [Employees].[LastName] AS [LastName], [ReportsToEmployee].[LastName] AS [LastName] FROM [Employees] INNER JOIN [Employees] " +
+						 "[ReportsToEmployee] ON [ReportsToEmployee].[EmployeeID]=[Employees].[ReportsTo] WHERE ([ReportsToEmployee].[FirstName] = @p1) " +
+						 "ORDER BY [Employees].[EmployeeID] ASC", QueryText(_queries.Executed[0]));
 		}
 
 		[Fact]

@@ -567,8 +567,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 							return this.TranslateAggregateOverQuery(asCall, arguments, state);
 						}
 						var group = this.CreateWholeSetGroup(state);
-						var call = (arguments.Count > 1) ? Expression.Call(typeof(Enumerable), asCall.Method.Name, new[] { group.Type.GetGenericArguments()[1] }, group, StripQuote(arguments[1])) :
-														   Expression.Call(typeof(Enumerable), asCall.Method.Name, Type.EmptyTypes, group);
+						var call = (arguments.Count > 1) ? Expression.Call(typeof(Enumerable), asCall.Method.Name, asCall.Method.GetGenericArguments(), group, StripQuote(arguments[1])) :
+														   Expression.Call(typeof(Enumerable), asCall.Method.Name, asCall.Method.GetGenericArguments(), group);
 						state.Projector = call;
 						return state;
 					}
@@ -943,8 +943,11 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 				return null;
 			}
 			var relation = this.FindRelation(parent.EntityType, asMember.Member.Name);
+			// an entity reached from one of its own type (a self-referencing relation) gets an alias of its own: the path of navigators to it.
+			string alias = (toResolve.Type == parent.EntityType) ? parent.Alias + asMember.Member.Name : string.Empty;
+			relation.SetAliases(parent.Alias, alias);
 			state.Query.AddRelation(relation);
-			return new EntityReference(toResolve.Type, string.Empty);
+			return new EntityReference(toResolve.Type, alias);
 		}
 
 		/// <summary>Finds the relation of the navigator specified.</summary>

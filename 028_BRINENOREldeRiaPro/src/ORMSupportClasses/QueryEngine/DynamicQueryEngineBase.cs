@@ -571,7 +571,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 					continue;
 				}
 				IFieldPersistenceInfo fieldInfo = fieldsPersistenceInfo == null ? null : fieldsPersistenceInfo[i];
-				string fieldName = this.Creator.CreateFieldName(field, fieldInfo, field.Name, field.ObjectAlias, true, selectListParameters);
+				string fieldName = this.Creator.CreateFieldName(field, fieldInfo, field.Name, DetermineTargetAlias(field, parameters.RelationsToUse), true, selectListParameters);
 				string alias = string.IsNullOrEmpty(field.Alias) ? field.Name : field.Alias;
 				columns.AddFragment(fieldName + " AS " + this.Creator.CreateValidAlias(alias));
 				someFieldIsAggregate |= (field.AggregateFunctionToApply != AggregateFunction.None);
