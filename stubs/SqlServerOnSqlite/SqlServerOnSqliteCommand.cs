@@ -1,6 +1,7 @@
 // Stand-in for SQL Server (System.Data.SqlClient's SqlCommand), which cannot run here: runs the T-SQL of the SQL Server query engine on
 // SQLite through Mono.Data.Sqlite, statement by statement, after TSqlRewriter rewrote the forms SQLite lacks. An assignment of an output
-// parameter (SELECT @p=SCOPE_IDENTITY()) is run as a SELECT whose value is written into the parameter.
+// parameter (SELECT @p=SCOPE_IDENTITY()) is run as a SELECT whose value is written into the parameter. The aggregates of a select list are read
+// in the types SQL Server gives them, worked out from the statement and the declared types of their columns.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -83,8 +84,57 @@ namespace SqlServerOnSqlite
 					}
 				}
 			}
-			SqliteCommand readerCommand = CreateSqliteCommand(statements.Count > 0 ? TSqlRewriter.Rewrite(statements[statements.Count - 1]) : string.Empty);
-			return new SqlServerOnSqliteDataReader(readerCommand, readerCommand.ExecuteReader(behavior));
+			string lastStatement = (statements.Count > 0) ? statements[statements.Count - 1] : string.Empty;
+			Dictionary<string, Type> aggregateTypes = DetermineAggregateTypes(lastStatement);
+			SqliteCommand readerCommand = CreateSqliteCommand(TSqlRewriter.Rewrite(lastStatement));
+			return new SqlServerOnSqliteDataReader(readerCommand, readerCommand.ExecuteReader(behavior), aggregateTypes);
+		}
+
+
+		/// <summary>
+		/// Determines the types SQL Server gives the aggregates of the select list of the statement specified, per alias of their column: COUNT
+		/// int, COUNT_BIG bigint, SUM, AVG, MIN and MAX of a column the column's type (SUM and AVG of a smallint or tinyint column int).
+		/// </summary>
+		private Dictionary<string, Type> DetermineAggregateTypes(string statement)
+		{
+			Dictionary<string, Type> toReturn = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+			foreach(Match aggregate in TSqlRewriter.FindAggregatesInSelectList(statement))
+			{
+				string function = aggregate.Groups["function"].Value.ToUpperInvariant();
+				string table, column;
+				Type type = (function == "COUNT") ? typeof(int) : (function == "COUNT_BIG") ? typeof(long) :
+							TSqlRewriter.TryFindColumn(statement, aggregate.Groups["argument"].Value, out table, out column) ? DetermineColumnType(table, column) : null;
+				if(((function == "SUM") || (function == "AVG")) && ((type == typeof(short)) || (type == typeof(byte))))
+				{
+					type = typeof(int);
+				}
+				if(type != null)
+				{
+					toReturn[aggregate.Groups["alias"].Value] = type;
+				}
+			}
+			return toReturn;
+		}
+
+
+		/// <summary>
+		/// Determines the .NET type of the column specified from its declared type, as the data reader reads it; null if the table doesn't exist
+		/// (e.g. the alias of a derived table).
+		/// </summary>
+		private Type DetermineColumnType(string table, string column)
+		{
+			try
+			{
+				using(SqliteCommand command = CreateSqliteCommand("SELECT [" + column + "] FROM [" + table + "] LIMIT 0"))
+				using(DbDataReader reader = new SqlServerOnSqliteDataReader(command, command.ExecuteReader(), null))
+				{
+					return reader.GetFieldType(0);
+				}
+			}
+			catch(SqliteException)
+			{
+				return null;
+			}
 		}
 
 

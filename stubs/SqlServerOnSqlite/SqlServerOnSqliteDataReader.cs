@@ -1,8 +1,11 @@
 // Stand-in for SQL Server (System.Data.SqlClient's SqlDataReader), which cannot run here: reads a SQLite resultset through Mono.Data.Sqlite.
-// A column declared INTEGER is read as Int32, as T-SQL's INTEGER (a synonym of int) is; SQLite gives Int64 for it.
+// A column declared INTEGER is read as Int32, as T-SQL's INTEGER (a synonym of int) is; SQLite gives Int64 for it. An aggregate is read in the
+// type the command worked out for it (SQLite gives COUNT as Int64, SUM of money as Double, MAX of datetime as String).
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data.Common;
+using System.Globalization;
 using Mono.Data.Sqlite;
 
 namespace SqlServerOnSqlite
@@ -15,21 +18,31 @@ namespace SqlServerOnSqlite
 		#region Class Member Declarations
 		private readonly SqliteDataReader _inner;
 		private readonly SqliteCommand _command;
+		private readonly Type[] _aggregateTypes;
 		#endregion
 
 		#region Class Constructors
-		internal SqlServerOnSqliteDataReader(SqliteCommand command, SqliteDataReader inner)
+		internal SqlServerOnSqliteDataReader(SqliteCommand command, SqliteDataReader inner, Dictionary<string, Type> aggregateTypes)
 		{
 			_command = command;
 			_inner = inner;
+			_aggregateTypes = new Type[inner.FieldCount];
+			for(int i = 0; (aggregateTypes != null) && (i < inner.FieldCount); i++)
+			{
+				aggregateTypes.TryGetValue(inner.GetName(i), out _aggregateTypes[i]);
+			}
 		}
 		#endregion
 
 		#region Class Methods
-		/// <summary>Gets the value of the column specified, an INTEGER column as Int32.</summary>
+		/// <summary>Gets the value of the column specified, an INTEGER column as Int32, an aggregate in the type SQL Server gives it.</summary>
 		public override object GetValue(int ordinal)
 		{
 			object value = _inner.GetValue(ordinal);
+			if((_aggregateTypes[ordinal] != null) && !(value is DBNull))
+			{
+				return Convert.ChangeType(value, _aggregateTypes[ordinal], CultureInfo.InvariantCulture);
+			}
 			if((value is long) && IsTSqlInteger(ordinal))
 			{
 				return Convert.ToInt32((long)value);
@@ -51,7 +64,7 @@ namespace SqlServerOnSqlite
 		/// <summary>Gets the .NET type of the column specified.</summary>
 		public override Type GetFieldType(int ordinal)
 		{
-			return IsTSqlInteger(ordinal) ? typeof(int) : _inner.GetFieldType(ordinal);
+			return _aggregateTypes[ordinal] ?? (IsTSqlInteger(ordinal) ? typeof(int) : _inner.GetFieldType(ordinal));
 		}
 
 		/// <summary>Gets the Int32 value of the column specified.</summary>

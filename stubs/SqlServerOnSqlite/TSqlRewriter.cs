@@ -19,6 +19,9 @@ namespace SqlServerOnSqlite
 															   RegexOptions.IgnoreCase | RegexOptions.Compiled);
 		private static readonly Regex _outputAssignment = new Regex(@"^\s*SELECT\s+(?<parameter>@\w+)\s*=\s*(?<expression>.+)$", RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.Compiled);
 		private static readonly Regex _setOption = new Regex(@"^\s*SET\s+(ARITHABORT|NOCOUNT)\s+(ON|OFF)\s*$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+		private static readonly Regex _aggregateInSelectList = new Regex(@"\b(?<function>COUNT_BIG|COUNT|SUM|AVG|MIN|MAX)\s*\((?:\s*DISTINCT\s+)?(?<argument>[^()]*)\)\s+AS\s+\[(?<alias>[^\]]+)\]",
+																		 RegexOptions.IgnoreCase | RegexOptions.Compiled);
+		private static readonly Regex _columnReference = new Regex(@"^\s*\[(?<object>[^\]]+)\]\.\[(?<column>[^\]]+)\]\s*$", RegexOptions.Compiled);
 		#endregion
 
 		#region Class Methods
@@ -101,6 +104,38 @@ namespace SqlServerOnSqlite
 				toReturn = toReturn.Substring(0, offsetFetch.Index) + " LIMIT " + take + " OFFSET " + offsetFetch.Groups["skip"].Value;
 			}
 			return toReturn;
+		}
+
+
+		/// <summary>
+		/// Finds the aggregates of the select list of the statement specified: the calls of COUNT, COUNT_BIG, SUM, AVG, MIN and MAX followed by
+		/// the alias of their column, with the groups function, argument and alias.
+		/// </summary>
+		/// <param name="statement">The T-SQL statement.</param>
+		/// <returns>the matches</returns>
+		internal static MatchCollection FindAggregatesInSelectList(string statement)
+		{
+			return _aggregateInSelectList.Matches(statement);
+		}
+
+
+		/// <summary>
+		/// Finds the table and the column the argument of an aggregate names: [object].[column], the object being a table or the alias the
+		/// statement gives a table ([table] [alias]).
+		/// </summary>
+		/// <param name="statement">The statement.</param>
+		/// <param name="argument">The argument.</param>
+		/// <param name="table">Receives the table.</param>
+		/// <param name="column">Receives the column.</param>
+		/// <returns>true if the argument is a column</returns>
+		internal static bool TryFindColumn(string statement, string argument, out string table, out string column)
+		{
+			Match reference = _columnReference.Match(argument);
+			string objectName = reference.Groups["object"].Value;
+			Match aliased = Regex.Match(statement, @"\[(?<table>[^\]]+)\]\s+\[" + Regex.Escape(objectName) + @"\]");
+			table = aliased.Success ? aliased.Groups["table"].Value : objectName;
+			column = reference.Groups["column"].Value;
+			return reference.Success;
 		}
 
 

@@ -140,9 +140,11 @@ namespace Runtime.Tests
 			// a decimal value is compared as a number with the sum (only HANSE's 128.30 is above it).
 			object aboveHundred = orders.GetScalar(OrdersFieldIndex.Freight, null, AggregateFunction.Sum, null, byCustomer);
 
-			Assert.Equal(186.85m, Convert.ToDecimal(total));
-			Assert.Equal(3, Convert.ToInt32(perCustomer));
-			Assert.Equal(128.30m, Convert.ToDecimal(aboveHundred));
+			// the values come in the types SQL Server gives them.
+			Assert.Equal(186.85m, total);
+			Assert.Equal(3, perCustomer);
+			Assert.Equal(128.30m, aboveHundred);
+			Assert.Equal(new DateTime(2024, 3, 27), orders.GetScalar(OrdersFieldIndex.OrderDate, AggregateFunction.Max));
 		}
 
 		[Fact]
