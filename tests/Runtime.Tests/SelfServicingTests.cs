@@ -274,6 +274,33 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void GetMulti_PrefetchPathReusedWithFilterAndLimit_HandsEachParentOnlyWhatThisFetchGotForIt()
+		{
+			TestDatabase.Execute("INSERT INTO Orders (OrderID, CustomerID, Freight) VALUES (8, 'RHEIN', 60)");
+			var ordersOfCustomers = new PrefetchPathElement(new OrdersCollection(), CustomersEntity.Relations.OrdersEntityUsingCustomerId, (int)EntityType.CustomersEntity,
+															(int)EntityType.OrdersEntity, 0, SortOn(OrdersFields.Freight, SortOperator.Descending),
+															new PredicateExpression(new FieldCompareValuePredicate(OrdersFields.Freight, ComparisonOperator.GreaterThan, 30m)),
+															null, "Orders", RelationType.OneToMany);
+			((PrefetchPath)ordersOfCustomers.SubPath).Add(new PrefetchPathElement(new OrderDetailsCollection(), OrdersEntity.Relations.OrderDetailsEntityUsingOrderId,
+															(int)EntityType.OrdersEntity, (int)EntityType.OrderDetailsEntity, 1,
+															SortOn(OrderDetailsFields.ProductId, SortOperator.Descending), null, null, "OrderDetails", RelationType.OneToMany));
+			var path = new PrefetchPath((int)EntityType.CustomersEntity);
+			path.Add(ordersOfCustomers);
+			var customers = new CustomersCollection();
+
+			customers.GetMulti(null, path);
+			customers.GetMulti(null, path);
+			TestDatabase.Execute("INSERT INTO [Order Details] (OrderID, ProductID, UnitPrice, Quantity, Discount) VALUES (8, 1, 9.5, 1, 0)");
+
+			// per customer its orders of a freight above 30 (none for two), each with its line of the highest product id (none for order 8),
+			// as the second fetch got them, without lazy loads.
+			Assert.Equal(new[] { "BERGS:", "CAFEM:", "HANSE:4[6],2[6],7[5]", "RHEIN:8[]" },
+						 customers.OrderBy(c => c.CustomerId).Select(c => c.CustomerId + ":" +
+							string.Join(",", c.Orders.Select(o => o.OrderId + "[" + string.Join(",", o.OrderDetails.Select(d => d.ProductId)) + "]")))
+						 .ToArray());
+		}
+
+		[Fact]
 		public void Mapping_EveryEntityOfTheLayer_FetchesFromTheTablesOfTheScript()
 		{
 			foreach(EntityType entityType in Enum.GetValues(typeof(EntityType)))

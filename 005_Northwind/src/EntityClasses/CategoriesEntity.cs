@@ -109,7 +109,10 @@ namespace Northwind.EntityClasses
 						_products.SetContainingEntityInfo(this, "Categories");
 						_alreadyFetchedProducts = true;
 					}
-					_products.Add((ProductsEntity)entity);
+					if(entity != null)
+					{
+						_products.Add((ProductsEntity)entity);
+					}
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);

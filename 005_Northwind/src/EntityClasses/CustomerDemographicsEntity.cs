@@ -109,7 +109,10 @@ namespace Northwind.EntityClasses
 						_customerCustomerDemo.SetContainingEntityInfo(this, "CustomerDemographics");
 						_alreadyFetchedCustomerCustomerDemo = true;
 					}
-					_customerCustomerDemo.Add((CustomerCustomerDemoEntity)entity);
+					if(entity != null)
+					{
+						_customerCustomerDemo.Add((CustomerCustomerDemoEntity)entity);
+					}
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);

@@ -112,7 +112,10 @@ namespace Northwind.EntityClasses
 						_customerCustomerDemo.SetContainingEntityInfo(this, "Customers");
 						_alreadyFetchedCustomerCustomerDemo = true;
 					}
-					_customerCustomerDemo.Add((CustomerCustomerDemoEntity)entity);
+					if(entity != null)
+					{
+						_customerCustomerDemo.Add((CustomerCustomerDemoEntity)entity);
+					}
 					break;
 				case "Orders":
 					if(!_alreadyFetchedOrders)
@@ -121,7 +124,10 @@ namespace Northwind.EntityClasses
 						_orders.SetContainingEntityInfo(this, "Customers");
 						_alreadyFetchedOrders = true;
 					}
-					_orders.Add((OrdersEntity)entity);
+					if(entity != null)
+					{
+						_orders.Add((OrdersEntity)entity);
+					}
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);

@@ -118,7 +118,10 @@ namespace Northwind.EntityClasses
 						_orders.SetContainingEntityInfo(this, "Employees");
 						_alreadyFetchedOrders = true;
 					}
-					_orders.Add((OrdersEntity)entity);
+					if(entity != null)
+					{
+						_orders.Add((OrdersEntity)entity);
+					}
 					break;
 				case "EmployeeTerritories":
 					if(!_alreadyFetchedEmployeeTerritories)
@@ -127,7 +130,10 @@ namespace Northwind.EntityClasses
 						_employeeTerritories.SetContainingEntityInfo(this, "Employees");
 						_alreadyFetchedEmployeeTerritories = true;
 					}
-					_employeeTerritories.Add((EmployeeTerritoriesEntity)entity);
+					if(entity != null)
+					{
+						_employeeTerritories.Add((EmployeeTerritoriesEntity)entity);
+					}
 					break;
 				case "Employees":
 					if(!_alreadyFetchedEmployees)
@@ -136,7 +142,10 @@ namespace Northwind.EntityClasses
 						_employees.SetContainingEntityInfo(this, "ReportsToEmployee");
 						_alreadyFetchedEmployees = true;
 					}
-					_employees.Add((EmployeesEntity)entity);
+					if(entity != null)
+					{
+						_employees.Add((EmployeesEntity)entity);
+					}
 					break;
 				case "ReportsToEmployee":
 					_reportsToEmployee = (EmployeesEntity)entity;

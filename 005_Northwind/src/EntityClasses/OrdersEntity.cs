@@ -126,7 +126,10 @@ namespace Northwind.EntityClasses
 						_orderDetails.SetContainingEntityInfo(this, "Orders");
 						_alreadyFetchedOrderDetails = true;
 					}
-					_orderDetails.Add((OrderDetailsEntity)entity);
+					if(entity != null)
+					{
+						_orderDetails.Add((OrderDetailsEntity)entity);
+					}
 					break;
 				case "Shippers":
 					_shippers = (ShippersEntity)entity;

@@ -119,7 +119,10 @@ namespace Northwind.EntityClasses
 						_orderDetails.SetContainingEntityInfo(this, "Products");
 						_alreadyFetchedOrderDetails = true;
 					}
-					_orderDetails.Add((OrderDetailsEntity)entity);
+					if(entity != null)
+					{
+						_orderDetails.Add((OrderDetailsEntity)entity);
+					}
 					break;
 				case "Suppliers":
 					_suppliers = (SuppliersEntity)entity;

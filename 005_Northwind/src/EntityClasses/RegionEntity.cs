@@ -109,7 +109,10 @@ namespace Northwind.EntityClasses
 						_territories.SetContainingEntityInfo(this, "Region");
 						_alreadyFetchedTerritories = true;
 					}
-					_territories.Add((TerritoriesEntity)entity);
+					if(entity != null)
+					{
+						_territories.Add((TerritoriesEntity)entity);
+					}
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);

@@ -109,7 +109,10 @@ namespace Northwind.EntityClasses
 						_orders.SetContainingEntityInfo(this, "Shippers");
 						_alreadyFetchedOrders = true;
 					}
-					_orders.Add((OrdersEntity)entity);
+					if(entity != null)
+					{
+						_orders.Add((OrdersEntity)entity);
+					}
 					break;
 				default:
 					base.SetRelatedEntityProperty(navigator, entity);

@@ -112,7 +112,10 @@ namespace Northwind.EntityClasses
 						_employeeTerritories.SetContainingEntityInfo(this, "Territories");
 						_alreadyFetchedEmployeeTerritories = true;
 					}
-					_employeeTerritories.Add((EmployeeTerritoriesEntity)entity);
+					if(entity != null)
+					{
+						_employeeTerritories.Add((EmployeeTerritoriesEntity)entity);
+					}
 					break;
 				case "Region":
 					_region = (RegionEntity)entity;

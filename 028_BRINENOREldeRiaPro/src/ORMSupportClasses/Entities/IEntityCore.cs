@@ -96,7 +96,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// Sets the navigator property specified to the entity specified.
 		/// </summary>
 		/// <param name="propertyName">Name of the navigator.</param>
-		/// <param name="entity">The entity.</param>
+		/// <param name="entity">The entity; null marks the navigator fetched (a 1:n navigator then holds an empty collection).</param>
 		void SetRelatedEntityProperty(string propertyName, IEntityCore entity);
 		/// <summary>
 		/// Saves the field values under the name specified.

@@ -388,10 +388,17 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				{
 					continue;
 				}
+				// each parent's navigator is marked fetched (empty), also when no related entity is handed to it.
+				foreach(IEntity root in rootEntities)
+				{
+					root.SetRelatedEntityProperty(element.PropertyName, null);
+				}
+				// the collection keeps the entities of earlier fetches with this path: only the ones fetched now are handed out.
+				int firstNew = relatedCollection.Count;
 				if(element.TypeOfRelation == RelationType.ManyToMany)
 				{
 					FetchManyToManyPrefetchPathElement(rootEntities, element);
-					FetchSubPath(containingTransaction, element, relatedCollection.Cast<IEntity>().ToList());
+					FetchSubPath(containingTransaction, element, relatedCollection.Cast<IEntity>().Skip(firstNew).ToList());
 					continue;
 				}
 				// the side of the relation the root entities are on: the PK side (1:n) or the FK side (m:1, 1:1 from the FK side).
@@ -428,15 +435,17 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				relatedCollection.SuppressClearInGetMulti = true;
 				try
 				{
-					relatedCollection.GetMulti(filter, element.MaxAmountOfItemsToReturn, element.Sorter, element.FilterRelations, 0, 0);
+					// the limit is per parent: applied below, when the entities are handed out in the sorter's order.
+					relatedCollection.GetMulti(filter, 0, element.Sorter, element.FilterRelations, 0, 0);
 				}
 				finally
 				{
 					relatedCollection.SuppressClearInGetMulti = suppressClear;
 				}
-				List<IEntity> relatedEntities = relatedCollection.Cast<IEntity>().ToList();
+				List<IEntity> relatedEntities = relatedCollection.Cast<IEntity>().Skip(firstNew).ToList();
 				foreach(IEntity root in rootEntities)
 				{
+					int handedOut = 0;
 					foreach(IEntity related in relatedEntities)
 					{
 						bool matches = true;
@@ -444,7 +453,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 						{
 							matches = object.Equals(root.Fields[rootFieldNames[i]].CurrentValue, related.Fields[relatedFields[i].Name].CurrentValue);
 						}
-						if(matches)
+						if(matches && ((element.MaxAmountOfItemsToReturn <= 0) || (handedOut++ < element.MaxAmountOfItemsToReturn)))
 						{
 							root.SetRelatedEntityProperty(element.PropertyName, related);
 						}
