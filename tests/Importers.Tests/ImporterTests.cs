@@ -128,6 +128,9 @@ namespace Importers.Tests
 			Assert.Equal(InheritanceHierarchyType.TargetPerEntityHierarchy, edge.SubType.InheritanceType);
 			Assert.Equal("D", edge.SubType.DiscriminatorValue);
 			Assert.Equal("ProductKind", edge.SuperType.DiscriminatorField.Name);
+			// the discriminator is mapped onto its column.
+			var productMapping = data.MappingData.Single().Mappings.Single(m => m.MappedElementBase == edge.SuperType);
+			Assert.Equal("ProductKind", productMapping.FieldMappings.Single(m => m.MappedField.ReferredField == edge.SuperType.DiscriminatorField).MappedTarget.FieldName);
 
 			// the storage model's facts and the mappings.
 			var dbData = data.DBData.Single();
@@ -144,6 +147,17 @@ namespace Importers.Tests
 			Assert.Same(customerTable, customerMapping.MappedTarget);
 			var street = customerMapping.FieldMappings.Single(m => m.MappedTarget.FieldName == "Street");
 			Assert.Equal(new[] { "Address", "Street" }, street.MappedField.Path.Concat(new[] { street.MappedField.ReferredField }).Select(f => f.Name));
+		}
+
+
+		[Fact]
+		public void EdmxImporterGivesTheDiscriminatorToTheRootOfAOneTableHierarchyWhichHasNoCondition()
+		{
+			var edmx = File.ReadAllText(FindRepositoryFile("examples/DesignerHost/Shop.edmx")).Replace("<Condition ColumnName=\"ProductKind\" Value=\"P\" />", string.Empty)
+							.Replace("TypeName=\"ShopModel.Product\"", "TypeName=\"IsTypeOf(ShopModel.Product)\"");
+			var data = Import(new EdmxImporter.Importer(), WriteTempFile("Shop.edmx", edmx), true, false);
+
+			Assert.Equal("ProductKind", data.Entities.Single(e => e.Name == "Product").DiscriminatorField.Name);
 		}
 
 

@@ -334,6 +334,12 @@ namespace BRINENOR.EldeRia.Pro.Importers.EdmxImporter
 				}
 				var mapping = new ImportableGroupableModelElementMapping<ImportableEntity>() { MappedElement = pair.Value, MappedTarget = GetImportable(fragment.StoreEntitySet) };
 				AddFieldMappings(mapping, fragment.PropertyMappings, new List<ImportableField>());
+				// the discriminator is no property of the conceptual model (its column is tested by the conditions): map it onto its column.
+				var discriminatorTarget = (pair.Value.DiscriminatorField == null) ? null : mapping.MappedTarget.Fields.FirstOrDefault(f => f.FieldName == pair.Value.DiscriminatorField.Name);
+				if(discriminatorTarget != null)
+				{
+					mapping.FieldMappings.Add(CreateFieldMapping(new List<ImportableField>(), pair.Value.DiscriminatorField, discriminatorTarget));
+				}
 				dbData.Add(mapping.MappedTarget);
 				mappingData.Add(mapping);
 			}
@@ -564,6 +570,7 @@ namespace BRINENOR.EldeRia.Pro.Importers.EdmxImporter
 				rootImportable.Fields.Add(discriminatorField);
 			}
 			importable.DiscriminatorField = discriminatorField;
+			rootImportable.DiscriminatorField = discriminatorField;
 		}
 
 
