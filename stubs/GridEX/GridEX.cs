@@ -49,7 +49,7 @@ namespace Janus.Windows.GridEX
 			_grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 			// its own binding context: the rows exist as soon as a list is bound, also before the grid is shown.
 			_grid.BindingContext = new BindingContext();
-			_grid.CurrentCellDirtyStateChanged += _grid_CurrentCellDirtyStateChanged;
+			_grid.CellContentClick += _grid_CellContentClick;
 			_grid.CellValueChanged += _grid_CellValueChanged;
 			_grid.ColumnHeaderMouseClick += _grid_ColumnHeaderMouseClick;
 			this.EditorsControlStyle = new EditorsControlStyle();
@@ -170,12 +170,13 @@ namespace Janus.Windows.GridEX
 
 
 		#region Class Event Handlers
-		private void _grid_CurrentCellDirtyStateChanged(object sender, EventArgs e)
+		private void _grid_CellContentClick(object sender, DataGridViewCellEventArgs e)
 		{
-			// a check box's new value is committed at once, so CellValueChanged follows the click.
-			if(_grid.IsCurrentCellDirty && (_grid.CurrentCell is DataGridViewCheckBoxCell))
+			// a check box's new value is committed at once, so CellValueChanged follows the click (or space bar). Mono's grid raises
+			// CellContentClick for it, not CurrentCellDirtyStateChanged.
+			if(_grid.CurrentCell is DataGridViewCheckBoxCell)
 			{
-				_grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+				_grid.EndEdit();
 			}
 		}
 
