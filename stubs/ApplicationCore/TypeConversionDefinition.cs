@@ -58,9 +58,12 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 			get { return this.ConverterToUse == null ? string.Empty : this.ConverterToUse.TypeFullName; }
 		}
 		/// <summary>
-		/// Gets or sets the .NET type the converter turns the values into (a column of the plugin's grid).
+		/// Gets the .NET type the converter turns the values into (a column of the plugin's grid).
 		/// </summary>
-		public Type ConverterCoreType { get; set; }
+		public Type ConverterCoreType
+		{
+			get { return this.ConverterToUse == null ? null : this.ConverterToUse.CoreType; }
+		}
 		#endregion
 	}
 }

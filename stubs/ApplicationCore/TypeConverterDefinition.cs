@@ -1,4 +1,5 @@
 // Stand-in of the designer's application core (not among the sources), written from its callers in this code base.
+using System;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore
 {
@@ -50,6 +51,11 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore
 		/// Gets the full name of the converter's type.
 		/// </summary>
 		public string TypeFullName { get; private set; }
+
+		/// <summary>
+		/// Gets or sets the .NET type the converter turns the values into; a field using the converter has this type. Null if unknown.
+		/// </summary>
+		public Type CoreType { get; set; }
 		#endregion
 	}
 }

@@ -61,7 +61,8 @@ namespace Plugins.Tests
 			conversions.Add(new TypeConversionDefinition { DotNetTypeToConvert = typeof(short), ConverterToUse = new TypeConverterDefinition("Conv.Short") });
 			conversions.Add(new TypeConversionDefinition { DotNetTypeToConvert = typeof(DateTime), ConverterToUse = new TypeConverterDefinition("Conv.Date") });
 			conversions.Add(new TypeConversionDefinition { DotNetTypeToConvert = typeof(string), LengthSet = true, Length = 2, ConverterToUse = new TypeConverterDefinition("Conv.Region") });
-			var plugin = new AssignTypeConvertersPlugin { ProjectToTarget = project, ApplicationOutput = new StringWriter() };
+			var log = new StringWriter();
+			var plugin = new AssignTypeConvertersPlugin { ProjectToTarget = project, ApplicationOutput = log };
 			var control = plugin.GetConfigurationControl();
 			bool? valid = null;
 			((IPluginConfigurationControl)control).DataIsValid += (s, e) => valid = true;
@@ -80,6 +81,9 @@ namespace Plugins.Tests
 								  .OrderBy(s => s, StringComparer.Ordinal);
 			Assert.Equal(new[] { "Customer.CreditLimit=BRINENOR.EldeRia.Pro.ORMSupportClasses.Int64DecimalConverter", "CustomerOrders.OrderedOn=Conv.Date",
 								 "Department.DeptNo=Conv.Short", "Employee.DeptNo=Conv.Short", "Order.OrderedOn=Conv.Date" }, assigned);
+			// the field gets the converter's resulting type (System.Int64 in the example), as the log says.
+			Assert.Equal("long", project.FindEntityByFullName("Customer").Fields.Single(f => f.Name == "CreditLimit").TypeShortcut.Shortcut);
+			Assert.Contains("'CreditLimit' of entity 'Customer' has now the type converter definition 'BRINENOR.EldeRia.Pro.ORMSupportClasses.Int64DecimalConverter' assigned to it. Its .NET type has been changed to: 'System.Int64'", log.ToString());
 		}
 
 

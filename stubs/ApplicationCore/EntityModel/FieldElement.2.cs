@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BRINENOR.EldeRia.Pro.ApplicationCore.Mapping;
+using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using BRINENOR.EldeRia.Pro.DBDriverCore;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
@@ -29,7 +30,8 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 
 
 		/// <summary>
-		/// Sets the type converter of the field's mapping onto its database field.
+		/// Sets the type converter of the field's mapping onto its database field; the field gets the .NET type the converter results in
+		/// (where the converter's core type is known and has a system type shortcut).
 		/// </summary>
 		/// <param name="converter">The type converter to use.</param>
 		/// <exception cref="InvalidOperationException">if the field isn't mapped onto a database field</exception>
@@ -41,6 +43,12 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 				throw new InvalidOperationException(string.Format("The field '{0}' isn't mapped onto a database field.", this));
 			}
 			mapping.TypeConverterToUse = converter;
+			var shortcut = converter.CoreType == null ? null : Project.CreateSystemTypeShortcut(converter.CoreType);
+			if(shortcut != null)
+			{
+				this.TypeShortcut = shortcut;
+				this.FieldType = shortcut;
+			}
 		}
 
 

@@ -158,6 +158,17 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 
 
 		/// <summary>
+		/// Creates the system type shortcut of the .NET type specified.
+		/// </summary>
+		/// <returns>the shortcut, or null if the type has no system type shortcut</returns>
+		internal static TypeShortcut CreateSystemTypeShortcut(Type systemType)
+		{
+			var shortcut = _systemTypeShortcuts.Where(p => p.Value == systemType).Select(p => p.Key).FirstOrDefault();
+			return shortcut == null ? null : new TypeShortcut(shortcut, systemType, true);
+		}
+
+
+		/// <summary>
 		/// Gets copies of the type shortcuts the user defined.
 		/// </summary>
 		public IEnumerable<TypeShortcut> GetCustomTypeShortcutClones()

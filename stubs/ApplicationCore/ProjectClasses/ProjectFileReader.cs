@@ -85,8 +85,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
 				this._project.TypeConversionDefinitions.Add(new TypeConversionDefinition
 					{
 						DotNetTypeToConvert = this.TypeAttribute(element, "DotNetType"),
-						ConverterToUse = new TypeConverterDefinition(this.MandatoryAttribute(element, "Converter")),
-						ConverterCoreType = this.TypeAttribute(element, "CoreType"),
+						ConverterToUse = new TypeConverterDefinition(this.MandatoryAttribute(element, "Converter")) { CoreType = this.TypeAttribute(element, "CoreType") },
 						DbTypeSet = element.Attribute("DbType") != null, DbType = this.IntAttribute(element, "DbType"),
 						LengthSet = element.Attribute("Length") != null, Length = this.IntAttribute(element, "Length"),
 						PrecisionSet = element.Attribute("Precision") != null, Precision = this.IntAttribute(element, "Precision"),
