@@ -41,6 +41,11 @@ namespace SqlServerOnSqlite
 			object value = _inner.GetValue(ordinal);
 			if((_aggregateTypes[ordinal] != null) && !(value is DBNull))
 			{
+				if((value is double) && (Type.GetTypeCode(_aggregateTypes[ordinal]) <= TypeCode.UInt64))
+				{
+					// an average of an integral column: SQL Server's integer AVG drops the fraction.
+					value = Math.Truncate((double)value);
+				}
 				return Convert.ChangeType(value, _aggregateTypes[ordinal], CultureInfo.InvariantCulture);
 			}
 			if((value is long) && IsTSqlInteger(ordinal))
