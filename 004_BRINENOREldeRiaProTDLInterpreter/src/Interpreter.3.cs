@@ -33,7 +33,7 @@ namespace BRINENOR.EldeRia.Pro.TDLInterpreter
 		private void HandleCallByPKReference()
 		{
 			// Both entities must be set; otherwise nothing is written.
-			if(_currentEntity == null || _currentRelatedEntity == null)
+			if(_currentEntity == null || _currentRelatedEntity == null || _currentEntityRelationship == null)
 			{
 				return;
 			}
@@ -119,9 +119,11 @@ namespace BRINENOR.EldeRia.Pro.TDLInterpreter
 				return;
 			}
 
-			// Only a 1:n relationship seen from its FK side is handled here; for any other type
-			// nothing is written.
-			if(_currentEntityRelationship.RelationshipType != EntityRelationshipType.OneToMany)
+			// Only a m:1 relationship, seen from its FK side, is handled here; for any other type
+			// nothing is written. The relationship's type is stated from its start entity; from the end entity it's the opposite type.
+			EntityRelationshipType typeSeenFromEntity = _currentEntityRelationshipViaStartEntity ? _currentEntityRelationship.RelationshipType
+																: ApplicationUtils.GetOppositeRelationshipType(_currentEntityRelationship.RelationshipType);
+			if(typeSeenFromEntity != EntityRelationshipType.ManyToOne)
 			{
 				// not many to one, so not handled with the attribute.
 				return;

@@ -121,6 +121,32 @@ namespace Generator.Tests
 
 
 		[Fact]
+		public void Generate_TdlCallByUCReference_WritesTheFieldsOnlyForManyToOneRelationshipsSeenFromTheFkSide()
+		{
+			File.WriteAllText(_projectFile, @"<Project Name='Shop'>
+	<Entities>
+		<Entity Name='Customer'><Field Name='Id' Type='int' Identifying='true' /><Field Name='Name' Type='string' /><UniqueConstraint Name='UcName'><FieldRef Name='Name' /></UniqueConstraint></Entity>
+		<Entity Name='Order'><Field Name='OrderId' Type='int' Identifying='true' /><Field Name='CustomerId' Type='int' /><UniqueConstraint Name='UcCustomer'><FieldRef Name='CustomerId' /></UniqueConstraint></Entity>
+		<Entity Name='Employee'><Field Name='EmployeeId' Type='int' Identifying='true' /><Field Name='CustomerId' Type='int' /><UniqueConstraint Name='UcCustomer'><FieldRef Name='CustomerId' /></UniqueConstraint></Entity>
+	</Entities>
+	<Relationships>
+		<Relationship Type='OneToMany' Start='Customer' End='Order' StartNavigator='Orders' EndNavigator='Customer'><FieldPair Pk='Id' Fk='CustomerId' /></Relationship>
+		<Relationship Type='ManyToOne' Start='Employee' End='Customer' StartNavigator='Customer' EndNavigator='Employees'><FieldPair Pk='Id' Fk='CustomerId' /></Relationship>
+	</Relationships>
+</Project>");
+			File.WriteAllText(Path.Combine(_templates, "EntityInfo.template"), "<[Foreach UniqueConstraint]><[Foreach RelatedEntity ManyToOneOnlyRelationships]>m:1 <[NameCurrentSourceEntity]>(<[CallByUCReference]>);"
+								+ "<[NextForeach]><[Foreach RelatedEntity OneToManyOnlyRelationships]>1:n <[NameCurrentSourceEntity]>(<[CallByUCReference]>);<[NextForeach]><[NextForeach]>");
+			WritePreset("Tdl.preset", string.Empty, "Example_EntityInfo", "CodeEmitter", "BRINENOR.EldeRia.Pro.TaskPerformers");
+
+			Assert.Equal(0, Generate("Tdl.preset", out _));
+
+			Assert.Equal("m:1 Customer(this.Id);", ReadOutput("EntityClasses", "Order.cs"));
+			Assert.Equal("m:1 Customer(this.Id);", ReadOutput("EntityClasses", "Employee.cs"));
+			Assert.Equal("1:n Employee();1:n Order();", ReadOutput("EntityClasses", "Customer.cs"));
+		}
+
+
+		[Fact]
 		public void Parser_LinksBlocksAndTakesBlockStatementLines()
 		{
 			var parser = new Parser("a\n<[If IsNullable]>\nb\n<[Else]>\nc\n<[EndIf]>\n<[Foreach Entity Comma]><[NameCurrentEntity]><[NextForeach]>", "T", null);
