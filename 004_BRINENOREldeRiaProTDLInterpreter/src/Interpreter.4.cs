@@ -340,12 +340,11 @@ namespace BRINENOR.EldeRia.Pro.TDLInterpreter
 					_outputStream.Write(_elderiaProVersion);
 					break;
 				case Token.OrdinalOfCurrentSPParameter:
-					if(_currentSPParameter != null)
+					if(_currentSPParameter != null && _currentSubElementMapping != null)
 					{
 						// Ordinals are rebased so the parameter with the lowest ordinal writes 0.
-						// For example, ordinals 1, 2 and 3 give 0, 1 and 2. This dereferences the
-						// sub-element mapping without a null check, so a parameter in scope is
-						// expected to come with a mapping.
+						// For example, ordinals 1, 2 and 3 give 0, 1 and 2. A parameter in scope
+						// without a sub-element mapping writes nothing.
 						int lowestOrdinal = DetermineLowestOrdinalOfParameters();
 						_outputStream.Write((_currentSubElementMapping.MappedTarget.OrdinalPosition - lowestOrdinal).ToString());
 					}
