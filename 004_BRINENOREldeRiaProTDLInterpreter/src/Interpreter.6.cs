@@ -181,6 +181,7 @@ namespace BRINENOR.EldeRia.Pro.TDLInterpreter
 			// Each pair becomes one loop item. A value-typed field in an entity can expand into
 			// several items, one per submapping.
 			List<FieldInfoForFieldLoop> fieldInfoForFieldLoopWalk = new List<FieldInfoForFieldLoop>();
+			HashSet<FieldMapping> addedSubMappings = new HashSet<FieldMapping>();
 			// now find mappingsof value type fields if they are available, as walking over these fields is actually walking over the mapping of these fields, so we 
 			// can't do that as we have to walk over mapping instances and not the fields. 
 			foreach(var pair in entityFieldsWithContainingElementPair)
@@ -196,10 +197,14 @@ namespace BRINENOR.EldeRia.Pro.TDLInterpreter
 					if(elementMapping != null)
 					{
 						// All value-typed submappings of the element mapping that cover a field
-						// are added here. The field in the pair is not used as a filter.
+						// are added here, each only once. The field in the pair is not used as a filter.
 						foreach(FieldMapping submapping in elementMapping.FieldMappings.Where(p => p.MappingCoversField && p.MappedFieldIsValueTypedField))
 						{
 							subMappingAdded = true;
+							if(!addedSubMappings.Add(submapping))
+							{
+								continue;
+							}
 							fieldInfoForFieldLoopWalk.Add(new FieldInfoForFieldLoop()
 							{
 								MappingOfField = submapping, 
