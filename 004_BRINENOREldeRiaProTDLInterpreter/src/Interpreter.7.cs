@@ -695,10 +695,10 @@ namespace BRINENOR.EldeRia.Pro.TDLInterpreter
 			// custom properties. 
 			int tokenOffset = negateResults ? 4 : 3;
 			Token typeToCheckFor = Token.NT_CUSTOMPROPERTIES;
-			// Five or more tokens means a custom property kind was given. Without one, the check
+			// A token at tokenOffset before the end token means a custom property kind was given. Without one, the check
 			// covers syntax element and field custom properties; entity custom properties are only
 			// checked when asked for explicitly.
-			if(nonTerminal.Tokens.Count >= 5)
+			if(nonTerminal.Tokens.Count > (tokenOffset + 1))
 			{
 				// param specified
 				typeToCheckFor = (Token)nonTerminal.Tokens[tokenOffset].TokenID;
