@@ -126,7 +126,7 @@ namespace BRINENOR.EldeRia.Pro.TDLInterpreter
 				case Token.FieldSequenceOrSchemaForKeyword:
 					if(_currentEntityField != null)
 					{
-						if(_currentSubElementMapping.SequenceToUse != null)
+						if((_currentSubElementMapping != null) && (_currentSubElementMapping.SequenceToUse != null))
 						{
 							sourceValue = _currentSubElementMapping.SequenceToUse.Name;
 						}

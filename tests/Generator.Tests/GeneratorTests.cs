@@ -147,6 +147,18 @@ namespace Generator.Tests
 
 
 		[Fact]
+		public void Generate_TdlComparingTheSequenceOfAFieldWithoutMapping_WritesTheElseBranch()
+		{
+			File.WriteAllText(Path.Combine(_templates, "EntityInfo.template"), "<[Foreach EntityField]><[If StringValueEquals FieldSequenceOrSchemaForKeyword \"S\"]>s<[Else]>-<[EndIf]><[NextForeach]>");
+			WritePreset("Tdl.preset", string.Empty, "Example_EntityInfo", "CodeEmitter", "BRINENOR.EldeRia.Pro.TaskPerformers");
+
+			Assert.Equal(0, Generate("Tdl.preset", out _));
+
+			Assert.Equal("---", ReadOutput("EntityClasses", "Order.cs"));
+		}
+
+
+		[Fact]
 		public void Parser_LinksBlocksAndTakesBlockStatementLines()
 		{
 			var parser = new Parser("a\n<[If IsNullable]>\nb\n<[Else]>\nc\n<[EndIf]>\n<[Foreach Entity Comma]><[NameCurrentEntity]><[NextForeach]>", "T", null);
