@@ -625,7 +625,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 					}
 					fkTable = fkSchema.FindTableByName(field.Value<string>(columnNameFkTable).Trim());
 					
-					var pkSchema = FindSchemaByName(field.Value<string>(columnNamePkSchema).Trim());
+					var pkSchema = FindSchemaByName((field.Value<string>(columnNamePkSchema) ?? string.Empty).Trim());
 					if(pkSchema == null)
 					{
 						// schema filtered out, continue.
@@ -704,7 +704,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 			foreach(DataRow field in uniqueConstraints.AsEnumerable())
 			{
 				string previousName = schemaName;
-				schemaName = field.Value<string>(columNameSchema).Trim();
+				schemaName = (field.Value<string>(columNameSchema) ?? string.Empty).Trim();
 				// Rows are expected sorted by schema; the schema lookup only runs when the schema
 				// name changes. If the lookup returns null, every row of that schema is skipped
 				// until the name changes.

@@ -148,6 +148,25 @@ namespace DBDriverCore.Tests
 
 
 		[Fact]
+		public void ForeignKeyWithoutPkSchemaNameInMetaDataIsSkipped()
+		{
+			var catalog = this.BuildCatalog();
+			var order = catalog.FindSchemaByName("dbo").FindTableByName("Order");
+			var data = new DataTable();
+			foreach(var column in new[] { "FK_NAME", "FK_SCHEMA", "PK_SCHEMA", "FK_TABLE", "PK_TABLE", "FK_FIELD", "PK_FIELD", "UPD", "DEL" })
+			{
+				data.Columns.Add(column, typeof(string));
+			}
+			data.Rows.Add("FK_NoSchema", "dbo", null, "Order", "Customer", "CustomerId", "Id", "NO ACTION", "NO ACTION");
+			data.Rows.Add("FK_New", "dbo", "dbo", "Order", "Customer", "Id", "Id", "NO ACTION", "NO ACTION");
+
+			catalog.ObtainAndInsertFkConstraintObjectsFromMetaData(data, "FK_NAME", "FK_SCHEMA", "PK_SCHEMA", "FK_TABLE", "PK_TABLE", "FK_FIELD", "PK_FIELD", "UPD", "DEL", null);
+
+			Assert.Equal(new[] { "FK_Order_Customer", "FK_New" }, order.ForeignKeyConstraints.Select(fk => fk.ConstraintName));
+		}
+
+
+		[Fact]
 		public void UniqueConstraintsFromMetaDataSkipConstraintsWithAFieldListedTwice()
 		{
 			var catalog = this.BuildCatalog();
