@@ -150,12 +150,12 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		/// <param name="catalogName">Catalog with name catalogName to remove</param>
 		public virtual void Remove(string catalogName)
 		{
-			// This overload calls base.Remove directly, so the catalog's schema-changed handler
-			// stays attached and no CollectionChanged event is raised.
+			// This overload goes through Remove(object), so the catalog's schema-changed handler
+			// is detached and a CollectionChanged event is raised.
 			IDBCatalog toRemove = this.GetCatalogByName(catalogName);
 			if(toRemove != null)
 			{
-				base.Remove(toRemove);
+				this.Remove((object)toRemove);
 			}
 		}
 
