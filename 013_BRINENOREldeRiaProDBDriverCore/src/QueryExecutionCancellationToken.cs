@@ -92,14 +92,21 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 				}
 				if(this.ActiveCommand != null)
 				{
+					this.ActiveCommand.Cancel();
 					if(this.ActiveCommand.Transaction != null)
 					{
-						// The transaction is rolled back before Cancel so no partial work is
-						// committed; any failure falls through to the swallowing catch.
-						this.ActiveCommand.Transaction.Rollback();
-						this.ActiveCommand.Transaction.Dispose();
+						// The transaction is rolled back after Cancel, once the connection is no longer
+						// busy, so no partial work is committed; a failure here doesn't stop the cleanup.
+						try
+						{
+							this.ActiveCommand.Transaction.Rollback();
+							this.ActiveCommand.Transaction.Dispose();
+						}
+						catch
+						{
+							// swallow errors.
+						}
 					}
-					this.ActiveCommand.Cancel();
 					// Also dispose the active command, it's unusable after a Cancel() call.
 					this.ActiveCommand.Dispose();
 				}
