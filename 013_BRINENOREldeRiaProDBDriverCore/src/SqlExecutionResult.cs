@@ -61,7 +61,11 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
                             tableResultsetName = string.Format("Query {0}, SchemaTable {1}", queryLoop, tableLoop);
                             // ResultSetsSchemas is indexed with the same position as ResultSets,
                             // so it must hold at least as many tables or this line throws.
-                            this.FlattenedSchemaTables[tableResultsetName] = queryResult.ResultSetsSchemas.Tables[tableLoop - 1];
+                            // It is null when schemas were not fetched; then no schema key is added.
+                            if(queryResult.ResultSetsSchemas != null)
+                            {
+                                this.FlattenedSchemaTables[tableResultsetName] = queryResult.ResultSetsSchemas.Tables[tableLoop - 1];
+                            }
                         }
                     }
                 }

@@ -189,6 +189,21 @@ namespace DBDriverCore.Tests
 
 
 		[Fact]
+		public void ResultsFetchedWithoutSchemasAreFlattened()
+		{
+			var resultSets = new DataSet();
+			resultSets.Tables.Add(new DataTable("Orders"));
+			var result = new SqlExecutionResult();
+			result.AddQueryResult(new QueryExecutionResult { ResultSets = resultSets });
+
+			result.FlattenResults();
+
+			Assert.Same(resultSets.Tables[0], result.FlattenedResultsetTables["Query 1, Resultset 1"]);
+			Assert.Empty(result.FlattenedSchemaTables);
+		}
+
+
+		[Fact]
 		public void TableRenameIsUndoneThroughTheCommandQueue()
 		{
 			var schema = this.BuildCatalog().FindSchemaByName("dbo");
