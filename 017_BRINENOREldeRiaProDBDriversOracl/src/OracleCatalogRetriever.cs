@@ -498,6 +498,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Oracle
                                             if (!tableNamesToSynonyms.ContainsKey(referencedTable))
                                             {
                                                 skipRecord = true;
+                                                synonymTable.TableObject.ForeignKeyConstraints.Remove(fkConstraint);
                                                 continue;
                                             }
                                             // When several synonyms point at the same table, the
@@ -546,6 +547,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Oracle
                                             if (localFKField == null)
                                             {
                                                 skipRecord = true;
+                                                synonymTable.TableObject.ForeignKeyConstraints.Remove(fkConstraint);
                                                 continue;
                                             }
 
@@ -558,6 +560,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Oracle
                                             if (pkField == null)
                                             {
                                                 skipRecord = true;
+                                                synonymTable.TableObject.ForeignKeyConstraints.Remove(fkConstraint);
                                                 continue;
                                             }
 
