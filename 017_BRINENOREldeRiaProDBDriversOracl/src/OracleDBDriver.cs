@@ -179,7 +179,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Oracle
 			this.DBTypesAsNETType[41] = typeof(string);
 			this.DBTypesAsNETType[42] = typeof(decimal);
 			this.DBTypesAsNETType[43] = typeof(double);
-			this.DBTypesAsNETType[44] = typeof(decimal);
+			this.DBTypesAsNETType[44] = typeof(float);
 
 			// fill arrays with info, 0-based.
 			this.DBTypesAsString[0] = "BFILE";

@@ -39,6 +39,14 @@ namespace Drivers.Tests
 
 
 		[Fact]
+		public void BinaryFloatMapsToFloat()
+		{
+			var driver = new OracleDBDriver();
+			Assert.Equal(typeof(float), driver.ConvertDBTypeToNETType(driver.ConvertStringToDBType("BINARY_FLOAT"), 0, 0));
+		}
+
+
+		[Fact]
 		public void NETTypesMapToOracleTypesWithTheirLengths()
 		{
 			var driver = new OracleDBDriver();
