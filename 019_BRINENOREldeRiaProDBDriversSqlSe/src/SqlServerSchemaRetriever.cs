@@ -89,6 +89,11 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.SqlServer
 						{
 							string prevFullName = fullName;
 							fullName = string.Format("{0}.{1}", row.Value<string>("schema_name"), row.Value<string>("object_name"));
+							// Rows for an object that is not a synonym target in its schema are skipped.
+							if(!catalogSynonyms.Value.TryGetValue(row.Value<string>("schema_name"), out var targetsInSchema) || !targetsInSchema.ContainsKey(row.Value<string>("object_name")))
+							{
+								continue;
+							}
 							// The query returns rows ordered by schema, object and column_id, so
 							// every column of one object comes in a single run. When one column
 							// fails, the rest of that run is skipped, and the object was already
@@ -646,8 +651,8 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.SqlServer
 			}
 
 			// The schema list and the object list are matched independently. A same-named object
-			// in a different listed schema is therefore also returned, and CreateTableSynonym then
-			// fails to find it in the lookup.
+			// in a different listed schema is therefore also returned; the caller skips such rows
+			// as they are not in the lookup.
 			queryBuilder.AppendFormat(" WHERE S.name IN ({0}) AND O.name IN ({1}) ORDER BY schema_name, object_name, C.column_id", schemaList, objectList);
 
 			return queryBuilder.ToString();
@@ -885,8 +890,8 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.SqlServer
 					case SqlDbTypes.NChar:
 					case SqlDbTypes.NVarChar:
 						// nchar/nvarchar store two bytes per character, e.g. max_length 100 gives
-						// 50. A value of -1 (max) stays -1 under integer division.
-						length /= 2;
+						// 50. A value of -1 (max) is kept as -1.
+						length = (length < 0) ? length : length / 2;
 						break;
 					case SqlDbTypes.Image:
 					case SqlDbTypes.Text:
