@@ -590,7 +590,7 @@ namespace BRINENOR.EldeRia.Pro.DQE.Firebird
             _functionMappings.Add(new FunctionMapping(typeof(DateTime), "Compare", 2,
                                                       "CASE WHEN {0} < {1} THEN -1 WHEN {0} = {1} THEN 0 ELSE 1 END"));
             _functionMappings.Add(new FunctionMapping(typeof(DateTime), "get_Date", 0,
-                                                      "{0}"));
+                                                      "CAST(CAST({0} AS DATE) AS TIMESTAMP)"));
             _functionMappings.Add(new FunctionMapping(typeof(DateTime), "get_Day", 0,
                                                       "EXTRACT(DAY FROM {0})"));
             _functionMappings.Add(new FunctionMapping(typeof(DateTime), "get_DayOfWeek", 0,

@@ -235,6 +235,26 @@ namespace FirebirdDQE.Tests
 		}
 
 		[Fact]
+		public void FunctionMapping_OfTheDateOfATimestamp_DropsTheTimeOfDay()
+		{
+			var fields = ExampleLayer.CreateFields(ExampleLayer.PurchaseEntity);
+			fields[(int)PurchaseFieldIndex.CustomerId].CurrentValue = InsertCustomer("Lima", NewCountry());
+			fields[(int)PurchaseFieldIndex.Amount].CurrentValue = 5m;
+			fields[(int)PurchaseFieldIndex.PlacedOn].CurrentValue = new DateTime(2026, 3, 1, 10, 30, 0);
+			string sql;
+			int purchaseId = Insert(fields, out sql);
+			var placedOnDate = ExampleLayer.Purchase(PurchaseFieldIndex.PlacedOn);
+			placedOnDate.ExpressionToApply = new DbFunctionCall(_engine.FunctionMappings.GetFunctionMapping(typeof(DateTime), "get_Date", 0).Pattern,
+																new object[] { ExampleLayer.Purchase(PurchaseFieldIndex.PlacedOn) });
+			var parameters = new QueryParameters(new IEntityFieldCore[] { placedOnDate }, null)
+			{
+				FilterToUse = new FieldCompareValuePredicate(ExampleLayer.Purchase(PurchaseFieldIndex.Id), ComparisonOperator.Equal, purchaseId)
+			};
+
+			Assert.Equal(new DateTime(2026, 3, 1), Fetch(parameters, out sql).Single().Single());
+		}
+
+		[Fact]
 		public void Queries_OnAMissingTable_ThrowTheRuntimesExceptionWithTheFirebirdMessage()
 		{
 			var field = new EntityField(new EntityFieldInfo("Id", "MissingEntity", typeof(int), true, false, false, false, 0, 0, 0, 10),
