@@ -29,8 +29,8 @@ namespace BRINENOR.EldeRia.Pro.DQE.SqlServer
 		/// </returns>
 		public override DbParameter CreateParameter(string parameterType, int size, System.Data.ParameterDirection direction, bool isNullable, byte precision, byte scale, object value)
 		{
-			// The original size drives the conversion, so strings and binaries longer than 8000
-			// become LOB types. For example, a VarChar of size 10000 becomes NText.
+			// The original size drives the conversion, so strings longer than 4000 and binaries longer
+			// than 8000 become LOB types. For example, a VarChar of size 10000 becomes NText.
 			var convertedType = ConvertToSqlCeCompatibleType(parameterType, size);
 
 			int convertedSize = size;
@@ -84,15 +84,15 @@ namespace BRINENOR.EldeRia.Pro.DQE.SqlServer
 					toReturn = "NChar";
 					break;
 				case "VarChar":
-					// The comparison is strict, so a maxLength of exactly 8000 stays NVarChar and
-					// 8001 becomes NText.
-					toReturn = (maxLength > 8000) ? "NText" : "NVarChar";
+					// The comparison is strict, so a maxLength of exactly 4000 stays NVarChar and
+					// 4001 becomes NText.
+					toReturn = (maxLength > 4000) ? "NText" : "NVarChar";
 					break;
 				case "Text":
 					toReturn = "NText";
 					break;
 				case "NVarChar":
-					toReturn = (maxLength > 8000) ? "NText" : "NVarChar";
+					toReturn = (maxLength > 4000) ? "NText" : "NVarChar";
 					break;
 				case "SmallMoney":
 					toReturn = "Money";
