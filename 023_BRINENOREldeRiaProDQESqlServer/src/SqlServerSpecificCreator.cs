@@ -191,15 +191,15 @@ namespace BRINENOR.EldeRia.Pro.DQE.SqlServer
 				switch(valueType.UnderlyingSystemType.FullName)
 				{
 					case "System.String":
-						// Strings under 4000 characters give NVarChar, 4000 to 7999 give VarChar,
-						// and 8000 or more give NText. For example, 5000 characters give VarChar.
+						// Strings under 8000 characters give NVarChar, and 8000 or more give NText.
+						// For example, 5000 characters give NVarChar.
 						if(((string)value).Length < 4000)
 						{
 							dataType = "NVarChar";
 						}
 						else
 						{
-							dataType = ((string)value).Length < 8000 ? "VarChar" : "NText";
+							dataType = ((string)value).Length < 8000 ? "NVarChar" : "NText";
 						}
 						break;
 					case "System.Byte":

@@ -77,6 +77,17 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void FunctionCall_WithAUnicodeStringOf5000Characters_PassesItAsNVarChar()
+		{
+			var companyName = Field(CustomersFieldIndex.CompanyName);
+			companyName.ExpressionToApply = new DbFunctionCall("COALESCE({0}, {1})", new object[] { Field(CustomersFieldIndex.CompanyName), new string('\u00e9', 5000) });
+
+			var query = new DynamicQueryEngine().CreateSelectDQ(new QueryParameters(new IEntityFieldCore[] { companyName }, null), null);
+
+			Assert.Equal(SqlDbType.NVarChar, Parameter(query, "@p1").SqlDbType);
+		}
+
+		[Fact]
 		public void Insert_WithIdentityField_ReadsTheIdentityValueBackIntoTheField()
 		{
 			var fields = AllOrdersFields();
