@@ -1101,10 +1101,14 @@ namespace BRINENOR.EldeRia.Pro.GeneratorCore
 			}
 			try
 			{
-				// A value of the wrong type gives default(T) instead of throwing. Note that for a
-				// value type T, a missing key's null unboxes and throws NullReferenceException,
-				// which isn't caught here.
-				return (T)this.RunQueueCache.GetValue(key);
+				// A value of the wrong type gives default(T) instead of throwing. A missing key
+				// gives default(T) as well, even for value types.
+				var toReturn = this.RunQueueCache.GetValue(key);
+				if(toReturn == null)
+				{
+					return default(T);
+				}
+				return (T)toReturn;
 			}
 			catch(InvalidCastException)
 			{
