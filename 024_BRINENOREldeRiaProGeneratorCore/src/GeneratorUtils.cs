@@ -426,11 +426,11 @@ namespace BRINENOR.EldeRia.Pro.GeneratorCore {
                 toInherit.AppendFormat("\t\tInherits {0}", baseClass);
             }
 
-            // Each statement starts with two tabs and no line break is appended, so any separation
-            // between statements has to come from the interface strings or from the template.
+            // Each statement starts with two tabs and is put on its own line; no line break
+            // follows the last statement.
             foreach(var ifc in element.GetAdditionalInterfaces(frameworkHolder).Where(s => s.Trim().Length > 0))
             {
-                toInherit.AppendFormat("\t\tImplements {0}", ifc);
+                toInherit.AppendFormat("{0}\t\tImplements {1}", toInherit.Length > 0 ? Environment.NewLine : string.Empty, ifc);
             }
 
             return toInherit.ToString();
