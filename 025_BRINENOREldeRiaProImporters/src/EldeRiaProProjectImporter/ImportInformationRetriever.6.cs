@@ -201,7 +201,7 @@ namespace BRINENOR.EldeRia.Pro.Importers.EldeRiaProProjectImporter
         {
             // Get the imported fk fields of the relationships. The importable versions of these fields are no longer marked as auto-created
             HashSet<FieldElement> importedAutoCreatedFkFields = new HashSet<FieldElement>(
-                _normalRelationshipToImportable.Keys.SelectMany(r => r.PkFields).Where(r => r.FkImportedFromOtherData));
+                _normalRelationshipToImportable.Keys.SelectMany(r => r.GetFkFieldsFromFkSide()).Where(r => r.FkImportedFromOtherData));
             // ToList takes a snapshot before the flags are changed, so the lookup is not
             // enumerated while it is being modified.
             foreach(ImportableField importableField in _fieldToImportable.Where(f => importedAutoCreatedFkFields.Contains(f.Key)).Select(e => e.Value).ToList())

@@ -95,14 +95,6 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 		public List<FieldRelationship> FieldRelationships { get; private set; }
 
 		/// <summary>
-		/// Gets the PK fields.
-		/// </summary>
-		public IEnumerable<FieldElement> PkFields
-		{
-			get { return this.GetPkFieldsFromPkSide(); }
-		}
-
-		/// <summary>
 		/// Gets a value indicating whether the FK fields are exactly the identifying fields of the FK side, as in a 1:1 relationship between
 		/// the primary keys of both sides.
 		/// </summary>
