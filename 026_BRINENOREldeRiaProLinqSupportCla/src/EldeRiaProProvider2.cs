@@ -240,7 +240,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 							object[] entityFields = new object[fieldCount];
 							for(int j = 0; j < fieldCount; j++)
 							{
-								entityFields[j] = materializedObjects[i].Fields[j];
+								entityFields[j] = materializedObjects[i].Fields[j].CurrentValue;
 							}
 							results.RawRowData.Add(entityFields);
 						}
