@@ -117,7 +117,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
             {
                 // The first element is dropped only when there are two or more; a single-element
                 // collection is copied whole. Example: [A,B,C] gives [B,C], but [A] gives [A].
-                if((i != 0) || (toClone.Count > 1))
+                if((i != 0) || (toClone.Count <= 1))
                 {
                     toReturn.Add(toClone[i]);
                 }
