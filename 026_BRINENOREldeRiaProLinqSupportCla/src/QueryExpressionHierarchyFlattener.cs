@@ -111,9 +111,9 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 				// results and never widens them.
 				mergeDestination.FilterToUse.AddWithAnd(relationPredicate);
 			}
-			// A collection with a single relation is not merged here; only two or more are
-			// appended.
-			if((mergeSource.RelationsToUse != null) && (mergeSource.RelationsToUse.Count > 1))
+			// Any non-empty relation collection is merged here, including one with a single
+			// relation.
+			if((mergeSource.RelationsToUse != null) && (mergeSource.RelationsToUse.Count > 0))
 			{
 				// append extra relations to query expression, merge in the first relation
 				mergeDestination.MergeRelationCollection(mergeSource.RelationsToUse, true, true);
