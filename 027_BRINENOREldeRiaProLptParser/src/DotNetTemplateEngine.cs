@@ -920,9 +920,9 @@ namespace BRINENOR.EldeRia.Pro.LptParser
 							{
 								ahs = ahs.Substring("\r\n".Length, (ahs.Length - "\r\n".Length));
 							}
-							// Only CRLF is escaped. A bare LF or CR would stay raw inside the C#
-							// string literal and break the compile.
-							string textToEmit = ahs.Replace("\r\n", "\\r\\n").Replace("\"", "\\\"");
+							// Every CR and LF is escaped, so no raw line break ends up inside the C#
+							// string literal.
+							string textToEmit = ahs.Replace("\r", "\\r").Replace("\n", "\\n").Replace("\"", "\\\"");
 							if(textToEmit.Length > 0)
 							{
 								// Literals of 2000 or more chars are split into Write calls of
