@@ -262,9 +262,13 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			// A Select with a projection marks the current branch as non-extractable, unless its
 			// source has node type 534; the flag is read when a join pops this branch's scope.
 			_selectWithProjectionSeenInBranch.Push((expressionToHandle.Projection!=null) && (expressionToHandle.Source.NodeType!=(ExpressionType)534));
-			// The Select node is returned as is and its children are never visited, so no Where or
-			// sort clause below a Select is extracted.
-			return expressionToHandle;
+			// The Select node's source is handled here and its projection by the base handler, so
+			// Where and sort clauses below a Select are visited as well.
+			if(expressionToHandle.Source != null)
+			{
+				expressionToHandle.Source = (SetExpression)this.HandleExpression(expressionToHandle.Source);
+			}
+			return base.HandleSelectExpression(expressionToHandle);
 		}
 
 
