@@ -112,7 +112,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 						else
 						{
 							// we can't use the fast approach: make it a derived table and then create the aggregate
-							var derivedTable = CreateDerivedTable(handledSourceAsQuery, handledSourceAsQuery.Alias.AliasString);
+							var derivedTable = CreateDerivedTable(handledSourceAsQuery, expressionToHandle.Alias.AliasString);
 							// The derived table becomes the only FROM element of the scalar query.
 							// Its rows are counted through the first field the derived table
 							// exposes.
@@ -147,7 +147,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 						// it's based on a normal set but there IS a projection requirement: we'll have to use this set in a count
 						// based on a join: if there's a filter on it we'll have to include it, otherwise the count would concern the entire
 						// table (of the nested query).
-						var derivedTable = CreateDerivedTable(handledSourceAsQuery, handledSourceAsQuery.Alias.AliasString);
+						var derivedTable = CreateDerivedTable(handledSourceAsQuery, expressionToHandle.Alias.AliasString);
 						// A projection is required, so the set is wrapped as a derived table, and
 						// its own filter travels inside the derived table's query.
 						relationsToUse = new RelationCollection(this.GeneratedCodeElementCreator.CreateDynamicRelation(derivedTable));
