@@ -206,10 +206,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				// QueryToExecute.
 				result = PerformPostActionQueryWork(result, packedQuery);
 				// A negative result marks failure but isn't subtracted. Remaining packed queries
-				// still run.
+				// don't run after a failure.
 				amountSaved += result > 0 ? result : 0;
 				allSucceeded &= (result >= 0);
-				packedQuery.Dispose();
+				DisposePackedQuery(packedQuery);
+				if(result < 0)
+				{
+					foreach(var notRun in elementsToRun.Skip(elementsToRun.IndexOf(packedQuery) + 1))
+					{
+						DisposePackedQuery(notRun);
+					}
+					break;
+				}
 			}
 			
 			return new ValueStruct<bool, int>(allSucceeded, amountSaved);
@@ -237,7 +245,15 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				result = PerformPostActionQueryWork(result, packedQuery);
 				amountSaved += result > 0 ? result : 0;
 				allSucceeded &= (result >= 0);
-				packedQuery.Dispose();
+				DisposePackedQuery(packedQuery);
+				if(result < 0)
+				{
+					foreach(var notRun in elementsToRun.Skip(elementsToRun.IndexOf(packedQuery) + 1))
+					{
+						DisposePackedQuery(notRun);
+					}
+					break;
+				}
 			}
 
 			return new ValueStruct<bool, int>(allSucceeded, amountSaved);
@@ -461,12 +477,8 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 					packedQuery.RepresentedQueueElementsWithQuery.Add(queueElementWithQuery);
 				}
 			}
-			// Collected queries are disposed as soon as they're packed. PackedActionQuery.Dispose
-			// relies on this and disposes only its own query.
-			foreach(var queueElementWithQuery in _actionQueueElementsWithQuery)
-			{
-				queueElementWithQuery.Value2.Dispose();
-			}
+			// Collected queries are disposed after the packed query has run, see DisposePackedQuery.
+			// PackedActionQuery.Dispose disposes only its own query.
 			// The temp batch must be empty afterwards so the next element starts a new batch.
 			_actionQueueElementsWithQuery.Clear();
 			return packedQuery;
@@ -578,6 +590,23 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				return toUnwrap;
 			}
 			return wrappedCommandPropInfo.GetValue(toUnwrap) as DbCommand;
+		}
+
+
+		/// <summary>
+		/// Disposes the packed query and the represented queries it doesn't own itself.
+		/// </summary>
+		/// <param name="packedQuery">The packed query.</param>
+		private void DisposePackedQuery(PackedActionQuery packedQuery)
+		{
+			foreach(var pair in packedQuery.RepresentedQueueElementsWithQuery)
+			{
+				if(!ReferenceEquals(pair.Value2, packedQuery.QueryToExecute))
+				{
+					pair.Value2.Dispose();
+				}
+			}
+			packedQuery.Dispose();
 		}
 
 
