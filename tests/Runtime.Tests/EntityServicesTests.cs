@@ -247,6 +247,21 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void DataScope_FailedFetch_StillReportsChangesToTheDataFetchedBefore()
+		{
+			var scope = new CustomerOrdersScope();
+			scope.FetchData("HANSE");
+			var orders = scope.Orders;
+			// no customer id given: the fetch fails.
+			Assert.Throws<IndexOutOfRangeException>(() => scope.FetchData());
+			int changes = 0;
+			scope.ContainedDataChanged += (sender, e) => changes++;
+			orders.Single(o => o.OrderId == 4).ShipCity = "Altona";
+
+			Assert.True(changes > 0);
+		}
+
+		[Fact]
 		public void DataScope_CommitsANewOrderBeforeItsLinesWhichGetItsNewId_OrRollsAllBack()
 		{
 			var scope = new CustomerOrdersScope();

@@ -73,16 +73,22 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		{
 			OnBeforeFetchData();
 			// Both the scope flag and the context flag are set, so that nothing loaded during the
-			// fetch raises EntityAdded or ContainedDataChanged. There is no try/finally here, so
-			// if FetchDataImpl throws, both flags stay true and OnAfterFetchData is not called.
+			// fetch raises EntityAdded or ContainedDataChanged. Both flags are cleared and
+			// OnAfterFetchData is called even if FetchDataImpl throws.
 			_suppressEvents = true;
 			_context.SuppressEvents = true;
 
-			bool toReturn = FetchDataImpl(fetchMethodParameters);
-
-			_context.SuppressEvents = false;
-			_suppressEvents = false;
-			OnAfterFetchData();
+			bool toReturn = false;
+			try
+			{
+				toReturn = FetchDataImpl(fetchMethodParameters);
+			}
+			finally
+			{
+				_context.SuppressEvents = false;
+				_suppressEvents = false;
+				OnAfterFetchData();
+			}
 			return toReturn;
 		}
 
@@ -241,11 +247,17 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			_suppressEvents = true;
 			_context.SuppressEvents = true;
 
-			bool toReturn = await FetchDataAsyncImpl(cancellationToken, fetchMethodParameters).ConfigureAwait(false);
-
-			_context.SuppressEvents = false;
-			_suppressEvents = false;
-			OnAfterFetchData();
+			bool toReturn = false;
+			try
+			{
+				toReturn = await FetchDataAsyncImpl(cancellationToken, fetchMethodParameters).ConfigureAwait(false);
+			}
+			finally
+			{
+				_context.SuppressEvents = false;
+				_suppressEvents = false;
+				OnAfterFetchData();
+			}
 			return toReturn;
 		}
 
