@@ -905,7 +905,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			// An unchanged new entity is still saved in a target-per-entity hierarchy, so that the
 			// rows for its supertypes get inserted.
 			return (this.IsDirty || 
-					(!this.IsDirty && this.IsNew && this.GetInheritanceHierarchyType() == InheritanceHierarchyType.TargetPerEntityHierarchy));
+					(!this.IsDirty && this.IsNew && this.GetInheritanceHierarchyType() == InheritanceHierarchyType.TargetPerEntity));
 		}
 
 
@@ -3621,11 +3621,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <param name="format">the read format, as identified by the settings in the node</param>
 		protected void ReadXml(System.Xml.XmlNode node, XmlFormatAspect format)
 		{
-			// A Compact 2.5 node is read via its outer XML and then read again as a document node
-			// below.
+			// A Compact 2.5 node is read via its outer XML only.
 			if(format == XmlFormatAspect.Compact25)
 			{
 				ReadXml(node);
+				return;
 			}
 
 			// deserialize entity data from document. 
