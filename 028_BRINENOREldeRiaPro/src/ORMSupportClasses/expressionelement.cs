@@ -115,7 +115,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 							break;
 						case ExpressionElementType.Field:
 							_contents = new EntityField2() as T;
-							((IEntityFieldCore)_contents).ReadDefinitionFromXml(reader);
+							((IEntityFieldCore)_contents).ReadDefinitionFromXml(contentsReader);
 							break;
 						case ExpressionElementType.Expression:
 						case ExpressionElementType.FunctionCall:
