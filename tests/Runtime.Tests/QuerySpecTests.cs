@@ -205,6 +205,14 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public async Task GetScalarAsync_OfAQueryWithoutRows_ReturnsTheDefaultValue()
+		{
+			var query = new QueryFactory().Create().Select(OrdersFields.OrderId).Where(OrdersFields.OrderId.Equal(-1));
+
+			Assert.Equal(0, await DAOFactory.CreateTypedListDAO().GetScalarAsync<int>(query));
+		}
+
+		[Fact]
 		public async Task DynamicQuery_ProjectingNoTable_TakesItsFromClauseFromTheFilter()
 		{
 			var query = new QueryFactory().Create().Select(Functions.CountRow()).Where(ProductsFields.UnitsInStock.Equal(0));

@@ -35,8 +35,8 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 			if(toReturn == null)
 			{
 				// A null cell returns null for reference and nullable types; for a non-nullable
-				// value type TValue this cast throws rather than yielding default.
-				return (TValue)toReturn;
+				// value type TValue it returns the default value.
+				return default(TValue);
 			}
 			// convert to the right FieldType. This is important as the conversion won't be done automatically. Pick the
 			// underlying type if the type passed in is a nullable type.
