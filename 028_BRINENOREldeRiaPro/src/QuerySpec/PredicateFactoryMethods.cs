@@ -41,14 +41,14 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 			}
 
 			// A field with a function call expression compared to a bool value is used as a boolean expression itself: the operator
-			// is removed and the predicate is negated when compared with != true.
+			// is removed and the predicate is negated when compared with != true or == false.
 			if(compareOperand is bool)
 			{
 				if(fieldToCompare.ExpressionToApply is DbFunctionCall || fieldToCompare.ExpressionToApply is FunctionMappingExpression)
 				{
 					bool compareOperandValueToUse = (bool)compareOperand;
 					toReturn.Operator = ComparisonOperator.None;
-					if(predicateOperator == ComparisonOperator.NotEqual && compareOperandValueToUse)
+					if((predicateOperator == ComparisonOperator.NotEqual && compareOperandValueToUse) || (predicateOperator == ComparisonOperator.Equal && !compareOperandValueToUse))
 					{
 						toReturn.Negate = true;
 					}
