@@ -133,6 +133,17 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void Textualizer_OfALikePatternWithBraces_ListsThePattern()
+		{
+			var query = new QueryFactory().Create().Select(CustomersFields.CompanyName).Where(CustomersFields.CompanyName.Like("%{0}%"));
+
+			var textualizer = new Textualizer(0);
+			textualizer.Traverse(query);
+
+			Assert.Contains("\t%{0}%\n", textualizer.Result);
+		}
+
+		[Fact]
 		public void Projection_OfAnEntityNotInTheFromClause_IsAQueryConstructionError()
 		{
 			var query = new QueryFactory().Create().Select(OrdersFields.OrderId, CustomersFields.CompanyName);

@@ -154,7 +154,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 			_indentLevel++;
 			// The nested query renders itself, given the current depth. Append then adds this
 			// depth's tabs only to its first line.
-			Append(query.ToString(_indentLevel));
+			Append("{0}", query.ToString(_indentLevel));
 			_indentLevel--;
 		}
 
@@ -570,7 +570,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 			_indentLevel--;
 			Append("{0}LIKE", predicate.Negate ? "NOT " : string.Empty);
 			_indentLevel++;
-			Append(predicate.Pattern);
+			Append("{0}", predicate.Pattern);
 			_indentLevel--;
 			_indentLevel--;
 		}
@@ -603,7 +603,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 
 			Append("{0}{1}", predicate.Negate ? "NOT " : string.Empty, predicate.OperatorToUse.ToString());
 			_indentLevel++;
-			Append(predicate.Pattern);
+			Append("{0}", predicate.Pattern);
 			_indentLevel--;
 			_indentLevel--;
 		}
@@ -796,7 +796,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 		/// <param name="mapping">The mapping.</param>
 		protected virtual void HandleFunctionMapping(FunctionMappingExpression mapping)
 		{
-			Append(mapping.ToString());
+			Append("{0}", mapping.ToString());
 			if(mapping.MappingParameters.Count > 0)
 			{
 				Append("Parameters:");
