@@ -107,7 +107,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses.Miscellaneous
 		{
 			// Both parameters are object so one delegate shape serves every target type: argument
 			// 0 is the instance, argument 1 the value.
-			return new DynamicMethod("DynamicSet", typeof(void), new[] { typeof(object), typeof(object) });
+			return new DynamicMethod("DynamicSet", typeof(void), new[] { typeof(object), typeof(object) }, typeof(DynamicMethodCompiler).Module, true);
 		}
 
 		/// <summary>
