@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using BRINENOR.EldeRia.Pro.ORMSupportClasses;
 
 namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
@@ -11,6 +12,15 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 	{
 		/// <summary> CTor. Passes the standard message.</summary>
 		public ORMLockTimeoutException() : base("Timeout waiting for lock")
+		{
+		}
+
+
+		/// <summary>For serialization support</summary>
+		/// <param name="info"></param>
+		/// <param name="context"></param>
+		protected ORMLockTimeoutException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{
 		}
 	}

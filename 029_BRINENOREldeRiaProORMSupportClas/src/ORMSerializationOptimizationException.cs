@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 
 namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
@@ -19,5 +20,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		public ORMSerializationOptimizationException(string message)
 			: base(message) { }
+
+		/// <summary>
+		/// Deserialization constructor.
+		/// </summary>
+		protected ORMSerializationOptimizationException(SerializationInfo info, StreamingContext context)
+			: base(info, context) { }
 	}
 }
