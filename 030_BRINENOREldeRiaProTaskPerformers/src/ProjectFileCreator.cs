@@ -858,7 +858,7 @@ namespace BRINENOR.EldeRia.Pro.TaskPerformers
 			string buildAction = _buildActionPerExtension.GetValue(string.Empty);
 			foreach(KeyValuePair<string, string> pair in _buildActionPerExtension)
 			{
-				if(filename.ToLowerInvariant().EndsWith(pair.Key))
+				if(pair.Key.Length > 0 && filename.ToLowerInvariant().EndsWith(pair.Key))
 				{
 					buildAction = pair.Value;
 					break;

@@ -159,6 +159,18 @@ namespace Generator.Tests
 
 
 		[Fact]
+		public void Generate_ProjectFileWithTheFallbackBuildActionListedFirst_GivesEachFileItsExtensionsBuildAction()
+		{
+			string preset = Path.Combine(_templates, "Example.preset");
+			File.WriteAllText(preset, File.ReadAllText(preset).Replace("value=\"Example_ProjectFile\"/>", "value=\"Example_ProjectFile\"/><parameter name=\"buildActionPerExtension\" value=\";None|.cs;Compile\"/>"));
+
+			Assert.Equal(0, Generate("Example.preset", out _));
+
+			Assert.Contains("<Compile Include=\"EntityClasses/Order.cs\"", ReadOutput("Shop.csproj").Replace('\\', '/'));
+		}
+
+
+		[Fact]
 		public void Parser_LinksBlocksAndTakesBlockStatementLines()
 		{
 			var parser = new Parser("a\n<[If IsNullable]>\nb\n<[Else]>\nc\n<[EndIf]>\n<[Foreach Entity Comma]><[NameCurrentEntity]><[NextForeach]>", "T", null);
