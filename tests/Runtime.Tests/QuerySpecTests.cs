@@ -133,6 +133,17 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void Textualizer_OfALikePatternWithBraces_ListsThePattern()
+		{
+			var query = new QueryFactory().Create().Select(CustomersFields.CompanyName).Where(CustomersFields.CompanyName.Like("%{0}%"));
+
+			var textualizer = new Textualizer(0);
+			textualizer.Traverse(query);
+
+			Assert.Contains("\t%{0}%\n", textualizer.Result);
+		}
+
+		[Fact]
 		public void Projection_OfAnEntityNotInTheFromClause_IsAQueryConstructionError()
 		{
 			var query = new QueryFactory().Create().Select(OrdersFields.OrderId, CustomersFields.CompanyName);
@@ -202,6 +213,14 @@ namespace Runtime.Tests
 			var rows = await DAOFactory.CreateTypedListDAO().FetchQueryAsync(query);
 
 			Assert.Equal(new[] { "2:HANSE", "4:HANSE", "7:HANSE" }, rows.Select(r => r.OrderId + ":" + r.CustomerId).OrderBy(r => r).ToArray());
+		}
+
+		[Fact]
+		public async Task GetScalarAsync_OfAQueryWithoutRows_ReturnsTheDefaultValue()
+		{
+			var query = new QueryFactory().Create().Select(OrdersFields.OrderId).Where(OrdersFields.OrderId.Equal(-1));
+
+			Assert.Equal(0, await DAOFactory.CreateTypedListDAO().GetScalarAsync<int>(query));
 		}
 
 		[Fact]
