@@ -11,7 +11,7 @@ using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
 namespace DesignerHost
 {
 	/// <summary>
-	/// The 'plugin' command: does the designer's part for one of the plugins (002) on a project file. It prints the plugin's description
+	/// The 'plugin' command: does the designer's part for one of the plugins on a project file. It prints the plugin's description
 	/// and runs it by its kind: a transformation plugin's configuration control is shown in a window (OK runs the plugin, after which the
 	/// project is saved), a dockable plugin's window is shown in a form over the loaded project, and a visitor plugin gets the value given
 	/// as its target and its result is printed. The plugins' log lines go to the output.

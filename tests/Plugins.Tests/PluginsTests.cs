@@ -12,7 +12,7 @@ using Xunit;
 namespace Plugins.Tests
 {
 	/// <summary>
-	/// The plugins (002) as the designer runs them, on the example project of DesignerHost.
+	/// The plugins as the designer runs them, on the example project of DesignerHost.
 	/// </summary>
 	public class PluginsTests
 	{

@@ -1,4 +1,4 @@
-// Stand-in of the designer's application core (not among the sources): 025 imports this namespace, of which it uses nothing.
+// Stand-in of the designer's application core (not among the sources): the importers import this namespace, of which it uses nothing.
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.CommonEnums
 {

@@ -1,4 +1,4 @@
-// Stand-in of the designer's application core (not among the sources): the configuration, written from its callers (025, the project importer).
+// Stand-in of the designer's application core (not among the sources): the configuration, written from its callers (the project importer).
 using System;
 using System.Collections.Generic;
 using System.Xml;

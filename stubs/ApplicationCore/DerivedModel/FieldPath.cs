@@ -1,4 +1,4 @@
-// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer).
+// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (the project importer).
 using System.Collections.Generic;
 using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
 

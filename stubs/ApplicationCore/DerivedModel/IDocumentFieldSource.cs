@@ -1,4 +1,4 @@
-// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (025, the project importer, and the code generator).
+// Stand-in of the designer's application core (not among the sources): derived models, written from their callers (the project importer, and the code generator).
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.DerivedModel
 {

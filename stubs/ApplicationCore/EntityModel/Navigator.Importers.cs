@@ -1,4 +1,4 @@
-// Stand-in of the designer's application core (not among the sources): the members the importers (025) call, written from their callers.
+// Stand-in of the designer's application core (not among the sources): the members the importers call, written from their callers.
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
 {

@@ -1,4 +1,4 @@
-// Stand-in of the designer's application core (not among the sources): an exception, written from its callers (025, the project importer).
+// Stand-in of the designer's application core (not among the sources): an exception, written from its callers (the project importer).
 using System;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.Exceptions

@@ -1,4 +1,4 @@
-// Stand-in of the designer's application core (not among the sources): the importer contracts, written from their callers (025, the importers).
+// Stand-in of the designer's application core (not among the sources): the importer contracts, written from their callers (the importers).
 using System;
 using System.Collections.Generic;
 using BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility.DataImport;

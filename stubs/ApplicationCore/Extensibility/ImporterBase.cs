@@ -1,4 +1,4 @@
-// Stand-in of the designer's application core (not among the sources): the importer contracts, written from their callers (025, the importers).
+// Stand-in of the designer's application core (not among the sources): the importer contracts, written from their callers (the importers).
 using BRINENOR.EldeRia.Pro.Core.GeneralDataStructures;
 
 namespace BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility

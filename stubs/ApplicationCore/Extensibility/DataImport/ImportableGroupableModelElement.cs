@@ -1,4 +1,4 @@
-// Stand-in of the designer's application core (not among the sources): the import data, written from its callers (025, the importers).
+// Stand-in of the designer's application core (not among the sources): the import data, written from its callers (the importers).
 using System;
 using System.Collections.Generic;
 
