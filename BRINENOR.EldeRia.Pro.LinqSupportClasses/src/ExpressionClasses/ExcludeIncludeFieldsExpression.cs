@@ -20,7 +20,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 		/// this custom expression type; it must not clash with other custom node types in this
 		/// framework.
 		/// </summary>
-		private const ExpressionType ExcludeIncludeFieldsNodeType = (ExpressionType)510;
+		private const ExpressionType ExcludeIncludeFieldsNodeType = (ExpressionType)EldeRiaProExpressionType.ExcludeIncludeFields;
 		private ReadOnlyCollection<Expression> _fieldSpecifications;
 		private bool _containsExcludedFields;
 		private ExcludeIncludeFieldsList _excludeIncludeFieldsListToUse;

@@ -2,8 +2,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 {
 	/// <summary>
 	/// The node types of the expression classes of the LINQ provider. The values start at 500, past the values of System.Linq.Expressions.ExpressionType,
-	/// as they're used as ExpressionType values of the nodes (OwnExpressionExtensions tells them apart by that). Some code names the values by number
-	/// (ExcludeIncludeFields is 510, TypedView 534), so the numbers are fixed. Names the older code uses for the same node have the same value.
+	/// as they're used as ExpressionType values of the nodes (OwnExpressionExtensions tells them apart by that). Names the older code uses for the same
+	/// node have the same value.
 	/// </summary>
 	public enum EldeRiaProExpressionType
 	{

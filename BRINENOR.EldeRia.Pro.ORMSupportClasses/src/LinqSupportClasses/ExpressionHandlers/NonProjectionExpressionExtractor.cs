@@ -260,8 +260,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionHandlers
 			// stays balanced with the pushes done in HandleJoinExpression.
 			_selectWithProjectionSeenInBranch.Pop();
 			// A Select with a projection marks the current branch as non-extractable, unless its
-			// source has node type 534; the flag is read when a join pops this branch's scope.
-			_selectWithProjectionSeenInBranch.Push((expressionToHandle.Projection!=null) && (expressionToHandle.Source.NodeType!=(ExpressionType)534));
+			// source is a typed view; the flag is read when a join pops this branch's scope.
+			_selectWithProjectionSeenInBranch.Push((expressionToHandle.Projection!=null) && (expressionToHandle.Source.NodeType!=(ExpressionType)EldeRiaProExpressionType.TypedView));
 			// The Select node's source is handled here and its projection by the base handler, so
 			// Where and sort clauses below a Select are visited as well.
 			if(expressionToHandle.Source != null)
