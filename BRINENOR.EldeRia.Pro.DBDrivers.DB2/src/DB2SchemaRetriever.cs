@@ -32,7 +32,7 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.DB2
 			try
 			{
 				DbCommand commandToQuerySequences = base.DriverToUse.CreateCommand(connection, "SELECT SEQNAME FROM SYSIBM.SYSSEQUENCES WHERE SEQSCHEMA=?");
-				base.DriverToUse.CreateParameter(commandToQuerySequences, "schemaOwner", DbType.String, 250, (object)(schemaToFill.SchemaOwner ?? string.Empty));
+				base.DriverToUse.CreateParameter(commandToQuerySequences, "schemaOwner", DbType.String, 250, schemaToFill.SchemaOwner ?? string.Empty);
 				DbDataAdapter adapter = base.DriverToUse.CreateDataAdapter(commandToQuerySequences);
 				var dt = new DataTable();
 				// The connection is never opened here. Fill opens it for the query and closes it
@@ -66,8 +66,8 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.DB2
 			try
 			{
 				DbCommand commandToQueryTableFields = base.DriverToUse.CreateCommand(sharedConnection, tableFieldsSQL);
-				base.DriverToUse.CreateParameter(commandToQueryTableFields, "schemaOwner", DbType.String, 250, (object)(schemaToFill.SchemaOwner ?? string.Empty));
-				DbParameter tableNameParameter = base.DriverToUse.CreateParameter(commandToQueryTableFields, "tableName", DbType.String, 250, (object)string.Empty);
+				base.DriverToUse.CreateParameter(commandToQueryTableFields, "schemaOwner", DbType.String, 250, schemaToFill.SchemaOwner ?? string.Empty);
+				DbParameter tableNameParameter = base.DriverToUse.CreateParameter(commandToQueryTableFields, "tableName", DbType.String, 250, string.Empty);
 				DbDataAdapter tableFieldsAdapter = base.DriverToUse.CreateDataAdapter(commandToQueryTableFields);
 				var tablesWithIssues = new List<DBTable>();
 
@@ -142,7 +142,7 @@ UNION
  T, SYSIBM.SYSTABCONST TC 
   WHERE C.KEYSEQ > 0 AND T.TYPE = 'A' AND TABLE_NAME(T.NAME, T.CREATOR) = C.TBNAME AND TABLE_SCHEMA(T.NAME, T.CREATOR) = C.TBCREATOR AND TC.CONSTRAINTYP = 'P' AND TC.TBCREATOR = C.TBCREATOR AND TC.TBNAME = C.TBNAME) PKS WHERE PKS.TABLE_SCHEMA = ? ORDER BY PKS.TABLE_NAME ASC, PKS.KEY_SEQ ASC";
 				DbCommand commandToQueryPkFields = base.DriverToUse.CreateCommand(sharedConnection, pkQuery);
-				base.DriverToUse.CreateParameter(commandToQueryPkFields, "schemaOwner", DbType.String, 250, (object)(schemaToFill.SchemaOwner ?? string.Empty));
+				base.DriverToUse.CreateParameter(commandToQueryPkFields, "schemaOwner", DbType.String, 250, schemaToFill.SchemaOwner ?? string.Empty);
 				DbDataAdapter pkkFieldsAdapter = base.DriverToUse.CreateDataAdapter(commandToQueryPkFields);
 				var pkDataTable = new DataTable();
 				pkkFieldsAdapter.Fill(pkDataTable);
@@ -200,8 +200,8 @@ UNION
 			{
 
 				DbCommand commandToQueryParameters = base.DriverToUse.CreateCommand(sharedConnection, spParameterSQL);
-				base.DriverToUse.CreateParameter(commandToQueryParameters, "schemaOwner", DbType.String, 250, (object)(schemaToFill.SchemaOwner ?? string.Empty));
-				DbParameter procedureNameParameter = base.DriverToUse.CreateParameter(commandToQueryParameters, "procedureName", DbType.String, 250, (object)string.Empty);
+				base.DriverToUse.CreateParameter(commandToQueryParameters, "schemaOwner", DbType.String, 250, schemaToFill.SchemaOwner ?? string.Empty);
+				DbParameter procedureNameParameter = base.DriverToUse.CreateParameter(commandToQueryParameters, "procedureName", DbType.String, 250, string.Empty);
 				DbDataAdapter spParameterAdapter = base.DriverToUse.CreateDataAdapter(commandToQueryParameters);
 				var spWithIssues = new List<DBStoredProcedure>();
 				var dataTable = new DataTable();
@@ -286,8 +286,8 @@ UNION
 			try
 			{
 				DbCommand commandToQueryViewFields = base.DriverToUse.CreateCommand(sharedConnection, viewFieldSQL);
-				base.DriverToUse.CreateParameter(commandToQueryViewFields, "schemaOwner", DbType.String, 250, (object)(schemaToFill.SchemaOwner ?? string.Empty));
-				DbParameter viewNameParameter = base.DriverToUse.CreateParameter(commandToQueryViewFields, "viewName", DbType.String, 250, (object)string.Empty);
+				base.DriverToUse.CreateParameter(commandToQueryViewFields, "schemaOwner", DbType.String, 250, schemaToFill.SchemaOwner ?? string.Empty);
+				DbParameter viewNameParameter = base.DriverToUse.CreateParameter(commandToQueryViewFields, "viewName", DbType.String, 250, string.Empty);
 				DbDataAdapter viewFieldsAdapter = base.DriverToUse.CreateDataAdapter(commandToQueryViewFields);
 				var viewsWithFieldIssues = new List<DBView>();
 				sharedConnection.Open();
