@@ -90,52 +90,52 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Access
             // Access DbType support: Byte, Currency, Date, Decimal, Double, Guid, Integer, LongInteger, Memo, OLEObject, ReplicationID, Single, Text, YesNo
 
             // Provider type names per type
-            this.DBTypesAsProviderType[0] = "UnsignedTinyInt";
-            this.DBTypesAsProviderType[1] = "Currency";
-            this.DBTypesAsProviderType[2] = "Date";
-            this.DBTypesAsProviderType[3] = "Numeric";
-            this.DBTypesAsProviderType[4] = "Double";
-            this.DBTypesAsProviderType[5] = "SmallInt";
-            this.DBTypesAsProviderType[6] = "Integer";
-            this.DBTypesAsProviderType[7] = "LongVarWChar";
-            this.DBTypesAsProviderType[8] = "LongVarBinary";
-            this.DBTypesAsProviderType[9] = "Guid";
-            this.DBTypesAsProviderType[10] = "Single";
-            this.DBTypesAsProviderType[11] = "VarWChar";
-            this.DBTypesAsProviderType[12] = "Boolean";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.Byte] = "UnsignedTinyInt";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.Currency] = "Currency";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.Date] = "Date";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.Decimal] = "Numeric";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.Double] = "Double";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.Integer] = "SmallInt";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.LongInteger] = "Integer";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.Memo] = "LongVarWChar";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.OleObject] = "LongVarBinary";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.ReplicationID] = "Guid";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.Single] = "Single";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.Text] = "VarWChar";
+            this.DBTypesAsProviderType[(int)AccessDbTypes.YesNo] = "Boolean";
 
             // NETType per type
-            this.DBTypesAsNETType[0] = typeof(byte);
-            this.DBTypesAsNETType[1] = typeof(decimal);
-            this.DBTypesAsNETType[2] = typeof(DateTime);
-            this.DBTypesAsNETType[3] = typeof(decimal);     // .NET Type depends on Precision so it is just a guess
-            this.DBTypesAsNETType[4] = typeof(double);
-            this.DBTypesAsNETType[5] = typeof(short);
-            this.DBTypesAsNETType[6] = typeof(int);
-            this.DBTypesAsNETType[7] = typeof(string);
-            this.DBTypesAsNETType[8] = typeof(byte[]);
-            this.DBTypesAsNETType[9] = typeof(Guid);
-            this.DBTypesAsNETType[10] = typeof(float);
-            this.DBTypesAsNETType[11] = typeof(string);
-            this.DBTypesAsNETType[12] = typeof(bool);
+            this.DBTypesAsNETType[(int)AccessDbTypes.Byte] = typeof(byte);
+            this.DBTypesAsNETType[(int)AccessDbTypes.Currency] = typeof(decimal);
+            this.DBTypesAsNETType[(int)AccessDbTypes.Date] = typeof(DateTime);
+            this.DBTypesAsNETType[(int)AccessDbTypes.Decimal] = typeof(decimal);     // .NET Type depends on Precision so it is just a guess
+            this.DBTypesAsNETType[(int)AccessDbTypes.Double] = typeof(double);
+            this.DBTypesAsNETType[(int)AccessDbTypes.Integer] = typeof(short);
+            this.DBTypesAsNETType[(int)AccessDbTypes.LongInteger] = typeof(int);
+            this.DBTypesAsNETType[(int)AccessDbTypes.Memo] = typeof(string);
+            this.DBTypesAsNETType[(int)AccessDbTypes.OleObject] = typeof(byte[]);
+            this.DBTypesAsNETType[(int)AccessDbTypes.ReplicationID] = typeof(Guid);
+            this.DBTypesAsNETType[(int)AccessDbTypes.Single] = typeof(float);
+            this.DBTypesAsNETType[(int)AccessDbTypes.Text] = typeof(string);
+            this.DBTypesAsNETType[(int)AccessDbTypes.YesNo] = typeof(bool);
 
             // DBType enum value per type
-            this.DBTypesAsString[0] = "Byte";
+            this.DBTypesAsString[(int)AccessDbTypes.Byte] = "Byte";
             // Index i here must describe the same type as index i in the two arrays above, e.g.
             // index 7 is LongVarWChar, string and Memo. Reordering one array without the others
             // breaks that pairing.
-            this.DBTypesAsString[1] = "Currency";
-            this.DBTypesAsString[2] = "DateTime";
-            this.DBTypesAsString[3] = "Decimal";
-            this.DBTypesAsString[4] = "Double";
-            this.DBTypesAsString[5] = "Integer";
-            this.DBTypesAsString[6] = "LongInteger";
-            this.DBTypesAsString[7] = "Memo";
-            this.DBTypesAsString[8] = "OleObject";
-            this.DBTypesAsString[9] = "ReplicationID";
-            this.DBTypesAsString[10] = "Single";
-            this.DBTypesAsString[11] = "Text";
-            this.DBTypesAsString[12] = "YesNo";
+            this.DBTypesAsString[(int)AccessDbTypes.Currency] = "Currency";
+            this.DBTypesAsString[(int)AccessDbTypes.Date] = "DateTime";
+            this.DBTypesAsString[(int)AccessDbTypes.Decimal] = "Decimal";
+            this.DBTypesAsString[(int)AccessDbTypes.Double] = "Double";
+            this.DBTypesAsString[(int)AccessDbTypes.Integer] = "Integer";
+            this.DBTypesAsString[(int)AccessDbTypes.LongInteger] = "LongInteger";
+            this.DBTypesAsString[(int)AccessDbTypes.Memo] = "Memo";
+            this.DBTypesAsString[(int)AccessDbTypes.OleObject] = "OleObject";
+            this.DBTypesAsString[(int)AccessDbTypes.ReplicationID] = "ReplicationID";
+            this.DBTypesAsString[(int)AccessDbTypes.Single] = "Single";
+            this.DBTypesAsString[(int)AccessDbTypes.Text] = "Text";
+            this.DBTypesAsString[(int)AccessDbTypes.YesNo] = "YesNo";
         }
 
 
