@@ -121,9 +121,9 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 				// value is set.
 				if(value != SyncSourceType.DefinedUsingModel)
 				{
-					foreach(var d in Schemas)
+					foreach(var schema in Schemas)
 					{
-						d.SyncSource = value;
+						schema.SyncSource = value;
 					}
 				}
 				_syncSource.MemberValue = value;
@@ -1149,9 +1149,9 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		/// </summary>
 		internal void ResetChangeTrackers()
 		{
-			foreach(var c in this.Schemas)
+			foreach(var schema in this.Schemas)
 			{
-				c.ResetChangeTrackers();
+				schema.ResetChangeTrackers();
 			}
 		}
 
