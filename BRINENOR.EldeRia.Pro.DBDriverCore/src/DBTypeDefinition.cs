@@ -550,12 +550,12 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 			set 
 			{
 				// Clamps to 38. For example, setting 50 stores 38.
-				var value2 = value;
-				if(value2 > 38)
+				var precisionToSet = value;
+				if(precisionToSet > 38)
 				{
-					value2 = 38;
+					precisionToSet = 38;
 				}
-				this._precision.MemberValue = value2;
+				this._precision.MemberValue = precisionToSet;
 			}
 		}
 
