@@ -766,11 +766,11 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 						toAdd.UpdateRuleAction = actionRuleDetermineFunc(updateRule);
 						toAdd.DeleteRuleAction = actionRuleDetermineFunc(deleteRule);
 					}
-					var fkField2 = fkFieldsPerName.GetValue(fieldNameCorrectorFunc(fkField.Value<string>(columnNameFkField).Trim()));
+					var fkSideField = fkFieldsPerName.GetValue(fieldNameCorrectorFunc(fkField.Value<string>(columnNameFkField).Trim()));
 					var pkField = pkFieldsPerName.GetValue(fieldNameCorrectorFunc(fkField.Value<string>(columnNamePkField).Trim()));
 					// A column that can't be matched on either side drops the entire constraint,
 					// not just that column pair.
-					if(fkField2 == null || pkField == null)
+					if(fkSideField == null || pkField == null)
 					{
 						proceed = false;
 						break;
@@ -779,7 +779,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 					// always matches index i of ForeignKeyFields. Adding only one side would break
 					// that pairing.
 					toAdd.PrimaryKeyFields.Add(pkField);
-					toAdd.ForeignKeyFields.Add(fkField2);
+					toAdd.ForeignKeyFields.Add(fkSideField);
 				}
 
 				// The constraint is attached only after every row has resolved. AppliesToTable is
