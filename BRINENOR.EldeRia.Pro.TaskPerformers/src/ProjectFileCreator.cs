@@ -607,12 +607,12 @@ namespace BRINENOR.EldeRia.Pro.TaskPerformers
 			// The namespace suffix gets a leading dot only when it is not empty. For example,
 			// "SqlServer" becomes ".SqlServer", while an empty suffix leaves the namespace without
 			// a trailing dot.
-			string split1 = dbSpecificNamespaceSuffix;
-			if (split1.Length > 0)
+			string namespaceSuffix = dbSpecificNamespaceSuffix;
+			if (namespaceSuffix.Length > 0)
 			{
-				split1 = "." + split1;
+				namespaceSuffix = "." + namespaceSuffix;
 			}
-			outputText.Replace("<[DbSpecificNamespaceSuffix]>", split1);
+			outputText.Replace("<[DbSpecificNamespaceSuffix]>", namespaceSuffix);
 			outputText.Replace("<[DbSpecificProjectSuffix]>", dbSpecificProjectNameSuffix);
 			outputText.Replace("<[DbGenericProjectSuffix]>", dbGenericProjectNameSuffix);
 			outputText.Replace("<[RuntimeLibraryHintPath]>", GetRuntimeLibraryPath());
