@@ -320,13 +320,13 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Oracle
                             {
                                 continue;
                             }
-                            var columnName2 = row.Value<string>("COLUMN_NAME").Trim();
-                            var field2 = view.FindFieldByName(columnName2);
-                            if (field2 == null)
+                            var viewColumnName = row.Value<string>("COLUMN_NAME").Trim();
+                            var viewField = view.FindFieldByName(viewColumnName);
+                            if (viewField == null)
                             {
                                 continue;
                             }
-                            customProperties = field2.CustomProperties;
+                            customProperties = viewField.CustomProperties;
                             break;
                     }
 
