@@ -931,8 +931,8 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Oracle
 			}
 
 			// remove all quotes. These isn't necessary for the extraction.
-			string x = defaultValue.Replace("\"", "");
-			string[] splits = x.Split('.');
+			string unquotedValue = defaultValue.Replace("\"", "");
+			string[] splits = unquotedValue.Split('.');
 			if(splits.Length != 3)
 			{
 				return null;
