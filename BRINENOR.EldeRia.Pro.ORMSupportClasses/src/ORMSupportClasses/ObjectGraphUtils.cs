@@ -94,7 +94,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// </summary>
 		/// <typeparam name="TEntity">type of the entity to examine</typeparam>
 		/// <param name="entityToExamine">the entity to examine</param>
-		/// <returns>returns a topology ordered list, starting with the most depend object, which can be used
+		/// <returns>returns a topology ordered list, each entity after the entities it depends on, which can be used
 		/// to save the full-graph including the entity parameter to the database without violating or
 		/// dependencies. The list might contain double entries so implement correct checks in the save
 		/// routine to prevent wasting of time and bandwidth.</returns>
@@ -158,13 +158,13 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			// The recursion depth equals the longest unvisited chain, so a very long chain of
 			// linked entities gives a deep call stack. Nothing here modifies adjacencyLists, so
 			// enumerating al during recursion is allowed.
-			foreach(TEntity currentChild in al.Values)
+			foreach(TEntity dependency in al.Values)
 			{
 				// visit it if not yet visited
-				if(!visited.ContainsKey(currentChild.ObjectID))
+				if(!visited.ContainsKey(dependency.ObjectID))
 				{
 					// fire recursion
-					this.PerformTopologySort<TEntity>(currentChild, adjacencyLists, visited, orderedList);
+					this.PerformTopologySort<TEntity>(dependency, adjacencyLists, visited, orderedList);
 				}
 			}
 
@@ -186,8 +186,8 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			where TEntity:class, IEntityCore
 		{
 			// obtain the related entities and the member entity collections of the entity to examine.
-			IEnumerable<IEntityCore> entitiesDependedOn = entityToExamine.GetDependingRelatedEntities();
-			IEnumerable<IEntityCore> entitiesDependingOn = entityToExamine.GetDependentRelatedEntities();
+			IEnumerable<IEntityCore> entitiesDependingOnThis = entityToExamine.GetDependingRelatedEntities();
+			IEnumerable<IEntityCore> entitiesDependedOn = entityToExamine.GetDependentRelatedEntities();
 			IEnumerable<IEntityCollectionCore> entityCollectionsDependingOn = entityToExamine.GetMemberEntityCollections();
 			
 			// add this entity to the recursed
@@ -196,29 +196,29 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			// initialize this entity to have a basic adjacency list, that is, an empty list
 			GetOrCreateAdjacencyList(entityToExamine.ObjectID, adjacencyLists);
 
-			// entities which are depending on the current entity		
-			List<TEntity> dependingEntitiesInActivePrefetchPath = new List<TEntity>();
+			// entities the current entity depends on		
+			List<TEntity> relatedEntitiesToExamine = new List<TEntity>();
 			TEntity entity;
-			foreach(IEntityCore eo in entitiesDependingOn)
+			foreach(IEntityCore eo in entitiesDependedOn)
 			{
 				// The direct cast throws InvalidCastException if a related entity is not a
 				// TEntity. Callers using IEntityCore as TEntity never hit this.
 				entity = (TEntity)eo;
-				dependingEntitiesInActivePrefetchPath.Add(entity);
+				relatedEntitiesToExamine.Add(entity);
 				// Edge direction: the related entity goes into the current entity's list, so the
 				// sort places it before the current entity.
 				this.AddToAdjacencyList(entity, entityToExamine, adjacencyLists);
 			}
 
-			// entities the current entity depends on
-			TEntity dependedEntity;
-			foreach(IEntityCore eo in entitiesDependedOn)
+			// entities which are depending on the current entity
+			TEntity dependingEntity;
+			foreach(IEntityCore eo in entitiesDependingOnThis)
 			{
-				dependedEntity = (TEntity)eo;
-				dependingEntitiesInActivePrefetchPath.Add(dependedEntity);
-				// Reverse direction: the current entity goes into the list of the entity it
-				// depends on.
-				this.AddToAdjacencyList(entityToExamine, dependedEntity, adjacencyLists);
+				dependingEntity = (TEntity)eo;
+				relatedEntitiesToExamine.Add(dependingEntity);
+				// Reverse direction: the current entity goes into the list of the entity which
+				// depends on it.
+				this.AddToAdjacencyList(entityToExamine, dependingEntity, adjacencyLists);
 			}
 
 			// related entities (members) to which the current entity is the parent of, e.g. orderdetails is the member
@@ -227,7 +227,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			{
 				foreach(TEntity relatedEntity in dependent)
 				{
-					dependingEntitiesInActivePrefetchPath.Add(relatedEntity);
+					relatedEntitiesToExamine.Add(relatedEntity);
 					// Same direction as the loop above: the current entity (the parent) goes into
 					// each member's list, so the parent is ordered before its members, e.g. an
 					// order before its order details.
@@ -236,14 +236,14 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			}
 
 			// and call recursively the set
-			foreach(TEntity currentDependingEntity in dependingEntitiesInActivePrefetchPath)
+			foreach(TEntity currentRelatedEntity in relatedEntitiesToExamine)
 			{
 				// verify: a -[mem]- b -[mem]- a, would lead to infinite recursion as each object has the other in its member, so we're missing break points.
-				if(!recursed.ContainsKey(currentDependingEntity.ObjectID))
+				if(!recursed.ContainsKey(currentRelatedEntity.ObjectID))
 				{
 					// Neighbours are collected first and recursed afterwards, so all three edge
 					// kinds of this entity are recorded before any deeper entity is examined.
-					this.ProduceAdjacencyLists<TEntity>(currentDependingEntity, adjacencyLists, recursed);
+					this.ProduceAdjacencyLists<TEntity>(currentRelatedEntity, adjacencyLists, recursed);
 				}
 			}
 		}
