@@ -61,7 +61,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		protected abstract IEntityFactoryCore CreateEntityFactoryCore();
 
 		/// <summary>
-		/// Gets all entities which this entity depends on through a one to one relation (meaning this entity depends on the entity returned). Empty list
+		/// Gets all entities which depend on this entity through a one to one relation (meaning the entities returned point to this entity). Empty list
 		/// if no dependent entities are found.
 		/// </summary>
 		/// <returns>
@@ -70,11 +70,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		protected abstract IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances();
 
 		/// <summary>
-		/// Gets all entities which depend on this entity through a one to one relationship (meaning the entities returned point to this entity). Empty list
-		/// if no dependent entities are found.
+		/// Gets all entities which this entity depends on through a one to one or many to one relationship (meaning this entity points to the
+		/// entities returned). Empty list if no such entities are found.
 		/// </summary>
 		/// <returns>
-		/// A list with all entities directly depending on this entity through a one to one relation. 
+		/// A list with all entities this entity directly depends on through a one to one or many to one relation. 
 		/// </returns>
 		protected abstract IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances();
 
@@ -2555,7 +2555,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 		#region methods for template code
 		/// <summary>
-		/// Gets all entities which this entity depends on through a one to one relation (meaning this entity depends on the entity returned). Empty list
+		/// Gets all entities which depend on this entity through a one to one relation (meaning the entities returned point to this entity). Empty list
 		/// if no dependent entities are found.
 		/// </summary>
 		/// <returns>
@@ -2571,7 +2571,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				var metaData = staticData.GetSingleInstanceMetaDataForNavigator(navigator);
 				if(metaData.IsOnPkSide)
 				{
-					// only when this object contains the FK fields.
+					// only when the related entity contains the FK fields.
 					IEntityCore relatedEntity = metaData.MemberGetterFunc(this);
 					if(relatedEntity != null)
 					{
@@ -2584,11 +2584,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 		
 		/// <summary>
-		/// Gets all entities which depend on this entity through a one to one relationship (meaning the entities returned point to this entity). Empty list
-		/// if no dependent entities are found.
+		/// Gets all entities which this entity depends on through a one to one or many to one relationship (meaning this entity points to the
+		/// entities returned). Empty list if no such entities are found.
 		/// </summary>
 		/// <returns>
-		/// A list with all entities directly depending on this entity through a one to one relation. 
+		/// A list with all entities this entity directly depends on through a one to one or many to one relation. 
 		/// </returns>
 		protected List<T> GetDependentRelatedEntities<T>() where T : IEntityCore
 		{
@@ -2600,7 +2600,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 				var metaData = staticData.GetSingleInstanceMetaDataForNavigator(navigator);
 				if(!metaData.IsOnPkSide)
 				{
-					// only when this object DOESN'T contain the FK fields.
+					// only when this object contains the FK fields.
 					IEntityCore relatedEntity = metaData.MemberGetterFunc(this);
 					if(relatedEntity != null)
 					{
@@ -4116,7 +4116,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		
 		
 		/// <summary>
-		/// Gets all entities which this entity depends on through a one to one relation (meaning this entity depends on the entity returned). Empty list
+		/// Gets all entities which depend on this entity through a one to one relation (meaning the entities returned point to this entity). Empty list
 		/// if no dependent entities are found.
 		/// </summary>
 		/// <returns>
@@ -4128,11 +4128,11 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		}
 
 		/// <summary>
-		/// Gets all entities which depend on this entity through a one to one relationship (meaning the entities returned point to this entity). Empty list
-		/// if no dependent entities are found.
+		/// Gets all entities which this entity depends on through a one to one or many to one relationship (meaning this entity points to the
+		/// entities returned). Empty list if no such entities are found.
 		/// </summary>
 		/// <returns>
-		/// A list with all entities directly depending on this entity through a one to one relation. 
+		/// A list with all entities this entity directly depends on through a one to one or many to one relation. 
 		/// </returns>
 		IEnumerable<IEntityCore> IEntityCore.GetDependentRelatedEntities()
 		{

@@ -155,7 +155,7 @@ namespace Northwind.EntityClasses
 			}
 		}
 
-		/// <summary>Gets the related entities this entity depends on through a 1:1 relation.</summary>
+		/// <summary>Gets the related entities which depend on this entity through a 1:1 relation.</summary>
 		/// <returns>the entities</returns>
 		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
 		{

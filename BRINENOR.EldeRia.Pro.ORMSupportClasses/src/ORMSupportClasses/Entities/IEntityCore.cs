@@ -127,12 +127,12 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 		/// <returns>the value</returns>
 		object GetCurrentFieldValue(int fieldIndex);
 		/// <summary>
-		/// Gets the related entities this entity depends on (on the PK side of a relation with this entity).
+		/// Gets the related entities which depend on this entity (this entity is on the PK side of a 1:1 relation with them).
 		/// </summary>
 		/// <returns>the entities</returns>
 		IEnumerable<IEntityCore> GetDependingRelatedEntities();
 		/// <summary>
-		/// Gets the related entities which depend on this entity.
+		/// Gets the related entities this entity depends on (on the PK side of a relation with this entity).
 		/// </summary>
 		/// <returns>the entities</returns>
 		IEnumerable<IEntityCore> GetDependentRelatedEntities();

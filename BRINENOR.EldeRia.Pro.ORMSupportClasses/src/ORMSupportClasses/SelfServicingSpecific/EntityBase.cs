@@ -386,7 +386,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
-		/// Gets the related entities this entity depends on; the generated entity overrides this for its navigators.
+		/// Gets the related entities which depend on this entity; the generated entity overrides this for its navigators.
 		/// </summary>
 		/// <returns>the entities</returns>
 		protected override IEnumerable<IEntityCore> GetDependingRelatedEntityCoreInstances()
@@ -396,7 +396,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 
 
 		/// <summary>
-		/// Gets the related entities which depend on this entity; the generated entity overrides this for its navigators.
+		/// Gets the related entities this entity depends on; the generated entity overrides this for its navigators.
 		/// </summary>
 		/// <returns>the entities</returns>
 		protected override IEnumerable<IEntityCore> GetDependentRelatedEntityCoreInstances()
