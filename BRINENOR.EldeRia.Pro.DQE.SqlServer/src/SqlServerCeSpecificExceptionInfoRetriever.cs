@@ -30,7 +30,7 @@ namespace BRINENOR.EldeRia.Pro.DQE.SqlServer
 			}
 			Dictionary<ExceptionInfoElement, object> toReturn = new Dictionary<ExceptionInfoElement, object>();
 			// No ErrorNumber entry is added, so callers must allow that key to be absent.
-			toReturn.Add(ExceptionInfoElement.ErrorCode, (int)specificException.ErrorCode);
+			toReturn.Add(ExceptionInfoElement.ErrorCode, specificException.ErrorCode);
 			// DbException has no error list, so the exception's Data dictionary is stored in its
 			// place.
 			toReturn.Add(ExceptionInfoElement.ErrorsCollection, specificException.Data);

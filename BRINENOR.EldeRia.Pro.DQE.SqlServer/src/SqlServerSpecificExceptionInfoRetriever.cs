@@ -30,8 +30,7 @@ namespace BRINENOR.EldeRia.Pro.DQE.SqlServer
 			// Each key is added once on a fresh dictionary, so Add cannot throw for a duplicate
 			// key here.
 			Dictionary<ExceptionInfoElement, object> toReturn = new Dictionary<ExceptionInfoElement, object>();
-			// ErrorCode is already an int; the cast only makes the boxed value type explicit.
-			toReturn.Add(ExceptionInfoElement.ErrorCode, (int)specificException.ErrorCode);
+			toReturn.Add(ExceptionInfoElement.ErrorCode, specificException.ErrorCode);
 			toReturn.Add(ExceptionInfoElement.ErrorNumber, specificException.Number);
 			// Errors holds every SqlError raised by the batch, while Number reflects only one of
 			// them.

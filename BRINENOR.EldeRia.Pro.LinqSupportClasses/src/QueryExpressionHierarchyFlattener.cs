@@ -363,9 +363,8 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			}
 			for(int i = 0; i < mergeSource.GroupByToUse.Count; i++)
 			{
-				// Source group-by fields are appended after the destination's, and each element is
-				// cast to IEntityFieldCore.
-				mergeDestination.GroupByToUse.Add((IEntityFieldCore)mergeSource.GroupByToUse[i]);
+				// Source group-by fields are appended after the destination's.
+				mergeDestination.GroupByToUse.Add(mergeSource.GroupByToUse[i]);
 			}
 		}
 

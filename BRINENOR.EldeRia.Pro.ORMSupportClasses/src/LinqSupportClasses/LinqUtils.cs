@@ -302,7 +302,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 				return null;
 			}
 			var toReturn = ((IEntityFactory)preProjectionData.Factory).Create((IEntityFields)fields);
-			((IEntity)toReturn).IsNew = false;
+			toReturn.IsNew = false;
 			return toReturn;
 		}
 

@@ -211,12 +211,12 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 					// Clones are registered through SetObjectAliasForField, so each cloned field
 					// gets the clone's alias and the original fields stay attached only to this
 					// instance.
-					toReturn.SetObjectAliasForField((IEntityFieldCore)((EntityField)field).Clone());
+					toReturn.SetObjectAliasForField(((EntityField)field).Clone());
 				}
 				else
 				{
 					var ef2 = (EntityField2)field;
-					toReturn.SetObjectAliasForField((IEntityFieldCore)ef2.Clone());
+					toReturn.SetObjectAliasForField(ef2.Clone());
 				}
 			}
 			return toReturn;

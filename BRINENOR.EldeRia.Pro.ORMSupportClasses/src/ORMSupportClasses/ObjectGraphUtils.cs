@@ -48,7 +48,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			IEntityCollectionCore col;
 			foreach(TCollection rootCollection in collections)
 			{
-				col = (IEntityCollectionCore)rootCollection;
+				col = rootCollection;
 				// An entity already reached through an earlier root, or through another entity in
 				// the same collection, is skipped. Its whole sub-graph was explored then.
 				foreach(IEntityCore entity in col)

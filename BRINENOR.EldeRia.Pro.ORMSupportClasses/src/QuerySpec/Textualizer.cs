@@ -418,10 +418,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 								Traverse((IEntityFieldCore)asDynamicRelation.LeftOperand);
 								if(asDynamicRelation.LeftOperandInheritanceInfo != null)
 								{
-									// The cast picks the relation-collection overload, so the
-									// inheritance joins print as a nested RelationCollection
-									// block.
-									Traverse((IRelationCollection)asDynamicRelation.LeftOperandInheritanceInfo.RelationsToHierarchyRoot);
+									Traverse(asDynamicRelation.LeftOperandInheritanceInfo.RelationsToHierarchyRoot);
 								}
 							}
 							if(asDynamicRelation.RightOperand != null)
@@ -439,7 +436,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 									Traverse((IEntityFieldCore)asDynamicRelation.RightOperand);
 									if(asDynamicRelation.RightOperandInheritanceInfo != null)
 									{
-										Traverse((IRelationCollection)asDynamicRelation.RightOperandInheritanceInfo.RelationsToHierarchyRoot);
+										Traverse(asDynamicRelation.RightOperandInheritanceInfo.RelationsToHierarchyRoot);
 									}
 								}
 								_indentLevel--;

@@ -172,7 +172,7 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses.ExpressionClasses
 			var sources = this.FindSourceAliases(creator, true);
 			foreach(var predicate in this.FilterToUse)
 			{
-				var asCompare = ((IPredicateExpressionElement)predicate).Contents as FieldCompareExpressionPredicate;
+				var asCompare = predicate.Contents as FieldCompareExpressionPredicate;
 				if(asCompare == null)
 				{
 					continue;

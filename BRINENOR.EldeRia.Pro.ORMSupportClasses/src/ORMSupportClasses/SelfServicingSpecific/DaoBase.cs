@@ -510,7 +510,7 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 					relatedCollection.GetMulti(filter, element.MaxAmountOfItemsToReturn, element.Sorter, element.FilterRelations, 0, 0);
 					for(int i = firstNew; i < relatedCollection.Count; i++)
 					{
-						root.SetRelatedEntityProperty(element.PropertyName, (IEntity)relatedCollection[i]);
+						root.SetRelatedEntityProperty(element.PropertyName, relatedCollection[i]);
 					}
 				}
 			}
