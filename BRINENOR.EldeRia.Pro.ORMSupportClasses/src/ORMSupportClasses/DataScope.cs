@@ -856,18 +856,18 @@ namespace BRINENOR.EldeRia.Pro.ORMSupportClasses
 			}
 			examinedObjectIDs.Add(toExamine.ObjectID);
 			
-			IEnumerable<IEntityCore> _dependingEntities = toExamine.GetDependingRelatedEntities();
-			IEnumerable<IEntityCollectionCore> _dependingCollections = toExamine.GetMemberEntityCollections();
+			IEnumerable<IEntityCore> dependingEntities = toExamine.GetDependingRelatedEntities();
+			IEnumerable<IEntityCollectionCore> dependingCollections = toExamine.GetMemberEntityCollections();
 
 			// we first walk the depending entities for the next stop, then loop the collections for next stop, because if depending entities are 
 			// processed as first, the root entity is always the last item in the list as the root entity is related to one of the first depending entities!
-			foreach(IEntityCore dependingEntity in _dependingEntities)
+			foreach(IEntityCore dependingEntity in dependingEntities)
 			{
 				collectedDependingEntities.Add(dependingEntity);
 				GetDependingEntities(dependingEntity, collectedDependingEntities, examinedObjectIDs);
 			}
 			
-			foreach(IEntityCollectionCore dependingCollection in _dependingCollections)
+			foreach(IEntityCollectionCore dependingCollection in dependingCollections)
 			{
 				foreach(IEntityCore entityOfCollection in dependingCollection)
 				{
