@@ -38,7 +38,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 				return;
 			}
 			// skip grouping predicates, because those are artificially created. These are not part of the hierarchy we search for.
-			if(objectToTraverse.InstanceType != 5)
+			if(objectToTraverse.InstanceType != (int)PredicateType.PredicateExpression)
 			{
 				_foundPredicates.Add(objectToTraverse);
 			}
