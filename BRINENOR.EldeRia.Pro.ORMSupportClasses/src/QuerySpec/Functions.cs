@@ -142,9 +142,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 		{
 			ArgumentVerifier.CantBeNull(field, "field");
 			ArgumentVerifier.CantBeNull(query, "query");
-			// The subquery is passed as a QuerySpec; this cast throws if the DynamicQuery is not
-			// one.
-			return PredicateFactoryMethods.CreateFieldCompareSetPredicate((QuerySpec)query, SetOperator.In, field);
+			return PredicateFactoryMethods.CreateFieldCompareSetPredicate(query, SetOperator.In, field);
 		}
 
 
@@ -159,7 +157,7 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 		{
 			ArgumentVerifier.CantBeNull(field, "field");
 			ArgumentVerifier.CantBeNull(query, "query");
-			return Functions.Not(PredicateFactoryMethods.CreateFieldCompareSetPredicate((QuerySpec)query, SetOperator.In, field));
+			return Functions.Not(PredicateFactoryMethods.CreateFieldCompareSetPredicate(query, SetOperator.In, field));
 		}
 
 
