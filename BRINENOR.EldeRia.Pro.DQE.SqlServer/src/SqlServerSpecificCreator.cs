@@ -193,14 +193,7 @@ namespace BRINENOR.EldeRia.Pro.DQE.SqlServer
 					case "System.String":
 						// Strings under 8000 characters give NVarChar, and 8000 or more give NText.
 						// For example, 5000 characters give NVarChar.
-						if(((string)value).Length < 4000)
-						{
-							dataType = "NVarChar";
-						}
-						else
-						{
-							dataType = ((string)value).Length < 8000 ? "NVarChar" : "NText";
-						}
+						dataType = ((string)value).Length < 8000 ? "NVarChar" : "NText";
 						break;
 					case "System.Byte":
 						dataType = "TinyInt";
