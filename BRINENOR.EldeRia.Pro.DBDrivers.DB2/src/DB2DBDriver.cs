@@ -177,8 +177,8 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.DB2
 
 			// DateTime
 			this.NETToDBTypeConversions.Add(new NETToDBTypeConversion(typeof(DateTime), (int)DB2Types.Date, 0, 0, 0));
-			// DateTime has two candidates and no length predicate, so the order of these two
-			// entries decides which one is tried first.
+			// DateTime has two candidates and no length predicate. The sort order below puts
+			// Timestamp first, as Date would drop the time of day.
 			this.NETToDBTypeConversions.Add(new NETToDBTypeConversion(typeof(DateTime), (int)DB2Types.Timestamp, 0, 0, 0));
 
 			// double
@@ -224,8 +224,8 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.DB2
 			this.SortOrderPerDBType.Add((int)DB2Types.Xml, 6);
 			
 			// date type
-			this.SortOrderPerDBType.Add((int)DB2Types.Date, 0);
-			this.SortOrderPerDBType.Add((int)DB2Types.Timestamp, 1);
+			this.SortOrderPerDBType.Add((int)DB2Types.Date, 1);
+			this.SortOrderPerDBType.Add((int)DB2Types.Timestamp, 0);
 		}
 
 

@@ -180,13 +180,13 @@ namespace BRINENOR.EldeRia.Pro.DBDrivers.Firebird
 		protected override void FillDBTypeSortOrderList()
 		{
 			// The numbers are ranks within a group of related types: VarChar before Char before
-			// Text, Date before TimeStamp, and Decimal before Numeric. That is why 0 and 1 occur
-			// more than once.
+			// Text, TimeStamp before Date (which drops the time of day), and Decimal before
+			// Numeric. That is why 0 and 1 occur more than once.
 			SortOrderPerDBType.Add((int)FirebirdDbTypes.VarChar, 0);
 			SortOrderPerDBType.Add((int)FirebirdDbTypes.Char, 1);
 			SortOrderPerDBType.Add((int)FirebirdDbTypes.Text, 2);
-			SortOrderPerDBType.Add((int)FirebirdDbTypes.Date, 0);
-			SortOrderPerDBType.Add((int)FirebirdDbTypes.TimeStamp, 1);
+			SortOrderPerDBType.Add((int)FirebirdDbTypes.Date, 1);
+			SortOrderPerDBType.Add((int)FirebirdDbTypes.TimeStamp, 0);
 			SortOrderPerDBType.Add((int)FirebirdDbTypes.Decimal, 0);
 			SortOrderPerDBType.Add((int)FirebirdDbTypes.Numeric, 1);
 		}

@@ -30,6 +30,8 @@ namespace Drivers.Tests
 			Assert.Equal((int)DB2Types.NotSupportedUserDefinedType, driver.ConvertStringToDBType("MYDISTINCTTYPE"));
 			Assert.Equal("Timestamp", driver.GetDbTypeAsEnumStringValue((int)DB2Types.Timestamp));
 			Assert.True(driver.DBTypeIsNumeric((int)DB2Types.Decimal));
+			// a DateTime field gets a column that keeps the time of day
+			Assert.Equal((int)DB2Types.Timestamp, driver.GetCompatibleDBTypeDefinitionsForNetType(typeof(DateTime), 0, 0, 0).First().DBType);
 		}
 	}
 }

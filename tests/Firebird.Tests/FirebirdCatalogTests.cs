@@ -169,6 +169,8 @@ namespace Firebird.Tests
 
 			Assert.Equal(new List<int> { (int)FirebirdDbTypes.VarChar, (int)FirebirdDbTypes.Char }, forLength32767);
 			Assert.Equal(new List<int> { (int)FirebirdDbTypes.Text }, forLength32768);
+			// a DateTime field gets a column that keeps the time of day
+			Assert.Equal((int)FirebirdDbTypes.TimeStamp, driver.GetCompatibleDBTypeDefinitionsForNetType(typeof(DateTime), 0, 0, 0).First().DBType);
 		}
 	}
 }
