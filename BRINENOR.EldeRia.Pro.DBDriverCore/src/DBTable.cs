@@ -695,7 +695,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 			}
 			// On success resultNode is null. Both failure paths set an error node and return null.
 			resultNode = null;
-			return this.CreateNewField(typeDefinition, fieldName, isNullable);
+			return this.CreateNewField(typeDefinition, fieldName, isNullable, isPk);
 		}
 
 
@@ -714,7 +714,7 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		public DBTableField CreateNewField(DBDriverBase driverToUse, int dbType, string fieldName, int length, int precision, int scale, bool isNullable)
 		{
 			// The type definition built from dbType is used without any compatibility check.
-			return this.CreateNewField(DBTypeDefinition.Create(dbType, driverToUse, length, precision, scale), fieldName, isNullable);
+			return this.CreateNewField(DBTypeDefinition.Create(dbType, driverToUse, length, precision, scale), fieldName, isNullable, false);
 		}
 
 
@@ -1366,13 +1366,14 @@ namespace BRINENOR.EldeRia.Pro.DBDriverCore
 		/// <param name="typeDefinition">The type definition object which sets all the type attributes for the field</param>
 		/// <param name="fieldName">The name of the field</param>
 		/// <param name="isNullable">Determines whether the new field will be nullable or not</param>
+		/// <param name="isPk">Determines whether the new field will be part of the primary key</param>
 		/// <returns>the new field object</returns>
-		private DBTableField CreateNewField(DBTypeDefinition typeDefinition, string fieldName, bool isNullable)
+		private DBTableField CreateNewField(DBTypeDefinition typeDefinition, string fieldName, bool isNullable, bool isPk)
 		{
 			// The field name is made unique against the existing field names. The ordinal is one
 			// past the highest ordinal, not the count: existing ordinals 1, 2 and 5 give 6, and an
 			// empty table gives 1.
-			DBTableField toReturn = new DBTableField(CoreUtils.MakeUniqueName(this.Fields.Select(f=> f.FieldName), fieldName, true), typeDefinition, string.Empty, isNullable, false, this.Fields.Count <= 0 ? 1 : this.Fields.Max(f => f.OrdinalPosition)+1, true);
+			DBTableField toReturn = new DBTableField(CoreUtils.MakeUniqueName(this.Fields.Select(f=> f.FieldName), fieldName, true), typeDefinition, string.Empty, isNullable, isPk, this.Fields.Count <= 0 ? 1 : this.Fields.Max(f => f.OrdinalPosition)+1, true);
 			toReturn.CreatedByDesigner = true;
 			toReturn.ParentTable = this;
 

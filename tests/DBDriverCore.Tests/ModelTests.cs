@@ -240,6 +240,20 @@ namespace DBDriverCore.Tests
 
 
 		[Fact]
+		public void NewFieldCreatedAsPkJoinsThePrimaryKey()
+		{
+			var customer = this.BuildCatalog().FindSchemaByName("dbo").FindTableByName("Customer");
+
+			LogNode resultNode;
+			var code = customer.CreateNewField(_driver, "Code", typeof(string), 10, 0, 0, false, true, -1, out resultNode);
+
+			Assert.Null(resultNode);
+			Assert.True(code.IsPrimaryKey);
+			Assert.Equal(new[] { "Id", "Code" }, customer.PrimaryKeyFields.Select(f => f.FieldName));
+		}
+
+
+		[Fact]
 		public void LocalSyncSourceOverrideDoesntRequireDDL()
 		{
 			var catalog = this.BuildCatalog();
