@@ -101,6 +101,18 @@ namespace Runtime.Tests
 		}
 
 		[Fact]
+		public void MathFunction_Atan2_RendersBothOperands()
+		{
+			var query = new QueryFactory().Create()
+							.Select(OrdersFields.OrderId)
+							.Where(MathFunctions.Atan2(OrdersFields.Freight, OrdersFields.EmployeeId).GreaterThan(0));
+
+			var rendered = Render(query);
+
+			Assert.Contains("WHERE (ATN2(" + Orders + ".[Freight], " + Orders + ".[EmployeeID]) > @p1)", rendered.Command.CommandText);
+		}
+
+		[Fact]
 		public void Textualizer_OfAQuery_ListsItsProjectionSourceFilterAndLimit()
 		{
 			var query = new QueryFactory().Create()

@@ -50,12 +50,10 @@ namespace BRINENOR.EldeRia.Pro.QuerySpec
 		}
 
 	
-		/// <summary>Returns a FunctionMappingExpression that represents Math.Atan2(operand).</summary>
-		public static FunctionMappingExpression Atan2(object operand)
+		/// <summary>Returns a FunctionMappingExpression that represents Math.Atan2(operand1, operand2).</summary>
+		public static FunctionMappingExpression Atan2(object operand1, object operand2)
 		{
-			// This mapping takes a single operand and passes 1, so it matches only a one-argument
-			// method of this name when the expression is resolved.
-			return new FunctionMappingExpression(typeof(Math), "Atan2", 1, new[] { operand });
+			return new FunctionMappingExpression(typeof(Math), "Atan2", 2, new[] { operand1, operand2 });
 		}
 
 	
