@@ -246,6 +246,11 @@ UNION
 						schemaToFill.LogError(ex, "Stored procedure '" + currentStoredProcedure.Name + "' removed from list due to cast exception in Parameter population.", "DB2SchemaRetriever::RetrieveStoredProcedureAndParameterMetaData");
 						spWithIssues.Add(currentStoredProcedure);
 					}
+					catch(ApplicationException ex)
+					{
+						schemaToFill.LogError(ex, "Stored procedure '" + currentStoredProcedure.Name + "' removed from list due to an internal exception in Parameter population: " + ex.Message, "DB2SchemaRetriever::RetrieveStoredProcedureAndParameterMetaData");
+						spWithIssues.Add(currentStoredProcedure);
+					}
 				}
 
 				// Each handled name is wrapped in a new DBElementName and compared with the
@@ -436,8 +441,8 @@ UNION
 			int lengthValue = base.DriverToUse.ConvertStringToDBType(row.Value<string>("TYPENAME"));
 			if(lengthValue == (int)DB2Types.NotSupportedUserDefinedType)
 			{
-				// The table and view loops catch this ApplicationException, log it and drop the
-				// element.
+				// The table, view and procedure loops catch this ApplicationException, log it and
+				// drop the element.
 				throw new ApplicationException("Table " + currentContainerName + " contains a user defined datatype which is not supported by the .NET driver.");
 			}
 			int scale = row.Value<int?>("SCALE") ?? 0;
