@@ -244,11 +244,6 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 
 			// create temporary projection if due
 			executableQueryExpression.Projection = LinqUtils.CreateProjectionForQueryIfNoProjectionAvailable(executableQueryExpression, this.CreateTemplateGroupCreator());
-			// Paging is rewritten only after the projection exists and before the single-element
-			// limit is applied. A single-element fetch therefore keeps a Skip without a Take,
-			// since no page size can be derived from it.
-			CheckPagingParameters(executableQueryExpression);
-
 			// Linq will call execute also if we're going to fetch a single instance, to also make it possible to Update or Delete that
 			// single instance. Hence we can't check on the handled expression and have to check on the data container type.
 			if (!executableQueryExpression.Type.IsEnumerableType()
@@ -258,6 +253,9 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 				// execute a single element fetch
 				executableQueryExpression.MaxNumberOfElementsToReturn = 1;
 			}
+			// Paging is rewritten after the single-element limit is applied, so a Skip without a
+			// Take becomes a page of one row.
+			CheckPagingParameters(executableQueryExpression);
 			object toReturn;
 			switch(executableQueryExpression.Projection.TypeOfProjection)
 			{
