@@ -214,11 +214,10 @@ namespace BRINENOR.EldeRia.Pro.LinqSupportClasses
 			// add the additional filter to the filter in projectionParameters
 			if(!additionalFilter.IsEmpty() && projectionParameters.Filter!=null)
 			{
-				// additionalFilter is dereferenced without a null check, so a null argument fails
-				// here before any query runs. The top-level call passes null, but it never reaches
-				// this line: the top level calls only with nested queries and the recursive calls
-				// pass a produced filter. When the level has no filter of its own, the correlation
-				// filter is dropped and this level fetches unrestricted rows.
+				// IsEmpty() counts a null filter as empty, so the top-level call, which passes null,
+				// skips this block; the recursive calls pass a produced filter. When the level has
+				// no filter of its own, the correlation filter is dropped and this level fetches
+				// unrestricted rows.
 				projectionParameters.Filter.AddWithAnd(additionalFilter);
 			}
 
